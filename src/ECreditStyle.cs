@@ -1,0 +1,9 @@
+/// <summary>
+/// Layout used for one entry in the credits.
+/// </summary>
+public enum ECreditStyle
+{
+    RoleWithName,
+    HeaderWithDescription,
+    OmegaHeaderWithDescription
+}
