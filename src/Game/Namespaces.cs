@@ -1,0 +1,6 @@
+// The game's own namespaces that src/ names in a using line but takes no called type from yet.
+namespace OldLEGACY_Conditions { }
+namespace PC.Citizens { }
+namespace PC.Conditions { }
+namespace PC.GameTime { }
+namespace PC.SaveLoad { }

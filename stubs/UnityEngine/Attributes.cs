@@ -1,0 +1,10 @@
+// Stand-ins for the engine's inspector attributes: they only mark fields for the serializer.
+using System;
+
+namespace UnityEngine
+{
+	[AttributeUsage(AttributeTargets.Field)]
+	public sealed class SerializeField : Attribute
+	{
+	}
+}

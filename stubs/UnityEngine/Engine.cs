@@ -1,0 +1,189 @@
+// Stand-in for the engine's player loop (no such class in the engine itself): it sends the life-cycle
+// messages (Awake, OnEnable, Start, Update, OnDisable, OnDestroy), runs coroutines and keeps the frame
+// clock. The console player drives it: one Frame() is one frame of FrameSeconds.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+
+namespace UnityEngine
+{
+	public static class Engine
+	{
+		public const float FrameSeconds = 0.1f;
+
+		static readonly List<Behaviour> Enabled = new List<Behaviour>();
+		static readonly List<Coroutine> Coroutines = new List<Coroutine>();
+		static readonly Dictionary<(Type, string), MethodInfo> Messages = new Dictionary<(Type, string), MethodInfo>();
+
+		public static int FrameCount { get; private set; }
+		public static double ScaledTime { get; private set; }
+		public static double UnscaledTime { get; private set; }
+		public static float TimeScale = 1f;
+
+		/// <summary>Forgets every object, coroutine and the clock: a new game.</summary>
+		public static void Reset()
+		{
+			Enabled.Clear();
+			Coroutines.Clear();
+			FrameCount = 0;
+			ScaledTime = UnscaledTime = 0;
+			TimeScale = 1f;
+		}
+
+		/// <summary>One frame: pending Starts, Update, coroutines, then end-of-frame waits.</summary>
+		public static void Frame()
+		{
+			FrameCount++;
+			UnscaledTime += FrameSeconds;
+			ScaledTime += FrameSeconds * TimeScale;
+			RunStarts();
+			foreach (var behaviour in Enabled.ToList())
+			{
+				if (behaviour.EnableSent) Send(behaviour, "Update");
+			}
+			StepCoroutines(endOfFrame: false);
+			StepCoroutines(endOfFrame: true);
+		}
+
+		/// <summary>Sends Start to every enabled behaviour that has not had it yet.</summary>
+		public static void RunStarts()
+		{
+			foreach (var behaviour in Enabled.ToList())
+			{
+				if (behaviour.EnableSent && !behaviour.StartSent && behaviour is MonoBehaviour)
+				{
+					behaviour.StartSent = true;
+					Send(behaviour, "Start");
+				}
+			}
+		}
+
+		internal static void Awake(Object target)
+		{
+			if (target.AwakeSent) return;
+			target.AwakeSent = true;
+			Send(target, "Awake");
+			if (target is ScriptableObject) Enable(target);
+		}
+
+		internal static void Enable(Object target)
+		{
+			if (target.EnableSent || target.IsDestroyed) return;
+			target.EnableSent = true;
+			if (target is Behaviour behaviour) Enabled.Add(behaviour);
+			Send(target, "OnEnable");
+		}
+
+		internal static void Disable(Object target)
+		{
+			if (!target.EnableSent) return;
+			target.EnableSent = false;
+			if (target is Behaviour behaviour) Enabled.Remove(behaviour);
+			Send(target, "OnDisable");
+		}
+
+		internal static void SendDestroy(Object target)
+		{
+			if (target.AwakeSent) Send(target, "OnDestroy");
+		}
+
+		/// <summary>Calls a message method of any access, the most derived one; an exception is logged, as the engine does.</summary>
+		internal static void Send(Object target, string message)
+		{
+			var type = target.GetType();
+			if (!Messages.TryGetValue((type, message), out var method))
+			{
+				for (var t = type; t != null && method == null; t = t.BaseType)
+				{
+					method = t.GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
+				}
+				Messages[(type, message)] = method;
+			}
+			if (method == null) return;
+			try
+			{
+				method.Invoke(target, null);
+			}
+			catch (TargetInvocationException e)
+			{
+				Debug.LogException(e.InnerException);
+			}
+		}
+
+		/// <summary>The fields the engine serializes: public ones and [SerializeField] ones, inherited included.</summary>
+		public static IEnumerable<FieldInfo> SerializedFields(Type type)
+		{
+			for (var t = type; t != null && t != typeof(object); t = t.BaseType)
+			{
+				foreach (var field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					if ((field.IsPublic || field.IsDefined(typeof(SerializeField))) && !field.IsInitOnly && !field.IsNotSerialized)
+						yield return field;
+				}
+			}
+		}
+
+		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
+		{
+			var coroutine = new Coroutine(owner, routine);
+			Coroutines.Add(coroutine);
+			Step(coroutine);
+			return coroutine;
+		}
+
+		internal static void StopCoroutine(Coroutine coroutine)
+		{
+			if (coroutine == null) return;
+			coroutine.Done = true;
+			Coroutines.Remove(coroutine);
+		}
+
+		internal static void StopCoroutines(Behaviour owner)
+		{
+			foreach (var coroutine in Coroutines.Where(c => c.Owner == owner).ToList()) StopCoroutine(coroutine);
+		}
+
+		static void StepCoroutines(bool endOfFrame)
+		{
+			foreach (var coroutine in Coroutines.ToList())
+			{
+				if (!coroutine.Done && coroutine.IsReady(endOfFrame)) Step(coroutine);
+			}
+		}
+
+		/// <summary>Runs the routine to its next wait; a yielded routine runs inside it, as the engine does.</summary>
+		static void Step(Coroutine coroutine)
+		{
+			while (!coroutine.Done)
+			{
+				var routine = coroutine.Routines.Peek();
+				bool moved;
+				try
+				{
+					moved = routine.MoveNext();
+				}
+				catch (Exception e)
+				{
+					Debug.LogException(e);
+					StopCoroutine(coroutine);
+					return;
+				}
+				if (!moved)
+				{
+					coroutine.Routines.Pop();
+					if (coroutine.Routines.Count == 0) StopCoroutine(coroutine);
+					continue;
+				}
+				if (routine.Current is IEnumerator inner)
+				{
+					coroutine.Routines.Push(inner);
+					continue;
+				}
+				coroutine.Wait(routine.Current);
+				return;
+			}
+		}
+	}
+}

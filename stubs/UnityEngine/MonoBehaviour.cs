@@ -1,0 +1,15 @@
+// Stand-in for the engine's UnityEngine.MonoBehaviour: a scripted component with coroutines.
+using System.Collections;
+
+namespace UnityEngine
+{
+	public class MonoBehaviour : Behaviour
+	{
+		/// <summary>Runs the routine at once up to its first yield; the rest runs on the frames (see Engine).</summary>
+		public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
+
+		public void StopCoroutine(Coroutine routine) => Engine.StopCoroutine(routine);
+
+		public void StopAllCoroutines() => Engine.StopCoroutines(this);
+	}
+}

@@ -1,0 +1,49 @@
+// Stand-in for the engine's UnityEngine.Object: a named engine object that reads as null once destroyed.
+using System.Runtime.CompilerServices;
+
+namespace UnityEngine
+{
+	public class Object
+	{
+		string ObjectName;
+		internal bool IsDestroyed;
+		internal bool AwakeSent, EnableSent, StartSent;
+
+		public virtual string name { get => ObjectName; set => ObjectName = value; }
+
+		static bool IsNull(Object o) => ReferenceEquals(o, null) || o.IsDestroyed;
+
+		public static implicit operator bool(Object o) => !IsNull(o);
+
+		public static bool operator ==(Object a, Object b)
+		{
+			bool aNull = IsNull(a), bNull = IsNull(b);
+			return aNull || bNull ? aNull && bNull : ReferenceEquals(a, b);
+		}
+
+		public static bool operator !=(Object a, Object b) => !(a == b);
+
+		public override bool Equals(object other) => other is Object o ? this == o : other == null && IsNull(this);
+
+		public override int GetHashCode() => RuntimeHelpers.GetHashCode(this);
+
+		public override string ToString() => $"{name} ({GetType().Name})";
+
+		/// <summary>Destroys at once: components and game objects get OnDisable/OnDestroy as the engine sends them.</summary>
+		public static void Destroy(Object obj)
+		{
+			if (IsNull(obj))
+			{
+				return;
+			}
+			switch (obj)
+			{
+				case GameObject gameObject: gameObject.DestroyHierarchy(); break;
+				case Transform transform: transform.gameObject.DestroyHierarchy(); break;
+				case Component component: component.gameObject.RemoveComponent(component); break;
+				case ScriptableObject scriptable: Engine.Disable(scriptable); Engine.SendDestroy(scriptable); break;
+			}
+			obj.IsDestroyed = true;
+		}
+	}
+}

@@ -1,0 +1,16 @@
+// Stand-in for the VM save system's settings asset: the saves folder and the meta keys. The console
+// player sets SavesFolder from --saves (default "saves" in the working directory).
+using System.IO;
+using UnityEngine;
+
+namespace VM
+{
+	public class VMSaveLoadSettings : ScriptableObject
+	{
+		public string SavesFolder = "saves";
+		public string SaveFileExtension = ".json";
+		public string MetaKeyCreationDate = "CreationDate";
+
+		public string GetSavePath(string saveId) => Path.Combine(SavesFolder, saveId + SaveFileExtension);
+	}
+}
