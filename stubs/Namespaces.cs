@@ -1,6 +1,5 @@
 // Namespaces of outside libraries that src/ names in a using line but takes no called type from.
 // An empty namespace leaves no trace in an assembly, so each holds one internal marker type.
-namespace I2.Loc { internal static class NamespaceMarker { } }
 namespace Junkhive.Audio { internal static class NamespaceMarker { } }
 namespace MVVM.Extensions { internal static class NamespaceMarker { } }
 namespace Rewired { internal static class NamespaceMarker { } }

@@ -14,6 +14,7 @@ namespace UnityEngine
 		public const float FrameSeconds = 0.1f;
 
 		static readonly List<Behaviour> Enabled = new List<Behaviour>();
+		static readonly List<ScriptableObject> EnabledAssets = new List<ScriptableObject>();
 		static readonly List<Coroutine> Coroutines = new List<Coroutine>();
 		static readonly Dictionary<(Type, string), MethodInfo> Messages = new Dictionary<(Type, string), MethodInfo>();
 
@@ -22,10 +23,11 @@ namespace UnityEngine
 		public static double UnscaledTime { get; private set; }
 		public static float TimeScale = 1f;
 
-		/// <summary>Forgets every object, coroutine and the clock: a new game.</summary>
+		/// <summary>Quits the running game (every enabled object gets OnDisable), then starts the clock anew.</summary>
 		public static void Reset()
 		{
-			Enabled.Clear();
+			foreach (var behaviour in Enabled.ToList()) Disable(behaviour);
+			foreach (var asset in EnabledAssets.ToList()) Disable(asset);
 			Coroutines.Clear();
 			FrameCount = 0;
 			ScaledTime = UnscaledTime = 0;
@@ -73,6 +75,7 @@ namespace UnityEngine
 			if (target.EnableSent || target.IsDestroyed) return;
 			target.EnableSent = true;
 			if (target is Behaviour behaviour) Enabled.Add(behaviour);
+			if (target is ScriptableObject asset) EnabledAssets.Add(asset);
 			Send(target, "OnEnable");
 		}
 
@@ -81,6 +84,7 @@ namespace UnityEngine
 			if (!target.EnableSent) return;
 			target.EnableSent = false;
 			if (target is Behaviour behaviour) Enabled.Remove(behaviour);
+			if (target is ScriptableObject asset) EnabledAssets.Remove(asset);
 			Send(target, "OnDisable");
 		}
 
