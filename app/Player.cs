@@ -132,6 +132,10 @@ namespace App
 		{
 			var type = FindType(typeName);
 			if (!typeof(MonoBehaviour).IsAssignableFrom(type) || type.IsAbstract) throw new PlayerException($"{type.Name} is no view model");
+			// The model is read first, so that $ in it is the view model open before, as a parent view hands its binding on.
+			var set = model == null ? null : type.GetMethods().FirstOrDefault(method => method.Name == "Set" && method.GetParameters().Length == 1)
+				?? throw new PlayerException($"{type.Name} takes no model");
+			var modelValue = set == null ? null : Evaluate(model, set.GetParameters()[0].ParameterType);
 			var gameObject = new GameObject(type.Name);
 			gameObject.SetActive(false);
 			var viewModel = (MonoBehaviour)gameObject.AddComponent(type);
@@ -149,12 +153,7 @@ namespace App
 			Opened.Add(viewModel);
 			gameObject.SetActive(true);
 			Engine.RunStarts();
-			if (model != null)
-			{
-				var set = type.GetMethods().FirstOrDefault(method => method.Name == "Set" && method.GetParameters().Length == 1)
-					?? throw new PlayerException($"{type.Name} takes no model");
-				set.Invoke(viewModel, new[] { Evaluate(model, set.GetParameters()[0].ParameterType) });
-			}
+			set?.Invoke(viewModel, new[] { modelValue });
 			Show(viewModel);
 		}
 
@@ -200,10 +199,11 @@ namespace App
 				}
 				for (var t = unityEvent.GetType(); t != null; t = t.BaseType)
 				{
-					if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(UnityEvent<>))
+					if (t.IsGenericType && (t.GetGenericTypeDefinition() == typeof(UnityEvent<>) || t.GetGenericTypeDefinition() == typeof(UnityEvent<,>)))
 					{
-						var argument = t.GetGenericArguments()[0];
-						var watch = typeof(Player).GetMethod(nameof(WatchEvent), BindingFlags.Instance | BindingFlags.NonPublic).MakeGenericMethod(argument);
+						var arguments = t.GetGenericArguments();
+						var watch = typeof(Player).GetMethods(BindingFlags.Instance | BindingFlags.NonPublic)
+							.First(method => method.Name == nameof(WatchEvent) && method.GetGenericArguments().Length == arguments.Length).MakeGenericMethod(arguments);
 						watch.Invoke(this, new object[] { unityEvent, name });
 						break;
 					}
@@ -212,6 +212,8 @@ namespace App
 		}
 
 		void WatchEvent<T>(UnityEvent<T> unityEvent, string name) => unityEvent.AddListener(argument => Print($"event: {name} {Format(argument)}"));
+
+		void WatchEvent<T0, T1>(UnityEvent<T0, T1> unityEvent, string name) => unityEvent.AddListener((first, second) => Print($"event: {name} {Format(first)} {Format(second)}"));
 
 		/// <summary>What the views of a view model show: every [MVVMBiding] member, a list one item a line.</summary>
 		void Show(MonoBehaviour open, string note = "")
@@ -363,11 +365,29 @@ namespace App
 			throw new PlayerException($"{text} is no {target.Name}");
 		}
 
+		/// <summary>[X, Y] made as the type needed: a collection of the items (a dictionary of [key, value] pairs), else an object built from them, such as a pair.</summary>
 		object EvaluateList(string text, Type target)
 		{
+			var texts = SplitTopLevel(text.Substring(1, text.Length - 2), ',').Where(item => item.Trim().Length > 0).ToList();
+			var dictionaryTypes = VMSerializer.DictionaryTypes(target);
+			if (dictionaryTypes != null)
+			{
+				var dictionary = (IDictionary)Activator.CreateInstance(target.IsInterface ? typeof(Dictionary<,>).MakeGenericType(dictionaryTypes) : target);
+				var pairType = typeof(KeyValuePair<,>).MakeGenericType(dictionaryTypes);
+				foreach (var item in texts.Select(item => Evaluate(item, pairType)))
+				{
+					dictionary[pairType.GetProperty("Key").GetValue(item)] = pairType.GetProperty("Value").GetValue(item);
+				}
+				return dictionary;
+			}
+			if (target != typeof(object) && VMSerializer.ElementType(target) == null)
+			{
+				var constructor = target.GetConstructors().FirstOrDefault(found => found.GetParameters().Length == texts.Count)
+					?? throw new PlayerException($"a {target.Name} is not made of {texts.Count} values");
+				return constructor.Invoke(constructor.GetParameters().Select((parameter, i) => Evaluate(texts[i], parameter.ParameterType)).ToArray());
+			}
 			var elementType = SerializerElementType(target);
-			var items = SplitTopLevel(text.Substring(1, text.Length - 2), ',').Where(item => item.Trim().Length > 0)
-				.Select(item => Evaluate(item, elementType)).ToList();
+			var items = texts.Select(item => Evaluate(item, elementType)).ToList();
 			return VMSerializer.MakeCollection(target == typeof(object) ? typeof(List<object>) : target, elementType, items);
 		}
 

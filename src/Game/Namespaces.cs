@@ -1,6 +1,8 @@
 // The game's own namespaces that src/ names in a using line but takes no called type from yet.
 namespace OldLEGACY_Conditions { }
-namespace PC.Citizens { }
 namespace PC.Conditions { }
+namespace PC.Gameplay.Modding { }
 namespace PC.GameTime { }
+namespace PC.Helpers { }
 namespace PC.SaveLoad { }
+namespace Tutorial { }

@@ -19,6 +19,14 @@ namespace UnityEngine
 		{
 		}
 
+		public static Color white => new Color(1f, 1f, 1f, 1f);
+		public static Color clear => new Color(0f, 0f, 0f, 0f);
+
+		public static bool operator ==(Color x, Color y) => x.r == y.r && x.g == y.g && x.b == y.b && x.a == y.a;
+		public static bool operator !=(Color x, Color y) => !(x == y);
+		public override bool Equals(object other) => other is Color color && this == color;
+		public override int GetHashCode() => (r, g, b, a).GetHashCode();
+
 		public override string ToString() => string.Format(CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
 	}
 }

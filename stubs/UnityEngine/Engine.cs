@@ -149,6 +149,11 @@ namespace UnityEngine
 			foreach (var coroutine in Coroutines.Where(c => c.Owner == owner).ToList()) StopCoroutine(coroutine);
 		}
 
+		internal static void StopCoroutines(Behaviour owner, IEnumerator routine)
+		{
+			foreach (var coroutine in Coroutines.Where(c => c.Owner == owner && c.Routines.Last() == routine).ToList()) StopCoroutine(coroutine);
+		}
+
 		static void StepCoroutines(bool endOfFrame)
 		{
 			foreach (var coroutine in Coroutines.ToList())

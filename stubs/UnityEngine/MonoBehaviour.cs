@@ -10,6 +10,9 @@ namespace UnityEngine
 
 		public void StopCoroutine(Coroutine routine) => Engine.StopCoroutine(routine);
 
+		/// <summary>Stops the coroutines started with that very routine object.</summary>
+		public void StopCoroutine(IEnumerator routine) => Engine.StopCoroutines(this, routine);
+
 		public void StopAllCoroutines() => Engine.StopCoroutines(this);
 	}
 }

@@ -29,6 +29,8 @@ namespace UnityEngine
 
 		public override string ToString() => $"{name} ({GetType().Name})";
 
+		public static void DestroyImmediate(Object obj) => Destroy(obj);
+
 		/// <summary>Destroys at once: components and game objects get OnDisable/OnDestroy as the engine sends them.</summary>
 		public static void Destroy(Object obj)
 		{

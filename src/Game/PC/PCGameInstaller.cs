@@ -1,4 +1,10 @@
 using System.Linq;
+using PC.Citizens;
+using PC.GameEvents;
+using PC.Laws;
+using PC.Scenarios;
+using PC.TerrainGrid;
+using PC.Traits;
 using UnityEngine;
 using VM;
 using Zenject;
@@ -19,12 +25,31 @@ namespace PC
 			Container.Bind<VMSerializableScriptableObject.VMGenericFactory>().AsSingle();
 			Container.Bind<PCCoroutineManager>().AsSingle();
 			Container.BindInterfacesAndSelfTo<PCGameManager>().AsSingle().NonLazy();
+
+			// Resources, storage and extraction
+			BindFromWorld<PCDefaults>();
+			BindFromWorld<PCUICommonVisualDefinition>();
+			BindFromWorld<PCResourceManager>();
+			Container.BindFactory<PCResourceSet, PCResourceSet.Factory>().AsSingle();
+			BindFromWorld<PCBuildingManager>();
+			BindFromWorld<PCClusterManager>();
+			BindFromWorld<PCCitizenManager>();
+			BindFromWorld<PCCitizenScheduleManager>();
+			BindFromWorld<PCTraitsManager>();
+			BindFromWorld<PCLawManager>();
+			BindFromWorld<PCScenarioManager>();
+			BindFromWorld<PCGameEventsManager>();
+			BindFromWorld<PCResourceDepositManager>().NonLazy();
+			BindFromWorld<PCResourceDepositSpawnersManager>();
+			BindFromWorld<PCTerrainGridManager>();
+			BindFromWorld<PCTerrainGridSelectionManager>();
+			Container.Bind<PCTerrainGridController>().AsSingle().NonLazy();
 		}
 
 		/// <summary>
 		/// Binds the world's object of that type, injected with the rest, or a new one on first use.
 		/// </summary>
-		void BindFromWorld<T>()
+		ConcreteIdBinder<T> BindFromWorld<T>()
 		{
 			var binder = Container.Bind<T>().AsSingle();
 			var instance = World.Objects.OfType<T>().FirstOrDefault(found => !(found is Component));
@@ -33,6 +58,7 @@ namespace PC
 				binder.FromInstance(instance);
 				Container.QueueForInject(instance);
 			}
+			return binder;
 		}
 	}
 }

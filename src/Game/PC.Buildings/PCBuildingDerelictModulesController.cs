@@ -1,0 +1,22 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using VM;
+
+namespace PC.Buildings
+{
+	/// <summary>A derelict's modules.</summary>
+	public class PCBuildingDerelictModulesController : VMSerializableScriptableObject
+	{
+		[SerializeField] List<PCBuildingDerelictModule> Modules = new List<PCBuildingDerelictModule>();
+
+		public List<PCBuildingDerelictModule> DerelictModules => Modules;
+
+		public bool IsStateReachedByAnyModule(PCBuildingDerelictModule.State state) => Modules.Any(module => module.HasReached(state));
+
+		public bool IsAnyModuleDuringScavenging() => Modules.Any(module => module.IsDuringScavenging());
+
+		/// <summary>True while a module not yet approached has people in it.</summary>
+		public bool PeopleWillBeFound() => Modules.Any(module => !module.WasApproached && module.DataInstance.CitizensToFound > 0);
+	}
+}

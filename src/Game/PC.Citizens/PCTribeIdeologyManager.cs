@@ -1,0 +1,11 @@
+using System;
+
+namespace PC.Citizens
+{
+	/// <summary>A tribe's ideology.</summary>
+	[Serializable]
+	public class PCTribeIdeologyManager
+	{
+		public EIdeologyCombinationType IdeologyCombination;
+	}
+}

@@ -1,0 +1,16 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace PC.GameEvents
+{
+	/// <summary>The game events manager's state: the events that have happened.</summary>
+	[Serializable]
+	public class PCGameEventsManagerState
+	{
+		public List<PCGameEventInstance> Events = new List<PCGameEventInstance>();
+
+		/// <summary>The event of that id once it has happened, else null.</summary>
+		public PCGameEventInstance GetEventByID(string id) => Events.FirstOrDefault(gameEvent => gameEvent.GetId() == id);
+	}
+}

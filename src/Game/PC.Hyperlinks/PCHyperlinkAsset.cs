@@ -1,0 +1,9 @@
+using VM;
+
+namespace PC.Hyperlinks
+{
+	/// <summary>A kind of in-text link (a building, a resource...) that opens its page when clicked.</summary>
+	public class PCHyperlinkAsset : VMAsset
+	{
+	}
+}

@@ -1,0 +1,7 @@
+namespace PC.Laws
+{
+	/// <summary>The city's laws.</summary>
+	public class PCLawManager : PCManagerWithState<PCLawManagerState>
+	{
+	}
+}

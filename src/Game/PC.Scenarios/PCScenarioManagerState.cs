@@ -1,0 +1,11 @@
+using System;
+
+namespace PC.Scenarios
+{
+	/// <summary>The scenario manager's state: the chosen difficulty.</summary>
+	[Serializable]
+	public class PCScenarioManagerState
+	{
+		public DifficultyLevel DifficultyLevel = new DifficultyLevel();
+	}
+}

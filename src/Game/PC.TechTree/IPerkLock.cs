@@ -1,0 +1,7 @@
+namespace PC.TechTree
+{
+	/// <summary>Something that a tech-tree perk unlocks.</summary>
+	public interface IPerkLock
+	{
+	}
+}

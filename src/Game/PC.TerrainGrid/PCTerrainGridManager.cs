@@ -1,0 +1,7 @@
+namespace PC.TerrainGrid
+{
+	/// <summary>The map grid.</summary>
+	public class PCTerrainGridManager : PCManagerWithState<PCTerrainGridManagerState>
+	{
+	}
+}

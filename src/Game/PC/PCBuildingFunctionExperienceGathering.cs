@@ -1,0 +1,7 @@
+namespace PC
+{
+	/// <summary>A running function whose work yields experience instead of resources.</summary>
+	public class PCBuildingFunctionExperienceGathering : PCBuildingFunctionWithWorkforces
+	{
+	}
+}

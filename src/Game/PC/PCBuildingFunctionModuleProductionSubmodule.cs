@@ -1,0 +1,49 @@
+using System;
+using PC.Citizens;
+using UnityEngine;
+using VM;
+
+namespace PC
+{
+	/// <summary>
+	/// A production's work: the materials a cycle uses, the supplies they come in and the heaps the
+	/// products go to, the workforce, the cycle's progress and whether it is paused.
+	/// </summary>
+	public class PCBuildingFunctionModuleProductionSubmodule : VMSerializableScriptableObject
+	{
+		[SerializeField] PCResourceSet Materials;
+		[SerializeField] PCResourceHeapManager Heaps;
+		[SerializeField] PCResourceSupplyManager Supplies;
+		[SerializeField] PCCitizenWorkforce Workforce;
+		[SerializeField] float Progress;
+		[SerializeField] bool Paused;
+		[SerializeField] bool ManuallyPaused;
+
+		public event Action<PCBuildingFunctionModuleProductionSubmodule> EventNeededSuppliesArePrepared;
+		public event Action<PCBuildingFunctionModuleProductionSubmodule> EventNeededSuppliesAreUnprepared;
+		public event Action<PCBuildingFunctionModuleProductionSubmodule> EventProvidedMaterialsStatusChanged;
+
+		public PCResourceSet GetMaterials => Materials;
+		public PCResourceHeapManager HeapManager => Heaps;
+		public PCResourceSupplyManager SupplyManager => Supplies;
+		public bool IsManuallyPaused => ManuallyPaused;
+
+		public PCCitizenWorkforce GetWorkforce() => Workforce;
+
+		public float GetProductionProgress() => Progress;
+
+		public bool IsProductionPaused() => Paused;
+
+		public void ManuallyPauseProduction()
+		{
+			Paused = ManuallyPaused = true;
+			EventProvidedMaterialsStatusChanged?.Invoke(this);
+		}
+
+		public void ManuallyUnpauseProduction()
+		{
+			Paused = ManuallyPaused = false;
+			EventProvidedMaterialsStatusChanged?.Invoke(this);
+		}
+	}
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+
+namespace PC
+{
+	/// <summary>A running function that turns materials into resources.</summary>
+	public class PCBuildingFunctionResourceProduction : PCBuildingFunctionWithWorkforces, IPCBuildingFunctionModuleProductionProvider, IPCBuildingFunctionModuleResourceProductionProvider
+	{
+		[SerializeField] PCBuildingFunctionModuleProductionSubmodule ProductionSubmodule;
+		[SerializeField] PCBuildingFunctionModuleResourceProduction ResourceProductionModule;
+
+		public PCBuildingFunctionModuleProductionSubmodule GetProductionSubmodule() => ProductionSubmodule;
+
+		public PCBuildingFunctionModuleResourceProduction GetResourceProductionModule() => ResourceProductionModule;
+	}
+}

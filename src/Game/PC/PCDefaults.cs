@@ -1,0 +1,25 @@
+using System;
+using VM;
+
+namespace PC
+{
+	/// <summary>The game's tuning values.</summary>
+	public class PCDefaults : VMSerializableScriptableObject
+	{
+		[Serializable]
+		public class DefaultsData
+		{
+			/// <summary>Upper bounds of the count brackets, each with the label key at the same index.</summary>
+			public int[] ResourceCountBrackets = new int[0];
+			public string[] ResourceCountBracketsLabelsKeys = new string[0];
+			/// <summary>Game ticks in one day.</summary>
+			public int BaseTicksPerCycle = 240;
+			/// <summary>How much one click of a local stock's +/- buttons moves.</summary>
+			public int LocalStockTransferValue = 5;
+		}
+
+		public DefaultsData Data = new DefaultsData();
+		/// <summary>The id of the resource the tech tree is paid in; the resource bar shows it apart.</summary>
+		public string TechTreeCurrencyID;
+	}
+}

@@ -1,0 +1,69 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using PC.Buildings;
+using PC.TerrainGrid;
+using UnityEngine;
+using VM;
+
+namespace PC
+{
+	/// <summary>
+	/// A deposit on the map: what it holds now and, for a renewable one, its refilling. Tells when its
+	/// content changes and when it runs empty or fills again.
+	/// </summary>
+	public class PCResourceDepositInstance : VMSerializableScriptableObject
+	{
+		[SerializeField] PCResourceDeposit Deposit;
+		[SerializeField] PCResourceSet Collection;
+		[SerializeField] PCResourceDepositInstanceReplenishController Replenish;
+
+		bool WasEmpty;
+
+		public event Action<PCResourceDepositInstance> EventNonSerializedDepositResourceValueChanged;
+		public event Action<PCResourceDepositInstance> EventNonSerializedHeapEmptyStateChanged;
+
+		public PCResourceDeposit ResourceDeposit => Deposit;
+		public PCResourceSet ResourceDepositsCollection => Collection;
+		public PCResourceDepositInstanceReplenishController ReplenishController => Replenish;
+		public bool IsReplenishable => Replenish;
+
+		public bool IsEmpty() => Collection.ValueByResource.Values.All(amount => amount <= 0);
+
+		void OnEnable()
+		{
+			WasEmpty = IsEmpty();
+			Collection.EventResourceValueChanged += OnCollectionChanged;
+		}
+
+		void OnDisable()
+		{
+			Collection.EventResourceValueChanged -= OnCollectionChanged;
+		}
+
+		void OnCollectionChanged(PCResource resource, int value)
+		{
+			EventNonSerializedDepositResourceValueChanged?.Invoke(this);
+			if (IsEmpty() != WasEmpty)
+			{
+				WasEmpty = !WasEmpty;
+				EventNonSerializedHeapEmptyStateChanged?.Invoke(this);
+			}
+		}
+
+		/// <summary>
+		/// The deposit structures within the building's range of the coords, in the district, of the
+		/// kinds its first function extracts.
+		/// </summary>
+		public static IEnumerable<PCStructureInstance> GetDepositsInRange(PCBuilding building, PCBuildingManager buildingManager,
+			PCResourceDepositManager depositManager, PCCluster cluster, PCWorldObjectGridCoords coords, ref PCBuildingRange.RangeData range)
+		{
+			range = building.GetRange(cluster);
+			int activeRange = range.ActiveRange;
+			var kinds = building.GetFunction().RelatedBuildingMode.Asset.Data.FunctionDepositList;
+			return depositManager.GetState().DepositStructures.Where(structure => structure.GetResourceDepositInstance()
+				&& kinds.Contains(structure.GetResourceDepositInstance().ResourceDeposit.GetId())
+				&& PCWorldObjectController.IsInRange(activeRange, coords, structure.CenterTile)).ToList();
+		}
+	}
+}

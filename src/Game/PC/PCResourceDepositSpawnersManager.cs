@@ -1,0 +1,7 @@
+namespace PC
+{
+	/// <summary>The map's deposit spawners.</summary>
+	public class PCResourceDepositSpawnersManager : PCManagerWithState<PCResourceDepositSpawnersManagerState>
+	{
+	}
+}

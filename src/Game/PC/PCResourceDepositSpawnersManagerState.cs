@@ -1,0 +1,12 @@
+using System;
+using System.Collections.Generic;
+
+namespace PC
+{
+	/// <summary>The spawners manager's state: every deposit spawner of the map.</summary>
+	[Serializable]
+	public class PCResourceDepositSpawnersManagerState
+	{
+		public List<PCResourceDepositSpawner> Spawners = new List<PCResourceDepositSpawner>();
+	}
+}

@@ -1,0 +1,39 @@
+using System.Collections.Generic;
+using System.Linq;
+using PC.Citizens;
+using UnityEngine;
+
+namespace PC
+{
+	/// <summary>The city's resources: their stock and storage limits, looked up by id.</summary>
+	public class PCResourceManager : PCManagerWithState<PCResourceManagerState>
+	{
+		[SerializeField] PCResourceUiCategoriesAsset ResourceCategories;
+
+		public List<PCResource> RuntimeStateList => State.Resources;
+
+		public PCResourceUiCategoriesAsset ResourceCategoriesAssets => ResourceCategories;
+
+		public PCResource GetResource(string id) => State.Resources.FirstOrDefault(resource => resource.GetId() == id);
+
+		/// <summary>The stock of the resource; 0 for an unknown id.</summary>
+		public int GetResourceAmount(string id)
+		{
+			var resource = GetResource(id);
+			return resource ? resource.GetResourceValue() : 0;
+		}
+
+		/// <summary>True while the stock is under the storage limit; freeSpace is what still fits.</summary>
+		public bool CanGatherMoreResource(PCResource resource, out int freeSpace)
+		{
+			freeSpace = resource.ResourceLimit - resource.GetResourceValue();
+			return freeSpace > 0;
+		}
+
+		/// <summary>True for a resource that counts a tribe's people; gives the tribe, else null.</summary>
+		public bool IsHumanResource(PCResource resource, out PCCitizenTribe tribe)
+		{
+			return State.TribesByHumanResource.TryGetValue(resource, out tribe) && tribe;
+		}
+	}
+}

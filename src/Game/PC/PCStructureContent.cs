@@ -1,0 +1,9 @@
+using VM;
+
+namespace PC
+{
+	/// <summary>What stands on a structure: a building, a construction or deconstruction, a deposit...</summary>
+	public abstract class PCStructureContent : VMSerializableScriptableObject
+	{
+	}
+}

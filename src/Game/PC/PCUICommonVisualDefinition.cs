@@ -1,0 +1,13 @@
+using UnityEngine;
+using VM;
+
+namespace PC
+{
+	/// <summary>The HUD's shared colours for values.</summary>
+	public class PCUICommonVisualDefinition : VMSerializableScriptableObject
+	{
+		public Color NormalColor = Color.white;
+		public Color PositiveColor = new Color(0.4f, 0.8f, 0.3f);
+		public Color NegativeColor = new Color(0.92f, 0.25f, 0.2f);
+	}
+}

@@ -1,0 +1,17 @@
+using System;
+using PC.TerrainGrid;
+
+namespace PC
+{
+	/// <summary>Places world objects on the grid.</summary>
+	public class PCWorldObjectController
+	{
+		/// <summary>True when the tile is within range tiles (in both directions) of the coords' centre.</summary>
+		public static bool IsInRange(int range, PCWorldObjectGridCoords coords, PCTerrainGridTile tile)
+		{
+			if (coords == null || tile == null) return false;
+			var centre = coords.CenterTileGridPosition;
+			return Math.Max(Math.Abs(tile.GlobalIndex_X - centre.x), Math.Abs(tile.GlobalIndex_Y - centre.y)) <= range;
+		}
+	}
+}
