@@ -880,7 +880,7 @@ namespace PC.ViewModels
         /// </summary>
         private float CalculateBalance(PCResource resource, out float missingConsumption)
         {
-            float production = ProductionPerDayValue + GeneratedValue;
+            float production = CalculateProductionPerDayValue(resource) + GeneratedValue;
             float consumption = 0;
 
             // Some resources take their consumption from their complement's unmet need instead of
@@ -894,7 +894,7 @@ namespace PC.ViewModels
             else
             {
                 consumption =
-                    missingConsumption = ConsumptionPerDayValue;
+                    missingConsumption = CalculateConsumptionPerDayValue(resource);
             }
 
             // Consumption is capped at stock plus production, never below 0. For example, a stock
