@@ -118,7 +118,10 @@ namespace Tests
 			Assert.Contains("SupplyValueString = \"8/40\"\n", supply);
 			// 8 held and half of a 3-unit delivery: 9.5 of 40.
 			Assert.Contains("SupplyFillingProgress = 0.2375\nCurrentRequestProgress = 0.5\nAnySupplyRequestInProgress = true\n", supply);
+			Assert.Contains("CannotProvideThisResourceWarning = \"Not enough Food in stock\"\n", Run("open PCSupplyViewModel @storage_food_supply"));
 			Assert.Contains("Supplies =\n  [0] @storage_wood_supply\n  [1] @storage_food_supply\n", Run("open PCSupplyManagerViewModel @storage_supplies"));
+			// While a warehouse is built, only the supplies of its materials show: 8 of 20 wood delivered.
+			Assert.Contains("Supplies =\n  [0] @storage_wood_supply\nGetMaterialsDeliveryPercentage = 0.4\n", Run("set AssociatedStructureInstance @s_construction", "show"));
 			Assert.Contains("CanSetNextOrPreviousStorage = true\n", Run("open PCStorageCountViewModel"));
 		}
 
