@@ -14,8 +14,6 @@ namespace PC
 			public PCDepositGroup DepositGroup;
 
 			public event Action OnHeapStateChanged;
-
-			public void InvokeHeapStateChanged() => OnHeapStateChanged?.Invoke();
 		}
 
 		[SerializeField] GatheringGroup Group = new GatheringGroup();

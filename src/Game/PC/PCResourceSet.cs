@@ -51,7 +51,7 @@ namespace PC
 			}
 		}
 
-		public void RemoveResource(PCResource resource)
+		void RemoveResource(PCResource resource)
 		{
 			if (Values.Remove(resource))
 			{
