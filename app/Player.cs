@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Text;
 using PC;
 using UnityEngine;
@@ -279,13 +280,19 @@ namespace App
 			{
 				return $"({Format(type.GetProperty("Key").GetValue(value))}, {Format(type.GetProperty("Value").GetValue(value))})";
 			}
+			if (value is ITuple tuple) return "(" + string.Join(", ", Enumerable.Range(0, tuple.Length).Select(i => Format(tuple[i]))) + ")";
 			if (value is IEnumerable items) return "[" + string.Join(", ", Items(items).Select(item => item.Substring(item.IndexOf(']') + 2))) + "]";
 			return type.GetMethod("ToString", Type.EmptyTypes).DeclaringType == typeof(object) || type.GetMethod("ToString", Type.EmptyTypes).DeclaringType == typeof(ValueType) ? type.Name : value.ToString();
 		}
 
-		void Call(string methodName, List<string> args)
+		/// <summary>Calls a method of the open view model, or of what a path names (TribeViewModel.Set, @c1.AddStatus, PCCitizenManager.RemoveCitizen).</summary>
+		void Call(string path, List<string> args)
 		{
-			var open = OpenOrFail();
+			var steps = SplitPath(path);
+			string methodName = steps[steps.Count - 1];
+			object open = steps.Count == 1 || (Open != null && FindMember(Open.GetType(), steps[0]) != null)
+				? steps.Take(steps.Count - 1).Aggregate((object)OpenOrFail(), Step)
+				: EvaluatePath(path.Substring(0, path.Length - methodName.Length - 1));
 			var methods = open.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public).Where(method => method.Name == methodName).ToList();
 			if (methods.Count == 0) throw new PlayerException($"{open.GetType().Name} has no public method '{methodName}'");
 			Exception lastError = null;
@@ -305,7 +312,7 @@ namespace App
 				}
 				var result = method.Invoke(open, arguments);
 				if (method.ReturnType != typeof(void)) Print("=> " + Format(result));
-				Show(open);
+				if (Open != null) Show(Open);
 				return;
 			}
 			throw lastError ?? new PlayerException($"{methodName} takes no {args.Count} arguments");

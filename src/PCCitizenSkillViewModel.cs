@@ -155,7 +155,7 @@ namespace PC
             public Citizens.PCCitizenSkill Skill;
             public Citizens.PCCitizenSkillInstance SkillInstance;
 
-            public SkillData(Citizens.PCCitizenSkill skill, Citizens.PCCitizenSkillInstance skillInstance)
+            public SkillData(Citizens.PCCitizenSkill skill, Citizens.PCCitizenSkillInstance skillInstance = null)
             {
                 Skill = skill;
                 SkillInstance = skillInstance;

@@ -16,9 +16,7 @@ namespace PC
         public override void Set(List<PCTraitInstance> model)
         {
             TraitsList = model;
-            // Passes Model, which still holds the previous value at this point, not the incoming
-            // list; TraitsList is what carries the new one.
-            base.Set(Model);
+            base.Set(model);
         }
     }
 }

@@ -93,7 +93,7 @@ namespace PC
 
 		public void SetBackgroundAlpha(float alpha)
 		{
-			Background.SetAlpha(0.05f);
+			Background.SetAlpha(alpha);
 		}
 
 		public Color GetBackgroundColor()

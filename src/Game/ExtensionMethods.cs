@@ -1,5 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
 /// The game's general extension methods, visible from every namespace.
@@ -7,4 +9,18 @@ using System.Linq;
 public static class ExtensionMethods
 {
 	public static bool IsNullOrEmpty<T>(this IEnumerable<T> collection) => collection == null || !collection.Any();
+
+	/// <summary>Keeps the image's colour, with that opacity.</summary>
+	public static void SetAlpha(this Image image, float alpha)
+	{
+		var color = image.color;
+		color.a = alpha;
+		image.color = color;
+	}
+
+	/// <summary>Sets the object's active state when there is an object and the state differs.</summary>
+	public static void TrySetActive(this GameObject gameObject, bool active)
+	{
+		if (gameObject && gameObject.activeSelf != active) gameObject.SetActive(active);
+	}
 }

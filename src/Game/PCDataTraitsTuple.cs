@@ -8,6 +8,16 @@ public class PCDataTraitsTuple
 	{
 		None,
 		GenerateResource,
-		ModifyNeedResourceChance
+		ModifyNeedResourceChance,
+		ModifySkillValue,
+		CapSkill,
+		ModifyConstructionCost,
+		ModifyDeconstructionCost,
+		UnlockContent,
+		ModifyBuildingProductionTime,
+		ModifyRelationChangeSpeed,
+		ModifyCarryingCapacity,
+		ModifyBuildingServiceCapacity,
+		ModifyScavengeSpeed
 	}
 }

@@ -26,9 +26,9 @@ namespace PC.ViewModels
         public string IntValueString => IntValue.ToString();
 
         /// <summary>
-        /// The plus sign is always added, so a negative value reads as "+-3".
+        /// The plus sign is added unless the value is negative, which keeps its own sign: "-3".
         /// </summary>
         [MVVMBiding]
-        public string IntValueStringWithAddSymbol => "+" + IntValue.ToString();
+        public string IntValueStringWithAddSymbol => (IntValue < 0 ? "" : "+") + IntValue.ToString();
     }
 }

@@ -3,7 +3,8 @@ using System;
 
 namespace UnityEngine
 {
-	[AttributeUsage(AttributeTargets.Field)]
+	/// <summary>On a property it does nothing, as in the engine: only fields are serialized.</summary>
+	[AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)]
 	public sealed class SerializeField : Attribute
 	{
 	}

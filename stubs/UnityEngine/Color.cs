@@ -20,7 +20,25 @@ namespace UnityEngine
 		}
 
 		public static Color white => new Color(1f, 1f, 1f, 1f);
+		public static Color black => new Color(0f, 0f, 0f, 1f);
 		public static Color clear => new Color(0f, 0f, 0f, 0f);
+
+		/// <summary>The colour of a hue, saturation and value, each from 0 to 1.</summary>
+		public static Color HSVToRGB(float h, float s, float v)
+		{
+			h = (h - (float)System.Math.Floor(h)) * 6f;
+			int sector = (int)h % 6;
+			float f = h - (int)h, p = v * (1f - s), q = v * (1f - s * f), t = v * (1f - s * (1f - f));
+			return sector switch
+			{
+				0 => new Color(v, t, p),
+				1 => new Color(q, v, p),
+				2 => new Color(p, v, t),
+				3 => new Color(p, q, v),
+				4 => new Color(t, p, v),
+				_ => new Color(v, p, q)
+			};
+		}
 
 		public static bool operator ==(Color x, Color y) => x.r == y.r && x.g == y.g && x.b == y.b && x.a == y.a;
 		public static bool operator !=(Color x, Color y) => !(x == y);

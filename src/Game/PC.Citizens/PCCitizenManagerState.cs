@@ -4,15 +4,33 @@ using System.Linq;
 
 namespace PC.Citizens
 {
-	/// <summary>The citizen manager's state: the tribes and the citizens.</summary>
+	/// <summary>
+	/// The citizen manager's state: the tribes, the citizens and the game's skills and ideologies; tells
+	/// when the idle count, the active tribes or any citizen's statuses change.
+	/// </summary>
 	[Serializable]
 	public class PCCitizenManagerState
 	{
 		public List<PCCitizenTribe> Tribes = new List<PCCitizenTribe>();
 		public List<PCCitizen> Citizens = new List<PCCitizen>();
+		public Dictionary<string, PCCitizenSkill> SkillsById = new Dictionary<string, PCCitizenSkill>();
+		public Dictionary<string, PCCitizenIdeology> IdeologyById = new Dictionary<string, PCCitizenIdeology>();
+
+		public event Action EventFreeCitizenCountChanged;
+		public event Action EventNonSerializedActiveTribesChanged;
+		public event Action<PCCitizenTribe> EventCitizenStatusChanged;
 
 		public List<PCCitizenTribe> CachedActiveTribes => GetActiveTribes();
 
 		public List<PCCitizenTribe> GetActiveTribes() => Tribes.Where(tribe => tribe.IsActive).ToList();
+
+		internal void InvokeFreeCitizenCountChanged() => EventFreeCitizenCountChanged?.Invoke();
+
+		internal void InvokeActiveTribesChanged() => EventNonSerializedActiveTribesChanged?.Invoke();
+
+		internal void InvokeCitizenStatusChanged(PCCitizenTribe tribe) => EventCitizenStatusChanged?.Invoke(tribe);
+
+		/// <summary>A state reads as true while it exists, as the view models' teardown checks do.</summary>
+		public static implicit operator bool(PCCitizenManagerState state) => state != null;
 	}
 }

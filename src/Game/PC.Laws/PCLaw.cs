@@ -1,12 +1,21 @@
+using System.Collections.Generic;
+using PC.Citizens;
 using VM;
 
 namespace PC.Laws
 {
-	/// <summary>A law: whether it is in force (established and not suspended) and what it costs a day.</summary>
+	/// <summary>
+	/// A law: whether it is in force (established and not suspended), what it costs a day, and for a
+	/// per-tribe law the tribes it applies to.
+	/// </summary>
 	public class PCLaw : VMSerializableScriptableObject
 	{
 		public bool Established;
 		public bool IsSuspended;
 		public PCResourceSet ResourcesNeeded;
+		public bool IsPerTribe;
+		public List<PCCitizenTribe> SelectedTribes = new List<PCCitizenTribe>();
+
+		public bool IsLawInForce => Established && !IsSuspended;
 	}
 }

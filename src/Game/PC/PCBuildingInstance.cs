@@ -8,5 +8,6 @@ namespace PC
 		public PCBuilding Building;
 		public PCBuildingFunctionAbstract ActiveFunction;
 		public PCBuildingDerelictModulesController DerelictModulesController;
+		public PCClusterInfo ClusterInfo = new PCClusterInfo();
 	}
 }

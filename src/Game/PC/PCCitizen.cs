@@ -1,15 +1,49 @@
+using System.Linq;
+using PC.Citizens;
+using PC.Citizens.Needs;
 using UnityEngine;
 using VM;
 
 namespace PC
 {
-	/// <summary>A citizen: here, its health and whether it is at its workplace.</summary>
+	/// <summary>A citizen: its tribe and district, workplace, health, needs and statuses.</summary>
 	public class PCCitizen : VMSerializableScriptableObject
 	{
+		const string LeisureNeedId = "Leisure";
+
 		public bool IsPoisoned;
 		[SerializeField] bool InWorkplace;
 		public PCCitizenDiseaseManager CitizenDiseaseManager = new PCCitizenDiseaseManager();
+		/// <summary>Where the citizen works; none for an idle citizen.</summary>
+		public PCCitizenWorkforce Workplace;
+		[field: SerializeField] public bool IsInjured { get; private set; }
+		public PCCitizenNeedManager NeedManager = new PCCitizenNeedManager();
+		public PCCitizenStatusManager StatusManager = new PCCitizenStatusManager();
+
+		/// <summary>Set by the tribe the citizen belongs to.</summary>
+		public PCCitizenTribe Tribe { get; internal set; }
+
+		/// <summary>Set by the district the citizen lives in; none while away.</summary>
+		public PCClusterCitizenManager ClusterCitizenManager { get; internal set; }
 
 		public bool IsInWorkplace() => InWorkplace;
+
+		/// <summary>Whether the citizen's leisure need is above its first status threshold.</summary>
+		public bool IsLeisureNeedFulfilled() => NeedManager.Needs.Any(need => need.Data.ID == LeisureNeedId && need.Value > need.Data.StatusesThreshold[0].Item1);
+
+		/// <summary>The citizen gets the status, and its tribe tells of it.</summary>
+		public void AddStatus(PCCitizenStatusInstance status)
+		{
+			if (StatusManager.ActiveStatuses.Contains(status)) return;
+			StatusManager.ActiveStatuses.Add(status);
+			if (Tribe) Tribe.TribeCitizensManager.InvokeCitizenStatusAdded(status);
+		}
+
+		/// <summary>The citizen loses the status, and its tribe tells of it.</summary>
+		public void RemoveStatus(PCCitizenStatusInstance status)
+		{
+			if (!StatusManager.ActiveStatuses.Remove(status)) return;
+			if (Tribe) Tribe.TribeCitizensManager.InvokeCitizenStatusRemoved(status);
+		}
 	}
 }

@@ -10,5 +10,11 @@ namespace PC
 		public List<PCTerrainGridTile> Tiles = new List<PCTerrainGridTile>();
 		public PCClusterBuildingManager ClusterBuildingManager = new PCClusterBuildingManager();
 		public PCClusterCitizenManager ClusterCitizenManager = new PCClusterCitizenManager();
+
+		void Awake()
+		{
+			ClusterCitizenManager.Cluster = this;
+			ClusterCitizenManager.Citizens.ForEach(citizen => citizen.ClusterCitizenManager = ClusterCitizenManager);
+		}
 	}
 }

@@ -1,7 +1,9 @@
 using System.Linq;
 using PC.Citizens;
+using PC.Citizens.Needs;
 using PC.GameEvents;
 using PC.Laws;
+using PC.Onboarding;
 using PC.Scenarios;
 using PC.TerrainGrid;
 using PC.Traits;
@@ -44,6 +46,12 @@ namespace PC
 			BindFromWorld<PCTerrainGridManager>();
 			BindFromWorld<PCTerrainGridSelectionManager>();
 			Container.Bind<PCTerrainGridController>().AsSingle().NonLazy();
+
+			// Tribes, citizens and the issues toolbar
+			BindFromWorld<PCCitizenNeedsDataManager>();
+			BindFromWorld<PCCitizenInfluenceManager>();
+			BindFromWorld<PCCitizenLeadersCommentsManager>();
+			BindFromWorld<PCOnboardingSequenceManager>();
 		}
 
 		/// <summary>

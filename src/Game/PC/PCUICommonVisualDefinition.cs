@@ -9,5 +9,6 @@ namespace PC
 		public Color NormalColor = Color.white;
 		public Color PositiveColor = new Color(0.4f, 0.8f, 0.3f);
 		public Color NegativeColor = new Color(0.92f, 0.25f, 0.2f);
+		public Color NeutralColor = new Color(0.95f, 0.94f, 0.91f);
 	}
 }

@@ -1,0 +1,9 @@
+using VM;
+
+namespace PC.Citizens
+{
+	/// <summary>An ideology that tribes hold (new or old world, liberty or autocracy).</summary>
+	public class PCCitizenIdeology : VMSerializableScriptableObject
+	{
+	}
+}

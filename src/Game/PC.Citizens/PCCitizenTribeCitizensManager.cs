@@ -1,0 +1,43 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using PC.Citizens.Needs;
+using UnityEngine;
+
+namespace PC.Citizens
+{
+	/// <summary>A tribe's citizens: who is idle, who has which status, deaths this month; tells when they change.</summary>
+	[Serializable]
+	public class PCCitizenTribeCitizensManager
+	{
+		[field: SerializeField] public int TotalCitizenDeathsInCurrentMonthCount { get; private set; }
+
+		internal PCCitizenTribe Tribe;
+
+		public event Action CitizenCountUpdated;
+		public event Action<PCCitizenTribe, PCCitizenStatusInstance> EventNonSerializedCitizenStatusAdded;
+		public event Action<PCCitizenTribe, PCCitizenStatusInstance> EventNonSerializedCitizenStatusRemoved;
+
+		public List<PCCitizen> GetCitizens() => Tribe.Citizens;
+
+		public int GetTotalCitizensCount() => Tribe.Citizens.Count;
+
+		/// <summary>The citizens with no workplace; with onlyInClusters, those away from every district (travelling) are left out.</summary>
+		public List<PCCitizen> GetIdleCitizens(bool onlyInClusters = false) =>
+			Tribe.Citizens.Where(citizen => !citizen.Workplace && (!onlyInClusters || citizen.ClusterCitizenManager)).ToList();
+
+		/// <summary>The id of each status of that category, once per citizen who has it.</summary>
+		public List<string> GetAllActivatedStatusesForCategory(string categoryId) =>
+			Tribe.Citizens.SelectMany(citizen => citizen.StatusManager.ActiveStatuses).Where(status => status.CategoryAsset.Data.ID == categoryId).Select(status => status.GetId()).ToList();
+
+		/// <summary>Every status that any citizen of the tribe has, once.</summary>
+		public List<PCCitizenStatusInstance> GetAllActivatedStatusesAmongCitizens() =>
+			Tribe.Citizens.SelectMany(citizen => citizen.StatusManager.ActiveStatuses).Distinct().ToList();
+
+		internal void InvokeCitizenStatusAdded(PCCitizenStatusInstance status) => EventNonSerializedCitizenStatusAdded?.Invoke(Tribe, status);
+
+		internal void InvokeCitizenStatusRemoved(PCCitizenStatusInstance status) => EventNonSerializedCitizenStatusRemoved?.Invoke(Tribe, status);
+
+		internal void InvokeCitizenCountUpdated() => CitizenCountUpdated?.Invoke();
+	}
+}

@@ -1,0 +1,35 @@
+using System;
+
+/// <summary>The table record of a citizen status: its id, name and how grave a problem it is.</summary>
+[Serializable]
+public class PCDataCitizenStatusesTuple
+{
+	/// <summary>
+	/// How grave a status is, mildest first. The HUD names each tier in its own words, so the names that
+	/// mean one tier share its value: the issue indicator reads its levels as Warning, Danger and
+	/// Critical, the toolbar's white (no problem) tier has a tolerated and a not-tolerated sub-tier.
+	/// Only Mild and Severe statuses show on the issues toolbar.
+	/// </summary>
+	public enum EProblemTier
+	{
+		/// <summary>No problem: the white tier, a status the tribe tolerates.</summary>
+		None = 0,
+		NONE = None,
+		WHITE_SUBTIER_TOLERATED = None,
+		Warning = None,
+		/// <summary>A mild problem, such as a white-tier status the tribe does not tolerate.</summary>
+		Mild = 1,
+		WHITE_SUBTIER_NOT_TOLERATED = Mild,
+		Danger = Mild,
+		/// <summary>A severe problem.</summary>
+		Severe = 2,
+		SEVERE = Severe,
+		Critical = Severe,
+		/// <summary>A status that no list shows.</summary>
+		Hidden = 3
+	}
+
+	public string ID;
+	public string NameKey;
+	public EProblemTier ProblemTier;
+}

@@ -1,0 +1,12 @@
+using System;
+
+/// <summary>The table record of an onboarding sequence (a tutorial hint); here, the ids that game moments start them by.</summary>
+[Serializable]
+public class PCDataOnboardingSequenceTuple
+{
+	public enum EStartingIDKey
+	{
+		/// <summary>A tribe's unrest reached 40.</summary>
+		E40UnrestTribe
+	}
+}
