@@ -1,6 +1,6 @@
 using System;
 
-/// <summary>The table record of a citizen status: its id, name and how grave a problem it is.</summary>
+/// <summary>The table record of a citizen status: its name and how grave a problem it is.</summary>
 [Serializable]
 public class PCDataCitizenStatusesTuple
 {
@@ -29,7 +29,6 @@ public class PCDataCitizenStatusesTuple
 		Hidden = 3
 	}
 
-	public string ID;
 	public string NameKey;
 	public EProblemTier ProblemTier;
 }
