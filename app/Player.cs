@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Text;
 using PC;
 using UnityEngine;
@@ -104,6 +105,14 @@ namespace App
 					int frames = args.Count == 0 ? 1 : int.Parse(args[0], CultureInfo.InvariantCulture);
 					for (int i = 0; i < frames; i++) Engine.Frame();
 					break;
+				case "key":
+					Need(args, 1, 2, "key KEY [down|up]");
+					if (!Enum.TryParse(args[0], out KeyCode key) || !Enum.IsDefined(key)) throw new PlayerException($"unknown key '{args[0]}'");
+					string how = args.Count > 1 ? args[1] : "tap";
+					if (how != "tap" && how != "down" && how != "up") throw new PlayerException("usage: key KEY [down|up]");
+					if (how != "up") Engine.KeyEvent(key, true);
+					if (how != "down") Engine.KeyEvent(key, false);
+					break;
 				case "close":
 					Need(args, 0, 0, "close");
 					var open = OpenOrFail();
@@ -132,6 +141,10 @@ namespace App
 		{
 			var type = FindType(typeName);
 			if (!typeof(MonoBehaviour).IsAssignableFrom(type) || type.IsAbstract) throw new PlayerException($"{type.Name} is no view model");
+			// The model is read before the new view model opens: $ is still the screen it is opened from.
+			var set = model == null ? null : type.GetMethods().FirstOrDefault(method => method.Name == "Set" && method.GetParameters().Length == 1)
+				?? throw new PlayerException($"{type.Name} takes no model");
+			var modelValue = set == null ? null : Evaluate(model, set.GetParameters()[0].ParameterType);
 			var gameObject = new GameObject(type.Name);
 			gameObject.SetActive(false);
 			var viewModel = (MonoBehaviour)gameObject.AddComponent(type);
@@ -149,12 +162,7 @@ namespace App
 			Opened.Add(viewModel);
 			gameObject.SetActive(true);
 			Engine.RunStarts();
-			if (model != null)
-			{
-				var set = type.GetMethods().FirstOrDefault(method => method.Name == "Set" && method.GetParameters().Length == 1)
-					?? throw new PlayerException($"{type.Name} takes no model");
-				set.Invoke(viewModel, new[] { Evaluate(model, set.GetParameters()[0].ParameterType) });
-			}
+			set?.Invoke(viewModel, new[] { modelValue });
 			Show(viewModel);
 		}
 
@@ -277,6 +285,7 @@ namespace App
 			{
 				return $"({Format(type.GetProperty("Key").GetValue(value))}, {Format(type.GetProperty("Value").GetValue(value))})";
 			}
+			if (value is ITuple tuple) return "(" + string.Join(", ", Enumerable.Range(0, tuple.Length).Select(i => Format(tuple[i]))) + ")";
 			if (value is IEnumerable items) return "[" + string.Join(", ", Items(items).Select(item => item.Substring(item.IndexOf(']') + 2))) + "]";
 			return type.GetMethod("ToString", Type.EmptyTypes).DeclaringType == typeof(object) || type.GetMethod("ToString", Type.EmptyTypes).DeclaringType == typeof(ValueType) ? type.Name : value.ToString();
 		}
@@ -347,6 +356,7 @@ namespace App
 			if (text == "true" || text == "false") value = text == "true";
 			else if (text.StartsWith("\"")) value = Unquote(text);
 			else if (text.StartsWith("[")) return EvaluateList(text, target);
+			else if (text.StartsWith("(")) return EvaluateTuple(text, target);
 			else if (char.IsDigit(text[0]) || (text[0] == '-' && text.Length > 1)) value = decimal.Parse(text, NumberStyles.Float, CultureInfo.InvariantCulture);
 			else value = EvaluatePath(text);
 			return ConvertTo(value, target, text);
@@ -369,6 +379,15 @@ namespace App
 			var items = SplitTopLevel(text.Substring(1, text.Length - 2), ',').Where(item => item.Trim().Length > 0)
 				.Select(item => Evaluate(item, elementType)).ToList();
 			return VMSerializer.MakeCollection(target == typeof(object) ? typeof(List<object>) : target, elementType, items);
+		}
+
+		/// <summary>A tuple (X, Y, ...) of the tuple type asked for.</summary>
+		object EvaluateTuple(string text, Type target)
+		{
+			var parts = SplitTopLevel(text.Substring(1, text.Length - 2), ',');
+			var types = target.IsGenericType && typeof(ITuple).IsAssignableFrom(target) ? target.GetGenericArguments() : null;
+			if (types == null || types.Length != parts.Count) throw new PlayerException($"{text} is no {target.Name}");
+			return Activator.CreateInstance(target, parts.Select((part, i) => Evaluate(part, types[i])).ToArray());
 		}
 
 		object EvaluatePath(string text)
@@ -502,8 +521,8 @@ namespace App
 			{
 				char c = text[i];
 				if (c == '"' && (i == 0 || text[i - 1] != '\\')) quoted = !quoted;
-				else if (!quoted && c == '[') depth++;
-				else if (!quoted && c == ']') depth--;
+				else if (!quoted && (c == '[' || c == '(')) depth++;
+				else if (!quoted && (c == ']' || c == ')')) depth--;
 				bool split = !quoted && depth == 0 && (separator == ' ' ? char.IsWhiteSpace(c) : c == separator);
 				if (split)
 				{

@@ -2,5 +2,4 @@
 // An empty namespace leaves no trace in an assembly, so each holds one internal marker type.
 namespace Junkhive.Audio { internal static class NamespaceMarker { } }
 namespace MVVM.Extensions { internal static class NamespaceMarker { } }
-namespace Rewired { internal static class NamespaceMarker { } }
 namespace RVLocalization { internal static class NamespaceMarker { } }

@@ -3,4 +3,4 @@ namespace OldLEGACY_Conditions { }
 namespace PC.Citizens { }
 namespace PC.Conditions { }
 namespace PC.GameTime { }
-namespace PC.SaveLoad { }
+namespace PC.Helpers { }

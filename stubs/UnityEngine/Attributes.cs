@@ -7,4 +7,13 @@ namespace UnityEngine
 	public sealed class SerializeField : Attribute
 	{
 	}
+
+	/// <summary>An inspector header over a field; no effect here.</summary>
+	[AttributeUsage(AttributeTargets.Field)]
+	public sealed class HeaderAttribute : Attribute
+	{
+		public HeaderAttribute(string header)
+		{
+		}
+	}
 }

@@ -38,6 +38,7 @@ namespace UnityEngine
 		/// <summary>Whether the wait is over in this phase of the frame.</summary>
 		internal bool IsReady(bool endOfFrame) => Waiting switch
 		{
+			WaitForEndOfFrame _ => endOfFrame,
 			_ when endOfFrame => false,
 			WaitForSeconds _ => Engine.ScaledTime >= WaitUntil - 1e-6,
 			WaitForSecondsRealtime _ => Engine.UnscaledTime >= WaitUntil - 1e-6,
@@ -58,5 +59,10 @@ namespace UnityEngine
 		internal readonly float Seconds;
 
 		public WaitForSecondsRealtime(float seconds) => Seconds = seconds;
+	}
+
+	/// <summary>Waits for the end of the frame, after every Update and coroutine of it.</summary>
+	public sealed class WaitForEndOfFrame : YieldInstruction
+	{
 	}
 }

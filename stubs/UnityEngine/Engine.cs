@@ -23,12 +23,20 @@ namespace UnityEngine
 		public static double UnscaledTime { get; private set; }
 		public static float TimeScale = 1f;
 
+		/// <summary>Each frame, after the coroutines: the scaled and the unscaled seconds it lasted (tweens run on it).</summary>
+		internal static event Action<float, float> EventFrameTick;
+
+		/// <summary>When the running game quits (tweens are dropped).</summary>
+		internal static event Action EventReset;
+
 		/// <summary>Quits the running game (every enabled object gets OnDisable), then starts the clock anew.</summary>
 		public static void Reset()
 		{
 			foreach (var behaviour in Enabled.ToList()) Disable(behaviour);
 			foreach (var asset in EnabledAssets.ToList()) Disable(asset);
 			Coroutines.Clear();
+			Input.Reset();
+			EventReset?.Invoke();
 			FrameCount = 0;
 			ScaledTime = UnscaledTime = 0;
 			TimeScale = 1f;
@@ -40,13 +48,30 @@ namespace UnityEngine
 			FrameCount++;
 			UnscaledTime += FrameSeconds;
 			ScaledTime += FrameSeconds * TimeScale;
+			Input.NextFrame();
 			RunStarts();
 			foreach (var behaviour in Enabled.ToList())
 			{
 				if (behaviour.EnableSent) Send(behaviour, "Update");
 			}
 			StepCoroutines(endOfFrame: false);
+			EventFrameTick?.Invoke(FrameSeconds * TimeScale, FrameSeconds);
 			StepCoroutines(endOfFrame: true);
+		}
+
+		/// <summary>
+		/// A key goes down or up: the engine's input holds it for the next frame, and every enabled
+		/// behaviour gets OnGUI with it as Event.current.
+		/// </summary>
+		public static void KeyEvent(KeyCode key, bool down)
+		{
+			Input.Press(key, down);
+			Event.current = new Event { type = down ? EventType.KeyDown : EventType.KeyUp, keyCode = key };
+			foreach (var behaviour in Enabled.ToList())
+			{
+				if (behaviour.EnableSent) Send(behaviour, "OnGUI");
+			}
+			Event.current = null;
 		}
 
 		/// <summary>Sends Start to every enabled behaviour that has not had it yet.</summary>

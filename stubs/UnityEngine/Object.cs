@@ -45,5 +45,22 @@ namespace UnityEngine
 			}
 			obj.IsDestroyed = true;
 		}
+
+		public static void DestroyImmediate(Object obj) => Destroy(obj);
+
+		/// <summary>
+		/// A copy of a component on a new game object, as active as the original's: its serialized fields
+		/// are copied (references stay shared).
+		/// </summary>
+		public static T Instantiate<T>(T original) where T : Object
+		{
+			if (!(original is Component component)) throw new System.NotSupportedException("only a component is copied here");
+			var gameObject = new GameObject(component.name);
+			gameObject.SetActive(false);
+			var copy = gameObject.AddComponent(component.GetType());
+			foreach (var field in Engine.SerializedFields(component.GetType())) field.SetValue(copy, field.GetValue(component));
+			gameObject.SetActive(component.gameObject.activeSelf);
+			return (T)(Object)copy;
+		}
 	}
 }

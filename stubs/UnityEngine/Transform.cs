@@ -13,6 +13,8 @@ namespace UnityEngine
 
 		public int childCount => Children.Count;
 
+		public Vector3 localPosition { get; set; }
+
 		public void SetParent(Transform newParent)
 		{
 			bool wasActive = gameObject.activeInHierarchy;

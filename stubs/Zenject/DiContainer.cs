@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
+using Object = UnityEngine.Object;
 
 namespace Zenject
 {
@@ -24,6 +25,7 @@ namespace Zenject
 			public object Instance;
 			public bool HasInstance;
 			public bool NonLazy;
+			public Object Prefab;
 		}
 
 		readonly Dictionary<(Type, object), Binding> Bindings = new Dictionary<(Type, object), Binding>();
@@ -74,7 +76,7 @@ namespace Zenject
 			}
 			if (!binding.HasInstance)
 			{
-				binding.Instance = Instantiate(binding.Concrete);
+				binding.Instance = binding.Prefab != null ? InstantiatePrefab(binding.Prefab) : Instantiate(binding.Concrete);
 				binding.HasInstance = true;
 			}
 			return binding.Instance;
@@ -106,6 +108,16 @@ namespace Zenject
 			var instance = typeof(ScriptableObject).IsAssignableFrom(concrete) ? ScriptableObject.CreateInstance(concrete) : Activator.CreateInstance(concrete, true);
 			Inject(instance);
 			return instance;
+		}
+
+		/// <summary>A copy of the prefab's component, made inactive, injected, then activated.</summary>
+		object InstantiatePrefab(Object prefab)
+		{
+			var component = (Component)Object.Instantiate(prefab);
+			component.gameObject.SetActive(false);
+			foreach (var behaviour in component.GetComponentsInChildren<MonoBehaviour>(true)) Inject(behaviour);
+			component.gameObject.SetActive(true);
+			return component;
 		}
 
 		public void Inject(object target)
@@ -193,6 +205,13 @@ namespace Zenject
 		{
 			Binding.Instance = instance;
 			Binding.HasInstance = true;
+			return this;
+		}
+
+		/// <summary>The instance is a copy of the prefab (a component of the world), injected before it wakes.</summary>
+		public ConcreteIdBinder<TContract> FromComponentInNewPrefab(Object prefab)
+		{
+			Binding.Prefab = prefab;
 			return this;
 		}
 

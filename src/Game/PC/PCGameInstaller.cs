@@ -1,4 +1,9 @@
 using System.Linq;
+using PC.GameEvents;
+using PC.LevelGenerator;
+using PC.Mods;
+using PC.PCInput;
+using PC.SaveLoad;
 using UnityEngine;
 using VM;
 using Zenject;
@@ -19,6 +24,31 @@ namespace PC
 			Container.Bind<VMSerializableScriptableObject.VMGenericFactory>().AsSingle();
 			Container.Bind<PCCoroutineManager>().AsSingle();
 			Container.BindInterfacesAndSelfTo<PCGameManager>().AsSingle().NonLazy();
+
+			// Menus and settings: saves, pause menu, controls
+			Container.Bind<VMSerializationAssetDatabase>().AsSingle();
+			BindFromWorld<PCDefaults>();
+			BindFromWorld<PCSaveSlotsManager>();
+			BindFromWorld<PCLevelGeneratorManager>();
+			BindFromWorld<PCGameEventsManager>();
+			Container.Bind<PCModsManager>().AsSingle();
+			Container.Bind<PCScreenshotManager>().AsSingle();
+			BindComponentFromWorld<PCInputManager>();
+		}
+
+		/// <summary>
+		/// Binds one T, as itself and its interfaces, made from the world's prefab of that type when the
+		/// world has one, else new.
+		/// </summary>
+		void BindComponentFromWorld<T>() where T : Component
+		{
+			var binder = Container.BindInterfacesAndSelfTo<T>();
+			var prefab = World.Objects.OfType<T>().FirstOrDefault();
+			if (prefab != null)
+			{
+				binder.FromComponentInNewPrefab(prefab);
+			}
+			binder.AsSingle().NonLazy();
 		}
 
 		/// <summary>

@@ -10,6 +10,12 @@ namespace VM
 		public string SavesFolder = "saves";
 		public string SaveFileExtension = ".json";
 		public string MetaKeyCreationDate = "CreationDate";
+		public string MetaKeyAutosave = "Autosave";
+		public string MetaKeyQuicksave = "Quicksave";
+		public string MetaKeyLevelGeneratorSeed = "Seed";
+		public string MetaKeyMapScreenshot = "MapScreenshot";
+		public string QuantityChecksum = "QuantityChecksum";
+		public string TotalChecksum = "TotalChecksum";
 
 		public string GetSavePath(string saveId) => Path.Combine(SavesFolder, saveId + SaveFileExtension);
 	}

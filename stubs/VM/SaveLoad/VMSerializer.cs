@@ -67,6 +67,40 @@ namespace VM
 			return data;
 		}
 
+		/// <summary>
+		/// Loads a save into the running game: each object of the save fills the game's object of its id
+		/// (a plain object held in a field is filled in place, so what the game linked to it stays), an
+		/// object the game lacks is added and woken, and the save's meta becomes the game's.
+		/// </summary>
+		public static void ReadInto(string json, VMSerializationSaveData running)
+		{
+			using var document = JsonDocument.Parse(json, Options);
+			var meta = new VMSerializationSaveDataMeta();
+			ReadMetaInto(document.RootElement, meta);
+			var elements = document.RootElement.TryGetProperty("Objects", out var objects) ? objects.EnumerateArray().ToList() : new List<JsonElement>();
+			var added = new List<object>();
+			foreach (var element in elements)
+			{
+				string id = element.GetProperty("$id").GetString();
+				var type = FindType(element.GetProperty("$type").GetString());
+				if (running.TryGetObject(id, out var existing))
+				{
+					if (existing.GetType() != type) throw new FormatException($"'{id}' is a {type.Name} in the save but a {existing.GetType().Name} in the game");
+					continue;
+				}
+				var value = CreateObject(type, id);
+				running.Add(id, value);
+				added.Add(value);
+			}
+			foreach (var element in elements)
+			{
+				running.TryGetObject(element.GetProperty("$id").GetString(), out var value);
+				Fill(value, element, running, inPlace: true);
+			}
+			foreach (var asset in added.OfType<ScriptableObject>()) Engine.Awake(asset);
+			running.Meta = meta.Meta;
+		}
+
 		static Type[] KnownTypes = new Type[0];
 		static int KnownAssemblies;
 
@@ -138,7 +172,8 @@ namespace VM
 			return fields;
 		}
 
-		static object Fill(object target, JsonElement element, VMSerializationSaveData data)
+		/// <summary>Sets the fields that the element names; inPlace fills a plain object already held in a field instead of replacing it.</summary>
+		static object Fill(object target, JsonElement element, VMSerializationSaveData data, bool inPlace = false)
 		{
 			var fields = FieldsByName(target.GetType());
 			foreach (var property in element.EnumerateObject())
@@ -147,6 +182,13 @@ namespace VM
 				if (!fields.TryGetValue(property.Name, out var field))
 				{
 					throw new FormatException($"{target.GetType().Name} has no serialized field '{property.Name}'");
+				}
+				var held = inPlace ? field.GetValue(target) : null;
+				if (held != null && property.Value.ValueKind == JsonValueKind.Object && !property.Value.TryGetProperty("$type", out _)
+					&& !held.GetType().IsValueType && !(held is Object) && !(held is IEnumerable) && data.GetId(held) == null)
+				{
+					Fill(held, property.Value, data, inPlace: true);
+					continue;
 				}
 				field.SetValue(target, Convert(property.Value, field.FieldType, data));
 			}

@@ -1,0 +1,30 @@
+// Stand-in for the engine's UnityEngine.UI.Toggle: holds its on state and fires onValueChanged when it
+// changes (not when set without notify).
+using UnityEngine.Events;
+
+namespace UnityEngine.UI
+{
+	public class Toggle : MonoBehaviour
+	{
+		public class ToggleEvent : UnityEvent<bool>
+		{
+		}
+
+		bool IsOn;
+
+		public ToggleEvent onValueChanged { get; set; } = new ToggleEvent();
+
+		public bool isOn
+		{
+			get => IsOn;
+			set
+			{
+				if (IsOn == value) return;
+				IsOn = value;
+				onValueChanged.Invoke(value);
+			}
+		}
+
+		public void SetIsOnWithoutNotify(bool value) => IsOn = value;
+	}
+}
