@@ -285,6 +285,12 @@ namespace App
 			{
 				return $"({Format(type.GetProperty("Key").GetValue(value))}, {Format(type.GetProperty("Value").GetValue(value))})";
 			}
+			if (value is IDictionary dictionary)
+			{
+				var entries = new List<string>();
+				foreach (DictionaryEntry entry in dictionary) entries.Add(Format(entry.Key) + ": " + Format(entry.Value));
+				return "{" + string.Join(", ", entries) + "}";
+			}
 			if (value is ITuple tuple) return "(" + string.Join(", ", Enumerable.Range(0, tuple.Length).Select(i => Format(tuple[i]))) + ")";
 			if (value is IEnumerable items) return "[" + string.Join(", ", Items(items).Select(item => item.Substring(item.IndexOf(']') + 2))) + "]";
 			return type.GetMethod("ToString", Type.EmptyTypes).DeclaringType == typeof(object) || type.GetMethod("ToString", Type.EmptyTypes).DeclaringType == typeof(ValueType) ? type.Name : value.ToString();

@@ -77,7 +77,7 @@ namespace PC.ViewModels
 
         /// <summary>
         /// Order matters: SavesList must be refreshed and Model reset to empty before
-        /// LoadSaveCount, which indexes SavesList from Model.Count.
+        /// LoadSaveCount, which indexes SavesList from the last save in Model.
         /// </summary>
         private void OnEnable()
         {
@@ -127,14 +127,14 @@ namespace PC.ViewModels
         }
 
         /// <summary>
-        /// Reads up to value saves starting at index Model.Count; e.g. with 25 names and 20 loaded,
-        /// a call with 4 reads indices 20 to 23.
+        /// Reads up to value saves starting after the last save in Model (a save that did not parse is
+        /// not read again); e.g. with 25 names and the 20 first read, a call with 4 reads indices 20 to 23.
         /// </summary>
         private void LoadSaveCount(int value)
         {
             IsLoadingSaves = true;
             int totalSaves = SavesList.Count;
-            int savesLoaded = Model.Count;
+            int savesLoaded = Model.Count == 0 ? 0 : SavesList.IndexOf(Model[Model.Count - 1].SaveName) + 1;
 
             // Load saves in chunks to avoid freeze while loading a lot of them at once
             for (int i = savesLoaded; i < savesLoaded + value; i++)

@@ -36,5 +36,7 @@ namespace PC.PCInput
 			CurrentKeyCodeSecondary = KeyCode.None;
 			EventActionCurrentSecondaryKeyCleared?.Invoke();
 		}
+
+		public override string ToString() => ActionName;
 	}
 }

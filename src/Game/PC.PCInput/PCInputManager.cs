@@ -40,6 +40,8 @@ namespace PC.PCInput
 				IsJoystick = joystick;
 				EventActiveControllerChangedToJoystick?.Invoke(joystick);
 			}
+			// A context lasts as long as its owner: a destroyed owner keeps none.
+			InputContexts.RemoveAll(entry => !entry.Owner);
 			if (InputContexts.Any(entry => entry.Context == EInputContext.InputRemapping))
 			{
 				return;
