@@ -73,8 +73,9 @@ namespace PC.ViewModels
             Model.EventInitialValueChanged -= RefreshInitialValue;
             Model.EventInitialValueChanged += RefreshInitialValue;
 
-            // These listeners are added on every Set with no matching removal, so each call adds
-            // another pair of slider listeners.
+            // Removing the slider's listeners first keeps a repeated Set from leaving the slider
+            // driving the previous model.
+            AudioSlider.onValueChanged.RemoveAllListeners();
             AudioSlider.onValueChanged.AddListener(RefreshValueViewModel);
             AudioSlider.onValueChanged.AddListener(Model.InvokeEventCurrentVolumeChanged);
 
