@@ -141,7 +141,7 @@ namespace App
 		{
 			var type = FindType(typeName);
 			if (!typeof(MonoBehaviour).IsAssignableFrom(type) || type.IsAbstract) throw new PlayerException($"{type.Name} is no view model");
-			// The model is read before the new view model opens: $ is still the screen it is opened from.
+			// The model is read first, so that $ in it is the view model open before, as a parent view hands its binding on.
 			var set = model == null ? null : type.GetMethods().FirstOrDefault(method => method.Name == "Set" && method.GetParameters().Length == 1)
 				?? throw new PlayerException($"{type.Name} takes no model");
 			var modelValue = set == null ? null : Evaluate(model, set.GetParameters()[0].ParameterType);
@@ -208,10 +208,11 @@ namespace App
 				}
 				for (var t = unityEvent.GetType(); t != null; t = t.BaseType)
 				{
-					if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(UnityEvent<>))
+					if (t.IsGenericType && (t.GetGenericTypeDefinition() == typeof(UnityEvent<>) || t.GetGenericTypeDefinition() == typeof(UnityEvent<,>)))
 					{
-						var argument = t.GetGenericArguments()[0];
-						var watch = typeof(Player).GetMethod(nameof(WatchEvent), BindingFlags.Instance | BindingFlags.NonPublic).MakeGenericMethod(argument);
+						var arguments = t.GetGenericArguments();
+						var watch = typeof(Player).GetMethods(BindingFlags.Instance | BindingFlags.NonPublic)
+							.First(method => method.Name == nameof(WatchEvent) && method.GetGenericArguments().Length == arguments.Length).MakeGenericMethod(arguments);
 						watch.Invoke(this, new object[] { unityEvent, name });
 						break;
 					}
@@ -220,6 +221,8 @@ namespace App
 		}
 
 		void WatchEvent<T>(UnityEvent<T> unityEvent, string name) => unityEvent.AddListener(argument => Print($"event: {name} {Format(argument)}"));
+
+		void WatchEvent<T0, T1>(UnityEvent<T0, T1> unityEvent, string name) => unityEvent.AddListener((first, second) => Print($"event: {name} {Format(first)} {Format(second)}"));
 
 		/// <summary>What the views of a view model show: every [MVVMBiding] member, a list one item a line.</summary>
 		void Show(MonoBehaviour open, string note = "")
@@ -362,7 +365,6 @@ namespace App
 			if (text == "true" || text == "false") value = text == "true";
 			else if (text.StartsWith("\"")) value = Unquote(text);
 			else if (text.StartsWith("[")) return EvaluateList(text, target);
-			else if (text.StartsWith("(")) return EvaluateTuple(text, target);
 			else if (char.IsDigit(text[0]) || (text[0] == '-' && text.Length > 1)) value = decimal.Parse(text, NumberStyles.Float, CultureInfo.InvariantCulture);
 			else value = EvaluatePath(text);
 			return ConvertTo(value, target, text);
@@ -379,21 +381,30 @@ namespace App
 			throw new PlayerException($"{text} is no {target.Name}");
 		}
 
+		/// <summary>[X, Y] made as the type needed: a collection of the items (a dictionary of [key, value] pairs), else an object built from them, such as a pair.</summary>
 		object EvaluateList(string text, Type target)
 		{
+			var texts = SplitTopLevel(text.Substring(1, text.Length - 2), ',').Where(item => item.Trim().Length > 0).ToList();
+			var dictionaryTypes = VMSerializer.DictionaryTypes(target);
+			if (dictionaryTypes != null)
+			{
+				var dictionary = (IDictionary)Activator.CreateInstance(target.IsInterface ? typeof(Dictionary<,>).MakeGenericType(dictionaryTypes) : target);
+				var pairType = typeof(KeyValuePair<,>).MakeGenericType(dictionaryTypes);
+				foreach (var item in texts.Select(item => Evaluate(item, pairType)))
+				{
+					dictionary[pairType.GetProperty("Key").GetValue(item)] = pairType.GetProperty("Value").GetValue(item);
+				}
+				return dictionary;
+			}
+			if (target != typeof(object) && VMSerializer.ElementType(target) == null)
+			{
+				var constructor = target.GetConstructors().FirstOrDefault(found => found.GetParameters().Length == texts.Count)
+					?? throw new PlayerException($"a {target.Name} is not made of {texts.Count} values");
+				return constructor.Invoke(constructor.GetParameters().Select((parameter, i) => Evaluate(texts[i], parameter.ParameterType)).ToArray());
+			}
 			var elementType = SerializerElementType(target);
-			var items = SplitTopLevel(text.Substring(1, text.Length - 2), ',').Where(item => item.Trim().Length > 0)
-				.Select(item => Evaluate(item, elementType)).ToList();
+			var items = texts.Select(item => Evaluate(item, elementType)).ToList();
 			return VMSerializer.MakeCollection(target == typeof(object) ? typeof(List<object>) : target, elementType, items);
-		}
-
-		/// <summary>A tuple (X, Y, ...) of the tuple type asked for.</summary>
-		object EvaluateTuple(string text, Type target)
-		{
-			var parts = SplitTopLevel(text.Substring(1, text.Length - 2), ',');
-			var types = target.IsGenericType && typeof(ITuple).IsAssignableFrom(target) ? target.GetGenericArguments() : null;
-			if (types == null || types.Length != parts.Count) throw new PlayerException($"{text} is no {target.Name}");
-			return Activator.CreateInstance(target, parts.Select((part, i) => Evaluate(part, types[i])).ToArray());
 		}
 
 		object EvaluatePath(string text)
@@ -527,8 +538,8 @@ namespace App
 			{
 				char c = text[i];
 				if (c == '"' && (i == 0 || text[i - 1] != '\\')) quoted = !quoted;
-				else if (!quoted && (c == '[' || c == '(')) depth++;
-				else if (!quoted && (c == ']' || c == ')')) depth--;
+				else if (!quoted && c == '[') depth++;
+				else if (!quoted && c == ']') depth--;
 				bool split = !quoted && depth == 0 && (separator == ' ' ? char.IsWhiteSpace(c) : c == separator);
 				if (split)
 				{

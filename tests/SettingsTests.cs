@@ -114,13 +114,13 @@ namespace Tests
 		{
 			Start("menus.json");
 			const string actions = "IInputManager.CustomizableActionsAndMapCategories";
-			Run("open PCControlsSettingsViewModel", $"call OnInputActionKeyChanged ({actions}[2], KeyCode.P, true)");
+			Run("open PCControlsSettingsViewModel", $"call OnInputActionKeyChanged [{actions}[2], KeyCode.P, true]");
 			Assert.Equal(KeyCode.None, Value($"{actions}[0].CurrentKeyCodeSecondary"));
 			Assert.Equal(KeyCode.P, Value($"{actions}[2].CurrentKeyCodePrimary"));
-			Run($"call OnInputActionKeyChanged ({actions}[3], KeyCode.P, false)");
+			Run($"call OnInputActionKeyChanged [{actions}[3], KeyCode.P, false]");
 			Assert.Equal(KeyCode.None, Value($"{actions}[2].CurrentKeyCodePrimary"));
 			Assert.Equal(KeyCode.P, Value($"{actions}[3].CurrentKeyCodeSecondary"));
-			Run($"call OnInputActionKeyChanged ({actions}[0], KeyCode.Space, false)");
+			Run($"call OnInputActionKeyChanged [{actions}[0], KeyCode.Space, false]");
 			Assert.Contains("PrimaryKeyAsString = \"None\"\nSecondaryKeyAsString = \"Space\"\nActionName = \"Pause\"\nWasPrimaryCleared = true\n",
 				Run($"open PCInputActionViewModel {actions}[0]"));
 		}

@@ -29,6 +29,8 @@ namespace UnityEngine
 
 		public override string ToString() => $"{name} ({GetType().Name})";
 
+		public static void DestroyImmediate(Object obj) => Destroy(obj);
+
 		/// <summary>Destroys at once: components and game objects get OnDisable/OnDestroy as the engine sends them.</summary>
 		public static void Destroy(Object obj)
 		{
@@ -45,8 +47,6 @@ namespace UnityEngine
 			}
 			obj.IsDestroyed = true;
 		}
-
-		public static void DestroyImmediate(Object obj) => Destroy(obj);
 
 		/// <summary>
 		/// A copy of a component on a new game object, as active as the original's: its serialized fields

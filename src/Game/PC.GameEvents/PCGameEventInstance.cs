@@ -1,9 +1,9 @@
+using VM;
+
 namespace PC.GameEvents
 {
-	/// <summary>
-	/// A game event that happens in the running game (its content comes with the events' own issue).
-	/// </summary>
-	public class PCGameEventInstance
+	/// <summary>A game event that has happened (a story beat, a choice...).</summary>
+	public class PCGameEventInstance : VMAsset
 	{
 	}
 }

@@ -1,8 +1,6 @@
 namespace PC.GameEvents
 {
-	/// <summary>
-	/// The manager of the game events.
-	/// </summary>
+	/// <summary>The game's events.</summary>
 	public class PCGameEventsManager : PCManagerWithState<PCGameEventsManagerState>
 	{
 	}

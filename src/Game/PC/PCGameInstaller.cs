@@ -1,9 +1,14 @@
 using System.Linq;
+using PC.Citizens;
 using PC.GameEvents;
+using PC.Laws;
 using PC.LevelGenerator;
 using PC.Mods;
 using PC.PCInput;
 using PC.SaveLoad;
+using PC.Scenarios;
+using PC.TerrainGrid;
+using PC.Traits;
 using UnityEngine;
 using VM;
 using Zenject;
@@ -25,12 +30,29 @@ namespace PC
 			Container.Bind<PCCoroutineManager>().AsSingle();
 			Container.BindInterfacesAndSelfTo<PCGameManager>().AsSingle().NonLazy();
 
+			// Resources, storage and extraction
+			BindFromWorld<PCDefaults>();
+			BindFromWorld<PCUICommonVisualDefinition>();
+			BindFromWorld<PCResourceManager>();
+			Container.BindFactory<PCResourceSet, PCResourceSet.Factory>().AsSingle();
+			BindFromWorld<PCBuildingManager>();
+			BindFromWorld<PCClusterManager>();
+			BindFromWorld<PCCitizenManager>();
+			BindFromWorld<PCCitizenScheduleManager>();
+			BindFromWorld<PCTraitsManager>();
+			BindFromWorld<PCLawManager>();
+			BindFromWorld<PCScenarioManager>();
+			BindFromWorld<PCGameEventsManager>();
+			BindFromWorld<PCResourceDepositManager>().NonLazy();
+			BindFromWorld<PCResourceDepositSpawnersManager>();
+			BindFromWorld<PCTerrainGridManager>();
+			BindFromWorld<PCTerrainGridSelectionManager>();
+			Container.Bind<PCTerrainGridController>().AsSingle().NonLazy();
+
 			// Menus and settings: saves, pause menu, controls
 			Container.Bind<VMSerializationAssetDatabase>().AsSingle();
-			BindFromWorld<PCDefaults>();
 			BindFromWorld<PCSaveSlotsManager>();
 			BindFromWorld<PCLevelGeneratorManager>();
-			BindFromWorld<PCGameEventsManager>();
 			Container.Bind<PCModsManager>().AsSingle();
 			Container.Bind<PCScreenshotManager>().AsSingle();
 			BindComponentFromWorld<PCInputManager>();
@@ -54,7 +76,7 @@ namespace PC
 		/// <summary>
 		/// Binds the world's object of that type, injected with the rest, or a new one on first use.
 		/// </summary>
-		void BindFromWorld<T>()
+		ConcreteIdBinder<T> BindFromWorld<T>()
 		{
 			var binder = Container.Bind<T>().AsSingle();
 			var instance = World.Objects.OfType<T>().FirstOrDefault(found => !(found is Component));
@@ -63,6 +85,7 @@ namespace PC
 				binder.FromInstance(instance);
 				Container.QueueForInject(instance);
 			}
+			return binder;
 		}
 	}
 }

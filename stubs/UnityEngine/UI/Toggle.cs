@@ -1,5 +1,5 @@
 // Stand-in for the engine's UnityEngine.UI.Toggle: holds its on state and fires onValueChanged when it
-// changes (not when set without notify).
+// changes, unless set without notifying.
 using UnityEngine.Events;
 
 namespace UnityEngine.UI
@@ -21,7 +21,7 @@ namespace UnityEngine.UI
 			{
 				if (IsOn == value) return;
 				IsOn = value;
-				onValueChanged.Invoke(value);
+				onValueChanged.Invoke(IsOn);
 			}
 		}
 
