@@ -4,7 +4,6 @@ namespace Rewired
 	public enum ControllerType
 	{
 		Keyboard,
-		Mouse,
 		Joystick
 	}
 }

@@ -24,8 +24,6 @@ namespace Rewired
 			}
 		}
 
-		public bool GetButton(string actionName) => Keys(actionName).Any(Input.GetKey);
-
 		public bool GetButtonDown(string actionName) => Keys(actionName).Any(Input.GetKeyDown);
 
 		public bool GetButtonUp(string actionName) => Keys(actionName).Any(Input.GetKeyUp);

@@ -12,8 +12,6 @@ namespace UnityEngine
 
 		public static float GetFloat(string key, float defaultValue = 0f) => Floats.TryGetValue(key, out var value) ? value : defaultValue;
 
-		public static bool HasKey(string key) => Floats.ContainsKey(key);
-
 		public static void DeleteAll() => Floats.Clear();
 
 		public static void Save()

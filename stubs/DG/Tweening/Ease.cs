@@ -6,7 +6,6 @@ namespace DG.Tweening
 	public enum Ease
 	{
 		Linear,
-		InQuad,
 		OutQuad,
 		InQuint,
 		OutQuint
@@ -17,7 +16,6 @@ namespace DG.Tweening
 		/// <summary>The eased progress for a progress t of 0..1.</summary>
 		internal static float Evaluate(Ease ease, float t) => ease switch
 		{
-			Ease.InQuad => t * t,
 			Ease.OutQuad => 1f - (1f - t) * (1f - t),
 			Ease.InQuint => (float)Math.Pow(t, 5),
 			Ease.OutQuint => 1f - (float)Math.Pow(1f - t, 5),
