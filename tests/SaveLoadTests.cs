@@ -67,6 +67,8 @@ namespace Tests
 			Assert.Contains("Seed=99", SaveMeta("Harbor"));
 			Run("set @level.State.CurrentBaseSeed 5", "call OnLoadGameButtonClick $.Saves[0]");
 			Assert.Equal(99, Player.Evaluate("@level.CurrentBaseSeed", typeof(int)));
+			Assert.Contains("event: EventGameSaved", Run("call OnNewSaveButtonClick \"\"", "tick"));
+			Assert.True(File.Exists(Path.Combine(SavesFolder, "Save 1.json")));
 			Assert.Contains("Saves = []\n", Run("call OnDeleteSaveButtonClick $.Saves[0]"));
 			Assert.False(File.Exists(Path.Combine(SavesFolder, "Harbor.json")));
 		}
