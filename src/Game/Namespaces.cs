@@ -5,5 +5,4 @@ namespace PC.GameManagers { }
 namespace PC.Gameplay.Modding { }
 namespace PC.GameTime { }
 namespace PC.Helpers { }
-namespace PC.SaveLoad { }
 namespace Tutorial { }

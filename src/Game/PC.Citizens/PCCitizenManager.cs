@@ -53,11 +53,7 @@ namespace PC.Citizens
 		public void RemoveCitizen(PCCitizen citizen)
 		{
 			if (!State.Citizens.Remove(citizen)) return;
-			if (citizen.ClusterCitizenManager)
-			{
-				citizen.ClusterCitizenManager.Citizens.Remove(citizen);
-				citizen.ClusterCitizenManager = null;
-			}
+			if (citizen.ClusterCitizenManager) citizen.ClusterCitizenManager.Citizens.Remove(citizen);
 			if (citizen.Tribe) citizen.Tribe.RemoveCitizen(citizen);
 			if (!citizen.Workplace) State.InvokeFreeCitizenCountChanged();
 		}

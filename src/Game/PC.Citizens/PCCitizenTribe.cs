@@ -72,7 +72,6 @@ namespace PC.Citizens
 		internal void RemoveCitizen(PCCitizen citizen)
 		{
 			if (!Citizens.Remove(citizen)) return;
-			citizen.Tribe = null;
 			citizen.StatusManager.ActiveStatuses.ForEach(TribeCitizensManager.InvokeCitizenStatusRemoved);
 			TribeCitizensManager.InvokeCitizenCountUpdated();
 			EventCitizenCountChanged?.Invoke(this);

@@ -10,7 +10,7 @@ namespace PC.Citizens
 	public class PCCitizenTribeExperience
 	{
 		[field: SerializeField] public int ExperienceValue { get; private set; }
-		public List<PCCitizenTribeExperienceTier> Tiers = new List<PCCitizenTribeExperienceTier>();
+		[SerializeField] List<PCCitizenTribeExperienceTier> ExperienceTiers = new List<PCCitizenTribeExperienceTier>();
 
 		internal PCCitizenTribe Tribe { get; private set; }
 
@@ -19,10 +19,16 @@ namespace PC.Citizens
 
 		public PCCitizenTribeExperienceTier FirstUncommittedExperienceTier => Tiers.FirstOrDefault(tier => !tier.IsCommitted);
 
-		internal void Initialize(PCCitizenTribe tribe)
+		/// <summary>The tiers, each linked to this experience (a loaded save may have made them anew).</summary>
+		public List<PCCitizenTribeExperienceTier> Tiers
 		{
-			Tribe = tribe;
-			Tiers.ForEach(tier => tier.Experience = this);
+			get
+			{
+				ExperienceTiers.ForEach(tier => tier.Experience = this);
+				return ExperienceTiers;
+			}
 		}
+
+		internal void Initialize(PCCitizenTribe tribe) => Tribe = tribe;
 	}
 }

@@ -21,5 +21,6 @@ namespace PC
 		public DefaultsData Data = new DefaultsData();
 		/// <summary>The id of the resource the tech tree is paid in; the resource bar shows it apart.</summary>
 		public string TechTreeCurrencyID;
+		public PCUICommonVisualDefinition CommonVisualDefinition;
 	}
 }
