@@ -26,6 +26,7 @@ namespace Tests
 			Assert.Contains("TribeConsidered = @tribe_rivers\n", shown);
 			Assert.Contains("TotalPopulation = \"3\"\n", shown);
 			Assert.Contains("TribeConsidered = @tribe_salt\n", Run("set TribeConsidered @tribe_salt", "show"));
+			Assert.Equal("error: PCCitizen has no public method 'Leave'\n", Run("call @c1.Leave"));
 		}
 
 		[Fact]

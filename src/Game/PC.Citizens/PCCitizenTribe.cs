@@ -61,7 +61,7 @@ namespace PC.Citizens
 		public Dictionary<PCDataTraitsTuple.EFunctionalType, List<PCTraitInstance>> AffectedByTraits() =>
 			OwnTraits.GroupBy(trait => trait.FunctionalType).ToDictionary(group => group.Key, group => group.ToList());
 
-		public void SetActive(bool active)
+		void SetActive(bool active)
 		{
 			if (Active == active) return;
 			Active = active;
