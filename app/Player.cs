@@ -199,7 +199,8 @@ namespace App
 				}
 				for (var t = unityEvent.GetType(); t != null; t = t.BaseType)
 				{
-					if (t.IsGenericType && (t.GetGenericTypeDefinition() == typeof(UnityEvent<>) || t.GetGenericTypeDefinition() == typeof(UnityEvent<,>)))
+					if (t.IsGenericType && (t.GetGenericTypeDefinition() == typeof(UnityEvent<>) || t.GetGenericTypeDefinition() == typeof(UnityEvent<,>)
+						|| t.GetGenericTypeDefinition() == typeof(UnityEvent<,,>)))
 					{
 						var arguments = t.GetGenericArguments();
 						var watch = typeof(Player).GetMethods(BindingFlags.Instance | BindingFlags.NonPublic)
@@ -214,6 +215,9 @@ namespace App
 		void WatchEvent<T>(UnityEvent<T> unityEvent, string name) => unityEvent.AddListener(argument => Print($"event: {name} {Format(argument)}"));
 
 		void WatchEvent<T0, T1>(UnityEvent<T0, T1> unityEvent, string name) => unityEvent.AddListener((first, second) => Print($"event: {name} {Format(first)} {Format(second)}"));
+
+		void WatchEvent<T0, T1, T2>(UnityEvent<T0, T1, T2> unityEvent, string name) =>
+			unityEvent.AddListener((first, second, third) => Print($"event: {name} {Format(first)} {Format(second)} {Format(third)}"));
 
 		/// <summary>What the views of a view model show: every [MVVMBiding] member, a list one item a line.</summary>
 		void Show(MonoBehaviour open, string note = "")

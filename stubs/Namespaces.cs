@@ -4,7 +4,6 @@ namespace Junkhive.Audio { internal static class NamespaceMarker { } }
 namespace MVVM.Extensions { internal static class NamespaceMarker { } }
 namespace Rewired { internal static class NamespaceMarker { } }
 namespace RVLocalization { internal static class NamespaceMarker { } }
-namespace Sirenix.Utilities { internal static class NamespaceMarker { } }
 namespace UnityEngine.Serialization { internal static class NamespaceMarker { } }
 namespace VM.DecoratorPattern { internal static class NamespaceMarker { } }
 namespace VM.Template { internal static class NamespaceMarker { } }

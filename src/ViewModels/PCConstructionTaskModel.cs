@@ -52,7 +52,7 @@ namespace PC.ViewModels
         }
         public int StructureContentGroupCountInitial;
         public ITaskType TaskType;
-        public enum ITaskType { Construction, Deconstruction }
+        public enum ITaskType { ConstructionCommand, FoundationConstruction }
         /// <summary>
         /// The priority comes from the same representative content as the instance. It is null for
         /// content that is neither a construction nor a deconstruction command.

@@ -9,7 +9,6 @@ using PC.UI;
 using UnityEngine;
 using VM.MVVM;
 using Zenject;
-using LocalizationStaticKeys = global::LocalizationStaticKeys;
 
 namespace PC.ViewModels {
 

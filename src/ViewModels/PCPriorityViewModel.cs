@@ -5,7 +5,6 @@ using UnityEngine;
 using UnityEngine.Events;
 using VM.MVVM;
 using Zenject;
-using LocalizationStaticKeys = global::LocalizationStaticKeys;
 
 namespace PC.ViewModels {
 

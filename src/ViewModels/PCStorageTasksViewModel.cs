@@ -193,8 +193,8 @@ namespace PC.ViewModels
             // models are rebuilt on each refresh.
             int startTaskIndex = changedTasksCollection.FindIndex((PCStorageTaskModelWithPriority t) => t.GetLogisticPriority() == storageTaskModel.GetLogisticPriority());
             // Moving up from the top row or down from the bottom row does nothing; an unfound task
-            // (-1) is also ignored when moving up.
-            if ((step > 0 && startTaskIndex <= 0) || (step <= 0 && startTaskIndex >= changedTasksCollection.Count - 1)) return;
+            // (-1) is also ignored either way.
+            if (startTaskIndex < 0 || (step > 0 && startTaskIndex <= 0) || (step <= 0 && startTaskIndex >= changedTasksCollection.Count - 1)) return;
 
             // Moving up raises the chosen task itself; moving down raises the task below it over
             // the chosen one instead.

@@ -1,12 +1,9 @@
-using System;
-
 namespace PC.Logistics
 {
 	/// <summary>
 	/// Carrying an amount of a resource from a heap to a supply: the goal, what the carriers took
 	/// (while in progress) and how far along the route they are.
 	/// </summary>
-	[Serializable]
 	public class PCLogisticRequestResource : PCLogisticRequest
 	{
 		public PCResource Resource;

@@ -1,7 +1,22 @@
+using System;
+using UnityEngine;
+
 namespace PC.TerrainGrid
 {
-	/// <summary>The map grid.</summary>
+	/// <summary>The map grid and the icons its markers show.</summary>
 	public class PCTerrainGridManager : PCManagerWithState<PCTerrainGridManagerState>
 	{
+		/// <summary>The icons of the markers over the map.</summary>
+		[Serializable]
+		public class BillboardIcons
+		{
+			public Sprite QuestMarkerBuildIcon;
+		}
+
+		public Sprite ApproachingIcon;
+		public Sprite DerelictResourceGatheringWorkforceIcon;
+		public Sprite PointOfInterestIcon;
+		public Sprite DefaultDeconstructionIcon;
+		public BillboardIcons BillboardIconsCollection = new BillboardIcons();
 	}
 }

@@ -9,17 +9,20 @@ using VM;
 
 namespace PC
 {
-	/// <summary>A kind of building: its functions, its working range and its page link.</summary>
+	/// <summary>A kind of building: its name, functions, working range and page link.</summary>
 	public class PCBuilding : VMAsset, IPerkLock
 	{
 		[SerializeField] List<PCBuildingFunction> FunctionList = new List<PCBuildingFunction>();
 		[SerializeField] int ActiveRange;
 		[SerializeField] PCHyperlinkAsset HyperlinkAsset;
+		[SerializeField] string NameKey;
 		public bool IsDerelict;
 
 		public event Action<IPerkLock> EventPerkLockUnlocked;
 
 		public List<PCBuildingFunction> Functions => FunctionList;
+
+		public string GetNameKey() => NameKey;
 
 		/// <summary>The building's first function, the one it starts with.</summary>
 		public PCBuildingFunction GetFunction() => FunctionList.FirstOrDefault();

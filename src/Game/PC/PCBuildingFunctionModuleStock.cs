@@ -46,7 +46,10 @@ namespace PC
 			{
 				int part = Math.Min(left, provider.GetProvidableAmount(resource));
 				if (part <= 0) break;
-				var request = new PCLogisticRequestResource { Resource = resource, GoalAmount = part, State = ELogisticRequestState.Pending };
+				var request = ScriptableObject.CreateInstance<PCLogisticRequestResource>();
+				request.Resource = resource;
+				request.GoalAmount = part;
+				request.State = ELogisticRequestState.Pending;
 				provider.Provide(request);
 				supply.AddRequest(request);
 				left -= part;

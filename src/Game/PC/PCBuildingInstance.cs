@@ -1,12 +1,23 @@
+using System.Linq;
 using PC.Buildings;
+using PC.Citizens;
+using PC.Logistics;
 
 namespace PC
 {
-	/// <summary>A building standing in the city, with the function it runs now.</summary>
+	/// <summary>A building standing in the city, with the function it runs now and the priority of its jobs.</summary>
 	public class PCBuildingInstance : PCStructureContent
 	{
 		public PCBuilding Building;
 		public PCBuildingFunctionAbstract ActiveFunction;
 		public PCBuildingDerelictModulesController DerelictModulesController;
+		public PCLogisticPriority LogisticPriority;
+
+		public PCStructureInstance ProvideStructureInstance => GetStructureInstance();
+
+		public string GetNameKey() => Building.GetNameKey();
+
+		/// <summary>The first workforce of the function it runs; null for a function without workers.</summary>
+		public PCCitizenWorkforce GetPrimaryWorkforce() => ActiveFunction is PCBuildingFunctionWithWorkforces function ? function.Workforces.FirstOrDefault() : null;
 	}
 }

@@ -1,7 +1,12 @@
+using UnityEngine;
+
 namespace PC
 {
-	/// <summary>A structure being taken down.</summary>
-	public class PCDeconstructionProductionCycleCommand : PCStructureContent
+	/// <summary>A structure being taken down, and what it was.</summary>
+	public class PCDeconstructionProductionCycleCommand : PCDeconstructionCommand, IConstructionProductionCycleProvider
 	{
+		[SerializeField] PCBuilding Archetype;
+
+		public PCBuilding GetConstructionArchetype => Archetype;
 	}
 }

@@ -1,4 +1,5 @@
 using System;
+using PC.UI;
 using VM;
 
 namespace PC
@@ -16,10 +17,13 @@ namespace PC
 			public int BaseTicksPerCycle = 240;
 			/// <summary>How much one click of a local stock's +/- buttons moves.</summary>
 			public int LocalStockTransferValue = 5;
+			/// <summary>How many priority levels a job can have (0 very low and up).</summary>
+			public int WorkforcePrioritiesCount = 5;
 		}
 
 		public DefaultsData Data = new DefaultsData();
 		/// <summary>The id of the resource the tech tree is paid in; the resource bar shows it apart.</summary>
 		public string TechTreeCurrencyID;
+		public PCUIPriorityVisualDefinition PriorityVisualDefinition;
 	}
 }

@@ -2,9 +2,11 @@ using System.Linq;
 using PC.Citizens;
 using PC.GameEvents;
 using PC.Laws;
+using PC.Logistics;
 using PC.Scenarios;
 using PC.TerrainGrid;
 using PC.Traits;
+using PC.UI;
 using UnityEngine;
 using VM;
 using Zenject;
@@ -44,6 +46,15 @@ namespace PC
 			BindFromWorld<PCTerrainGridManager>();
 			BindFromWorld<PCTerrainGridSelectionManager>();
 			Container.Bind<PCTerrainGridController>().AsSingle().NonLazy();
+
+			// Logistics: task lists, priorities, requests
+			BindFromWorld<PCLogisticManager>();
+			BindFromWorld<IResourceRequestManager>().To<PCResourceRequestManager>();
+			BindFromWorld<PCExecutorsManager>();
+			BindFromWorld<PCStructureStatesDataManager>();
+			BindFromWorld<PCUIPriorityVisualDefinition>();
+			Container.Bind<VMEventVoid>().WithId("CoreEventHighPrioritySetByPlayer").AsSingle();
+			Container.Bind<VMEventVoid>().WithId("CoreEventScavengingStarted").AsSingle();
 		}
 
 		/// <summary>

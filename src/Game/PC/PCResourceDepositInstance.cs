@@ -17,6 +17,7 @@ namespace PC
 		[SerializeField] PCResourceDeposit Deposit;
 		[SerializeField] PCResourceSet Collection;
 		[SerializeField] PCResourceDepositInstanceReplenishController Replenish;
+		[SerializeField] PCDepositGroup DepositGroup;
 
 		bool WasEmpty;
 
@@ -27,6 +28,9 @@ namespace PC
 		public PCResourceSet ResourceDepositsCollection => Collection;
 		public PCResourceDepositInstanceReplenishController ReplenishController => Replenish;
 		public bool IsReplenishable => Replenish;
+
+		/// <summary>The group the deposit is worked in; null when it is in none.</summary>
+		public IDepositGroup GetRelatedDepositGroup() => DepositGroup ? DepositGroup : null;
 
 		public bool IsEmpty() => Collection.ValueByResource.Values.All(amount => amount <= 0);
 

@@ -1,0 +1,8 @@
+namespace PC.Logistics
+{
+	/// <summary>Going out to explore a flagged place.</summary>
+	public class PCLogisticRequestExplore : PCLogisticRequest
+	{
+		public PCLogisticExplorationPoint ExplorationPoint;
+	}
+}

@@ -1,0 +1,7 @@
+namespace PC.Logistics
+{
+	/// <summary>Carrying a resource away from a building's heap.</summary>
+	public class PCLogisticRequestResourceFromHeap : PCLogisticRequestResource
+	{
+	}
+}

@@ -1,0 +1,54 @@
+using System;
+using System.Linq;
+using PC.TerrainGrid;
+using PC.ViewModels;
+
+namespace PC.Logistics
+{
+	/// <summary>Hands the city's jobs to its storages: the closest storage takes a job up.</summary>
+	public class PCResourceRequestManager : PCManagerWithState<PCResourceRequestManagerState>, IResourceRequestManager
+	{
+		void OnEnable()
+		{
+			foreach (var receiver in State.Receivers) receiver.TasksModel = CreateTasksModel(receiver);
+		}
+
+		/// <summary>A storage's task lists: every open job, for its panel to sort out the storage's own.</summary>
+		PCStorageTasksModel CreateTasksModel(PCLogisticRequestReceiver receiver)
+		{
+			var model = new PCStorageTasksModel
+			{
+				RequestReceiver = receiver,
+				StorageInstance = receiver.LogisticPoint ? receiver.LogisticPoint.StructureInstance : null
+			};
+			foreach (var content in State.Constructions) model.AssignConstructionCommandToModel(content);
+			foreach (var content in State.RoadConstructions) model.AssignRoadConstructionCommandToModel(content);
+			foreach (var request in State.Requests)
+			{
+				switch (request)
+				{
+					case PCLogisticRequestExplore explore: model.AssignExploreRequestsToModel(explore); break;
+					case PCLogisticRequestEvent eventRequest: model.AssignEventRequestsToModel(eventRequest); break;
+					case PCLogisticRequestScavenge scavenge: model.AssignScavengeRequestsToModel(scavenge); break;
+					case PCLogisticRequestResource resource: model.AssignStockpileResourceToModel(resource); break;
+				}
+			}
+			return model;
+		}
+
+		/// <summary>The storage nearest to the point (in tiles, either way); the first listed of equally near ones.</summary>
+		public PCLogisticRequestReceiver GetClosestReceiverForLogisticPoint(PCLogisticPoint point)
+		{
+			if (!point || !point.Tile) return null;
+			return State.Receivers.Where(receiver => receiver.LogisticPoint && receiver.LogisticPoint.Tile)
+				.OrderBy(receiver => Distance(receiver.LogisticPoint.Tile, point.Tile)).FirstOrDefault();
+		}
+
+		/// <summary>The storage nearest to where the request comes from.</summary>
+		public PCLogisticRequestReceiver GetClosestReceiver(PCLogisticRequest request) =>
+			request.GetProvider() ? GetClosestReceiverForLogisticPoint(request.GetProvider().LogisticPoint) : null;
+
+		static int Distance(PCTerrainGridTile a, PCTerrainGridTile b) =>
+			Math.Max(Math.Abs(a.GlobalIndex_X - b.GlobalIndex_X), Math.Abs(a.GlobalIndex_Y - b.GlobalIndex_Y));
+	}
+}

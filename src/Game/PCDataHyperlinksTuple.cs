@@ -1,0 +1,16 @@
+using System;
+
+/// <summary>The table record of a hyperlink into the game's guide: the page and the section it opens.</summary>
+[Serializable]
+public class PCDataHyperlinksTuple
+{
+	public enum EDestination
+	{
+		Data_Game
+	}
+
+	public enum EChildDestination
+	{
+		Data_Game_Logistics
+	}
+}
