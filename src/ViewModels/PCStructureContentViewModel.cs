@@ -218,7 +218,7 @@ namespace PC.ViewModels
         {
             IConstructionProductionCycleProvider oldProvider = GetConstructionCycleProvider(oldContent);
             if (oldProvider is PCConstructionProductionCycleCommand oldConstructionCycleCommand)
-                oldConstructionCycleCommand.EventConstructionRunned -= ConstructionStarted;
+                oldConstructionCycleCommand.AfterProductionCycleCreatedEventListeners -= ConstructionStarted;
 
             AssignConstructionProviderAndBindToEvents(newContent);
 

@@ -18,8 +18,6 @@ namespace PC
 
 		/// <summary>Raised when the building work's production cycle is made.</summary>
 		public event Action<IPCConstructionRequestsProvider> AfterProductionCycleCreatedEventListeners;
-		/// <summary>Raised when the building work starts running.</summary>
-		public event Action<IPCConstructionRequestsProvider> EventConstructionRunned;
 
 		public PCBuilding GetConstructionArchetype => Archetype;
 
