@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Text;
 using PC;
 using UnityEngine;
@@ -103,6 +104,14 @@ namespace App
 					Need(args, 0, 1, "tick [N]");
 					int frames = args.Count == 0 ? 1 : int.Parse(args[0], CultureInfo.InvariantCulture);
 					for (int i = 0; i < frames; i++) Engine.Frame();
+					break;
+				case "key":
+					Need(args, 1, 2, "key KEY [down|up]");
+					if (!Enum.TryParse(args[0], out KeyCode key) || !Enum.IsDefined(key)) throw new PlayerException($"unknown key '{args[0]}'");
+					string how = args.Count > 1 ? args[1] : "tap";
+					if (how != "tap" && how != "down" && how != "up") throw new PlayerException("usage: key KEY [down|up]");
+					if (how != "up") Engine.KeyEvent(key, true);
+					if (how != "down") Engine.KeyEvent(key, false);
 					break;
 				case "close":
 					Need(args, 0, 0, "close");
@@ -283,6 +292,13 @@ namespace App
 			{
 				return $"({Format(type.GetProperty("Key").GetValue(value))}, {Format(type.GetProperty("Value").GetValue(value))})";
 			}
+			if (value is IDictionary dictionary)
+			{
+				var entries = new List<string>();
+				foreach (DictionaryEntry entry in dictionary) entries.Add(Format(entry.Key) + ": " + Format(entry.Value));
+				return "{" + string.Join(", ", entries) + "}";
+			}
+			if (value is ITuple tuple) return "(" + string.Join(", ", Enumerable.Range(0, tuple.Length).Select(i => Format(tuple[i]))) + ")";
 			if (value is IEnumerable items) return "[" + string.Join(", ", Items(items).Select(item => item.Substring(item.IndexOf(']') + 2))) + "]";
 			return type.GetMethod("ToString", Type.EmptyTypes).DeclaringType == typeof(object) || type.GetMethod("ToString", Type.EmptyTypes).DeclaringType == typeof(ValueType) ? type.Name : value.ToString();
 		}

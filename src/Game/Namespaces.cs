@@ -9,6 +9,5 @@ namespace PC.Gameplay.Modding { }
 namespace PC.Helpers { }
 namespace PC.PointsOfInterests { }
 namespace PC.Reactive { }
-namespace PC.SaveLoad { }
 namespace PC.TimeInGame { }
 namespace Tutorial { }

@@ -25,5 +25,6 @@ namespace PC
 		/// <summary>The id of the resource the tech tree is paid in; the resource bar shows it apart.</summary>
 		public string TechTreeCurrencyID;
 		public PCUIPriorityVisualDefinition PriorityVisualDefinition;
+		public PCUICommonVisualDefinition CommonVisualDefinition;
 	}
 }

@@ -3,6 +3,10 @@ using PC.Citizens;
 using PC.GameEvents;
 using PC.Laws;
 using PC.Logistics;
+using PC.LevelGenerator;
+using PC.Mods;
+using PC.PCInput;
+using PC.SaveLoad;
 using PC.Scenarios;
 using PC.TerrainGrid;
 using PC.Traits;
@@ -55,6 +59,29 @@ namespace PC
 			BindFromWorld<PCUIPriorityVisualDefinition>();
 			Container.Bind<VMEventVoid>().WithId("CoreEventHighPrioritySetByPlayer").AsSingle();
 			Container.Bind<VMEventVoid>().WithId("CoreEventScavengingStarted").AsSingle();
+
+			// Menus and settings: saves, pause menu, controls
+			Container.Bind<VMSerializationAssetDatabase>().AsSingle();
+			BindFromWorld<PCSaveSlotsManager>();
+			BindFromWorld<PCLevelGeneratorManager>();
+			Container.Bind<PCModsManager>().AsSingle();
+			Container.Bind<PCScreenshotManager>().AsSingle();
+			BindComponentFromWorld<PCInputManager>();
+		}
+
+		/// <summary>
+		/// Binds one T, as itself and its interfaces, made from the world's prefab of that type when the
+		/// world has one, else new.
+		/// </summary>
+		void BindComponentFromWorld<T>() where T : Component
+		{
+			var binder = Container.BindInterfacesAndSelfTo<T>();
+			var prefab = World.Objects.OfType<T>().FirstOrDefault();
+			if (prefab != null)
+			{
+				binder.FromComponentInNewPrefab(prefab);
+			}
+			binder.AsSingle().NonLazy();
 		}
 
 		/// <summary>
