@@ -6,16 +6,16 @@ using VM;
 
 namespace PC
 {
-	/// <summary>A citizen: its tribe and district, workplace, health, needs and statuses.</summary>
+	/// <summary>A citizen: its tribe and district, workplace (and whether it is there), health, needs and statuses.</summary>
 	public class PCCitizen : VMSerializableScriptableObject
 	{
 		const string LeisureNeedId = "Leisure";
 
 		public bool IsPoisoned;
+		/// <summary>The workforce the citizen is employed in; none for an idle citizen.</summary>
+		public PCCitizenWorkforce Workplace;
 		[SerializeField] bool InWorkplace;
 		public PCCitizenDiseaseManager CitizenDiseaseManager = new PCCitizenDiseaseManager();
-		/// <summary>Where the citizen works; none for an idle citizen.</summary>
-		public PCCitizenWorkforce Workplace;
 		[field: SerializeField] public bool IsInjured { get; private set; }
 		public PCCitizenNeedManager NeedManager = new PCCitizenNeedManager();
 		public PCCitizenStatusManager StatusManager = new PCCitizenStatusManager();

@@ -3,6 +3,7 @@ using PC.Citizens;
 using PC.Citizens.Needs;
 using PC.GameEvents;
 using PC.Laws;
+using PC.Logistics;
 using PC.LevelGenerator;
 using PC.Mods;
 using PC.Onboarding;
@@ -11,6 +12,7 @@ using PC.SaveLoad;
 using PC.Scenarios;
 using PC.TerrainGrid;
 using PC.Traits;
+using PC.UI;
 using UnityEngine;
 using VM;
 using Zenject;
@@ -56,6 +58,15 @@ namespace PC
 			BindFromWorld<PCCitizenInfluenceManager>();
 			BindFromWorld<PCCitizenLeadersCommentsManager>();
 			BindFromWorld<PCOnboardingSequenceManager>();
+
+			// Logistics: task lists, priorities, requests
+			BindFromWorld<PCLogisticManager>();
+			BindFromWorld<IResourceRequestManager>().To<PCResourceRequestManager>();
+			BindFromWorld<PCExecutorsManager>();
+			BindFromWorld<PCStructureStatesDataManager>();
+			BindFromWorld<PCUIPriorityVisualDefinition>();
+			Container.Bind<VMEventVoid>().WithId("CoreEventHighPrioritySetByPlayer").AsSingle();
+			Container.Bind<VMEventVoid>().WithId("CoreEventScavengingStarted").AsSingle();
 
 			// Menus and settings: saves, pause menu, controls
 			Container.Bind<VMSerializationAssetDatabase>().AsSingle();

@@ -1,14 +1,13 @@
-// Stand-in for the Sirenix utilities' collection helpers: adds a range of items to a hash set.
+// Stand-in for the Sirenix.Utilities collection helpers: adding many items to a hash set at once.
 using System.Collections.Generic;
 
 namespace Sirenix.Utilities
 {
 	public static class HashSetExtensions
 	{
-		public static HashSet<T> AddRange<T>(this HashSet<T> hashSet, IEnumerable<T> items)
+		public static void AddRange<T>(this HashSet<T> set, IEnumerable<T> items)
 		{
-			foreach (var item in items) hashSet.Add(item);
-			return hashSet;
+			foreach (var item in items) set.Add(item);
 		}
 	}
 }
