@@ -1,8 +1,15 @@
 // Namespaces of outside libraries that src/ names in a using line but takes no called type from.
 // An empty namespace leaves no trace in an assembly, so each holds one internal marker type.
+namespace DG.Tweening.Core { internal static class NamespaceMarker { } }
 namespace Junkhive.Audio { internal static class NamespaceMarker { } }
 namespace MVVM.Extensions { internal static class NamespaceMarker { } }
 namespace RVLocalization { internal static class NamespaceMarker { } }
+namespace SerializedDBClientSide.Attributes { internal static class NamespaceMarker { } }
+namespace UnityEngine.Diagnostics { internal static class NamespaceMarker { } }
+namespace UnityEngine.EventSystems { internal static class NamespaceMarker { } }
+namespace UnityEngine.Profiling { internal static class NamespaceMarker { } }
 namespace UnityEngine.Serialization { internal static class NamespaceMarker { } }
 namespace VM.DecoratorPattern { internal static class NamespaceMarker { } }
+namespace VM.MVVM.Views { internal static class NamespaceMarker { } }
 namespace VM.Template { internal static class NamespaceMarker { } }
+namespace VM.VMScriptableObjectInstallers { internal static class NamespaceMarker { } }

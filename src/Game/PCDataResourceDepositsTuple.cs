@@ -6,4 +6,6 @@ using System.Collections.Generic;
 public class PCDataResourceDepositsTuple
 {
 	public List<(string, int)> DepositMaximumCapacity = new List<(string, int)>();
+	/// <summary>Deposits of this kind grow back.</summary>
+	public bool Replenishable;
 }

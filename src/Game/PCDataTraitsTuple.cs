@@ -1,6 +1,6 @@
 using System;
 
-/// <summary>The table record of a trait; here, what its effect does.</summary>
+/// <summary>The table record of a trait; here, what its effect does and what it belongs to.</summary>
 [Serializable]
 public class PCDataTraitsTuple
 {
@@ -18,6 +18,20 @@ public class PCDataTraitsTuple
 		ModifyRelationChangeSpeed,
 		ModifyCarryingCapacity,
 		ModifyBuildingServiceCapacity,
-		ModifyScavengeSpeed
+		ModifyScavengeSpeed,
+		BuildingServiceCapacity,
+		ModifyBuildingFunctionCapacity,
+		DepositReplenishRate,
+		ToggleDeconstruction
+	}
+
+	/// <summary>What a trait belongs to.</summary>
+	public enum EEntityType
+	{
+		None,
+		BUILDING,
+		CitizenTribe,
+		Citizen,
+		Law
 	}
 }

@@ -1,5 +1,4 @@
 using PC.Citizens;
-using LocalizationStaticKeys = LocalizationStaticKeys;
 using PC.Core;
 using PC.Extensions;
 using PC.TechTree;

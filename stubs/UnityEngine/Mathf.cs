@@ -14,5 +14,8 @@ namespace UnityEngine
 		public static int Min(int a, int b) => Math.Min(a, b);
 		public static float Min(float a, float b) => Math.Min(a, b);
 		public static int Abs(int value) => Math.Abs(value);
+		public static float Abs(float value) => Math.Abs(value);
+		/// <summary>Rounds to the nearest whole number, halves to even, as the engine does.</summary>
+		public static int RoundToInt(float f) => (int)Math.Round(f);
 	}
 }

@@ -24,11 +24,14 @@ namespace PC.Buildings
 		[SerializeField] List<DepositResource> ResourceList = new List<DepositResource>();
 		[SerializeField] List<PCBuildingInstance> Buildings = new List<PCBuildingInstance>();
 		public PCLogisticPriority LogisticPriority;
+		public PCStructureStatesManager StatesManager = new PCStructureStatesManager();
 
 		public event Action<PCDepositGroup> EventGroupDisposed;
 
 		public List<PCResourceDepositInstance> DepositInstances => Deposits;
 		public List<DepositResource> Resources => ResourceList;
 		public List<PCBuildingInstance> CoveredBuildings => Buildings;
+		/// <summary>The buildings picked to be worked in the group: those standing on its deposits.</summary>
+		public List<PCBuildingInstance> SelectedBuildings => Buildings;
 	}
 }

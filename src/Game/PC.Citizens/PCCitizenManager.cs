@@ -30,6 +30,8 @@ namespace PC.Citizens
 
 		public List<PCCitizenTribe> GetTribes() => State.Tribes;
 
+		public bool TryGetSkillById(string id, out PCCitizenSkill skill) => State.SkillsById.TryGetValue(id ?? "", out skill);
+
 		public List<PCCitizenTribe> GetActiveTribes() => State.GetActiveTribes();
 
 		public List<PCCitizenTribe> GetActiveTribesListSortedByArriveTick() => GetActiveTribes().OrderBy(tribe => tribe.ArriveTick).ToList();

@@ -20,6 +20,7 @@ namespace PC.Citizens
 		[SerializeField] List<PCTraitInstance> OwnTraits = new List<PCTraitInstance>();
 		public List<PCCitizen> Citizens = new List<PCCitizen>();
 		public Sprite EmblemIcon;
+		public PCDataCitizenTribesTuple Data = new PCDataCitizenTribesTuple();
 		[field: SerializeField] public Color MainColor { get; private set; } = Color.white;
 		/// <summary>The game tick the tribe arrived at.</summary>
 		[field: SerializeField] public long ArriveTick { get; private set; }

@@ -17,6 +17,9 @@ namespace PC.Citizens
 		/// <summary>Whether a tier is reached and waits for the player to pick its skill.</summary>
 		public bool CanLevelUp => Tiers.Any(tier => tier.IsAchieved && !tier.IsCommitted);
 
+		/// <summary>The experience of the last tier, the most a tribe gathers.</summary>
+		public int MaxExperienceValue => Tiers.Select(tier => tier.TierValue).DefaultIfEmpty(0).Max();
+
 		public PCCitizenTribeExperienceTier FirstUncommittedExperienceTier => Tiers.FirstOrDefault(tier => !tier.IsCommitted);
 
 		/// <summary>The tiers, each linked to this experience (a loaded save may have made them anew).</summary>

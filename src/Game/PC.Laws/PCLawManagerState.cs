@@ -8,5 +8,10 @@ namespace PC.Laws
 	public class PCLawManagerState
 	{
 		public Dictionary<string, PCLaw> LawsById = new Dictionary<string, PCLaw>();
+		/// <summary>The id of the law that allows emergency (extended) shifts.</summary>
+		public string ExtendedShiftLawId;
+
+		/// <summary>The law allowing emergency shifts is in force.</summary>
+		public bool IsAvailableExtendedShift => ExtendedShiftLawId != null && LawsById.TryGetValue(ExtendedShiftLawId, out var law) && law.IsLawInForce;
 	}
 }

@@ -4,11 +4,13 @@ using System.Linq;
 
 namespace PC.Logistics
 {
-	/// <summary>The logistic manager's state: every job priority of the city; tells when the top rank changes.</summary>
+	/// <summary>The logistic manager's state: every job priority of the city, its kinds of road and its road network; tells when the top rank changes.</summary>
 	[Serializable]
 	public class PCLogisticManagerState
 	{
 		public List<PCLogisticPriority> Priorities = new List<PCLogisticPriority>();
+		public List<PCLogisticRoad> LogisticRoads = new List<PCLogisticRoad>();
+		public RegionsController RegionsController = new RegionsController();
 
 		public event Action NonSerializedGlobalTopPriorityChangedEvent;
 

@@ -37,10 +37,10 @@ namespace PC.Logistics
 		}
 
 		/// <summary>The storage nearest to the point (in tiles, either way); the first listed of equally near ones.</summary>
-		public PCLogisticRequestReceiver GetClosestReceiverForLogisticPoint(PCLogisticPoint point)
+		public PCLogisticRequestReceiver GetClosestReceiverForLogisticPoint(PCLogisticPoint point, Func<PCLogisticRequestReceiver, bool> takes = null)
 		{
 			if (!point || !point.Tile) return null;
-			return State.Receivers.Where(receiver => receiver.LogisticPoint && receiver.LogisticPoint.Tile)
+			return State.Receivers.Where(receiver => receiver.LogisticPoint && receiver.LogisticPoint.Tile && (takes == null || takes(receiver)))
 				.OrderBy(receiver => Distance(receiver.LogisticPoint.Tile, point.Tile)).FirstOrDefault();
 		}
 

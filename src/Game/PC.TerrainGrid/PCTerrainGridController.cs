@@ -4,7 +4,7 @@ using Zenject;
 
 namespace PC.TerrainGrid
 {
-	/// <summary>The map in the scene: finds tiles by position and moves the camera to structures.</summary>
+	/// <summary>The map in the scene: finds tiles by position, moves the camera to structures and starts moving buildings.</summary>
 	public class PCTerrainGridController : MonoBehaviour
 	{
 		public static PCTerrainGridController Instance { get; private set; }
@@ -13,6 +13,9 @@ namespace PC.TerrainGrid
 
 		/// <summary>The structure the camera was last asked to look at.</summary>
 		public PCStructureInstance FocusedStructure { get; private set; }
+
+		/// <summary>The building the player is moving, waiting for a tile to go to; none while nothing moves.</summary>
+		public PCMovingBuildingInstance MovingBuilding { get; private set; }
 
 		void Awake()
 		{
@@ -23,9 +26,23 @@ namespace PC.TerrainGrid
 		public PCTerrainGridTile UnsafeGetTile(Vector2Int position) =>
 			GridManager.GetState().Tiles.FirstOrDefault(tile => tile.GlobalIndex_X == position.x && tile.GlobalIndex_Y == position.y);
 
-		public void RequestFocusOnStructureInstance(PCStructureInstance structure, bool instant, bool focusAfterDirtyGridUpdate = false, bool playFocusSound = false)
+		public void RequestFocusOnStructureInstance(PCStructureInstance structure, bool instant = false, bool focusAfterDirtyGridUpdate = false, bool playFocusSound = false,
+			bool pulse = false, bool delayed = false)
 		{
 			FocusedStructure = structure;
+		}
+
+		/// <summary>The building starts moving: it waits for the player to pick the tile it goes to.</summary>
+		public void RequestBuildingMove(PCBuildingInstance building)
+		{
+			var structure = building.GetStructureInstance();
+			if (!structure.MovingBuildingInstance)
+			{
+				structure.MovingBuildingInstance = ScriptableObject.CreateInstance<PCMovingBuildingInstance>();
+				structure.MovingBuildingInstance.BuildingInstance = building;
+			}
+			structure.MovingBuildingInstance.Target = null;
+			MovingBuilding = structure.MovingBuildingInstance;
 		}
 	}
 }

@@ -3,14 +3,37 @@ using VM;
 
 namespace PC.TerrainGrid
 {
-	/// <summary>A tile of the map: its place on the grid and the structure standing on it.</summary>
+	/// <summary>A tile of the map: its place on the grid, its ground, how seen it is and the structure standing on it.</summary>
 	public class PCTerrainGridTile : VMSerializableScriptableObject
 	{
+		/// <summary>What the tile is: ground or water.</summary>
+		public enum ETerrain
+		{
+			Ground,
+			ShallowWater,
+			DeepWater
+		}
+
 		public int GlobalIndex_X;
 		public int GlobalIndex_Y;
+		public ETerrain Terrain;
+		/// <summary>Walled off: the city's workers can't reach it yet.</summary>
+		public bool ClosedTerrain;
+		public PCTerrainGridTileVisibilityController.Visibility Visibility = PCTerrainGridTileVisibilityController.Visibility.Seen;
 		[SerializeField] PCStructureInstance Structure;
 
+		public bool IsHiddenInFogOfWar => Visibility == PCTerrainGridTileVisibilityController.Visibility.HiddenInFogOfWar;
+
 		public static bool Exist(PCTerrainGridTile tile) => tile;
+
+		public bool IsDeepWater() => Terrain == ETerrain.DeepWater;
+
+		public bool IsShallowWater() => Terrain == ETerrain.ShallowWater;
+
+		public bool IsInClosedTerrain() => ClosedTerrain;
+
+		/// <summary>Where carriers find the tile.</summary>
+		public Vector2Int GetLogisticPosition() => new Vector2Int(GlobalIndex_X, GlobalIndex_Y);
 
 		public bool TryGetStructure(out PCStructureInstance structure)
 		{

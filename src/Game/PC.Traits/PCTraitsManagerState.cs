@@ -3,11 +3,16 @@ using System.Collections.Generic;
 
 namespace PC.Traits
 {
-	/// <summary>The traits manager's state: the active traits; tells when one turns on or off.</summary>
+	/// <summary>
+	/// The traits manager's state: the active traits, those not active, and per kind of building the
+	/// traits its buildings activate; tells when a trait turns on or off.
+	/// </summary>
 	[Serializable]
 	public class PCTraitsManagerState
 	{
 		public List<PCTraitInstance> ActiveTraits = new List<PCTraitInstance>();
+		public List<PCTraitInstance> Traits = new List<PCTraitInstance>();
+		public Dictionary<string, List<PCTraitInstance>> TraitsActivatedByBuilding = new Dictionary<string, List<PCTraitInstance>>();
 
 		public event Action<PCTraitInstance, bool> EventActiveTraitsChanged;
 

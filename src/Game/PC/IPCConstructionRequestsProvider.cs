@@ -1,6 +1,6 @@
 namespace PC
 {
-	/// <summary>A construction that asks for materials and builders.</summary>
+	/// <summary>A construction or taking-down work that asks for materials and builders.</summary>
 	public interface IPCConstructionRequestsProvider
 	{
 	}

@@ -18,15 +18,40 @@ namespace PC
 		[SerializeField] float Progress;
 		[SerializeField] bool Paused;
 		[SerializeField] bool ManuallyPaused;
+		[SerializeField] PCProductionCycle Cycle;
 
 		public event Action<PCBuildingFunctionModuleProductionSubmodule> EventNeededSuppliesArePrepared;
 		public event Action<PCBuildingFunctionModuleProductionSubmodule> EventNeededSuppliesAreUnprepared;
 		public event Action<PCBuildingFunctionModuleProductionSubmodule> EventProvidedMaterialsStatusChanged;
+		public event Action<PCBuildingFunctionModuleProductionSubmodule> EventStartingProductionCycle;
+		public event Action<PCBuildingFunctionModuleProductionSubmodule> EventProductionProgressUpdated;
+		public event Action<PCBuildingFunctionModuleProductionSubmodule> EventFinishedProductionCycle;
+
+		/// <summary>The cycle under way; none between cycles.</summary>
+		public PCProductionCycle ProductionCycle => Cycle;
 
 		public PCResourceSet GetMaterials => Materials;
 		public PCResourceHeapManager HeapManager => Heaps;
 		public PCResourceSupplyManager SupplyManager => Supplies;
 		public bool IsManuallyPaused => ManuallyPaused;
+
+		void OnEnable()
+		{
+			if (!Cycle) return;
+			Cycle.EventNonSerializedProductionCycleValueUpdated += OnCycleProgress;
+			Cycle.EventNonSerializedCycleRunned += OnCycleRunned;
+		}
+
+		void OnDisable()
+		{
+			if (!Cycle) return;
+			Cycle.EventNonSerializedProductionCycleValueUpdated -= OnCycleProgress;
+			Cycle.EventNonSerializedCycleRunned -= OnCycleRunned;
+		}
+
+		void OnCycleProgress(float progress) => EventProductionProgressUpdated?.Invoke(this);
+
+		void OnCycleRunned() => EventFinishedProductionCycle?.Invoke(this);
 
 		public PCCitizenWorkforce GetWorkforce() => Workforce;
 

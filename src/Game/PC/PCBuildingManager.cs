@@ -1,11 +1,63 @@
 using System.Collections.Generic;
 using System.Linq;
+using Zenject;
 
 namespace PC
 {
-	/// <summary>The city's buildings, and what their productions make and use each day.</summary>
+	/// <summary>
+	/// The city's buildings, and what their productions make and use each day; the building the player
+	/// chose to place. It runs the closures' timers and the building and taking-down work, one game
+	/// tick a frame.
+	/// </summary>
 	public class PCBuildingManager : PCManagerWithState<PCBuildingManagerState>
 	{
+		/// <summary>A game tick lasts one frame.</summary>
+		const float TickSeconds = 0.1f;
+
+		PCCoroutineManager CoroutineManager;
+
+		/// <summary>The kind of building the player is placing; none outside construction mode.</summary>
+		public PCBuilding ChosenBuildingToBuild { get; set; }
+
+		/// <summary>The kind of building whose distance line to the storages shows; none when hidden.</summary>
+		public PCBuilding DistanceLineBuilding { get; private set; }
+
+		[Inject]
+		void Initialize(PCCoroutineManager coroutineManager)
+		{
+			CoroutineManager = coroutineManager;
+			CoroutineManager.DelayedCall(TickSeconds, Tick);
+		}
+
+		/// <summary>Lists each building standing with its kind; leaving construction mode drops the chosen building.</summary>
+		void OnEnable()
+		{
+			foreach (var instance in State.BuildingInstances.Where(instance => instance && instance.Building && !instance.Building.BuildingInstances.Contains(instance)))
+			{
+				instance.Building.BuildingInstances.Add(instance);
+			}
+			State.EventConstructionModeOff -= OnConstructionModeOff;
+			State.EventConstructionModeOff += OnConstructionModeOff;
+		}
+
+		void OnConstructionModeOff() => ChosenBuildingToBuild = null;
+
+		void Tick()
+		{
+			foreach (var instance in State.BuildingInstances.ToList()) instance.TickClosure();
+			foreach (var content in State.Constructions.ToList())
+			{
+				switch (content)
+				{
+					case PCConstructionProductionCycleCommand construction: construction.Work(); break;
+					case PCDeconstructionProductionCycleCommand deconstruction: deconstruction.Work(); break;
+				}
+			}
+			CoroutineManager.DelayedCall(TickSeconds, Tick);
+		}
+
+		public void ChooseBuildingToVisualizeDistanceLine(PCBuilding building) => DistanceLineBuilding = building;
+
 		public bool TryGetBuilding(string id, out PCBuilding building)
 		{
 			building = State.Buildings.FirstOrDefault(found => found.GetId() == id);

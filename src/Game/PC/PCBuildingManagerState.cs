@@ -1,17 +1,30 @@
 using System;
 using System.Collections.Generic;
+using PC.Citizens;
+using UnityEngine;
 
 namespace PC
 {
-	/// <summary>The building manager's state: the kinds of building, the buildings standing, the player's structures.</summary>
+	/// <summary>
+	/// The building manager's state: the kinds of building, the buildings standing, the building and
+	/// taking-down work under way, the player's structures, and who met whom at social buildings.
+	/// </summary>
 	[Serializable]
 	public class PCBuildingManagerState
 	{
 		public List<PCBuilding> Buildings = new List<PCBuilding>();
 		public List<PCBuildingInstance> BuildingInstances = new List<PCBuildingInstance>();
+		public List<PCStructureContent> Constructions = new List<PCStructureContent>();
 		public PCCreatedStructures CreatedStructures = new PCCreatedStructures();
+		/// <summary>Per social building and its place, the citizens of each tribe who met there.</summary>
+		[NonSerialized] public Dictionary<(PCBuilding, Vector2Int), Dictionary<PCCitizenTribe, HashSet<PCCitizen>>> SocialEncouters =
+			new Dictionary<(PCBuilding, Vector2Int), Dictionary<PCCitizenTribe, HashSet<PCCitizen>>>();
 
 		public event Action<PCBuildingInstance> EventBuildingInstanceCreated;
 		public event Action<PCBuildingInstance> BuildingInstanceDisposedEvent;
+		public event Action EventConstructionModeOff;
+
+		/// <summary>The player leaves construction mode.</summary>
+		public void NotifyConstructionModeOff() => EventConstructionModeOff?.Invoke();
 	}
 }

@@ -15,6 +15,8 @@ namespace PC
 		/// <summary>The workforce the citizen is employed in; none for an idle citizen.</summary>
 		public PCCitizenWorkforce Workplace;
 		[SerializeField] bool InWorkplace;
+		/// <summary>The work points the citizen puts in a tick at its workplace, its skill counted.</summary>
+		public int Productivity = 10;
 		public PCCitizenDiseaseManager CitizenDiseaseManager = new PCCitizenDiseaseManager();
 		[field: SerializeField] public bool IsInjured { get; private set; }
 		public PCCitizenNeedManager NeedManager = new PCCitizenNeedManager();
@@ -26,7 +28,18 @@ namespace PC
 		/// <summary>Set by the district the citizen lives in; none while away.</summary>
 		public PCClusterCitizenManager ClusterCitizenManager { get; internal set; }
 
+		/// <summary>Raised when the citizen comes to or leaves its workplace.</summary>
+		public event System.Action EventNonSerializedCitizenStateChanged;
+
 		public bool IsInWorkplace() => InWorkplace;
+
+		/// <summary>The citizen comes to or leaves its workplace.</summary>
+		public void SetInWorkplace(bool inWorkplace)
+		{
+			if (InWorkplace == inWorkplace) return;
+			InWorkplace = inWorkplace;
+			EventNonSerializedCitizenStateChanged?.Invoke();
+		}
 
 		/// <summary>Whether the citizen's leisure need is above its first status threshold.</summary>
 		public bool IsLeisureNeedFulfilled() => NeedManager.Needs.Any(need => need.Data.ID == LeisureNeedId && need.Value > need.Data.StatusesThreshold[0].Item1);

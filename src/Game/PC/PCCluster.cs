@@ -1,5 +1,7 @@
 using System.Collections.Generic;
 using PC.TerrainGrid;
+using PC.Extensions;
+using UnityEngine;
 using VM;
 
 namespace PC
@@ -10,6 +12,12 @@ namespace PC
 		public List<PCTerrainGridTile> Tiles = new List<PCTerrainGridTile>();
 		public PCClusterBuildingManager ClusterBuildingManager = new PCClusterBuildingManager();
 		public PCClusterCitizenManager ClusterCitizenManager = new PCClusterCitizenManager();
+		public PCClusterDiseaseManager ClusterDiseaseManager = new PCClusterDiseaseManager();
+		[SerializeField] string NameKey;
+		/// <summary>A district is active once it has a storage of its own.</summary>
+		public bool Active = true;
+
+		public string GetClusterName() => NameKey.GetTranslationFromId();
 
 		void Awake()
 		{

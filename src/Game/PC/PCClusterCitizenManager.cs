@@ -11,6 +11,7 @@ namespace PC
 		public List<PCCitizen> Citizens = new List<PCCitizen>();
 		public int Travelers;
 		public PCWorkforceDistributor WorkforceDistributor = new PCWorkforceDistributor();
+		public PCClusterCrimeManager ClusterCrimeManager = new PCClusterCrimeManager();
 
 		/// <summary>Set by the district.</summary>
 		public PCCluster Cluster { get; internal set; }

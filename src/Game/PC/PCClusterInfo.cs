@@ -7,5 +7,8 @@ namespace PC
 	public class PCClusterInfo
 	{
 		public PCCluster Cluster;
+
+		/// <summary>An info reads as true while it exists.</summary>
+		public static implicit operator bool(PCClusterInfo info) => info != null;
 	}
 }

@@ -15,5 +15,12 @@ namespace PC
 		public PCStructureContent GetInstanceToDeconstruct() => InstanceToDeconstruct;
 
 		public bool IsDeconstructionFinished() => Finished;
+
+		/// <summary>The structure is down: what stood there is gone.</summary>
+		protected void Finish()
+		{
+			Finished = true;
+			InstanceToDeconstruct = null;
+		}
 	}
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using PC.UI;
 using VM;
 
@@ -19,6 +20,10 @@ namespace PC
 			public int LocalStockTransferValue = 5;
 			/// <summary>How many priority levels a job can have (0 very low and up).</summary>
 			public int WorkforcePrioritiesCount = 5;
+			/// <summary>The day's phases (id, game ticks), work first.</summary>
+			public List<(string, int)> Phases = new List<(string, int)>();
+			/// <summary>The share of the rest phase that an emergency shift works on.</summary>
+			public float EmergencyShiftTicks;
 		}
 
 		public DefaultsData Data = new DefaultsData();
@@ -26,5 +31,11 @@ namespace PC
 		public string TechTreeCurrencyID;
 		public PCUIPriorityVisualDefinition PriorityVisualDefinition;
 		public PCUICommonVisualDefinition CommonVisualDefinition;
+		/// <summary>The work points an unskilled worker puts in a production tick.</summary>
+		public int ProductivityPerCitizen = 10;
+		/// <summary>Game ticks in one production tick.</summary>
+		public int BaseTicksPerProductionTick = 10;
+		/// <summary>How many road tiles one price of road materials covers (and gives back).</summary>
+		public int RoadTilesPerPrice = 1;
 	}
 }

@@ -18,6 +18,7 @@ namespace PC
 		[SerializeField] PCResourceSet Collection;
 		[SerializeField] PCResourceDepositInstanceReplenishController Replenish;
 		[SerializeField] PCDepositGroup DepositGroup;
+		[SerializeField] PCStructureInstance StructureInstance;
 
 		bool WasEmpty;
 
@@ -31,6 +32,14 @@ namespace PC
 
 		/// <summary>The group the deposit is worked in; null when it is in none.</summary>
 		public IDepositGroup GetRelatedDepositGroup() => DepositGroup ? DepositGroup : null;
+
+		public PCStructureInstance GetStructureInstance() => StructureInstance;
+
+		/// <summary>The building standing on the deposit (a resource pile); none on open ground.</summary>
+		public PCBuildingInstance GetBuildingInstance() => StructureInstance ? StructureInstance.BuildingInstance : null;
+
+		/// <summary>A new group can be set up on the deposit while it is in none.</summary>
+		public bool CanCreateNewDepositGroup() => !DepositGroup;
 
 		public bool IsEmpty() => Collection.ValueByResource.Values.All(amount => amount <= 0);
 

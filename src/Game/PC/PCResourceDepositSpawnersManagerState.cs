@@ -7,6 +7,6 @@ namespace PC
 	[Serializable]
 	public class PCResourceDepositSpawnersManagerState
 	{
-		public List<PCResourceDepositSpawner> Spawners = new List<PCResourceDepositSpawner>();
+		public List<PCResourceDepositSpawnerInstance> Spawners = new List<PCResourceDepositSpawnerInstance>();
 	}
 }

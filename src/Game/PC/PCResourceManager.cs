@@ -16,6 +16,12 @@ namespace PC
 
 		public PCResource GetResource(string id) => State.Resources.FirstOrDefault(resource => resource.GetId() == id);
 
+		public bool TryGetResource(string id, out PCResource resource)
+		{
+			resource = GetResource(id);
+			return resource;
+		}
+
 		/// <summary>The stock of the resource; 0 for an unknown id.</summary>
 		public int GetResourceAmount(string id)
 		{

@@ -64,6 +64,11 @@ namespace PC
 			foreach (var resource in Values.Keys.ToList()) RemoveResource(resource);
 		}
 
+		public bool ContainsResource(PCResource resource) => Values.ContainsKey(resource);
+
+		/// <summary>True when the set holds nothing: no resource, or none above 0.</summary>
+		public bool IsEmptyOrHasEmptyResources() => Values.Values.All(value => value <= 0);
+
 		public bool HasAnyResourceCommonWith(PCResourceSet other) => Values.Keys.Any(other.Values.ContainsKey);
 
 		/// <summary>The set as a log line reads it: "[Wood 5, Food 2]".</summary>

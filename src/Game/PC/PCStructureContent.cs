@@ -10,5 +10,14 @@ namespace PC
 
 		/// <summary>The structure this stands on.</summary>
 		public PCStructureInstance GetStructureInstance() => StructureInstance;
+
+		public bool IsBuilding() => this is PCBuildingInstance;
+
+		/// <summary>A building will stand here: it is being built.</summary>
+		public bool WillBeBuilding() => this is PCConstructionCommand;
+
+		public bool WillBeDeconstructed() => this is PCDeconstructionCommand;
+
+		internal void SetStructureInstance(PCStructureInstance structure) => StructureInstance = structure;
 	}
 }

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using PC.Extensions;
 using UnityEngine;
 using VM;
 
@@ -9,6 +10,9 @@ namespace PC
 	public class PCStructureStatesDataManager : VMSerializableScriptableObject
 	{
 		[SerializeField] List<PCStructureStateData> StatesData = new List<PCStructureStateData>();
+
+		/// <summary>The state's name; empty for a state with no data.</summary>
+		public string TryGetStateName(PCStructureStateData.StructureState state) => TryGetStateData(state, out var data) ? data.NameKey.GetTranslationFromId() : "";
 
 		public bool TryGetStateData(PCStructureStateData.StructureState state, out PCStructureStateData data)
 		{

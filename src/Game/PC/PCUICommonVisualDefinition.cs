@@ -11,6 +11,8 @@ namespace PC
 		public Color NegativeColor = new Color(0.92f, 0.25f, 0.2f);
 		public Color NeutralColor = new Color(0.95f, 0.94f, 0.91f);
 		public Sprite DefaultSaveScreenshot;
+		/// <summary>The icon of an unskilled worker.</summary>
+		public Sprite CitizenIcon;
 		public Vector2 MapScreenshotSize;
 	}
 }

@@ -1,17 +1,17 @@
-using IXRORA.Buildings;
-using IXRORA.Citizens;
-using IXRORA.Conditions;
-using IXRORA.ContentLock;
-using IXRORA.Extensions;
-using IXRORA.Logistics;
-using IXRORA.TechTree;
-using IXRORA.Traits;
+using PC.Buildings;
+using PC.Citizens;
+using PC.Conditions;
+using PC.ContentLock;
+using PC.Extensions;
+using PC.Logistics;
+using PC.TechTree;
+using PC.Traits;
 using System.Collections.Generic;
 using System.Linq;
 using VM.MVVM;
 using Zenject;
 
-namespace IXRORA.ViewModels
+namespace PC.ViewModels
 {
     public class PCBuildingDeconstructViewModel : MVVMGenericDefaultViewModel<IStructureDetailsProvider>
     {

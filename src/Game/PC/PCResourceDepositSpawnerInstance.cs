@@ -7,7 +7,7 @@ using VM;
 namespace PC
 {
 	/// <summary>A place where deposits of a kind grow back, within a range of its tile.</summary>
-	public class PCResourceDepositSpawner : VMSerializableScriptableObject
+	public class PCResourceDepositSpawnerInstance : PCSpawnerInstance
 	{
 		/// <summary>What the spawner grows and how far from its tile.</summary>
 		[Serializable]

@@ -1,0 +1,7 @@
+namespace PC
+{
+	/// <summary>A place citizens come to for a service.</summary>
+	public class PCBuildingFunctionAccessPoint : PCBuildingFunctionWithWorkforces
+	{
+	}
+}

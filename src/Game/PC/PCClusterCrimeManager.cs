@@ -1,0 +1,10 @@
+using System;
+
+namespace PC
+{
+	/// <summary>A district's crime.</summary>
+	[Serializable]
+	public class PCClusterCrimeManager
+	{
+	}
+}

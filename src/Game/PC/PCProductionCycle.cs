@@ -1,0 +1,48 @@
+using System;
+using UnityEngine;
+using VM;
+
+namespace PC
+{
+	/// <summary>
+	/// A cycle of work (a production, a building or taking-down work): its progress from 0 to 1, the
+	/// points it takes, whether it runs backwards (a downgrade) and whether it is paused, by the game or
+	/// by the player. Tells when its progress changes and when it ends.
+	/// </summary>
+	public class PCProductionCycle : VMSerializableScriptableObject
+	{
+		[SerializeField] float Progress;
+		[SerializeField] int RequiredPoints = 100;
+		[SerializeField] bool Running;
+		[SerializeField] bool Paused;
+		[SerializeField] bool ManuallyPaused;
+		[SerializeField] bool Reverted;
+
+		public event Action<float> EventNonSerializedProductionCycleValueUpdated;
+		public event Action EventNonSerializedCycleRunned;
+
+		public bool IsReverted => Reverted;
+		public bool IsManuallyPaused => ManuallyPaused;
+
+		public float GetProgress() => Progress;
+
+		public bool IsRunning() => Running;
+
+		public bool IsPaused() => Paused;
+
+		public void ManuallyPauseProductionCycle() => Paused = ManuallyPaused = true;
+
+		public void ManuallyUnpauseProductionCycle() => Paused = ManuallyPaused = false;
+
+		/// <summary>Work of the given points goes in while it runs unpaused; at 1 the cycle ends.</summary>
+		public void AddWork(int points)
+		{
+			if (!Running || Paused || points <= 0) return;
+			Progress = Mathf.Min(1f, Progress + (float)points / Mathf.Max(1, RequiredPoints));
+			EventNonSerializedProductionCycleValueUpdated?.Invoke(Progress);
+			if (Progress < 1f) return;
+			Running = false;
+			EventNonSerializedCycleRunned?.Invoke();
+		}
+	}
+}

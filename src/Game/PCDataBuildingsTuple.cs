@@ -1,0 +1,15 @@
+using System;
+
+/// <summary>The table record of a kind of building: how it is built, taken down and used.</summary>
+[Serializable]
+public class PCDataBuildingsTuple
+{
+	public bool Constructable = true;
+	public bool Deconstructable = true;
+	/// <summary>A resource pile: its deposits are worked as a group, not by a production.</summary>
+	public bool UseGroupForDepositProduction;
+	public bool SocialBuilding;
+	public bool AllowsExtendedShifts;
+	/// <summary>What the building's guests are called, when not the generic guests.</summary>
+	public string CustomGuestsNameKey;
+}

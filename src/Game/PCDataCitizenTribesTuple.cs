@@ -1,0 +1,8 @@
+using System;
+
+/// <summary>The table record of a tribe: its id.</summary>
+[Serializable]
+public class PCDataCitizenTribesTuple
+{
+	public string ID;
+}
