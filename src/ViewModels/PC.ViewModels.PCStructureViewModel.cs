@@ -1087,14 +1087,14 @@ namespace PC.ViewModels
                     return null;
                 }
                 
-                // The scan stops with null at the first perk that is not an unlock perk, so the
-                // order of perks in the dictionary affects the result.
+                // Perks that are not unlock perks are skipped, so the first unlock perk that
+                // unlocks a locked next-level building is found wherever it sits.
                 foreach (PCTechTreePerk perk in TechTreeManager.GetState().PerksById.Values)
                 {
                     PCTechTreePerkUnlock perkUnlock = perk as PCTechTreePerkUnlock;
                     if (perkUnlock == null)
                     {
-                        return null;
+                        continue;
                     }
                     foreach (IPerkLock structureLock in perkUnlock.ProvideStructureToLocks)
                     {

@@ -1,7 +1,10 @@
+using System;
+
 namespace PC.TechTree
 {
-	/// <summary>Something that a tech-tree perk unlocks.</summary>
+	/// <summary>Something that a tech-tree perk unlocks; tells when it is unlocked.</summary>
 	public interface IPerkLock
 	{
+		event Action<IPerkLock> EventPerkLockUnlocked;
 	}
 }

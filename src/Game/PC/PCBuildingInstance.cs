@@ -15,14 +15,14 @@ namespace PC
 	/// A building standing in the city: its kind, its functions and the one it runs now, its district,
 	/// the priority of its jobs, whether it is closed, and what taking it down gives back.
 	/// </summary>
-	public class PCBuildingInstance : PCStructureContent
+	public class PCBuildingInstance : PCStructureContent, IPCLogisticPriorityProvider
 	{
 		public PCBuilding Building;
 		public PCBuildingFunctionAbstract ActiveFunction;
 		public List<PCBuildingFunctionAbstract> Functions = new List<PCBuildingFunctionAbstract>();
 		public PCBuildingDerelictModulesController DerelictModulesController;
 		public PCClusterInfo ClusterInfo = new PCClusterInfo();
-		public PCLogisticPriority LogisticPriority;
+		[field: SerializeField] public PCLogisticPriority LogisticPriority { get; set; }
 		[SerializeField] PCBuildingClosureData Closure;
 		[SerializeField] PCResourceSet DemountProducts;
 		[SerializeField] PCStructureContentUsageSlots UsageSlots;

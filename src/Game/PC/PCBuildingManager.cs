@@ -1,12 +1,14 @@
 using System.Collections.Generic;
 using System.Linq;
+using PC.TechTree;
+using PC.ViewModels;
 using Zenject;
 
 namespace PC
 {
 	/// <summary>
-	/// The city's buildings, and what their productions make and use each day; the building the player
-	/// chose to place. It runs the closures' timers and the building and taking-down work, one game
+	/// The city's buildings, and what their productions make and use each day; the build menu; the
+	/// building the player chose to place. It runs the closures' timers and the building and taking-down work, one game
 	/// tick a frame.
 	/// </summary>
 	public class PCBuildingManager : PCManagerWithState<PCBuildingManagerState>
@@ -18,6 +20,9 @@ namespace PC
 
 		/// <summary>The kind of building the player is placing; none outside construction mode.</summary>
 		public PCBuilding ChosenBuildingToBuild { get; set; }
+
+		/// <summary>The build menu's categories.</summary>
+		public List<PCBuldingsCategoryModel> BuildingCategories => State.BuildingCategories;
 
 		/// <summary>The kind of building whose distance line to the storages shows; none when hidden.</summary>
 		public PCBuilding DistanceLineBuilding { get; private set; }
@@ -38,6 +43,26 @@ namespace PC
 			}
 			State.EventConstructionModeOff -= OnConstructionModeOff;
 			State.EventConstructionModeOff += OnConstructionModeOff;
+			foreach (var category in State.BuildingCategories) BindBuildMenu(category);
+		}
+
+		/// <summary>
+		/// An entry unlocks, level by level, when a perk unlocks its building (and its category with it);
+		/// the category follows its entries' new markers.
+		/// </summary>
+		static void BindBuildMenu(PCBuldingsCategoryModel category)
+		{
+			category.BindToUnlockBuildings();
+			foreach (var item in category.BuildingsInCategory)
+			{
+				if (item.StructureInstanceLvl1 is IPerkLock level1)
+				{
+					level1.EventPerkLockUnlocked += item.Unlock;
+					level1.EventPerkLockUnlocked += category.Unlock;
+				}
+				if (item.StructureInstanceLvl2 is IPerkLock level2) level2.EventPerkLockUnlocked += item.UnlockLvl2;
+				if (item.StructureInstanceLvl3 is IPerkLock level3) level3.EventPerkLockUnlocked += item.UnlockLvl3;
+			}
 		}
 
 		void OnConstructionModeOff() => ChosenBuildingToBuild = null;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using PC.Citizens;
+using PC.ViewModels;
 using UnityEngine;
 
 namespace PC
@@ -15,6 +16,8 @@ namespace PC
 		public List<PCBuilding> Buildings = new List<PCBuilding>();
 		public List<PCBuildingInstance> BuildingInstances = new List<PCBuildingInstance>();
 		public List<PCStructureContent> Constructions = new List<PCStructureContent>();
+		/// <summary>The build menu's categories, each with its buildings' entries.</summary>
+		public List<PCBuldingsCategoryModel> BuildingCategories = new List<PCBuldingsCategoryModel>();
 		public PCCreatedStructures CreatedStructures = new PCCreatedStructures();
 		/// <summary>Per social building and its place, the citizens of each tribe who met there.</summary>
 		[NonSerialized] public Dictionary<(PCBuilding, Vector2Int), Dictionary<PCCitizenTribe, HashSet<PCCitizen>>> SocialEncouters =

@@ -4,7 +4,7 @@ using UnityEngine;
 namespace PC
 {
 	/// <summary>An order to take a structure down: what is taken down (none once it is gone), whether it is done, the priority of its jobs.</summary>
-	public class PCDeconstructionCommand : PCStructureContent
+	public class PCDeconstructionCommand : PCStructureContent, IPCLogisticPriorityProvider
 	{
 		[SerializeField] PCStructureContent InstanceToDeconstruct;
 		[SerializeField] bool Finished;

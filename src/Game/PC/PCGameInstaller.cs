@@ -1,6 +1,7 @@
 using System.Linq;
 using PC.Citizens;
 using PC.Citizens.Needs;
+using PC.Core;
 using PC.GameEvents;
 using PC.Laws;
 using PC.Logistics;
@@ -9,6 +10,7 @@ using PC.Mods;
 using PC.Onboarding;
 using PC.PCInput;
 using PC.SaveLoad;
+using PC.TechTree;
 using PC.Scenarios;
 using PC.TerrainGrid;
 using PC.Traits;
@@ -67,6 +69,12 @@ namespace PC
 			BindFromWorld<PCUIPriorityVisualDefinition>();
 			Container.Bind<VMEventVoid>().WithId("CoreEventHighPrioritySetByPlayer").AsSingle();
 			Container.Bind<VMEventVoid>().WithId("CoreEventScavengingStarted").AsSingle();
+
+			// Buildings: build menu, structure panel, construction and deconstruction
+			BindFromWorld<PCContentLockManager>();
+			BindFromWorld<PCTechTreeManager>();
+			Container.Bind<IUIController>().To<PCUIController>().AsSingle();
+			Container.Bind<PCCoreEventIBuildableArchetypeParameter>().WithId("CoreEventBuildingConstructionStarted").AsSingle();
 
 			// Menus and settings: saves, pause menu, controls
 			Container.Bind<VMSerializationAssetDatabase>().AsSingle();
