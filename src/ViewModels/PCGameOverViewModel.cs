@@ -37,8 +37,8 @@ namespace PC.ViewModels
 			set;
 		}
 		/// <summary>
-		/// The empty string means "no save found"; LatestSaveId starts null before the scan runs,
-		/// and null also reads as loadable here.
+		/// The empty string means "no save found"; the scan on enable sets LatestSaveId, and null
+		/// before the first enable also reads as loadable here.
 		/// </summary>
 		[MVVMBidingAttribute] public bool IsLoadPossible { get { return LatestSaveId != ""; } }
 		[MVVMBidingAttribute] 
@@ -66,6 +66,7 @@ namespace PC.ViewModels
 		
 		private void OnEnable()
 		{
+			CheckIfAnySaveExistsAndSetLatestAsContinueFeature();
 	        LoadGraphic();
 			// Runs after LoadGraphic so the first refresh already sees LoadedGraphic.
 			Set();

@@ -15,6 +15,10 @@ namespace PC.Citizens
 		public List<PCCitizen> Citizens = new List<PCCitizen>();
 		public Dictionary<string, PCCitizenSkill> SkillsById = new Dictionary<string, PCCitizenSkill>();
 		public Dictionary<string, PCCitizenIdeology> IdeologyById = new Dictionary<string, PCCitizenIdeology>();
+		/// <summary>Over the whole run: the citizens the city has had, those killed, and every tribe that came.</summary>
+		public int CumulativeCitizenCount;
+		public int CumulativeKilledCitizenCount;
+		public List<PCCitizenTribe> CumulativeTribes = new List<PCCitizenTribe>();
 
 		public event Action EventFreeCitizenCountChanged;
 		public event Action EventNonSerializedActiveTribesChanged;

@@ -1,4 +1,5 @@
 using System;
+using PC.Statistics;
 
 namespace PC
 {
@@ -32,5 +33,8 @@ namespace PC
 
 		/// <summary>Replaces the running game's state with the save's.</summary>
 		void Load(string saveName);
+
+		/// <summary>The run's statistics.</summary>
+		PCStatisticsManager StatisticsManager();
 	}
 }

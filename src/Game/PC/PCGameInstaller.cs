@@ -1,6 +1,7 @@
 using System.Linq;
 using PC.Citizens;
 using PC.Citizens.Needs;
+using PC.ContentUnit;
 using PC.GameEvents;
 using PC.Laws;
 using PC.Logistics;
@@ -10,6 +11,7 @@ using PC.Onboarding;
 using PC.PCInput;
 using PC.SaveLoad;
 using PC.Scenarios;
+using PC.Statistics;
 using PC.TerrainGrid;
 using PC.Traits;
 using PC.UI;
@@ -75,6 +77,11 @@ namespace PC
 			Container.Bind<PCModsManager>().AsSingle();
 			Container.Bind<PCScreenshotManager>().AsSingle();
 			BindComponentFromWorld<PCInputManager>();
+
+			// Menus and settings: game over and statistics
+			BindFromWorld<PCStatisticsManager>();
+			BindFromWorld<PCTimeManager>();
+			BindFromWorld<PCContentUnitManager>();
 		}
 
 		/// <summary>

@@ -6,6 +6,7 @@ using System.IO;
 using PC.GameEvents;
 using PC.LevelGenerator;
 using PC.Mods;
+using PC.Statistics;
 using UnityEngine;
 using VM;
 using Zenject;
@@ -27,6 +28,7 @@ namespace PC
 		[Inject] PCLevelGeneratorManager LevelManager;
 		[Inject] PCGameEventsManager GameEventsManager;
 		[Inject] PCModsManager ModsManager;
+		[Inject] PCStatisticsManager Statistics;
 
 		bool GameReadyToPlay;
 		bool IsSaving;
@@ -92,5 +94,7 @@ namespace PC
 			}
 			VMSerializer.ReadInto(File.ReadAllText(Settings.GetSavePath(saveName)), World);
 		}
+
+		public PCStatisticsManager StatisticsManager() => Statistics;
 	}
 }

@@ -1,0 +1,11 @@
+using System;
+
+namespace PC
+{
+	/// <summary>The time manager's state: the game ticks passed.</summary>
+	[Serializable]
+	public class PCTimeManagerState
+	{
+		public long CurrentTick;
+	}
+}

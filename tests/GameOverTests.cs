@@ -1,0 +1,81 @@
+using System;
+using System.IO;
+using Xunit;
+
+namespace Tests
+{
+	public class GameOverTests : PlayerTest
+	{
+		void WriteSave(string id, string meta, int minutesAgo)
+		{
+			Directory.CreateDirectory(SavesFolder);
+			string path = Path.Combine(SavesFolder, id + ".json");
+			File.WriteAllText(path, meta == null ? "{ \"Meta\": " : "{ \"Meta\": { " + meta + " }, \"Objects\": [] }");
+			File.SetLastWriteTimeUtc(path, DateTime.UtcNow.AddMinutes(-minutesAgo));
+		}
+
+		static string Date(int year) => $"\"CreationDate\": \"{new DateTime(year, 1, 1).Ticks}\"";
+
+		[Fact]
+		public void GameOverLoadsTheSaveWithTheNewestCreationDate()
+		{
+			WriteSave("listed first", Date(2024), 1);
+			WriteSave("newest", Date(2025), 5);
+			WriteSave("no date", "\"Seed\": \"7\"", 2);
+			WriteSave("broken", null, 3);
+			Start("game-over.json");
+			Assert.Equal("log: Corrupted save: broken\n[PCGameOverViewModel]\nShowPcSpecificElements = true\nLoadedGraphic = game_over_flood (Sprite)\n" +
+				"LatestSaveId = \"newest\"\nIsLoadPossible = true\nEndGameString = \"The water rose over the last roofs.\"\n", Run("open PCGameOverViewModel"));
+			Assert.StartsWith("event: EventLoadLastSaveClicked \"newest\"\n", Run("call InvokeEventLoadLastSaveClicked"));
+		}
+
+		[Fact]
+		public void GameOverOffersNoLoadUntilASaveWithADateAppearsAndScansAgainOnEachEnable()
+		{
+			WriteSave("no date", "\"Seed\": \"7\"", 2);
+			Start("game-over.json");
+			Assert.Contains("LatestSaveId = \"\"\nIsLoadPossible = false\n", Run("open PCGameOverViewModel"));
+			Assert.StartsWith("event: EventLoadLastSaveClicked \"\"\n", Run("call InvokeEventLoadLastSaveClicked"));
+			WriteSave("later", Date(2025), 1);
+			Assert.Contains("LatestSaveId = \"later\"\nIsLoadPossible = true\n", Run("set enabled false", "set enabled true", "show"));
+		}
+
+		[Fact]
+		public void StatisticsShowTheRunsFigures()
+		{
+			Start("game-over.json");
+			Assert.Equal("[PCGameStatsViewModel]\nAverageUnrestString = \"42%\"\nDaysPassedCount = \"3\"\nCitizensCountString = \"17\"\nDeathsCountString = \"4\"\n" +
+				"HasOneTribe = true\nHasTwoTribes = true\nHasThreeTribes = true\nHasFourTribes = false\nHasFiveTribes = false\n" +
+				"FirstTribe = @t1\nSecondTribe = @t2\nThirdTribe = @t3\n" +
+				"FourthTribe = <ArgumentOutOfRangeException: Index was out of range. Must be non-negative and less than the size of the collection. (Parameter 'index')>\n" +
+				"FifthTribe = <ArgumentOutOfRangeException: Index was out of range. Must be non-negative and less than the size of the collection. (Parameter 'index')>\n" +
+				"TribesCountString = \"3\"\nHasOneMostSupportedIdeology = true\nFirstMostSupportedIdeologyString = \"Liberty\"\nFirstMostSupportedIdeologyIcon = icon_liberty (Sprite)\n" +
+				"HasSecondMostSupportedIdeology = true\nSecondMostSupportedIdeologyString = \"New World\"\nSecondMostSupportedIdeologyIcon = icon_newworld (Sprite)\n",
+				Run("open PCGameStatsViewModel"));
+		}
+
+		[Fact]
+		public void StatisticsCountEveryTribeAndReadNoUnrestAsZero()
+		{
+			Start("game-over.json");
+			Run("open PCGameStatsViewModel", "call @citizens.State.CumulativeTribes.AddRange [@t4, @t5, @t6]", "call @statistics.State.RecordedValues.Clear");
+			string shown = Run("show");
+			Assert.Contains("AverageUnrestString = \"0%\"\n", shown);
+			Assert.Contains("HasFiveTribes = true\n", shown);
+			Assert.Contains("FifthTribe = @t5\nTribesCountString = \"6\"\n", shown);
+		}
+
+		[Fact]
+		public void IdeologyMissingFromTheCitizensHasNoNameNorIconAndNoChoicesLeaveNoSecond()
+		{
+			Start("game-over.json");
+			Run("open PCGameStatsViewModel", "call @events.State.ChoicesStatisticsManager.SupportingChoicesByIdeology.Add EIdeologyType.OldWorld 5");
+			Assert.Contains("FirstMostSupportedIdeologyString = \"\"\nFirstMostSupportedIdeologyIcon = null\nHasSecondMostSupportedIdeology = true\n" +
+				"SecondMostSupportedIdeologyString = \"Liberty\"\n", Run("show"));
+			Run("call @events.State.ChoicesStatisticsManager.SupportingChoicesByIdeology.Clear");
+			string shown = Run("show");
+			Assert.Contains("HasOneMostSupportedIdeology = false\n", shown);
+			Assert.Contains("HasSecondMostSupportedIdeology = false\nSecondMostSupportedIdeologyString = <ArgumentOutOfRangeException:", shown);
+		}
+	}
+}
