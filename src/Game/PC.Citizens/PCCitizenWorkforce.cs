@@ -17,7 +17,7 @@ namespace PC.Citizens
 		[SerializeField] int Slots;
 		public List<PCCitizenWorkforceSkillSlots> WorkforceSkillsSlots = new List<PCCitizenWorkforceSkillSlots>();
 		public bool IsEmergencyShiftActive;
-		public bool IsEmergencyShiftEnabled;
+		[SerializeField] bool EmergencyShiftEnabled;
 		[SerializeField] bool WorkStopped;
 
 		public event Action<PCCitizenWorkforce> EventWorkforceValueChanged;
@@ -26,6 +26,17 @@ namespace PC.Citizens
 		public event Action EventNonSerializedEmergencyShiftEnabledChanged;
 
 		public bool IsWorkStopped => WorkStopped;
+
+		/// <summary>The emergency shift is on; turning it on or off tells.</summary>
+		public bool IsEmergencyShiftEnabled
+		{
+			get => EmergencyShiftEnabled;
+			set
+			{
+				EmergencyShiftEnabled = value;
+				EventNonSerializedEmergencyShiftEnabledChanged?.Invoke();
+			}
+		}
 
 		/// <summary>The building or construction whose work this is.</summary>
 		public PCStructureContent GetWorkforceProvider() => WorkforceProvider;
@@ -67,13 +78,6 @@ namespace PC.Citizens
 		{
 			WorkStopped = stopped;
 			EventWorkforceValueChanged?.Invoke(this);
-		}
-
-		/// <summary>The emergency shift is turned on or off.</summary>
-		public void SetEmergencyShiftEnabled(bool enabled)
-		{
-			IsEmergencyShiftEnabled = enabled;
-			EventNonSerializedEmergencyShiftEnabledChanged?.Invoke();
 		}
 	}
 }

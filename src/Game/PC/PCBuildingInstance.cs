@@ -76,9 +76,6 @@ namespace PC
 				.Any(trait => trait.FunctionalType == PCDataTraitsTuple.EFunctionalType.ToggleDeconstruction);
 		}
 
-		/// <summary>A trait forbidding or allowing taking buildings down changed.</summary>
-		public void NotifyDeconstructableChanged() => EventNonSerializedDeconstructableChanged?.Invoke();
-
 		/// <summary>A storage of its district has it within the storage's range.</summary>
 		public bool IsInRangeOfAnyStorageBuilding()
 		{
