@@ -11,7 +11,11 @@ public class PCDataCitizenStatusesCategoriesTuple
 		Survival,
 		/// <summary>Statuses that do the tribe good, the ones events bring; the tribe panel lists them as PositiveEventStatus and counts them as Positive.</summary>
 		Positive,
-		PositiveEventStatus = Positive
+		PositiveEventStatus = Positive,
+		/// <summary>Statuses that an event brings on the tribe.</summary>
+		Event,
+		/// <summary>Statuses that traits give.</summary>
+		Trait
 	}
 
 	public string ID;

@@ -1,6 +1,6 @@
 using System;
 
-/// <summary>The table record of a citizen status: its name and how grave a problem it is.</summary>
+/// <summary>The table record of a citizen status: its texts, how grave a problem it is, its group and reach.</summary>
 [Serializable]
 public class PCDataCitizenStatusesTuple
 {
@@ -29,6 +29,20 @@ public class PCDataCitizenStatusesTuple
 		Hidden = 3
 	}
 
+	/// <summary>What a tribe-wide status comes from; its tooltip lines are worded after it.</summary>
+	public enum EStatusGroup
+	{
+		Default,
+		Death,
+		Exile,
+		Unrest,
+		Law
+	}
+
 	public string NameKey;
+	public string DescriptionKey;
 	public EProblemTier ProblemTier;
+	public EStatusGroup StatusGroup;
+	public bool IsRelationshipStatus;
+	public bool IsTribeWide;
 }

@@ -1,9 +1,16 @@
 using System;
 
-/// <summary>The table record of a trait; here, what its effect does.</summary>
+/// <summary>The table record of a trait: its id, what its effect does and how far it reaches.</summary>
 [Serializable]
 public class PCDataTraitsTuple
 {
+	/// <summary>How far a trait's effect reaches: its own place, or the whole land (at half strength on relations).</summary>
+	public enum EScale
+	{
+		LOCAL,
+		BIOME
+	}
+
 	public enum EFunctionalType
 	{
 		None,
@@ -16,8 +23,19 @@ public class PCDataTraitsTuple
 		UnlockContent,
 		ModifyBuildingProductionTime,
 		ModifyRelationChangeSpeed,
+		/// <summary>The relations panel names the relation change speed traits so.</summary>
+		ModifyingRelationsChange = ModifyRelationChangeSpeed,
 		ModifyCarryingCapacity,
 		ModifyBuildingServiceCapacity,
-		ModifyScavengeSpeed
+		ModifyScavengeSpeed,
+		ModifyStatusUnrestEffect,
+		ModifyRationTuning,
+		ModifyDiseaseProgressRate,
+		ModifyChangeOfRelationBasedOnIdeology,
+		ModifyChangeOfRelation,
+		ModifyRelationsChangeByBracket,
+		ModifyInfluenceIncrease
 	}
+
+	public string ID;
 }

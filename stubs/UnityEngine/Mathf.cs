@@ -14,5 +14,13 @@ namespace UnityEngine
 		public static int Min(int a, int b) => Math.Min(a, b);
 		public static float Min(float a, float b) => Math.Min(a, b);
 		public static int Abs(int value) => Math.Abs(value);
+		public static float Abs(float value) => Math.Abs(value);
+		/// <summary>Rounds to the nearest whole number, halves to even, as the engine does.</summary>
+		public static int RoundToInt(float f) => (int)Math.Round(f);
+		public static int FloorToInt(float f) => (int)Math.Floor(f);
+		public static float Sqrt(float f) => (float)Math.Sqrt(f);
+		public static float Pow(float f, float p) => (float)Math.Pow(f, p);
+		/// <summary>Where value lies between a and b, from 0 to 1.</summary>
+		public static float InverseLerp(float a, float b, float value) => a != b ? Clamp01((value - a) / (b - a)) : 0f;
 	}
 }

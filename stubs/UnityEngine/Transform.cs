@@ -15,6 +15,19 @@ namespace UnityEngine
 
 		public Vector3 localPosition { get; set; }
 
+		public Vector3 position { get; set; }
+
+		public Quaternion rotation { get; set; } = Quaternion.identity;
+
+		public void SetPositionAndRotation(Vector3 newPosition, Quaternion newRotation)
+		{
+			position = newPosition;
+			rotation = newRotation;
+		}
+
+		/// <summary>Turns the object by these angles in degrees, about its own axes.</summary>
+		public void Rotate(Vector3 eulers) => rotation = rotation * Quaternion.Euler(eulers);
+
 		public void SetParent(Transform newParent)
 		{
 			bool wasActive = gameObject.activeInHierarchy;

@@ -1,9 +1,15 @@
+using UnityEngine;
 using VM;
 
 namespace PC.Citizens
 {
-	/// <summary>An ideology that tribes hold (new or old world, liberty or autocracy).</summary>
+	/// <summary>
+	/// An ideology that tribes hold (new or old world, liberty or autocracy); the world axis is the one
+	/// shown first.
+	/// </summary>
 	public class PCCitizenIdeology : VMSerializableScriptableObject
 	{
+		[field: SerializeField] public PCCitizenIdeologyAsset Asset { get; private set; }
+		[field: SerializeField] public bool ShouldBeDisplayedAsMain { get; private set; }
 	}
 }

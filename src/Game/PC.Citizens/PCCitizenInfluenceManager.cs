@@ -14,5 +14,12 @@ namespace PC.Citizens
 
 		/// <summary>The influence gained a day: every tribe's share.</summary>
 		public float GetInfluenceGrowth() => State.GrowthByTribe.Values.Sum();
+
+		/// <summary>The city gains (or spends) influence; tells the views.</summary>
+		public void ChangeInfluence(int change)
+		{
+			State.Influence += change;
+			EventNonSerializedInfluenceChanged?.Invoke();
+		}
 	}
 }

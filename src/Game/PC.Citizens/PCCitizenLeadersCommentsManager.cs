@@ -1,9 +1,7 @@
-using VM;
-
 namespace PC.Citizens
 {
-	/// <summary>What the tribes' leaders say about the city.</summary>
-	public class PCCitizenLeadersCommentsManager : VMSerializableScriptableObject
+	/// <summary>What the tribes' leaders say about the city: the comment one of them is speaking now.</summary>
+	public class PCCitizenLeadersCommentsManager : PCManagerWithState<PCCitizenLeadersCommentsManagerState>
 	{
 	}
 }

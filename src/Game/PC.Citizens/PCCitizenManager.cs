@@ -5,10 +5,19 @@ using Zenject;
 
 namespace PC.Citizens
 {
-	/// <summary>The city's people and tribes: counts of citizens, idle ones and statuses; citizens leaving.</summary>
+	/// <summary>
+	/// The city's people and tribes: counts of citizens, idle ones and statuses; citizens leaving; the
+	/// game's skills and ideologies, and the tribes' relations.
+	/// </summary>
 	public class PCCitizenManager : PCManagerWithState<PCCitizenManagerState>
 	{
 		[Inject] public PCCitizenNeedsDataManager NeedDataManager { get; private set; }
+		[Inject] public PCCitizenTribeRelationManager TribeRelationManager { get; private set; }
+		public PCCitizenSkillAssetSet CitizenSkillsSet = new PCCitizenSkillAssetSet();
+
+		/// <summary>Gives each tribe the city's influence, which its leisure adds to.</summary>
+		[Inject]
+		void SetInfluenceManager(PCCitizenInfluenceManager influenceManager) => State.Tribes.ForEach(tribe => tribe.InfluenceManager = influenceManager);
 
 		/// <summary>Passes the tribes' changes on as the state's events.</summary>
 		void OnEnable()
@@ -33,6 +42,8 @@ namespace PC.Citizens
 		public List<PCCitizenTribe> GetActiveTribes() => State.GetActiveTribes();
 
 		public List<PCCitizenTribe> GetActiveTribesListSortedByArriveTick() => GetActiveTribes().OrderBy(tribe => tribe.ArriveTick).ToList();
+
+		public bool TryGetIdeologyById(string id, out PCCitizenIdeology ideology) => State.IdeologyById.TryGetValue(id, out ideology);
 
 		public List<PCCitizen> GetAllCitizens() => State.Citizens;
 

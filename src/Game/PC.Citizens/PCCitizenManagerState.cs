@@ -24,6 +24,9 @@ namespace PC.Citizens
 
 		public List<PCCitizenTribe> GetActiveTribes() => Tribes.Where(tribe => tribe.IsActive).ToList();
 
+		/// <summary>The active tribes that are not to be exiled: those that stay.</summary>
+		public List<PCCitizenTribe> GetActiveNotExiledTribes() => Tribes.Where(tribe => tribe.IsActive && !tribe.WasExiled).ToList();
+
 		internal void InvokeFreeCitizenCountChanged() => EventFreeCitizenCountChanged?.Invoke();
 
 		internal void InvokeActiveTribesChanged() => EventNonSerializedActiveTribesChanged?.Invoke();

@@ -13,6 +13,8 @@ namespace PC.Citizens
 
 		public int GetLevel() => Level;
 
+		public int GetMaxLevel() => Skill.MaxLevel;
+
 		public void LevelUp() => Level++;
 	}
 }

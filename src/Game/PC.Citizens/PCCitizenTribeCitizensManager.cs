@@ -17,10 +17,15 @@ namespace PC.Citizens
 		public event Action CitizenCountUpdated;
 		public event Action<PCCitizenTribe, PCCitizenStatusInstance> EventNonSerializedCitizenStatusAdded;
 		public event Action<PCCitizenTribe, PCCitizenStatusInstance> EventNonSerializedCitizenStatusRemoved;
+		/// <summary>A citizen of the tribe got or lost a status.</summary>
+		public event Action<PCCitizenTribe, PCCitizenStatusInstance> EventCitizenStatusChanged;
 
 		public List<PCCitizen> GetCitizens() => Tribe.Citizens;
 
-		public int GetTotalCitizensCount() => Tribe.Citizens.Count;
+		/// <summary>The tribe's citizens; with onlyInClusters, those away from every district are left out.</summary>
+		public int GetTotalCitizensCount(bool onlyInClusters = false) => Tribe.Citizens.Count(citizen => !onlyInClusters || citizen.ClusterCitizenManager);
+
+		public int GetTotalCitizensWithActiveStatus(string statusId) => Tribe.Citizens.Count(citizen => citizen.StatusManager.HasActiveStatus(statusId));
 
 		/// <summary>The citizens with no workplace; with onlyInClusters, those away from every district (travelling) are left out.</summary>
 		public List<PCCitizen> GetIdleCitizens(bool onlyInClusters = false) =>
@@ -34,9 +39,17 @@ namespace PC.Citizens
 		public List<PCCitizenStatusInstance> GetAllActivatedStatusesAmongCitizens() =>
 			Tribe.Citizens.SelectMany(citizen => citizen.StatusManager.ActiveStatuses).Distinct().ToList();
 
-		internal void InvokeCitizenStatusAdded(PCCitizenStatusInstance status) => EventNonSerializedCitizenStatusAdded?.Invoke(Tribe, status);
+		internal void InvokeCitizenStatusAdded(PCCitizenStatusInstance status)
+		{
+			EventNonSerializedCitizenStatusAdded?.Invoke(Tribe, status);
+			EventCitizenStatusChanged?.Invoke(Tribe, status);
+		}
 
-		internal void InvokeCitizenStatusRemoved(PCCitizenStatusInstance status) => EventNonSerializedCitizenStatusRemoved?.Invoke(Tribe, status);
+		internal void InvokeCitizenStatusRemoved(PCCitizenStatusInstance status)
+		{
+			EventNonSerializedCitizenStatusRemoved?.Invoke(Tribe, status);
+			EventCitizenStatusChanged?.Invoke(Tribe, status);
+		}
 
 		internal void InvokeCitizenCountUpdated() => CitizenCountUpdated?.Invoke();
 	}

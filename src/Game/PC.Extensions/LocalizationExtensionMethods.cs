@@ -9,10 +9,19 @@ namespace PC.Extensions
 	/// </summary>
 	public static class LocalizationExtensionMethods
 	{
-		public static string GetTranslationFromId(this string id, Dictionary<string, string> parameters = null)
+		/// <summary>
+		/// A missing term gives the translation of fallbackId when one is given, else null when
+		/// nullIfMissing, else its own id.
+		/// </summary>
+		public static string GetTranslationFromId(this string id, Dictionary<string, string> parameters = null, bool nullIfMissing = false, string fallbackId = null)
 		{
-			string translation = LocalizationManager.GetTermTranslation(id);
-			if (parameters != null)
+			if (!LocalizationManager.TryGetTranslation(id, out string translation))
+			{
+				if (fallbackId != null) return fallbackId.GetTranslationFromId(parameters);
+				if (nullIfMissing) return null;
+				translation = id;
+			}
+			if (parameters != null && translation != null)
 			{
 				foreach (var parameter in parameters)
 				{

@@ -1,16 +1,38 @@
 using System;
 using System.Collections.Generic;
+using PC.Extensions;
+using UnityEngine;
 using VM;
 
 namespace PC.Traits
 {
-	/// <summary>A trait in play: what its effect does and the ids it targets; tells when its strength changes.</summary>
+	/// <summary>
+	/// A trait in play: its name, icon and colour, where it comes from, what its effect does and the ids
+	/// it targets, whether it is active and its conditions hold, where it shows; tells when its strength
+	/// changes.
+	/// </summary>
 	public class PCTraitInstance : VMSerializableScriptableObject
 	{
 		public PCDataTraitsTuple.EFunctionalType FunctionalType;
 		/// <summary>The ids of what the effect applies to (skills, buildings...).</summary>
 		public List<string> TargetIDs = new List<string>();
+		[field: SerializeField] public string NameKey { get; private set; }
+		[SerializeField] string MechDescKey;
+		[field: SerializeField] public Sprite Icon { get; private set; }
+		[field: SerializeField] public Color Color { get; private set; } = Color.white;
+		[field: SerializeField] public ETraitActivatorType Owner { get; private set; }
+		[field: SerializeField] public bool IsActivated { get; private set; } = true;
+		public bool ConditionsFulfilled;
+		[field: SerializeField] public bool IsHidden { get; private set; }
+		[field: SerializeField] public bool HideInTribeSummary { get; private set; }
+		/// <summary>The trait this one is part of, if any.</summary>
+		[SerializeField] PCTraitInstance Parent;
 
 		public event Action EventNonSerializedQuotientUpdated;
+
+		/// <summary>What the trait does, in the words of the game's mechanics.</summary>
+		public string LocalizedMechDesc => MechDescKey.GetTranslationFromId();
+
+		public bool HasParent() => Parent;
 	}
 }

@@ -8,7 +8,6 @@ namespace PC.Traits
 	public class PCTraitInstanceGenerateResource : PCTraitInstance
 	{
 		public Dictionary<PCResource, int> ResourcesToGenerate = new Dictionary<PCResource, int>();
-		public bool ConditionsFulfilled;
 		[SerializeField] float ResourceRatio = 1f;
 
 		public float GetResourceRatio() => ResourceRatio;

@@ -3,11 +3,14 @@ using System.Linq;
 
 namespace PC.Traits
 {
-	/// <summary>The traits in play.</summary>
+	/// <summary>The game's traits, and those in play.</summary>
 	public class PCTraitsManager : PCManagerWithState<PCTraitsManagerState>
 	{
-		public List<PCTraitInstance> GetActivatedTraitsByType(PCDataTraitsTuple.EFunctionalType type) =>
-			State.ActiveTraits.Where(trait => trait.FunctionalType == type).ToList();
+		public PCTraitAssetSet TraitsSet = new PCTraitAssetSet();
+
+		/// <summary>The active traits of that type; with skipHidden, not the hidden ones.</summary>
+		public List<PCTraitInstance> GetActivatedTraitsByType(PCDataTraitsTuple.EFunctionalType type, bool skipHidden = false) =>
+			State.ActiveTraits.Where(trait => trait.FunctionalType == type && !(skipHidden && trait.IsHidden)).ToList();
 
 		public List<PCTraitInstance> GetActivatedTraitsByTypes(List<PCDataTraitsTuple.EFunctionalType> types) =>
 			State.ActiveTraits.Where(trait => types.Contains(trait.FunctionalType)).ToList();

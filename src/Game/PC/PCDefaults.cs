@@ -1,5 +1,8 @@
 using System;
+using System.Collections.Generic;
+using PC.Traits;
 using PC.UI;
+using UnityEngine;
 using VM;
 
 namespace PC
@@ -19,6 +22,18 @@ namespace PC
 			public int LocalStockTransferValue = 5;
 			/// <summary>How many priority levels a job can have (0 very low and up).</summary>
 			public int WorkforcePrioritiesCount = 5;
+			/// <summary>The label keys of the relation levels, hostile (0) to brotherhood (4).</summary>
+			public string[] RelationLabelsKeys = new string[0];
+			/// <summary>The label keys of how far apart two tribes' ideologies are, by difference.</summary>
+			public string[] RelationIdeologyDifferenceLabelsKeys = new string[0];
+			/// <summary>The social encounters that count as the most contact.</summary>
+			public float SocialEncountersMax = 1f;
+			/// <summary>(share of the most encounters, label key) from the lowest up.</summary>
+			public List<(float, string)> SocialEncountersBrackets = new List<(float, string)>();
+			/// <summary>(shared districts, label key) from the lowest up.</summary>
+			public List<(float, string)> ContactInDistrictsBrackets = new List<(float, string)>();
+			/// <summary>The most influence the city can hold.</summary>
+			public int MaxInfluenceValue = 100;
 		}
 
 		public DefaultsData Data = new DefaultsData();
@@ -26,5 +41,24 @@ namespace PC
 		public string TechTreeCurrencyID;
 		public PCUIPriorityVisualDefinition PriorityVisualDefinition;
 		public PCUICommonVisualDefinition CommonVisualDefinition;
+		/// <summary>The icon of each relation level, hostile (0) to brotherhood (4).</summary>
+		public List<Sprite> CurrentRelationsSprites = new List<Sprite>();
+
+		/// <summary>
+		/// What a relation trait adds to a relation: a percentage (values[0]) of its change, or the change
+		/// of the bracket its value falls in (values: bracket top, change, bracket top, change...; 0 above them all).
+		/// </summary>
+		public float GetRelationChangeTraitModifier(float value, ECitizenTribeModifiers modifier, List<float> values)
+		{
+			if (modifier == ECitizenTribeModifiers.RELATIONS_CHANGE_PERCENTAGE)
+			{
+				return value * values[0] / 100f;
+			}
+			for (int i = 0; i + 1 < values.Count; i += 2)
+			{
+				if (value <= values[i]) return values[i + 1];
+			}
+			return 0f;
+		}
 	}
 }

@@ -2,6 +2,7 @@ using System.Linq;
 using PC.Citizens;
 using PC.Citizens.Needs;
 using PC.GameEvents;
+using PC.Hyperlinks;
 using PC.Laws;
 using PC.Logistics;
 using PC.LevelGenerator;
@@ -58,6 +59,11 @@ namespace PC
 			BindFromWorld<PCCitizenInfluenceManager>();
 			BindFromWorld<PCCitizenLeadersCommentsManager>();
 			BindFromWorld<PCOnboardingSequenceManager>();
+
+			// Tribe window: relations, leaders, level-up, ideology, influence, leisure
+			BindFromWorld<PCCitizenTribeRelationManager>();
+			BindFromWorld<PCHyperlinkManager>();
+			BindFromWorld<VMColorLibrary>();
 
 			// Logistics: task lists, priorities, requests
 			BindFromWorld<PCLogisticManager>();

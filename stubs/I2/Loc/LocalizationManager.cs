@@ -14,11 +14,18 @@ namespace I2.Loc
 			{
 				return null;
 			}
-			for (int i = Sources.Count - 1; i >= 0; i--)
+			return TryGetTranslation(term, out var translation) ? translation : term;
+		}
+
+		/// <summary>Whether a language source has the term, and its translation.</summary>
+		public static bool TryGetTranslation(string term, out string translation)
+		{
+			translation = null;
+			for (int i = Sources.Count - 1; term != null && i >= 0; i--)
 			{
-				if (Sources[i].Terms.TryGetValue(term, out var translation)) return translation;
+				if (Sources[i].Terms.TryGetValue(term, out translation)) return true;
 			}
-			return term;
+			return false;
 		}
 	}
 }
