@@ -4,10 +4,10 @@ using VM;
 namespace PC.Citizens
 {
 	/// <summary>
-	/// An ideology that tribes hold (new or old world, liberty or autocracy); the world axis is the one
-	/// shown first.
+	/// An ideology that tribes hold (its id: NewWorld, OldWorld, Liberty or Autocracy); the world axis is
+	/// the one shown first.
 	/// </summary>
-	public class PCCitizenIdeology : VMSerializableScriptableObject
+	public class PCCitizenIdeology : VMAsset
 	{
 		[field: SerializeField] public PCCitizenIdeologyAsset Asset { get; private set; }
 		[field: SerializeField] public bool ShouldBeDisplayedAsMain { get; private set; }

@@ -4,8 +4,8 @@ using VM;
 namespace PC.Citizens
 {
 	/// <summary>
-	/// An ideology as one tribe holds it, and how strongly (0 to 2); named after its ideology, as the
-	/// game makes it.
+	/// An ideology as one tribe holds it, and how strongly (0 to 2); named after its ideology's id, as
+	/// the game makes it.
 	/// </summary>
 	public class PCCitizenIdeologyInstance : VMSerializableScriptableObject
 	{
@@ -16,7 +16,7 @@ namespace PC.Citizens
 
 		void Awake()
 		{
-			if (Ideology) name = Ideology.name;
+			if (Ideology) name = Ideology.GetId();
 		}
 
 		public Sprite GetIcon() => Ideology.Asset.GetIcon;
