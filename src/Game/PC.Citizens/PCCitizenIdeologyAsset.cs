@@ -4,11 +4,11 @@ using VM;
 
 namespace PC.Citizens
 {
-	/// <summary>An ideology's content asset: its icon and texts.</summary>
+	/// <summary>An ideology's content asset: its name, icon and description.</summary>
 	public class PCCitizenIdeologyAsset : VMAsset
 	{
-		[SerializeField] Sprite Icon;
 		[SerializeField] string NameKey;
+		[SerializeField] Sprite Icon;
 		[SerializeField] string DescriptionKey;
 
 		public Sprite GetIcon => Icon;
