@@ -1,24 +1,21 @@
-using System.Collections.Generic;
 using UnityEngine;
 using VM;
 
 namespace PC.Actors
 {
 	/// <summary>
-	/// A character's content asset: its record and its large character image, which is loaded while
-	/// some view holds it and released when the last one lets go.
+	/// A character's content asset: its record and its large character image, a resource loaded while
+	/// some view holds it and unloaded when the last one lets go.
 	/// </summary>
 	public class PCActorAsset : VMAsset<PCDataActorsTuple>
 	{
-		[SerializeField] Sprite CharacterImage;
+		[SerializeField] VMResourceObject CharacterImage;
 
-		readonly HashSet<object> ImageHolders = new HashSet<object>();
+		public void LoadCharacterImages(object holder) => CharacterImage.LoadItem<Sprite>(holder);
 
-		public void LoadCharacterImages(object holder) => ImageHolders.Add(holder);
-
-		public void ReleaseImages(object holder) => ImageHolders.Remove(holder);
+		public void ReleaseImages(object holder) => CharacterImage.ReleaseItem(holder);
 
 		/// <summary>The character image while it is loaded, else none.</summary>
-		public Sprite GetCharacterImage() => ImageHolders.Count > 0 ? CharacterImage : null;
+		public Sprite GetCharacterImage() => CharacterImage.GetLoadedObject<Sprite>();
 	}
 }
