@@ -218,6 +218,9 @@ namespace Tests
 		public void LevelUpCommitsTheTierWithTheSelectedSkill()
 		{
 			Start("tribe-window.json");
+			// The window needs a tribe before it can be emptied.
+			Assert.Contains("error: NullReferenceException", Run("open PCTribeUpgradeViewModel null"));
+			Run("close");
 			string shown = Run("open PCTribeUpgradeViewModel @tribe_ash");
 			Assert.StartsWith("event: EventDifferentTribeSelected\n", shown);
 			Assert.Contains("SkillsBySkillAssets =\n  [0] (@skill_building_asset, @ash_building)\n  [1] (@skill_scavenging_asset, null)\nHasSelectedSkill = false\nActivateLevelUpButton = false\n", shown);

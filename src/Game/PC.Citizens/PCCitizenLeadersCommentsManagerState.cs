@@ -20,8 +20,5 @@ namespace PC.Citizens
 			ActiveSnippet = snippet;
 			EventNonSerializedCommentSnippetActivationChanged?.Invoke(snippet != null);
 		}
-
-		/// <summary>A state reads as true while it exists, as the view models' checks do.</summary>
-		public static implicit operator bool(PCCitizenLeadersCommentsManagerState state) => state != null;
 	}
 }
