@@ -1,10 +1,16 @@
+using UnityEngine;
 using VM;
 
 namespace PC.Citizens.Needs
 {
-	/// <summary>A way a need is fulfilled (a leisure, a meal...): its table record.</summary>
-	public class PCCitizenFulfillmentInstance : VMSerializableScriptableObject
+	/// <summary>An activity that fulfils a need (a leisure, a rite...): its table record and icon.</summary>
+	public class PCCitizenFulfillmentInstance : VMAsset<PCDataActivitiesFulfillmentsTuple>
 	{
-		public PCDataCitizenFulfillmentsTuple Data = new PCDataCitizenFulfillmentsTuple();
+		[SerializeField] Sprite Icon;
+
+		/// <summary>The fulfilment's content asset: the fulfilment holds its own record.</summary>
+		public PCCitizenFulfillmentInstance DataAsset => this;
+
+		public Sprite GetIcon => Icon;
 	}
 }

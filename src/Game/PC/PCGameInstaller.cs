@@ -4,6 +4,7 @@ using PC.Citizens.Needs;
 using PC.ContentUnit;
 using PC.Core;
 using PC.GameEvents;
+using PC.Hyperlinks;
 using PC.Laws;
 using PC.Logistics;
 using PC.LevelGenerator;
@@ -62,6 +63,11 @@ namespace PC
 			BindFromWorld<PCCitizenInfluenceManager>();
 			BindFromWorld<PCCitizenLeadersCommentsManager>();
 			BindFromWorld<PCOnboardingSequenceManager>();
+
+			// Tribe window: relations, leaders, level-up, ideology, influence, leisure
+			BindFromWorld<PCCitizenTribeRelationManager>();
+			BindFromWorld<PCHyperlinkManager>();
+			BindFromWorld<VMColorLibrary>();
 
 			// Logistics: task lists, priorities, requests
 			BindFromWorld<PCLogisticManager>();
