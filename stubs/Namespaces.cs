@@ -8,12 +8,13 @@ namespace RVLocalization { internal static class NamespaceMarker { } }
 namespace SerializedDBClientSide.Attributes { internal static class NamespaceMarker { } }
 namespace Sirenix.OdinInspector { internal static class NamespaceMarker { } }
 namespace UnityEngine.Diagnostics { internal static class NamespaceMarker { } }
-namespace UnityEngine.EventSystems { internal static class NamespaceMarker { } }
 namespace UnityEngine.Profiling { internal static class NamespaceMarker { } }
 namespace UnityEngine.Rendering { internal static class NamespaceMarker { } }
 namespace UnityEngine.Serialization { internal static class NamespaceMarker { } }
 namespace VM.Colors { internal static class NamespaceMarker { } }
 namespace VM.DecoratorPattern { internal static class NamespaceMarker { } }
 namespace VM.MVVM.Views { internal static class NamespaceMarker { } }
+namespace VM.Odin { internal static class NamespaceMarker { } }
 namespace VM.Template { internal static class NamespaceMarker { } }
 namespace VM.VMScriptableObjectInstallers { internal static class NamespaceMarker { } }
+namespace VM.VMScriptableObjects { internal static class NamespaceMarker { } }

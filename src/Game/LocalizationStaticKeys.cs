@@ -318,6 +318,9 @@ public static class LocalizationStaticKeys
 	public const string TOOLTIPDESCRIPTIONS_UnskilledWorkerSlot_Name = "TOOLTIPDESCRIPTIONS_UnskilledWorkerSlot_Name";
 	public const string TOOLTIPDESCRIPTIONS_VentureTasksHeader = "TOOLTIPDESCRIPTIONS_VentureTasksHeader";
 	public const string TOOLTIPDESCRIPTIONS_WorkingPlaceLabel = "TOOLTIPDESCRIPTIONS_WorkingPlaceLabel";
+	public const string TOOLTIPDESCRIPTIONS_WorkpostEmptyWorkerTooltipDescription = "TOOLTIPDESCRIPTIONS_WorkpostEmptyWorkerTooltipDescription";
+	public const string TOOLTIPDESCRIPTIONS_WorkpostSkilledWorkerTooltipDescription = "TOOLTIPDESCRIPTIONS_WorkpostSkilledWorkerTooltipDescription";
+	public const string TOOLTIPDESCRIPTIONS_WorkpostUnskilledWorkerTooltipDescription = "TOOLTIPDESCRIPTIONS_WorkpostUnskilledWorkerTooltipDescription";
 	public const string TOOLTIPDESCRIPTIONS_WorkpostWorkerTooltipHeader = "TOOLTIPDESCRIPTIONS_WorkpostWorkerTooltipHeader";
 	public const string TRAITSMECHDESCRIPTIONS_GeneralKey_AddMode = "TRAITSMECHDESCRIPTIONS_GeneralKey_AddMode";
 	public const string TRAITSNAMES_TraitSource_BuildingMode = "TRAITSNAMES_TraitSource_BuildingMode";

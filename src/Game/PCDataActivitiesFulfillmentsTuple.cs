@@ -7,7 +7,8 @@ public class PCDataActivitiesFulfillmentsTuple
 	public enum ECategory
 	{
 		Leisure,
-		Spiritual
+		Spiritual,
+		Health
 	}
 
 	public string Name;

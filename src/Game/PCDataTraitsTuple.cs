@@ -38,7 +38,22 @@ public class PCDataTraitsTuple
 		ModifyChangeOfRelationBasedOnIdeology,
 		ModifyChangeOfRelation,
 		ModifyRelationsChangeByBracket,
-		ModifyInfluenceIncrease
+		ModifyInfluenceIncrease,
+		/// <summary>Changes what a production building makes.</summary>
+		BuildingProduction,
+		/// <summary>Changes what a police point does.</summary>
+		PoliceBuilding,
+		/// <summary>Changes how much a mode makes each cycle.</summary>
+		ModifyModeProducts,
+		/// <summary>Changes how long an emergency shift works.</summary>
+		ProductionTraitExtendedShiftResourceProductionTime
+	}
+
+	/// <summary>Whether a trait is good or bad for whom it affects.</summary>
+	public enum EAffection
+	{
+		Good,
+		Bad
 	}
 
 	/// <summary>What a trait belongs to.</summary>
@@ -52,4 +67,5 @@ public class PCDataTraitsTuple
 	}
 
 	public string ID;
+	public EAffection Affection;
 }

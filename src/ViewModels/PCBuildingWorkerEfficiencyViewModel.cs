@@ -286,8 +286,8 @@ namespace PC.ViewModels
         {
             get
             {
-                // Levels other than 1 to 3, and unskilled slots, give no icon.
-                if (IsSkillSlot)
+                // Levels other than 1 to 3, unskilled slots and empty ones give no icon.
+                if (IsSkillSlotWithCitizenInSlot)
                     switch (tribeSkill.GetLevel())
                     {
                         case 1:

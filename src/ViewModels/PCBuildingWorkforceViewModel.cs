@@ -657,7 +657,7 @@ namespace PC.ViewModels
 		{
 			if(BuildingInstance != null)
 			{
-				if(BuildingInstance.LogisticPriority.GetPriority(false) < Defaults.WorkforcePrioritiesCount)
+				if(BuildingInstance.LogisticPriority.GetPriority(false) < Defaults.WorkforcePrioritiesCount - 1)
 				{
 					BuildingInstance.LogisticPriority.SetPriority(CurrentLogisticPriorty + 1);
 					InvokeEventModelViewChanged();
@@ -669,7 +669,7 @@ namespace PC.ViewModels
 		{
 			if(BuildingInstance != null)
 			{
-				if(priority >= 0 && priority <= Defaults.WorkforcePrioritiesCount)
+				if(priority >= 0 && priority < Defaults.WorkforcePrioritiesCount)
 				{
 					BuildingInstance.LogisticPriority.SetPriority(priority);
 					InvokeEventModelViewChanged();

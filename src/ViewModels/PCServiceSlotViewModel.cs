@@ -1,7 +1,7 @@
 namespace PC.ViewModels
 {
   using Citizens;
-  using Citizens.Needs;
+  using PC.Citizens.Needs;
   using Extensions;
   using UnityEngine;
   using UnityEngine.UI;

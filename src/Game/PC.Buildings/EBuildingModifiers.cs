@@ -3,6 +3,7 @@ namespace PC.Buildings
 	/// <summary>The values of a building that traits change.</summary>
 	public enum EBuildingModifiers
 	{
-		BUILDINGCAPACITYMODIFIER
+		BUILDINGCAPACITYMODIFIER,
+		Capacity = BUILDINGCAPACITYMODIFIER
 	}
 }

@@ -12,5 +12,7 @@ namespace PC.Citizens.Needs
 		public PCCitizenFulfillmentInstance DataAsset => this;
 
 		public Sprite GetIcon => Icon;
+
+		public PCDataActivitiesFulfillmentsTuple.ECategory GetCategory() => Data.Category;
 	}
 }

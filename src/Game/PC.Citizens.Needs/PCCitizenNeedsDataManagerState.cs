@@ -4,10 +4,12 @@ using System.Linq;
 
 namespace PC.Citizens.Needs
 {
-	/// <summary>The needs data manager's state; counts the statuses that citizens have.</summary>
+	/// <summary>The needs data manager's state: the activity fulfilments by id; counts the statuses that citizens have.</summary>
 	[Serializable]
 	public class PCCitizenNeedsDataManagerState
 	{
+		public Dictionary<string, PCCitizenFulfillmentInstance> ActivitiesFulfillmentsByID = new Dictionary<string, PCCitizenFulfillmentInstance>();
+
 		/// <summary>Of one category: the citizens with any of its statuses, and the citizens with each status.</summary>
 		public class StatusesInCategoryCount
 		{

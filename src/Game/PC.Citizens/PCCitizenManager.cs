@@ -37,11 +37,16 @@ namespace PC.Citizens
 
 		void OnCitizenStatusChanged(PCCitizenTribe tribe, PCCitizenStatusInstance status) => State.InvokeCitizenStatusChanged(tribe);
 
+		/// <summary>The citizen whose slot the pointer is over in a building panel; none while no slot is.</summary>
+		public PCCitizen HighlightedCitizenSlot { get; set; }
+
 		public List<PCCitizenTribe> GetTribes() => State.Tribes;
 
 		public bool TryGetSkillById(string id, out PCCitizenSkill skill) => State.SkillsById.TryGetValue(id ?? "", out skill);
 
 		public List<PCCitizenTribe> GetActiveTribes() => State.GetActiveTribes();
+
+		public List<PCCitizenTribe> GetActiveTribesList() => GetActiveTribes();
 
 		public List<PCCitizenTribe> GetActiveTribesListSortedByArriveTick() => GetActiveTribes().OrderBy(tribe => tribe.ArriveTick).ToList();
 

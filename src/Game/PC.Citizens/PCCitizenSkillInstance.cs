@@ -15,6 +15,13 @@ namespace PC.Citizens
 
 		public int GetMaxLevel() => Skill.MaxLevel;
 
+		/// <summary>What a worker of the skill adds to its work points at this level.</summary>
+		public int GetBonus()
+		{
+			var bonuses = Skill.Asset.Data.ProductivitySkilBonus;
+			return Level >= 0 && Level < bonuses.Length ? bonuses[Level] : 0;
+		}
+
 		public void LevelUp() => Level++;
 	}
 }

@@ -86,6 +86,9 @@ namespace PC.Citizens
 
 		public List<PCCitizenSkillInstance> GetSkills() => TribeSkills.Skills;
 
+		/// <summary>The tribe's instance of the skill with that id; none when it has not learned it.</summary>
+		public PCCitizenSkillInstance GetSkill(string id) => TribeSkills.Skills.FirstOrDefault(skill => skill.GetSkill().GetId() == id);
+
 		/// <summary>The tribe's traits by what they affect.</summary>
 		public Dictionary<PCDataTraitsTuple.EFunctionalType, List<PCTraitInstance>> AffectedByTraits() =>
 			OwnTraits.GroupBy(trait => trait.FunctionalType).ToDictionary(group => group.Key, group => group.ToList());

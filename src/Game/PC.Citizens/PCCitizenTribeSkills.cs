@@ -12,6 +12,8 @@ namespace PC.Citizens
 
 		public bool HasSkillInstance(PCCitizenSkillInstance instance) => Skills.Contains(instance);
 
+		public bool HasSkill(PCCitizenSkill skill) => Skills.Any(instance => instance.GetSkill() == skill);
+
 		/// <summary>Whether the tribe has the skill at that level or higher.</summary>
 		public bool HasSufficientSkillLvl(string skillId, int level) => Skills.Any(skill => skill.GetSkill().GetId() == skillId && skill.GetLevel() >= level);
 	}

@@ -15,7 +15,11 @@ namespace PC.Laws
 		public PCResourceSet ResourcesNeeded;
 		public bool IsPerTribe;
 		public List<PCCitizenTribe> SelectedTribes = new List<PCCitizenTribe>();
+		/// <summary>The building modes the law's trait unlocks.</summary>
+		public List<PCBuildingModeInstance> UnlockedBuildingModes = new List<PCBuildingModeInstance>();
 
 		public bool IsLawInForce => Established && !IsSuspended;
+
+		public List<PCBuildingModeInstance> GatherUnlockedBuildingModesFromTrait() => UnlockedBuildingModes;
 	}
 }

@@ -9,6 +9,8 @@ namespace PC.TechTree
 	{
 		[SerializeField] bool Locked = true;
 		public PCTechTreePerkAsset Asset;
+		/// <summary>The perk shows in the tech tree (not one given by a quest or an event).</summary>
+		[field: SerializeField] public bool IsPartOfTechTree { get; private set; } = true;
 
 		public bool IsLocked() => Locked;
 

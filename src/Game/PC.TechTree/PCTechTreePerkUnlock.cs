@@ -9,8 +9,11 @@ namespace PC.TechTree
 	public class PCTechTreePerkUnlock : PCTechTreePerk
 	{
 		[SerializeField] List<VMAsset> StructuresToUnlock = new List<VMAsset>();
+		[SerializeField] List<PCBuildingModeInstance> ModesToUnlock = new List<PCBuildingModeInstance>();
 
 		public IEnumerable<IPerkLock> ProvideStructureToLocks => StructuresToUnlock.OfType<IPerkLock>();
+
+		public List<PCBuildingModeInstance> GetBuildingModesToUnlock() => ModesToUnlock;
 
 		public PCBuilding GetFirstFromPosiblyManyBuildingToUnlock() => StructuresToUnlock.OfType<PCBuilding>().FirstOrDefault();
 

@@ -19,6 +19,10 @@ namespace PC.Traits
 		public List<string> TargetIDs = new List<string>();
 		/// <summary>The effect's value for each target id, at the same index.</summary>
 		public List<int> IntValues = new List<int>();
+		/// <summary>The effect's fractional value for each target id, at the same index.</summary>
+		public List<float> FloatValues = new List<float>();
+		/// <summary>The trait of the game this one is in play for.</summary>
+		public PCTrait Trait;
 		/// <summary>More ids the effect names (the buildings whose deposits it refills...).</summary>
 		public List<string> StringValues = new List<string>();
 		[field: SerializeField] public string NameKey { get; private set; }

@@ -94,6 +94,11 @@ namespace PC
 
 		public PCBuildingFunction GetFunctionByType(PCDataBuildingsModesTuple.EFunctionType type) => FunctionList.FirstOrDefault(function => function.Type == type);
 
+		public bool ContainsFunctionOfType(PCDataBuildingsModesTuple.EFunctionType type) => FunctionList.Any(function => function.Type == type);
+
+		/// <summary>New buildings of this kind will start with that function.</summary>
+		public void SetDefaultFunctionOverride(PCBuildingFunction function) => DefaultFunctionOverride = function;
+
 		public bool ContainsFunctionOfAtLeastOneType(PCDataBuildingsModesTuple.EFunctionType[] types) => FunctionList.Any(function => types.Contains(function.Type));
 
 		public bool IsWarehouse() => FunctionList.Any(function => function.Type == PCDataBuildingsModesTuple.EFunctionType.Warehouse);
@@ -133,8 +138,8 @@ namespace PC
 		}
 
 		/// <summary>What an upgrade to the first next level costs, per resource.</summary>
-		public Dictionary<PCResource, int> GetValuesByResourcesNeedForUpgrade() =>
-			GetResourcesNeedForUpgrade(GetUpgradeBuilding())?.ValueByResource ?? new Dictionary<PCResource, int>();
+		public ValueByResourceData GetValuesByResourcesNeedForUpgrade() =>
+			new ValueByResourceData(GetResourcesNeedForUpgrade(GetUpgradeBuilding())?.ValueByResource ?? new Dictionary<PCResource, int>());
 
 		/// <summary>The link to the building's page: the link kind and the building's id.</summary>
 		public KeyValuePair<PCHyperlinkAsset, string> GetHyperlinkData() => new KeyValuePair<PCHyperlinkAsset, string>(HyperlinkAsset, GetId());

@@ -7,5 +7,8 @@ namespace PC
 	{
 		public PCBuildingFunction Function;
 		public PCBuildingInstance BuildingInstance;
+
+		/// <summary>The service the function needs (electricity) reaches it; set by the grid that serves it.</summary>
+		[field: UnityEngine.SerializeField] public bool IsNeededServiceProvided { get; set; }
 	}
 }

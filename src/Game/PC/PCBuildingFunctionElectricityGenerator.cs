@@ -1,13 +1,32 @@
+using System.Linq;
 using UnityEngine;
 
 namespace PC
 {
-	/// <summary>A running function that makes electricity in production cycles.</summary>
+	/// <summary>A running function that makes electricity in production cycles, burning its materials on its own clock.</summary>
 	public class PCBuildingFunctionElectricityGenerator : PCBuildingFunctionWithWorkforces, IPCBuildingFunctionModuleProductionProvider
 	{
 		[SerializeField] PCBuildingFunctionModuleProductionSubmodule ProductionSubmodule;
 		public PCBuildingFunctionModuleElectricityService ElectricityService;
 
 		public PCBuildingFunctionModuleProductionSubmodule GetProductionSubmodule() => ProductionSubmodule;
+
+		void OnEnable()
+		{
+			if (ElectricityService) ElectricityService.Generator = this;
+		}
+
+		/// <summary>
+		/// What it burns of the material in a day of that many ticks: a cycle lasts one production tick
+		/// per point it takes, day and night.
+		/// </summary>
+		public float GetDailyProductionDemandForResource(string resourceId, int ticksPerDay, int ticksPerProductionTick)
+		{
+			int points = Function ? Function.GetProductionPoints() : 0;
+			var materials = ProductionSubmodule ? ProductionSubmodule.GetMaterials : null;
+			if (points <= 0 || !materials || ticksPerProductionTick <= 0) return 0f;
+			int amount = materials.ValueByResource.Where(material => material.Key.GetId() == resourceId).Sum(material => material.Value);
+			return ticksPerDay / (float)ticksPerProductionTick / points * amount;
+		}
 	}
 }

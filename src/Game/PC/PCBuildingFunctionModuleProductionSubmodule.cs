@@ -55,6 +55,8 @@ namespace PC
 
 		public PCCitizenWorkforce GetWorkforce() => Workforce;
 
+		public PCProductionCycle GetProductionCycle() => Cycle;
+
 		public float GetProductionProgress() => Progress;
 
 		public bool IsProductionPaused() => Paused;

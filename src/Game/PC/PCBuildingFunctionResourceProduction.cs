@@ -11,5 +11,10 @@ namespace PC
 		public PCBuildingFunctionModuleProductionSubmodule GetProductionSubmodule() => ProductionSubmodule;
 
 		public PCBuildingFunctionModuleResourceProduction GetResourceProductionModule() => ResourceProductionModule;
+
+		void OnEnable()
+		{
+			if (ResourceProductionModule) ResourceProductionModule.Function = this;
+		}
 	}
 }

@@ -8,5 +8,10 @@ namespace PC
 		[SerializeField] PCBuildingFunctionModuleCitizensHolder CitizensHolder;
 
 		public PCBuildingFunctionModuleCitizensHolder CitizensHolderModule => CitizensHolder;
+
+		void OnEnable()
+		{
+			if (CitizensHolder) CitizensHolder.RootFunction = this;
+		}
 	}
 }

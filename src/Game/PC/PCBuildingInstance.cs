@@ -56,6 +56,12 @@ namespace PC
 
 		public PCStructureContentUsageSlots GetUsageSlots() => UsageSlots;
 
+		/// <summary>The building switches to running another of its functions.</summary>
+		public void ActivateFunction(PCBuildingFunctionAbstract function)
+		{
+			if (Functions.Contains(function)) ActiveFunction = function;
+		}
+
 		public PCCitizenFulfillmentInstance GetBuildingLeisureFulfillment() => LeisureFulfillment;
 
 		public bool IsNeededServiceProviderBuilding() => ActiveFunction && ActiveFunction.Function.Type == PCDataBuildingsModesTuple.EFunctionType.SERVICE;

@@ -1,12 +1,13 @@
 using System.Linq;
 using PC.Citizens;
 using PC.Citizens.Needs;
+using PC.Positions;
 using UnityEngine;
 using VM;
 
 namespace PC
 {
-	/// <summary>A citizen: its tribe and district, workplace (and whether it is there), health, needs and statuses.</summary>
+	/// <summary>A citizen: its tribe and district, home, workplace (and whether it is there), way, health, needs and statuses.</summary>
 	public class PCCitizen : VMSerializableScriptableObject
 	{
 		const string LeisureNeedId = "Leisure";
@@ -15,12 +16,17 @@ namespace PC
 		/// <summary>The workforce the citizen is employed in; none for an idle citizen.</summary>
 		public PCCitizenWorkforce Workplace;
 		[SerializeField] bool InWorkplace;
-		/// <summary>The work points the citizen puts in a tick at its workplace, its skill counted.</summary>
+		/// <summary>The work points the citizen puts in a tick at its workplace, before its skill.</summary>
 		public int Productivity = 10;
 		public PCCitizenDiseaseManager CitizenDiseaseManager = new PCCitizenDiseaseManager();
 		[field: SerializeField] public bool IsInjured { get; private set; }
 		public PCCitizenNeedManager NeedManager = new PCCitizenNeedManager();
 		public PCCitizenStatusManager StatusManager = new PCCitizenStatusManager();
+		/// <summary>Where the citizen is going; none for a citizen that stays put.</summary>
+		public PCCitizenPositionManager PositionManager;
+
+		/// <summary>The shelter the citizen lives in; set by the shelter.</summary>
+		public PCBuildingFunctionModuleCitizensHolder Residence { get; internal set; }
 
 		/// <summary>Set by the tribe the citizen belongs to.</summary>
 		public PCCitizenTribe Tribe { get; internal set; }
@@ -32,6 +38,15 @@ namespace PC
 		public event System.Action EventNonSerializedCitizenStateChanged;
 
 		public bool IsInWorkplace() => InWorkplace;
+
+		public bool IsIdle() => !Workplace;
+
+		/// <summary>The workforce the citizen works in now: its workplace's.</summary>
+		public PCCitizenWorkforce GetCurrentWorkforce() => Workplace;
+
+		public int CalculateProductionPoints() => Productivity;
+
+		void Awake() => NeedManager.Needs.ForEach(need => need.Owner = this);
 
 		/// <summary>The citizen comes to or leaves its workplace.</summary>
 		public void SetInWorkplace(bool inWorkplace)

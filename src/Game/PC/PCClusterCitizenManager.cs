@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using PC.Citizens;
 
 namespace PC
 {
@@ -15,6 +16,11 @@ namespace PC
 
 		/// <summary>Set by the district.</summary>
 		public PCCluster Cluster { get; internal set; }
+
+		/// <summary>The district's citizens with no workplace.</summary>
+		public List<PCCitizen> IdleCitizens => Citizens.Where(citizen => citizen.IsIdle()).ToList();
+
+		public List<PCCitizen> GetIdleCitizenOfTribes(List<PCCitizenTribe> tribes) => IdleCitizens.Where(citizen => tribes.Contains(citizen.Tribe)).ToList();
 
 		public int GetTravelersCount() => Travelers;
 

@@ -6,5 +6,6 @@ namespace PC
 	[Serializable]
 	public class PCClusterCrimeManager
 	{
+		public float CurrentCrimeValue;
 	}
 }

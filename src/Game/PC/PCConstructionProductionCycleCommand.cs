@@ -12,7 +12,7 @@ namespace PC
 	/// A structure being built (or upgraded, or packed up): what it becomes, its materials and what it
 	/// gives, its builders, whether the building work runs (the materials are in) and its cycle.
 	/// </summary>
-	public class PCConstructionProductionCycleCommand : PCConstructionCommand, IConstructionProductionCycleProvider, IPCConstructionRequestsProvider
+	public class PCConstructionProductionCycleCommand : PCConstructionCommand, IConstructionProductionCycleProvider, IPCConstructionRequestsProvider, IProductionClient
 	{
 		[SerializeField] VMAsset Archetype;
 		[SerializeField] PCResourceSet Materials;

@@ -12,7 +12,7 @@ namespace PC
 	/// A structure being taken down: what it was, what taking it down gives, its workers and cycle; the
 	/// work runs once it has workers. Done when its cycle ends.
 	/// </summary>
-	public class PCDeconstructionProductionCycleCommand : PCDeconstructionCommand, IConstructionProductionCycleProvider, IPCConstructionRequestsProvider
+	public class PCDeconstructionProductionCycleCommand : PCDeconstructionCommand, IConstructionProductionCycleProvider, IPCConstructionRequestsProvider, IProductionClient
 	{
 		[SerializeField] VMAsset Archetype;
 		[SerializeField] PCResourceSet Products;

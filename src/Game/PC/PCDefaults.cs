@@ -41,6 +41,9 @@ namespace PC
 		}
 
 		public DefaultsData Data = new DefaultsData();
+
+		/// <summary>How many priority levels a job can have (0 very low and up).</summary>
+		public int WorkforcePrioritiesCount => Data.WorkforcePrioritiesCount;
 		/// <summary>The id of the resource the tech tree is paid in; the resource bar shows it apart.</summary>
 		public string TechTreeCurrencyID;
 		public PCUIPriorityVisualDefinition PriorityVisualDefinition;

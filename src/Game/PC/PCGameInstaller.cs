@@ -1,6 +1,7 @@
 using System.Linq;
 using PC.Citizens;
 using PC.Citizens.Needs;
+using PC.ContentLock;
 using PC.ContentUnit;
 using PC.Core;
 using PC.GameEvents;
@@ -83,6 +84,10 @@ namespace PC
 			BindFromWorld<PCTechTreeManager>();
 			Container.Bind<IUIController>().To<PCUIController>().AsSingle();
 			Container.Bind<PCCoreEventIBuildableArchetypeParameter>().WithId("CoreEventBuildingConstructionStarted").AsSingle();
+
+			// Buildings: workforce, modes, upgrades, production, shelters and services
+			BindFromWorld<PCElectricityGridsManager>();
+			Container.Bind<VMEventVoid>().WithId("CoreEventEmergencyShiftToggledOn").AsSingle();
 
 			// Menus and settings: saves, pause menu, controls
 			Container.Bind<VMSerializationAssetDatabase>().AsSingle();

@@ -17,6 +17,8 @@ namespace PC
 		[SerializeField] bool Paused;
 		[SerializeField] bool ManuallyPaused;
 		[SerializeField] bool Reverted;
+		/// <summary>The cycle's progress is not shown (work that only waits).</summary>
+		[SerializeField] bool HideProgress;
 
 		public event Action<float> EventNonSerializedProductionCycleValueUpdated;
 		public event Action EventNonSerializedCycleRunned;
@@ -27,6 +29,8 @@ namespace PC
 		public float GetProgress() => Progress;
 
 		public bool IsRunning() => Running;
+
+		public bool IsProgressHidden() => HideProgress;
 
 		public bool IsPaused() => Paused;
 

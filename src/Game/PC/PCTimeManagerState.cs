@@ -7,5 +7,7 @@ namespace PC
 	public class PCTimeManagerState
 	{
 		public long CurrentTick;
+		/// <summary>The clock runs (the game is not paused).</summary>
+		public bool IsUpdating;
 	}
 }

@@ -7,5 +7,8 @@ namespace PC
 	public class PCWorkforceDistributor
 	{
 		public PCWorkforceAutoAssigner WorkforceAutoAssigner = new PCWorkforceAutoAssigner();
+
+		/// <summary>A distributor reads as true while it exists.</summary>
+		public static implicit operator bool(PCWorkforceDistributor distributor) => distributor != null;
 	}
 }
