@@ -44,6 +44,12 @@ namespace PC
 		public bool IsStructureInteractable => GetStructureInstance() && GetStructureInstance().Visibility == PCTerrainGridTileVisibilityController.Visibility.Seen
 			&& !GetStructureInstance().MovingBuildingInstance;
 
+		/// <summary>Its functions run in it.</summary>
+		void OnEnable()
+		{
+			foreach (var function in Functions.Append(ActiveFunction).Where(function => function)) function.BuildingInstance = this;
+		}
+
 		public string GetNameKey() => Building.GetNameKey();
 		public string GetDescription() => Building.GetDescription();
 		public string GetDescriptionKey() => Building.GetDescriptionKey();
