@@ -339,7 +339,7 @@ namespace App
 		void SetMember(string path, string valueText)
 		{
 			var steps = SplitPath(path);
-			bool rooted = steps[0].StartsWith("@") || steps[0] == "$";
+			bool rooted = steps[0].StartsWith("@") || steps[0] == "$" || steps[0] == "$$";
 			object target = rooted ? EvaluatePath(steps[0]) : OpenOrFail();
 			for (int i = rooted ? 1 : 0; i < steps.Count - 1; i++) target = Step(target, steps[i]);
 			var last = steps[steps.Count - 1];
@@ -365,7 +365,7 @@ namespace App
 
 		static Type SerializerElementType(Type type) => VMSerializer.ElementType(type) ?? typeof(object);
 
-		/// <summary>Evaluates a value: null, true, false, a number, "text", [X, Y], Type.Value, or a path from @id, $ or a bound type.</summary>
+		/// <summary>Evaluates a value: null, true, false, a number, "text", [X, Y], Type.Value, or a path from @id, $, $$ or a bound type.</summary>
 		public object Evaluate(string text, Type target)
 		{
 			text = text.Trim();
@@ -424,6 +424,11 @@ namespace App
 			if (steps[0] == "$")
 			{
 				value = OpenOrFail();
+			}
+			else if (steps[0] == "$$")
+			{
+				// The view model open before the open one, as the view that holds both hands one to the other.
+				value = Opened.Count > 1 ? Opened[Opened.Count - 2] : throw new PlayerException("no view model is open before this one");
 			}
 			else if (steps[0].StartsWith("@"))
 			{

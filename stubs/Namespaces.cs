@@ -3,12 +3,12 @@
 namespace DG.Tweening.Core { internal static class NamespaceMarker { } }
 namespace DG.Tweening.Core.Easing { internal static class NamespaceMarker { } }
 namespace Junkhive.Audio { internal static class NamespaceMarker { } }
+namespace KP.Utils { internal static class NamespaceMarker { } }
 namespace MVVM.Extensions { internal static class NamespaceMarker { } }
 namespace RVLocalization { internal static class NamespaceMarker { } }
 namespace SerializedDBClientSide.Attributes { internal static class NamespaceMarker { } }
 namespace Sirenix.OdinInspector { internal static class NamespaceMarker { } }
 namespace UnityEngine.Diagnostics { internal static class NamespaceMarker { } }
-namespace UnityEngine.EventSystems { internal static class NamespaceMarker { } }
 namespace UnityEngine.Profiling { internal static class NamespaceMarker { } }
 namespace UnityEngine.Rendering { internal static class NamespaceMarker { } }
 namespace UnityEngine.Serialization { internal static class NamespaceMarker { } }

@@ -1,6 +1,6 @@
 using System;
 
-/// <summary>The table record of a hyperlink into the game's guide: the page and the section it opens.</summary>
+/// <summary>The table record of a hyperlink into the game's guide: its id, the page and the section it opens.</summary>
 [Serializable]
 public class PCDataHyperlinksTuple
 {
@@ -13,4 +13,6 @@ public class PCDataHyperlinksTuple
 	{
 		Data_Game_Logistics
 	}
+
+	public string ID;
 }

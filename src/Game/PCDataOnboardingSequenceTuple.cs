@@ -1,6 +1,10 @@
 using System;
 
-/// <summary>The table record of an onboarding sequence (a tutorial hint); here, the ids that game moments start them by.</summary>
+/// <summary>
+/// The table record of an onboarding sequence (a tutorial hint): its id, texts, buttons, whether the
+/// camera stays locked and whether clicks on the highlighted area are blocked; and the ids that game
+/// moments start sequences by.
+/// </summary>
 [Serializable]
 public class PCDataOnboardingSequenceTuple
 {
@@ -9,4 +13,11 @@ public class PCDataOnboardingSequenceTuple
 		/// <summary>A tribe's unrest reached 40.</summary>
 		E40UnrestTribe
 	}
+
+	public string ID;
+	public string TitleKey;
+	public string DescriptionKey;
+	public bool HasOkButton;
+	public bool LockCamera;
+	public bool BlockRaycastOnHighlightedArea;
 }

@@ -51,7 +51,7 @@ namespace PC.ViewModels
         {
             // New entries go in at index 0, so FindLast gives the oldest unmarked entry. If every
             // entry is marked to stay, nothing is dropped and the list grows past the cap.
-            if (NotificationLogs.Count == MaxNotificationsOnScreen)
+            if (NotificationLogs.Count >= MaxNotificationsOnScreen)
             {
                 NotificationsLogModel lastUnmarkedLog = NotificationLogs.FindLast(l => l.IsMarkedForKeepingOnScreen == false);
                 if (lastUnmarkedLog != null)
@@ -92,9 +92,8 @@ namespace PC.ViewModels
         void OnGoToLastEventButtonDown()
         {
             if (NotificationLogs.Any() == false) return;
-            // Since inserts go to the front, Last() is the earliest-inserted entry still on
-            // screen.
-            NotificationsLogModel lastLogModel = NotificationLogs.Last();
+            // Since inserts go to the front, First() is the newest entry still on screen.
+            NotificationsLogModel lastLogModel = NotificationLogs.First();
             if(lastLogModel == null) return;
             lastLogModel.NotificationLog.CallGoToLocationAction();
         }

@@ -1,6 +1,6 @@
 // Stand-in for the engine's player loop (no such class in the engine itself): it sends the life-cycle
-// messages (Awake, OnEnable, Start, Update, OnDisable, OnDestroy), runs coroutines and keeps the frame
-// clock. The console player drives it: one Frame() is one frame of FrameSeconds.
+// messages (Awake, OnEnable, Start, Update, LateUpdate, OnDisable, OnDestroy), runs coroutines and keeps
+// the frame clock. The console player drives it: one Frame() is one frame of FrameSeconds.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -42,7 +42,7 @@ namespace UnityEngine
 			TimeScale = 1f;
 		}
 
-		/// <summary>One frame: pending Starts, Update, coroutines, then end-of-frame waits.</summary>
+		/// <summary>One frame: pending Starts, Update, coroutines, LateUpdate, then end-of-frame waits.</summary>
 		public static void Frame()
 		{
 			FrameCount++;
@@ -55,6 +55,10 @@ namespace UnityEngine
 				if (behaviour.EnableSent) Send(behaviour, "Update");
 			}
 			StepCoroutines(endOfFrame: false);
+			foreach (var behaviour in Enabled.ToList())
+			{
+				if (behaviour.EnableSent) Send(behaviour, "LateUpdate");
+			}
 			EventFrameTick?.Invoke(FrameSeconds * TimeScale, FrameSeconds);
 			StepCoroutines(endOfFrame: true);
 		}

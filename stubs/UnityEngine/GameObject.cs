@@ -109,6 +109,8 @@ namespace UnityEngine
 
 		public T GetComponent<T>() => Components.OfType<T>().FirstOrDefault();
 
+		public T[] GetComponents<T>() => Components.OfType<T>().ToArray();
+
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) =>
 			(includeInactive || activeInHierarchy ? Subtree(includeInactive) : Enumerable.Empty<GameObject>())
 				.SelectMany(gameObject => gameObject.Components.OfType<T>()).ToArray();

@@ -62,5 +62,48 @@ namespace UnityEngine
 			gameObject.SetActive(component.gameObject.activeSelf);
 			return (T)(Object)copy;
 		}
+
+		/// <summary>
+		/// A copy of a game object (its components with their serialized fields, and its children) under
+		/// the parent, as active as the original.
+		/// </summary>
+		public static T Instantiate<T>(T original, Transform parent) where T : Object
+		{
+			if (!(original is GameObject gameObject)) throw new System.NotSupportedException("only a game object is copied under a parent here");
+			var copy = Copy(gameObject);
+			copy.transform.SetParent(parent);
+			copy.SetActive(gameObject.activeSelf);
+			return (T)(Object)copy;
+		}
+
+		/// <summary>An inactive copy of the object and its children.</summary>
+		static GameObject Copy(GameObject original)
+		{
+			var copy = new GameObject(original.name);
+			copy.SetActive(false);
+			foreach (var component in original.GetComponents<Component>())
+			{
+				var added = copy.AddComponent(component.GetType());
+				foreach (var field in Engine.SerializedFields(component.GetType())) field.SetValue(added, field.GetValue(component));
+			}
+			if (original.transform is RectTransform from && copy.transform is RectTransform to)
+			{
+				to.localPosition = from.localPosition;
+				to.rotation = from.rotation;
+				to.rect = from.rect;
+				to.sizeDelta = from.sizeDelta;
+				to.anchorMin = from.anchorMin;
+				to.anchorMax = from.anchorMax;
+				to.pivot = from.pivot;
+				to.anchoredPosition = from.anchoredPosition;
+			}
+			foreach (Transform child in original.transform)
+			{
+				var childCopy = Copy(child.gameObject);
+				childCopy.transform.SetParent(copy.transform);
+				childCopy.SetActive(child.gameObject.activeSelf);
+			}
+			return copy;
+		}
 	}
 }

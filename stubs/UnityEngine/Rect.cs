@@ -12,5 +12,13 @@ namespace UnityEngine
 			this.width = width;
 			this.height = height;
 		}
+
+		public void Set(float x, float y, float width, float height)
+		{
+			this.x = x;
+			this.y = y;
+			this.width = width;
+			this.height = height;
+		}
 	}
 }

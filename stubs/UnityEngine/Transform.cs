@@ -28,6 +28,8 @@ namespace UnityEngine
 		/// <summary>Turns the object by these angles in degrees, about its own axes.</summary>
 		public void Rotate(Vector3 eulers) => rotation = rotation * Quaternion.Euler(eulers);
 
+		public void Rotate(float xAngle, float yAngle, float zAngle) => Rotate(new Vector3(xAngle, yAngle, zAngle));
+
 		public void SetParent(Transform newParent)
 		{
 			bool wasActive = gameObject.activeInHierarchy;

@@ -45,6 +45,11 @@ namespace PC.Citizens
 
 		public string Name => NameKey.GetTranslationFromId();
 
+		/// <summary>The id of the actor whose character image is shown; none without an actor.</summary>
+		public string ActorID => Actor ? Actor.Actor.Asset.GetId() : "";
+
+		public string GetId() => name;
+
 		public string Title => TitleKey.GetTranslationFromId();
 
 		public string Fluff => FluffKey.GetTranslationFromId();

@@ -1,3 +1,4 @@
+using PC.Extensions;
 using UnityEngine;
 using VM;
 
@@ -7,5 +8,11 @@ namespace PC.Citizens
 	public class PCCitizenLeaderCommentSnippet : VMSerializableScriptableObject
 	{
 		[field: SerializeField] public PCCitizenTribe Tribe { get; private set; }
+		[field: SerializeField] public string CommentKey { get; private set; }
+
+		/// <summary>Who speaks it: the tribe's leader.</summary>
+		public PCCitizenLeader Leader => Tribe ? Tribe.TribeLeader : null;
+
+		public string CommentText => CommentKey.GetTranslationFromId();
 	}
 }

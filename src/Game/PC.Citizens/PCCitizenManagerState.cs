@@ -26,6 +26,11 @@ namespace PC.Citizens
 
 		public List<PCCitizenTribe> CachedActiveTribes => GetActiveTribes();
 
+		/// <summary>Every tribe's leader and candidates, by their id.</summary>
+		public Dictionary<string, PCCitizenLeader> LeadersById => Tribes
+			.SelectMany(tribe => tribe.TribeLeaderManager.LeadersPool.Prepend(tribe.TribeLeader))
+			.Where(leader => leader).Distinct().ToDictionary(leader => leader.GetId());
+
 		public List<PCCitizenTribe> GetActiveTribes() => Tribes.Where(tribe => tribe.IsActive).ToList();
 
 		/// <summary>The active tribes that are not to be exiled: those that stay.</summary>

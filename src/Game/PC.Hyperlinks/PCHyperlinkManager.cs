@@ -9,6 +9,6 @@ namespace PC.Hyperlinks
 	{
 		public List<PCHyperlinkAsset> Hyperlinks = new List<PCHyperlinkAsset>();
 
-		public PCHyperlinkAsset GetHyperlinkById(string id) => Hyperlinks.FirstOrDefault(hyperlink => hyperlink.GetId() == id);
+		public PCHyperlinkAsset GetHyperlinkById(string id) => Hyperlinks.FirstOrDefault(hyperlink => hyperlink.Data.ID == id);
 	}
 }

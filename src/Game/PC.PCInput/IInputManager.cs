@@ -27,6 +27,9 @@ namespace PC.PCInput
 		event Action EventShowKeyShortcutsButtonDown;
 		event Action EventShowKeyShortcutsButtonUp;
 
+		/// <summary>The go-to-last-event key went down.</summary>
+		event Action EventGoToLastEventButtonDown;
+
 		/// <summary>Binds the key to the action's primary or secondary slot; KeyCode.None clears the slot.</summary>
 		void ChangeInputBinding(string actionName, KeyCode keyCode, bool isPrimary);
 
@@ -37,5 +40,8 @@ namespace PC.PCInput
 
 		/// <summary>Turns off the contexts that the owner turned on.</summary>
 		void DisableInputContext(GameObject owner);
+
+		/// <summary>Turns every context off: the input is back to the game's default.</summary>
+		void ResetInputContext();
 	}
 }

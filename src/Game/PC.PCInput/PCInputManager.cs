@@ -16,6 +16,8 @@ namespace PC.PCInput
 	{
 		/// <summary>The action whose key, while held, shows the key shortcuts over the buttons.</summary>
 		public const string ShowKeyShortcutsAction = "ShowKeyShortcuts";
+		/// <summary>The action whose key jumps to where the newest notification happened.</summary>
+		public const string GoToLastEventAction = "GoToLastEvent";
 
 		[SerializeField] Player RewiredPlayer = new Player();
 		[field: SerializeField] public List<PCInputActionBindingHelper> CustomizableActionsAndMapCategories { get; private set; } = new List<PCInputActionBindingHelper>();
@@ -29,6 +31,7 @@ namespace PC.PCInput
 		public event Action<bool> EventActiveControllerChangedToJoystick;
 		public event Action EventShowKeyShortcutsButtonDown;
 		public event Action EventShowKeyShortcutsButtonUp;
+		public event Action EventGoToLastEventButtonDown;
 
 		void Awake() => RefreshCurrentKeys();
 
@@ -48,6 +51,7 @@ namespace PC.PCInput
 			}
 			if (RewiredPlayer.GetButtonDown(ShowKeyShortcutsAction)) EventShowKeyShortcutsButtonDown?.Invoke();
 			if (RewiredPlayer.GetButtonUp(ShowKeyShortcutsAction)) EventShowKeyShortcutsButtonUp?.Invoke();
+			if (RewiredPlayer.GetButtonDown(GoToLastEventAction)) EventGoToLastEventButtonDown?.Invoke();
 		}
 
 		public void ChangeInputBinding(string actionName, KeyCode keyCode, bool isPrimary)
@@ -67,6 +71,8 @@ namespace PC.PCInput
 		public void EnableInputContext(EInputContext context, GameObject owner) => InputContexts.Add((context, owner));
 
 		public void DisableInputContext(GameObject owner) => InputContexts.RemoveAll(entry => entry.Owner == owner);
+
+		public void ResetInputContext() => InputContexts.Clear();
 
 		void RefreshCurrentKeys()
 		{

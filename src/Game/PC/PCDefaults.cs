@@ -24,6 +24,8 @@ namespace PC
 			public int WorkforcePrioritiesCount = 5;
 			/// <summary>The day's phases (id, game ticks), work first.</summary>
 			public List<(string, int)> Phases = new List<(string, int)>();
+			/// <summary>How far past midnight, as a share of a day, the clock stands when a day begins.</summary>
+			public float CycleDelayedStartFactor;
 			/// <summary>The share of the rest phase that an emergency shift works on.</summary>
 			public float EmergencyShiftTicks;
 			/// <summary>The label keys of the relation levels, hostile (0) to brotherhood (4).</summary>

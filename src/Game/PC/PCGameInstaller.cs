@@ -9,6 +9,7 @@ using PC.Laws;
 using PC.Logistics;
 using PC.LevelGenerator;
 using PC.Mods;
+using PC.Notifications;
 using PC.Onboarding;
 using PC.PCInput;
 using PC.SaveLoad;
@@ -96,6 +97,12 @@ namespace PC
 			BindFromWorld<PCStatisticsManager>();
 			BindFromWorld<PCTimeManager>();
 			BindFromWorld<PCContentUnitManager>();
+
+			// HUD: notifications, task list, leader comments, onboarding, time, tooltips, hyperlinks
+			BindFromWorld<PCNotificationManager>();
+			Container.Bind<PCCameraController>().AsSingle();
+			Container.Bind<PCWorldObjectController>().AsSingle();
+			BindFromWorld<PCUIBasicIconsVisualDefinition>();
 		}
 
 		/// <summary>

@@ -62,6 +62,9 @@ namespace PC
 			ResourceChangedEvent.Invoke(Value);
 		}
 
+		/// <summary>Adds the amount to the stock (takes away a negative one).</summary>
+		public void ChangeResourceValue(int amount) => SetResourceValue(Value + amount);
+
 		public bool IsLocked() => Locked;
 
 		public void Unlock()

@@ -1,10 +1,11 @@
 // Stand-in for the engine's UnityEngine.UI.Toggle: holds its on state and fires onValueChanged when it
 // changes, unless set without notifying.
 using UnityEngine.Events;
+using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-	public class Toggle : MonoBehaviour
+	public class Toggle : MonoBehaviour, IPointerClickHandler
 	{
 		public class ToggleEvent : UnityEvent<bool>
 		{

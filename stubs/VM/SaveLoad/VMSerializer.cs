@@ -56,7 +56,7 @@ namespace VM
 				string id = element.GetProperty("$id").GetString();
 				var type = FindType(element.GetProperty("$type").GetString());
 				if (data.TryGetObject(id, out _)) throw new FormatException($"two objects have the id '{id}'");
-				data.Add(id, CreateObject(type, id));
+				data.Add(id, CreateObject(type, id, element, data));
 			}
 			foreach (var element in elements)
 			{
@@ -88,7 +88,7 @@ namespace VM
 					if (existing.GetType() != type) throw new FormatException($"'{id}' is a {type.Name} in the save but a {existing.GetType().Name} in the game");
 					continue;
 				}
-				var value = CreateObject(type, id);
+				var value = CreateObject(type, id, element, running);
 				running.Add(id, value);
 				added.Add(value);
 			}
@@ -142,9 +142,18 @@ namespace VM
 			}
 		}
 
-		/// <summary>A component becomes an inactive game object (a prefab); an asset is not woken yet.</summary>
-		static object CreateObject(Type type, string name)
+		/// <summary>
+		/// A component becomes an inactive game object (a prefab), or goes on the game object of the object
+		/// that its "$gameObject" names (given before it); an asset is not woken yet.
+		/// </summary>
+		static object CreateObject(Type type, string name, JsonElement element, VMSerializationSaveData data)
 		{
+			if (typeof(Component).IsAssignableFrom(type) && element.TryGetProperty("$gameObject", out var owner))
+			{
+				string ownerId = owner.GetString().TrimStart('@');
+				if (!data.TryGetObject(ownerId, out var holder) || !(holder is GameObject || holder is Component)) throw new FormatException($"no game object '@{ownerId}' before '{name}'");
+				return (holder as GameObject ?? ((Component)holder).gameObject).AddComponent(type);
+			}
 			if (typeof(Component).IsAssignableFrom(type))
 			{
 				var gameObject = new GameObject(name);
@@ -266,6 +275,8 @@ namespace VM
 			if (text.StartsWith("@") && data != null)
 			{
 				if (!data.TryGetObject(text.Substring(1), out var referenced)) throw new FormatException($"no object '{text}'");
+				// A game object field takes the game object that a component (a prefab) is on.
+				if (type == typeof(GameObject) && referenced is Component component) return component.gameObject;
 				if (!type.IsInstanceOfType(referenced)) throw new FormatException($"'{text}' is no {type.Name}");
 				return referenced;
 			}
