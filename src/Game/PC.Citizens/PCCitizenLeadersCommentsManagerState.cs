@@ -43,13 +43,6 @@ namespace PC.Citizens
 			EventNonSerializedCommentSnippetActivationChanged?.Invoke(snippet != null);
 		}
 
-		/// <summary>The comment waits its turn.</summary>
-		public void QueueComment(PCCitizenLeaderCommentSnippet snippet)
-		{
-			QueuedComments.Add(snippet);
-			EventNonSerializedCommentQueueCountChanged?.Invoke();
-		}
-
 		/// <summary>The first comment waiting is spoken and goes into the history, unless a leader is speaking.</summary>
 		public bool TriggerNextComment()
 		{
