@@ -6,3 +6,5 @@ namespace RVLocalization { internal static class NamespaceMarker { } }
 namespace UnityEngine.Serialization { internal static class NamespaceMarker { } }
 namespace VM.DecoratorPattern { internal static class NamespaceMarker { } }
 namespace VM.Template { internal static class NamespaceMarker { } }
+namespace MVVM.Collections { internal static class NamespaceMarker { } }
+namespace Sirenix.OdinInspector { internal static class NamespaceMarker { } }

@@ -225,7 +225,7 @@ namespace Tests
 			string derelict = Run("open PCPrioritiesViewModel @p_derelict", "set BuildingInstance @derelict", "show");
 			Assert.Contains("CanSetPriority = false\nPriorityButtonActive = false\nPriorityTooltipDescription = \"TOOLTIPDESCRIPTIONS_BuildingTopPriorityNoTasksTooltipDescription\"\n", derelict);
 			Assert.Contains("CanSetPriority = true\nPriorityButtonActive = true\nPriorityTooltipDescription = \"TOOLTIPDESCRIPTIONS_BuildingTopPriorityTooltipDescription\"\n",
-				Run("set @module_hull.ModuleState PCBuildingDerelictModule.State.Scavenging", "show"));
+				Run("set @module_hull.ModuleState PCBuildingDerelictModule.State.InProgress", "show"));
 			Assert.Contains("PriorityTooltipDescription = \"TOOLTIPDESCRIPTIONS_BuildingSetMaterialsAndProductsTopPriorityTooltipDescription\"\n",
 				Run("set BuildingInstance null", "show"));
 		}

@@ -214,6 +214,8 @@ public static class LocalizationStaticKeys
 	public const string RADIOPANEL_Transmission_AnythingButtonLabel = "RADIOPANEL_Transmission_AnythingButtonLabel";
 	public const string RADIOPANEL_Transmission_CitizensButtonLabel = "RADIOPANEL_Transmission_CitizensButtonLabel";
 	public const string RADIOPANEL_Transmission_SeekForButtonTooltip = "RADIOPANEL_Transmission_SeekForButtonTooltip";
+	public const string RADIOPANEL_Transmission_StartNotEnoughBatteries = "RADIOPANEL_Transmission_StartNotEnoughBatteries";
+	public const string RADIOPANEL_Transmission_StartPossible = "RADIOPANEL_Transmission_StartPossible";
 	public const string RESOURCES_Production_Balance = "RESOURCES_Production_Balance";
 	public const string RESOURCES_Production_Consumption = "RESOURCES_Production_Consumption";
 	public const string RESOURCES_Production_DailyDemand = "RESOURCES_Production_DailyDemand";

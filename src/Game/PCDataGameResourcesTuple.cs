@@ -41,4 +41,6 @@ public class PCDataGameResourcesTuple
 	public float PredictedUsage;
 	public int RadioBroadcastingCost;
 	public bool ProductionRangeRenewable;
+	/// <summary>A basic resource is always listed in a scavenger camp's stock.</summary>
+	public bool IsBasic;
 }

@@ -4,5 +4,6 @@ using System;
 [Serializable]
 public class PCDataResourceUiCategoryTuple
 {
+	public string ID;
 	public string Name;
 }

@@ -18,6 +18,7 @@ public class PCDataTraitsTuple
 		ModifyRelationChangeSpeed,
 		ModifyCarryingCapacity,
 		ModifyBuildingServiceCapacity,
-		ModifyScavengeSpeed
+		ModifyScavengeSpeed,
+		RESOURCE_GATHERING_SPEED_MODIFIER
 	}
 }

@@ -334,7 +334,7 @@ namespace PC.ViewModels
                     PCCitizenTribe tribe = null;
                     // tribe is filled by IsHumanResource through ref; when no entry matches, the
                     // default pair gives a count of 0.
-                    var humanRes = resources.ValueByResource.FirstOrDefault(res => ResourceManager.Value.IsHumanResource(res.Key, ref tribe));
+                    var humanRes = resources.ValueByResource.FirstOrDefault(res => ResourceManager.Value.IsHumanResource(res.Key, out tribe));
                     return new KeyValuePair<PCCitizenTribe, int>(tribe, humanRes.Value);
                 }
                 return new KeyValuePair<PCCitizenTribe, int>(null, 0);

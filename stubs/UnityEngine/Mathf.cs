@@ -14,5 +14,7 @@ namespace UnityEngine
 		public static int Min(int a, int b) => Math.Min(a, b);
 		public static float Min(float a, float b) => Math.Min(a, b);
 		public static int Abs(int value) => Math.Abs(value);
+
+		public static float Abs(float value) => Math.Abs(value);
 	}
 }

@@ -32,6 +32,10 @@ namespace PC.Citizens
 
 		public List<PCCitizenTribe> GetActiveTribes() => State.GetActiveTribes();
 
+		public List<PCCitizenTribe> GetActiveTribesList() => State.GetActiveTribes();
+
+		public bool TryGetSkillById(string id, out PCCitizenSkill skill) => State.SkillsById.TryGetValue(id, out skill);
+
 		public List<PCCitizenTribe> GetActiveTribesListSortedByArriveTick() => GetActiveTribes().OrderBy(tribe => tribe.ArriveTick).ToList();
 
 		public List<PCCitizen> GetAllCitizens() => State.Citizens;

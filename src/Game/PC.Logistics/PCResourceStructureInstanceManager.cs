@@ -9,12 +9,10 @@ namespace PC.Logistics
 	{
 		[SerializeField] PCResourceSupplyManager Supplies;
 		[SerializeField] PCResourceHeapManager Heaps;
-		[SerializeField] List<PCLogisticRequest> RequestList = new List<PCLogisticRequest>();
 
 		public event Action<PCLogisticRequestProvider> EventNonSerializedStateChanged;
 
 		public PCResourceSupplyManager SupplyManager => Supplies;
 		public PCResourceHeapManager HeapManager => Heaps;
-		public List<PCLogisticRequest> Requests => RequestList;
 	}
 }

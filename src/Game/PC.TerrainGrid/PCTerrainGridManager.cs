@@ -18,5 +18,7 @@ namespace PC.TerrainGrid
 		public Sprite PointOfInterestIcon;
 		public Sprite DefaultDeconstructionIcon;
 		public BillboardIcons BillboardIconsCollection = new BillboardIcons();
+		/// <summary>The effect played on a point of interest's derelict once the camera reaches it.</summary>
+		public GameObject POIEffectObject;
 	}
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using PC.Buildings;
+using PC.Extensions;
 using PC.Hyperlinks;
 using PC.TechTree;
 using UnityEngine;
@@ -9,20 +10,40 @@ using VM;
 
 namespace PC
 {
-	/// <summary>A kind of building: its name, functions, working range and page link.</summary>
-	public class PCBuilding : VMAsset, IPerkLock
+	/// <summary>
+	/// A kind of building: its name, functions, working range, page link, upgrade cost and the perk that
+	/// unlocks it; as a structure's details, a building not yet placed.
+	/// </summary>
+	public class PCBuilding : VMAsset, IPerkLock, IStructureDetailsProvider
 	{
 		[SerializeField] List<PCBuildingFunction> FunctionList = new List<PCBuildingFunction>();
 		[SerializeField] int ActiveRange;
 		[SerializeField] PCHyperlinkAsset HyperlinkAsset;
 		[SerializeField] string NameKey;
+		[SerializeField] string DescriptionKey;
+		/// <summary>The perk that unlocks the building; none for a building open from the start.</summary>
+		[SerializeField] PCTechTreePerk UnlockPerk;
+		/// <summary>What upgrading the building costs.</summary>
+		[SerializeField] PCResourceSet UpgradeResources;
 		public bool IsDerelict;
 
 		public event Action<IPerkLock> EventPerkLockUnlocked;
 
 		public List<PCBuildingFunction> Functions => FunctionList;
+		public PCStructureInstance ProvideStructureInstance => null;
+		public PCBuildingInstance ProvideBuildingInstance => null;
+		public PCBuilding ProvideBuilding => this;
 
 		public string GetNameKey() => NameKey;
+
+		public string GetName() => NameKey.GetTranslationFromId();
+
+		public string GetDescription() => DescriptionKey.GetTranslationFromId();
+
+		public bool IsPerkLocked() => UnlockPerk && UnlockPerk.IsLocked();
+
+		public ValueByResourceData GetValuesByResourcesNeedForUpgrade() =>
+			new ValueByResourceData(UpgradeResources ? UpgradeResources.ValueByResource : new Dictionary<PCResource, int>());
 
 		/// <summary>The building's first function, the one it starts with.</summary>
 		public PCBuildingFunction GetFunction() => FunctionList.FirstOrDefault();

@@ -18,15 +18,18 @@ namespace PC
 		[SerializeField] float Progress;
 		[SerializeField] bool Paused;
 		[SerializeField] bool ManuallyPaused;
+		[SerializeField] PCProductionCycle Cycle;
 
 		public event Action<PCBuildingFunctionModuleProductionSubmodule> EventNeededSuppliesArePrepared;
 		public event Action<PCBuildingFunctionModuleProductionSubmodule> EventNeededSuppliesAreUnprepared;
 		public event Action<PCBuildingFunctionModuleProductionSubmodule> EventProvidedMaterialsStatusChanged;
+		public event Action<PCBuildingFunctionModuleProductionSubmodule> EventProductionProgressUpdated;
 
 		public PCResourceSet GetMaterials => Materials;
 		public PCResourceHeapManager HeapManager => Heaps;
 		public PCResourceSupplyManager SupplyManager => Supplies;
 		public bool IsManuallyPaused => ManuallyPaused;
+		public PCProductionCycle ProductionCycle => Cycle;
 
 		public PCCitizenWorkforce GetWorkforce() => Workforce;
 
@@ -44,6 +47,12 @@ namespace PC
 		{
 			Paused = ManuallyPaused = false;
 			EventProvidedMaterialsStatusChanged?.Invoke(this);
+		}
+
+		public void AdvanceProductionCycle(float delta)
+		{
+			Cycle.Advance(delta);
+			EventProductionProgressUpdated?.Invoke(this);
 		}
 	}
 }

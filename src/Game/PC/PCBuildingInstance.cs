@@ -18,6 +18,9 @@ namespace PC
 
 		public string GetNameKey() => Building.GetNameKey();
 
+		/// <summary>The function it runs when it is of that kind, else null.</summary>
+		public T GetFunctionInstanceByType<T>() where T : PCBuildingFunctionAbstract => ActiveFunction as T;
+
 		/// <summary>The first workforce of the function it runs; null for a function without workers.</summary>
 		public PCCitizenWorkforce GetPrimaryWorkforce() => ActiveFunction is PCBuildingFunctionWithWorkforces function ? function.Workforces.FirstOrDefault() : null;
 	}

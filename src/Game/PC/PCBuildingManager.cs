@@ -1,11 +1,17 @@
 using System.Collections.Generic;
 using System.Linq;
+using UnityEngine;
 
 namespace PC
 {
 	/// <summary>The city's buildings, and what their productions make and use each day.</summary>
 	public class PCBuildingManager : PCManagerWithState<PCBuildingManagerState>
 	{
+		[SerializeField] PCBuildingAsset ScavengerCampAsset;
+
+		/// <summary>The scavenger camp's asset, whose id names the camp building.</summary>
+		public PCBuildingAsset ScavengerCamp => ScavengerCampAsset;
+
 		public bool TryGetBuilding(string id, out PCBuilding building)
 		{
 			building = State.Buildings.FirstOrDefault(found => found.GetId() == id);

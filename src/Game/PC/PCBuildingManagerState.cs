@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace PC
 {
@@ -10,6 +11,9 @@ namespace PC
 		public List<PCBuilding> Buildings = new List<PCBuilding>();
 		public List<PCBuildingInstance> BuildingInstances = new List<PCBuildingInstance>();
 		public PCCreatedStructures CreatedStructures = new PCCreatedStructures();
+
+		/// <summary>The kinds of building by id.</summary>
+		public Dictionary<string, PCBuilding> BuildingById => Buildings.ToDictionary(building => building.GetId());
 
 		public event Action<PCBuildingInstance> EventBuildingInstanceCreated;
 		public event Action<PCBuildingInstance> BuildingInstanceDisposedEvent;

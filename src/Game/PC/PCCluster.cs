@@ -1,15 +1,20 @@
 using System.Collections.Generic;
+using PC.Extensions;
 using PC.TerrainGrid;
+using UnityEngine;
 using VM;
 
 namespace PC
 {
-	/// <summary>A district: its tiles, buildings and citizens.</summary>
+	/// <summary>A district: its name, tiles, buildings and citizens.</summary>
 	public class PCCluster : VMSerializableScriptableObject
 	{
+		[SerializeField] string NameKey;
 		public List<PCTerrainGridTile> Tiles = new List<PCTerrainGridTile>();
 		public PCClusterBuildingManager ClusterBuildingManager = new PCClusterBuildingManager();
 		public PCClusterCitizenManager ClusterCitizenManager = new PCClusterCitizenManager();
+
+		public string GetClusterName() => NameKey.GetTranslationFromId();
 
 		void Awake()
 		{

@@ -3,10 +3,12 @@ using System.Collections.Generic;
 
 namespace PC
 {
-	/// <summary>The cluster manager's state: the districts.</summary>
+	/// <summary>The cluster manager's state: the districts; tells when their state changes.</summary>
 	[Serializable]
 	public class PCClusterManagerState
 	{
 		public List<PCCluster> Clusters = new List<PCCluster>();
+
+		public event Action EventNonSerializedClustersStateChanged;
 	}
 }

@@ -19,6 +19,14 @@ namespace PC
 			public int LocalStockTransferValue = 5;
 			/// <summary>How many priority levels a job can have (0 very low and up).</summary>
 			public int WorkforcePrioritiesCount = 5;
+			/// <summary>The fewest days of rations an expedition sets out with.</summary>
+			public int SCMinimumDays = 3;
+			/// <summary>The fewest expeditors an expedition sets out with.</summary>
+			public int SCMinimumExpeditors = 1;
+			/// <summary>Under this many days of rations, the expedition setup warns.</summary>
+			public int RationWarningAmount = 5;
+			/// <summary>How many travellers a scavenger camp takes in.</summary>
+			public int SCTravellersLimit = 5;
 		}
 
 		public DefaultsData Data = new DefaultsData();
@@ -26,5 +34,6 @@ namespace PC
 		public string TechTreeCurrencyID;
 		public PCUIPriorityVisualDefinition PriorityVisualDefinition;
 		public PCUICommonVisualDefinition CommonVisualDefinition;
+		public PCNoNameCitizensVisualDefinition NoNameCitizensVisualDefinition = new PCNoNameCitizensVisualDefinition();
 	}
 }

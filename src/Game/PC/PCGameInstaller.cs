@@ -1,6 +1,9 @@
+using System.Collections.Generic;
 using System.Linq;
+using PC.Buildings;
 using PC.Citizens;
 using PC.Citizens.Needs;
+using PC.ContentLock;
 using PC.GameEvents;
 using PC.Laws;
 using PC.Logistics;
@@ -8,8 +11,10 @@ using PC.LevelGenerator;
 using PC.Mods;
 using PC.Onboarding;
 using PC.PCInput;
+using PC.Quests;
 using PC.SaveLoad;
 using PC.Scenarios;
+using PC.TechTree;
 using PC.TerrainGrid;
 using PC.Traits;
 using PC.UI;
@@ -26,6 +31,9 @@ namespace PC
 	public class PCGameInstaller : MonoInstaller
 	{
 		[Inject] VMSerializationSaveData World;
+
+		/// <summary>The world's objects bound as managers, already queued for injection.</summary>
+		readonly HashSet<object> InjectedFromWorld = new HashSet<object>();
 
 		public override void InstallBindings()
 		{
@@ -75,6 +83,21 @@ namespace PC
 			Container.Bind<PCModsManager>().AsSingle();
 			Container.Bind<PCScreenshotManager>().AsSingle();
 			BindComponentFromWorld<PCInputManager>();
+
+			// World: derelicts, scavenging and deposits, expeditions, the radio tower, points of interest
+			BindFromWorld<PCTechTreeManager>();
+			BindFromWorld<PCContentLockManager>();
+			BindFromWorld<PCQuestManager>();
+			BindFromWorld<PCPointOfInterestManager>();
+			BindFromWorld<PCBuildingDerelictEncounterManager>();
+			BindFromWorld<PCExploreRequestsManager>();
+			Container.Bind<PCScavengeRequestsManager>().AsSingle();
+
+			// The world's other objects that call on the game's services (derelicts, tiles, stocks...) get them too.
+			foreach (var found in World.Objects.OfType<ScriptableObject>().Where(found => !InjectedFromWorld.Contains(found)))
+			{
+				Container.QueueForInject(found);
+			}
 		}
 
 		/// <summary>
@@ -103,6 +126,7 @@ namespace PC
 			{
 				binder.FromInstance(instance);
 				Container.QueueForInject(instance);
+				InjectedFromWorld.Add(instance);
 			}
 			return binder;
 		}

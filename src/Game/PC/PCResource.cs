@@ -34,6 +34,7 @@ namespace PC
 		public PCResourceUiCategoryAsset Category => ResourceAsset ? ResourceAsset.Category : null;
 		public Sprite Icon => ResourceAsset.Icon;
 		public string GetName => ResourceAsset.Data.NameKey.GetTranslationFromId();
+		public string GetNameKey => ResourceAsset.Data.NameKey;
 		public int ResourceLimit => Limit;
 		public float PredictedUsage => ResourceAsset.Data.PredictedUsage;
 

@@ -9,8 +9,9 @@ using VM;
 namespace PC
 {
 	/// <summary>
-	/// A deposit on the map: what it holds now and, for a renewable one, its refilling. Tells when its
-	/// content changes and when it runs empty or fills again.
+	/// A deposit on the map: what it holds now and, for a renewable one, its refilling; whether the city's
+	/// people can reach it. Tells when its content changes and when it runs empty or fills again; a
+	/// deposit that does not refill is removed once empty.
 	/// </summary>
 	public class PCResourceDepositInstance : VMSerializableScriptableObject
 	{
@@ -23,6 +24,12 @@ namespace PC
 
 		public event Action<PCResourceDepositInstance> EventNonSerializedDepositResourceValueChanged;
 		public event Action<PCResourceDepositInstance> EventNonSerializedHeapEmptyStateChanged;
+		public event Action<PCResource, int> EventResourceValueChanged;
+		public event Action<PCResourceDepositInstance> EventDepositEmpty;
+		public event Action<PCResourceDepositInstance> EventNonSerializedDepositRemoved;
+
+		/// <summary>Set by the structure the deposit lies in.</summary>
+		public PCStructureInstance StructureInstance { get; internal set; }
 
 		public PCResourceDeposit ResourceDeposit => Deposit;
 		public PCResourceSet ResourceDepositsCollection => Collection;
@@ -34,26 +41,62 @@ namespace PC
 
 		public bool IsEmpty() => Collection.ValueByResource.Values.All(amount => amount <= 0);
 
+		public PCStructureInstance GetStructureInstance() => StructureInstance;
+
+		/// <summary>The building standing on the deposit.</summary>
+		public PCBuildingInstance GetBuildingInstance() => StructureInstance ? StructureInstance.BuildingInstance : null;
+
+		/// <summary>A new deposit of no kind, holding the resources.</summary>
+		public static PCResourceDepositInstance Create(PCResourceSet resources)
+		{
+			var deposit = CreateInstance<PCResourceDepositInstance>();
+			deposit.Collection = resources;
+			deposit.OnEnable();
+			return deposit;
+		}
+
 		void OnEnable()
 		{
+			if (!Collection) return;
 			WasEmpty = IsEmpty();
+			Collection.EventResourceValueChanged -= OnCollectionChanged;
 			Collection.EventResourceValueChanged += OnCollectionChanged;
 		}
 
 		void OnDisable()
 		{
-			Collection.EventResourceValueChanged -= OnCollectionChanged;
+			if (Collection) Collection.EventResourceValueChanged -= OnCollectionChanged;
 		}
 
 		void OnCollectionChanged(PCResource resource, int value)
 		{
+			EventResourceValueChanged?.Invoke(resource, value);
 			EventNonSerializedDepositResourceValueChanged?.Invoke(this);
 			if (IsEmpty() != WasEmpty)
 			{
 				WasEmpty = !WasEmpty;
 				EventNonSerializedHeapEmptyStateChanged?.Invoke(this);
+				if (WasEmpty)
+				{
+					EventDepositEmpty?.Invoke(this);
+					if (!IsReplenishable) EventNonSerializedDepositRemoved?.Invoke(this);
+				}
 			}
 		}
+
+		#region Reachability
+		PCTerrainGridTile Tile => StructureInstance.CenterTile;
+
+		public bool CheckShallowWaterReachability() => Tile.CheckShallowWaterReachability();
+
+		public bool CheckLogisticReachability() => Tile.CheckLogisticReachability();
+
+		public bool CheckHighRegionReachability() => Tile.CheckHighRegionReachability();
+
+		public bool CheckUnderWaterReachability() => Tile.CheckUnderWaterReachability();
+
+		public bool IsReachable() => CheckShallowWaterReachability() && CheckLogisticReachability() && CheckHighRegionReachability() && CheckUnderWaterReachability();
+		#endregion
 
 		/// <summary>
 		/// The deposit structures within the building's range of the coords, in the district, of the

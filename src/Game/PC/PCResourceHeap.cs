@@ -40,10 +40,10 @@ namespace PC
 			EventNonSerializedValueChanged?.Invoke();
 		}
 
-		public void AddAmount(int amount)
+		public void AddAmount(int amount, bool raiseEvents = true)
 		{
 			Amount += amount;
-			EventNonSerializedValueChanged?.Invoke();
+			if (raiseEvents) EventNonSerializedValueChanged?.Invoke();
 		}
 	}
 }

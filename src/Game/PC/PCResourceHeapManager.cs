@@ -6,26 +6,39 @@ using VM;
 
 namespace PC
 {
-	/// <summary>A building's heaps, one a resource; tells when any of them changes.</summary>
+	/// <summary>A building's heaps, one a resource; tells when any of them changes, and of which resource.</summary>
 	public class PCResourceHeapManager : VMSerializableScriptableObject
 	{
 		[SerializeField] List<PCResourceHeap> HeapList = new List<PCResourceHeap>();
 
+		readonly Dictionary<PCResourceHeap, Action> Watchers = new Dictionary<PCResourceHeap, Action>();
+
 		public event Action<PCResourceHeapManager> EventAnyHeapResourceChanged;
+		public event Action<PCResource> EventNonSerializedHeapResourceChanged;
 
 		public List<PCResourceHeap> Heaps => HeapList;
 
 		void OnEnable()
 		{
-			foreach (var heap in HeapList) heap.EventNonSerializedValueChanged += OnHeapChanged;
+			foreach (var heap in HeapList.Where(heap => !Watchers.ContainsKey(heap)))
+			{
+				Action watcher = () => OnHeapChanged(heap);
+				Watchers[heap] = watcher;
+				heap.EventNonSerializedValueChanged += watcher;
+			}
 		}
 
 		void OnDisable()
 		{
-			foreach (var heap in HeapList) heap.EventNonSerializedValueChanged -= OnHeapChanged;
+			foreach (var watcher in Watchers) watcher.Key.EventNonSerializedValueChanged -= watcher.Value;
+			Watchers.Clear();
 		}
 
-		void OnHeapChanged() => EventAnyHeapResourceChanged?.Invoke(this);
+		void OnHeapChanged(PCResourceHeap heap)
+		{
+			EventAnyHeapResourceChanged?.Invoke(this);
+			EventNonSerializedHeapResourceChanged?.Invoke(heap.Resource);
+		}
 
 		public bool IsEmpty() => HeapList.All(heap => heap.HeapAmount == 0);
 

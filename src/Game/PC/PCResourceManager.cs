@@ -9,10 +9,18 @@ namespace PC
 	public class PCResourceManager : PCManagerWithState<PCResourceManagerState>
 	{
 		[SerializeField] PCResourceUiCategoriesAsset ResourceCategories;
+		/// <summary>The resource the radio tower runs on.</summary>
+		[SerializeField] PCResourceAsset RadioBatteryResource;
 
 		public List<PCResource> RuntimeStateList => State.Resources;
 
 		public PCResourceUiCategoriesAsset ResourceCategoriesAssets => ResourceCategories;
+		public PCResourceAsset RadioBatteryResourceAsset => RadioBatteryResource;
+
+		public IEnumerable<PCResourceAsset> GetAllResourceAssets() => State.Resources.Select(resource => resource.Asset);
+
+		/// <summary>True when the city holds every amount of the set.</summary>
+		public bool HaveResources(PCResourceSet resources) => resources.ValueByResource.All(entry => entry.Key.GetResourceValue() >= entry.Value);
 
 		public PCResource GetResource(string id) => State.Resources.FirstOrDefault(resource => resource.GetId() == id);
 

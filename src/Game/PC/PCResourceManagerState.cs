@@ -4,11 +4,15 @@ using PC.Citizens;
 
 namespace PC
 {
-	/// <summary>The resource manager's saved state: every resource and which tribe a people resource counts.</summary>
+	/// <summary>
+	/// The resource manager's saved state: every resource, which tribe a people resource counts, and the
+	/// ration one person eats a day.
+	/// </summary>
 	[Serializable]
 	public class PCResourceManagerState
 	{
 		public List<PCResource> Resources = new List<PCResource>();
 		public Dictionary<PCResource, PCCitizenTribe> TribesByHumanResource = new Dictionary<PCResource, PCCitizenTribe>();
+		public PCResourceSet DayRation;
 	}
 }

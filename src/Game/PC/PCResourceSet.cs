@@ -17,6 +17,9 @@ namespace PC
 
 		[SerializeField] Dictionary<PCResource, int> Values = new Dictionary<PCResource, int>();
 
+		/// <summary>Given to sets made by the factory, which add resources by id.</summary>
+		[InjectOptional] PCResourceManager ResourceManager;
+
 		public event Action<PCResource> EventNonSerializedResourceRemoved;
 		public event Action<PCResource, int> EventResourceValueChanged;
 
@@ -33,13 +36,30 @@ namespace PC
 			AddResource(resource, amount, multiplier, true);
 		}
 
+		/// <summary>Adds the amount to the resource of that id.</summary>
+		public void AddResource(string resourceId, int amount) => AddResource(ResourceManager.GetResource(resourceId), amount);
+
+		/// <summary>Lists the resource with the marker amount of its kind (an actor to meet...).</summary>
+		public void AddResource(PCResource resource, ResourceCheckType checkType) => AddResource(resource, (int)checkType);
+
 		/// <summary>Adds every amount of the other set, times the multiplier; raiseEvents false adds quietly.</summary>
-		public void AddFromAnother(PCResourceSet other, float multiplier, bool raiseEvents)
+		public void AddFromAnother(PCResourceSet other, float multiplier = 1f, bool raiseEvents = true)
 		{
 			foreach (var entry in other.Values.ToList())
 			{
 				AddResource(entry.Key, entry.Value, multiplier, raiseEvents);
 			}
+		}
+
+		public void AddFromAnother(ValueByResourceData values)
+		{
+			foreach (var entry in values) AddResource(entry.Key, entry.Value);
+		}
+
+		/// <summary>Takes every amount of the other set away.</summary>
+		public void SubFromAnother(PCResourceSet other)
+		{
+			foreach (var entry in other.Values.ToList()) AddResource(entry.Key, -entry.Value);
 		}
 
 		void AddResource(PCResource resource, int amount, float multiplier, bool raiseEvents)
@@ -63,6 +83,26 @@ namespace PC
 		{
 			foreach (var resource in Values.Keys.ToList()) RemoveResource(resource);
 		}
+
+		/// <summary>Drops the resources with an amount of 0.</summary>
+		public void RemoveAllEmpty()
+		{
+			foreach (var resource in Values.Where(entry => entry.Value == 0).Select(entry => entry.Key).ToList()) RemoveResource(resource);
+		}
+
+		/// <summary>Drops the resources that count people.</summary>
+		public void RemoveAllHuman()
+		{
+			foreach (var resource in Values.Keys.Where(resource => resource.IsHumanTypeResource()).ToList()) RemoveResource(resource);
+		}
+
+		public bool ContainsResource(PCResource resource) => Values.ContainsKey(resource);
+
+		public bool HasAnyHumans() => Values.Any(entry => entry.Key.IsHumanTypeResource() && entry.Value > 0);
+
+		public bool IsEmpty() => Values.Count == 0;
+
+		public PCResource[] GetResourcesArray() => Values.Keys.ToArray();
 
 		public bool HasAnyResourceCommonWith(PCResourceSet other) => Values.Keys.Any(other.Values.ContainsKey);
 

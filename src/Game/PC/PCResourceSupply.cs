@@ -21,6 +21,16 @@ namespace PC
 		public event Action EventNonSerializedValueChanged;
 
 		public PCResource Resource => SupplyResource;
+
+		public static PCResourceSupply Create(PCResource resource, int capacity, int amount)
+		{
+			var supply = CreateInstance<PCResourceSupply>();
+			supply.SupplyResource = resource;
+			supply.Capacity = capacity;
+			supply.Amount = amount;
+			return supply;
+		}
+
 		public int SupplyAmount => Amount;
 		public int SupplyCapacity => Capacity;
 		public List<PCLogisticRequestResource> Requests => RequestList;
@@ -35,16 +45,16 @@ namespace PC
 		/// <summary>What the open requests will still bring.</summary>
 		public int RequestedAmount() => RequestList.Where(request => request.State != ELogisticRequestState.Done).Sum(request => request.GoalAmount);
 
-		public void AddRequest(PCLogisticRequestResource request)
+		public void AddRequest(PCLogisticRequestResource request, bool raiseEvents = true)
 		{
 			RequestList.Add(request);
-			EventNonSerializedRequestAdded?.Invoke(request);
+			if (raiseEvents) EventNonSerializedRequestAdded?.Invoke(request);
 		}
 
-		public void AddAmount(int amount)
+		public void AddAmount(int amount, bool raiseEvents = true)
 		{
 			Amount += amount;
-			EventNonSerializedValueChanged?.Invoke();
+			if (raiseEvents) EventNonSerializedValueChanged?.Invoke();
 		}
 	}
 }

@@ -6,33 +6,61 @@ using VM;
 
 namespace PC
 {
-	/// <summary>A building's supplies, one a resource, and how far they cover a material set.</summary>
+	/// <summary>A building's supplies, one a resource, and how far they cover a material set; tells when a supply changes or one is added.</summary>
 	public class PCResourceSupplyManager : VMSerializableScriptableObject
 	{
 		[SerializeField] List<PCResourceSupply> SupplyList = new List<PCResourceSupply>();
 
+		readonly Dictionary<PCResourceSupply, Action> Watchers = new Dictionary<PCResourceSupply, Action>();
+
 		public event Action<PCResourceSupplyManager> EventSupplyResourcesChanged;
 		public event Action<PCResourceSupplyManager> EventNonSerializedSuppliesListChanged;
 		public event Action EventSupplyResourcesUsed;
+		public event Action<PCResource> EventSupplyResourceChanged;
+		public event Action<PCResource> EventSupplyResourcesAdded;
 
 		public List<PCResourceSupply> Supplies => SupplyList;
 
 		void OnEnable()
 		{
-			foreach (var supply in SupplyList) supply.EventNonSerializedValueChanged += OnSupplyChanged;
+			foreach (var supply in SupplyList) Watch(supply);
 		}
 
 		void OnDisable()
 		{
-			foreach (var supply in SupplyList) supply.EventNonSerializedValueChanged -= OnSupplyChanged;
+			foreach (var watcher in Watchers) watcher.Key.EventNonSerializedValueChanged -= watcher.Value;
+			Watchers.Clear();
 		}
 
-		void OnSupplyChanged() => EventSupplyResourcesChanged?.Invoke(this);
+		void Watch(PCResourceSupply supply)
+		{
+			if (Watchers.ContainsKey(supply)) return;
+			Action watcher = () => OnSupplyChanged(supply);
+			Watchers[supply] = watcher;
+			supply.EventNonSerializedValueChanged += watcher;
+		}
+
+		void OnSupplyChanged(PCResourceSupply supply)
+		{
+			EventSupplyResourcesChanged?.Invoke(this);
+			EventSupplyResourceChanged?.Invoke(supply.Resource);
+		}
 
 		public bool TryGetSupplyByResource(PCResource resource, out PCResourceSupply supply)
 		{
 			supply = SupplyList.FirstOrDefault(found => found.Resource == resource);
 			return supply;
+		}
+
+		/// <summary>Adds a supply of the resource, full or empty, telling of it when raiseEvents is true.</summary>
+		public void AddSupply(PCResource resource, int capacity, bool raiseEvents, bool startFull)
+		{
+			var supply = PCResourceSupply.Create(resource, capacity, startFull ? capacity : 0);
+			SupplyList.Add(supply);
+			Watch(supply);
+			if (!raiseEvents) return;
+			EventNonSerializedSuppliesListChanged?.Invoke(this);
+			EventSupplyResourcesAdded?.Invoke(resource);
 		}
 
 		/// <summary>The share of the materials that the supplies hold, each counted up to its need; 1 for no materials.</summary>

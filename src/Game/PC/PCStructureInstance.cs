@@ -34,6 +34,21 @@ namespace PC
 		public PCBuildingInstance ProvideBuildingInstance => BuildingInstance;
 		public PCBuilding ProvideBuilding => BuildingInstance ? BuildingInstance.Building : null;
 
+		/// <summary>The deposit standing here knows its structure.</summary>
+		void OnEnable()
+		{
+			if (DepositInstance) DepositInstance.StructureInstance = this;
+		}
+
+		/// <summary>A new structure holding the resources as its deposit, as goods thrown away lie on the map.</summary>
+		public static PCStructureInstance CreateDerelictOfResources(PCResourceSet resources)
+		{
+			var structure = CreateInstance<PCStructureInstance>();
+			structure.DepositInstance = PCResourceDepositInstance.Create(resources);
+			structure.OnEnable();
+			return structure;
+		}
+
 		public string GetName() => NameKey.GetTranslationFromId();
 
 		public string GetNameKey() => NameKey;

@@ -1,0 +1,7 @@
+namespace PC
+{
+	/// <summary>A deposit spawner placed on the map.</summary>
+	public class PCResourceDepositSpawnerInstance : PCResourceDepositSpawner
+	{
+	}
+}

@@ -1,0 +1,21 @@
+using System;
+using System.Collections.Generic;
+
+/// <summary>
+/// The table record of a derelict module: what it takes to open it (skills with their levels, tech-tree
+/// perks, an access key), its texts, and the chances of infection and of a token.
+/// </summary>
+[Serializable]
+public class PCDataDerelictModulesTuple
+{
+	public string ID;
+	public string DescriptionKey;
+	public string WarningTooltip = "";
+	public List<(string, int)> RequiredSkill = new List<(string, int)>();
+	public List<string> RequiredTech = new List<string>();
+	public string RequiredKey;
+	/// <summary>The chance, in percent, that exploring the module makes someone ill.</summary>
+	public float ExplorationInfectionChance;
+	/// <summary>The chance, in percent, of finding the module's token.</summary>
+	public int TokenChance;
+}

@@ -1,0 +1,10 @@
+using System;
+
+/// <summary>The table record of a tech-tree perk: its id and texts.</summary>
+[Serializable]
+public class PCDataTechTreePerksTuple
+{
+	public string ID;
+	public string NameKey;
+	public string DescriptionKey;
+}
