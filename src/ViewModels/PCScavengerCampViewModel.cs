@@ -21,7 +21,7 @@ namespace PC.ViewModels
         /// </summary>
         public override void Set(PCBuildingFunctionScavengerCamp model)
         {
-            UnbindFromManagers(model);
+            if (model != Model) UnbindFromManagers(null);
             BindToManagers(model);
 
             Model = model;

@@ -21,6 +21,7 @@ namespace PC.ViewModels
 
 		public void CalculateTokensAmount()
 		{
+			ThisTokenCollection.Clear();
 			var collectedTokensFromEncounters = ExpeditionReturnViewModel.AllCollectedTokens;
 			
 			// ExpeditionReturnViewModel is read before the null check, so it must already be
@@ -49,8 +50,8 @@ namespace PC.ViewModels
 				//get the collected tokens count
 				var collectedTokensFromEncounters = ExpeditionReturnViewModel.AllCollectedTokens;
 				
-				// ThisTokenCollection is never cleared, so each read of AmountString adds the
-				// matches again and the count grows per binding refresh.
+				// CalculateTokensAmount collects the matches afresh, so every read of AmountString
+				// gives the same count.
 				if (Model.Key != null && ExpeditionReturnViewModel)
 				{
 					//Get all amounts of the specific tokens

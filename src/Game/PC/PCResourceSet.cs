@@ -21,6 +21,7 @@ namespace PC
 		[InjectOptional] PCResourceManager ResourceManager;
 
 		public event Action<PCResource> EventNonSerializedResourceRemoved;
+		/// <summary>A resource's amount changed, by the given change.</summary>
 		public event Action<PCResource, int> EventResourceValueChanged;
 
 		public Dictionary<PCResource, int> ValueByResource => Values;
@@ -64,10 +65,11 @@ namespace PC
 
 		void AddResource(PCResource resource, int amount, float multiplier, bool raiseEvents)
 		{
-			Values[resource] = TryGetResourceValue(resource) + (int)Mathf.Round(amount * multiplier);
+			int change = (int)Mathf.Round(amount * multiplier);
+			Values[resource] = TryGetResourceValue(resource) + change;
 			if (raiseEvents)
 			{
-				EventResourceValueChanged?.Invoke(resource, Values[resource]);
+				EventResourceValueChanged?.Invoke(resource, change);
 			}
 		}
 
