@@ -4,6 +4,7 @@ using PC.Buildings;
 using PC.Citizens;
 using PC.Citizens.Needs;
 using PC.ContentLock;
+using PC.ContentUnit;
 using PC.GameEvents;
 using PC.Laws;
 using PC.Logistics;
@@ -14,6 +15,7 @@ using PC.PCInput;
 using PC.Quests;
 using PC.SaveLoad;
 using PC.Scenarios;
+using PC.Statistics;
 using PC.TechTree;
 using PC.TerrainGrid;
 using PC.Traits;
@@ -92,6 +94,11 @@ namespace PC
 			BindFromWorld<PCBuildingDerelictEncounterManager>();
 			BindFromWorld<PCExploreRequestsManager>();
 			Container.Bind<PCScavengeRequestsManager>().AsSingle();
+
+			// Menus and settings: game over and statistics
+			BindFromWorld<PCStatisticsManager>();
+			BindFromWorld<PCTimeManager>();
+			BindFromWorld<PCContentUnitManager>();
 
 			// The world's other objects that call on the game's services (derelicts, tiles, stocks...) get them too.
 			foreach (var found in World.Objects.OfType<ScriptableObject>().Where(found => !InjectedFromWorld.Contains(found)))
