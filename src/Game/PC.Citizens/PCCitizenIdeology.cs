@@ -3,9 +3,13 @@ using VM;
 
 namespace PC.Citizens
 {
-	/// <summary>An ideology that tribes hold (new or old world, liberty or autocracy).</summary>
-	public class PCCitizenIdeology : VMSerializableScriptableObject
+	/// <summary>
+	/// An ideology that tribes hold (its id: NewWorld, OldWorld, Liberty or Autocracy); the world axis is
+	/// the one shown first.
+	/// </summary>
+	public class PCCitizenIdeology : VMAsset
 	{
 		[field: SerializeField] public PCCitizenIdeologyAsset Asset { get; private set; }
+		[field: SerializeField] public bool ShouldBeDisplayedAsMain { get; private set; }
 	}
 }

@@ -3,15 +3,14 @@ using System.Linq;
 
 namespace PC.Traits
 {
-	/// <summary>The traits in play.</summary>
+	/// <summary>The game's traits, and those in play.</summary>
 	public class PCTraitsManager : PCManagerWithState<PCTraitsManagerState>
 	{
-		/// <summary>The active traits of that kind; with distinct, a trait active twice is listed once.</summary>
-		public List<PCTraitInstance> GetActivatedTraitsByType(PCDataTraitsTuple.EFunctionalType type, bool distinct = false)
-		{
-			var traits = State.ActiveTraits.Where(trait => trait.FunctionalType == type);
-			return (distinct ? traits.Distinct() : traits).ToList();
-		}
+		public PCTraitAssetSet TraitsSet = new PCTraitAssetSet();
+
+		/// <summary>The active traits of that type; with skipHidden, not the hidden ones.</summary>
+		public List<PCTraitInstance> GetActivatedTraitsByType(PCDataTraitsTuple.EFunctionalType type, bool skipHidden = false) =>
+			State.ActiveTraits.Where(trait => trait.FunctionalType == type && !(skipHidden && trait.IsHidden)).ToList();
 
 		public List<PCTraitInstance> GetActivatedTraitsByTypes(List<PCDataTraitsTuple.EFunctionalType> types) =>
 			State.ActiveTraits.Where(trait => types.Contains(trait.FunctionalType)).ToList();

@@ -6,6 +6,7 @@ using PC.Citizens.Needs;
 using PC.ContentLock;
 using PC.ContentUnit;
 using PC.GameEvents;
+using PC.Hyperlinks;
 using PC.Laws;
 using PC.Logistics;
 using PC.LevelGenerator;
@@ -68,6 +69,11 @@ namespace PC
 			BindFromWorld<PCCitizenInfluenceManager>();
 			BindFromWorld<PCCitizenLeadersCommentsManager>();
 			BindFromWorld<PCOnboardingSequenceManager>();
+
+			// Tribe window: relations, leaders, level-up, ideology, influence, leisure
+			BindFromWorld<PCCitizenTribeRelationManager>();
+			BindFromWorld<PCHyperlinkManager>();
+			BindFromWorld<VMColorLibrary>();
 
 			// Logistics: task lists, priorities, requests
 			BindFromWorld<PCLogisticManager>();
