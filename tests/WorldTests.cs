@@ -27,7 +27,9 @@ namespace Tests
 			Start("world.json");
 			string panel = Run("open PCDerelictViewModel @dmc_wreck");
 			Assert.Contains("InfectionChanceString = \"20%\"\n", panel);
+			// The key is held, but open loot comes first: the button's text and its key both say scavenge.
 			Assert.Contains("ScavengeButtonText = \"Scavenge\"\n", panel);
+			Assert.Contains("ScavengeButtonTextKey = \"BUILDINGPANEL_Building_Scavenge_Button\"\n", panel);
 			Assert.Contains("UnlockedResources = [Wood 10]\n", panel);
 			Assert.Contains("TokensWithChances =\n  [0] (@tok_fever, 30)\n", panel);
 			string scavenging = Run("call ScavengeDerelict");
@@ -40,6 +42,7 @@ namespace Tests
 			Assert.Contains("event: EventAnyDerelictModuleChangedState\n", done);
 			Assert.Contains("UnlockedResources = []\n", done);
 			Assert.Contains("ScavengeButtonText = \"Unlock and scavenge\"\n", done);
+			Assert.Contains("ScavengeButtonTextKey = \"BUILDINGPANEL_Building_UnlockAndScavenge_Button\"\n", done);
 			// With no open loot, the key opens the vault first: its copper and its infection chance come in.
 			string vault = Run("call ScavengeDerelict");
 			Assert.Contains("InfectionChanceString = \"60%\"\n", vault);

@@ -550,7 +550,7 @@ namespace PC.ViewModels
             {
                 if (IsDuringScavenging is false)
                 {
-                    if (!CanRemoveResourceLock)
+                    if (!CanRemoveResourceLock || (UnlockedResources && UnlockedResources.ValueByResource.Any()))
                     {
                         return LocalizationStaticKeys.BUILDINGPANEL_Building_Scavenge_Button;
                     }
