@@ -11,4 +11,6 @@ public class PCDataResourceDepositsTuple
 	public List<(string, int)> DepositMaximumCapacity = new List<(string, int)>();
 	public List<string> RangeBuildingList = new List<string>();
 	public List<string> RequiredTech = new List<string>();
+	/// <summary>Deposits of this kind grow back.</summary>
+	public bool Replenishable;
 }

@@ -1,6 +1,9 @@
 using System;
 
-/// <summary>The table record of a token (a disease or find brought back from a derelict): its id, texts and effect chance.</summary>
+/// <summary>
+/// The table record of a token (a find or an illness brought back): its id, texts and the chance its
+/// effect takes place.
+/// </summary>
 [Serializable]
 public class PCDataTokensTuple
 {

@@ -28,6 +28,10 @@ public class PCDataTraitsTuple
 		ModifyCarryingCapacity,
 		ModifyBuildingServiceCapacity,
 		ModifyScavengeSpeed,
+		BuildingServiceCapacity,
+		ModifyBuildingFunctionCapacity,
+		DepositReplenishRate,
+		ToggleDeconstruction,
 		RESOURCE_GATHERING_SPEED_MODIFIER,
 		ModifyStatusUnrestEffect,
 		ModifyRationTuning,
@@ -36,6 +40,16 @@ public class PCDataTraitsTuple
 		ModifyChangeOfRelation,
 		ModifyRelationsChangeByBracket,
 		ModifyInfluenceIncrease
+	}
+
+	/// <summary>What a trait belongs to.</summary>
+	public enum EEntityType
+	{
+		None,
+		BUILDING,
+		CitizenTribe,
+		Citizen,
+		Law
 	}
 
 	public string ID;

@@ -14,7 +14,7 @@ namespace PC.Buildings
 	/// <summary>
 	/// A derelict's modules, its building and the deposit group scavenged from it: approaching it for its
 	/// event, opening key locks, scavenging its loot (the resources the player leaves selected) and how far
-	/// that has got; tells when any of it changes.
+	/// that has got; tells when any of it changes, a module moving on included.
 	/// </summary>
 	public class PCBuildingDerelictModulesController : VMSerializableScriptableObject
 	{
@@ -57,14 +57,26 @@ namespace PC.Buildings
 
 		void OnEnable()
 		{
-			foreach (var module in Modules) module.Controller = this;
+			foreach (var module in Modules)
+			{
+				module.Controller = this;
+				module.EventNonSerializedStateChanged -= OnModuleChangedState;
+				module.EventNonSerializedStateChanged += OnModuleChangedState;
+			}
 		}
+
+		void OnModuleChangedState(PCBuildingDerelictModule module) => EventNonSerializedAnyModuleChangedState?.Invoke(this);
 
 		public bool IsStateReachedByAnyModule(PCBuildingDerelictModule.State state) => Modules.Any(module => module.HasReached(state));
 
 		public bool IsStateReachedByAllModules(PCBuildingDerelictModule.State state) => Modules.All(module => module.HasReached(state));
 
 		public bool IsAnyModuleDuringScavenging() => Modules.Any(module => module.IsDuringScavenging());
+
+		/// <summary>A module is not scavenged yet.</summary>
+		public bool CanBeScavenged() => Modules.Any(module => !module.HasReached(PCBuildingDerelictModule.State.Scavenged));
+
+		public bool HasAnyDeconstructionLock() => Modules.Any(module => module.HasDeconstructionLock);
 
 		/// <summary>True while a module not yet approached has people in it.</summary>
 		public bool PeopleWillBeFound() => Modules.Any(module => !module.WasApproached && module.DataInstance.CitizensToFound > 0);
@@ -139,11 +151,7 @@ namespace PC.Buildings
 			NotifyKeyLockChangedInModule();
 		}
 
-		public void NotifyKeyLockChangedInModule()
-		{
-			EventNonSerializedKeyLockChanged?.Invoke();
-			EventNonSerializedAnyModuleChangedState?.Invoke(this);
-		}
+		public void NotifyKeyLockChangedInModule() => EventNonSerializedKeyLockChanged?.Invoke();
 
 		/// <summary>Sends scavengers for the selected loot of the open modules, which then wait for them.</summary>
 		public void RequestScavenge()
@@ -155,7 +163,6 @@ namespace PC.Buildings
 			ScavengeProgress = 0;
 			foreach (var module in ScavengeableModules.ToList()) module.SetState(PCBuildingDerelictModule.State.WaitingForScavenge);
 			EventNonSerializedScavengeRequested?.Invoke();
-			EventNonSerializedAnyModuleChangedState?.Invoke(this);
 		}
 
 		/// <summary>Calls the scavengers back; the modules wait to be scavenged again.</summary>
@@ -167,7 +174,6 @@ namespace PC.Buildings
 			ScavengeProgress = 0;
 			foreach (var module in Modules.Where(module => module.IsDuringScavenging()).ToList()) module.SetState(PCBuildingDerelictModule.State.Idle);
 			EventNonSerializedScavengeProgressUpdated?.Invoke();
-			EventNonSerializedAnyModuleChangedState?.Invoke(this);
 		}
 
 		/// <summary>
@@ -192,7 +198,6 @@ namespace PC.Buildings
 			ScavengeRequest = null;
 			foreach (var module in Modules.Where(module => module.IsDuringScavenging()).ToList()) module.SetState(PCBuildingDerelictModule.State.Scavenged);
 			EventNonSerializedScavengeCompleted?.Invoke();
-			EventNonSerializedAnyModuleChangedState?.Invoke(this);
 		}
 
 		/// <summary>The token of each open module, with its chance in percent.</summary>
@@ -219,7 +224,6 @@ namespace PC.Buildings
 				EncounterManager.AddVisitedModule(module);
 			}
 			EventNonSerializedApproachAvailabilityChanged?.Invoke();
-			EventNonSerializedAnyModuleChangedState?.Invoke(this);
 		}
 
 		/// <summary>An approach can be called off until someone sets out.</summary>
@@ -235,7 +239,6 @@ namespace PC.Buildings
 				module.SetState(PCBuildingDerelictModule.State.Unapproached);
 			}
 			EventNonSerializedApproachAvailabilityChanged?.Invoke();
-			EventNonSerializedAnyModuleChangedState?.Invoke(this);
 		}
 
 		public bool TryGetApproachRequest(out PCLogisticRequest request)

@@ -36,6 +36,7 @@ namespace PC.Buildings
 		public int InitialValueOfResources;
 
 		PCResourceSet Held;
+		public PCStructureStatesManager StatesManager = new PCStructureStatesManager();
 
 		public event Action<PCDepositGroup> EventGroupDisposed;
 		public event Action<PCDepositGroup> EventCurrentWorkersCountChanged;

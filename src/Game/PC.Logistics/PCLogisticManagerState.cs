@@ -5,8 +5,9 @@ using System.Linq;
 namespace PC.Logistics
 {
 	/// <summary>
-	/// The logistic manager's state: every job priority of the city, and how many logistic actions
-	/// (scavenging, exploring, approaching) run against their limit; tells when the top rank or that count changes.
+	/// The logistic manager's state: every job priority of the city, its kinds of road and its road
+	/// network, and how many logistic actions (scavenging, exploring, approaching) run against their
+	/// limit; tells when the top rank or that count changes.
 	/// </summary>
 	[Serializable]
 	public class PCLogisticManagerState
@@ -14,6 +15,8 @@ namespace PC.Logistics
 		public List<PCLogisticPriority> Priorities = new List<PCLogisticPriority>();
 		public int CurrentLogisticActions;
 		public int LogisticActionsLimit = 3;
+		public List<PCLogisticRoad> LogisticRoads = new List<PCLogisticRoad>();
+		public RegionsController RegionsController = new RegionsController();
 
 		public event Action NonSerializedGlobalTopPriorityChangedEvent;
 		public event Action NonSerializedLogisticActionsCountChangedEvent;

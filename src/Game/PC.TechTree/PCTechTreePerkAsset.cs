@@ -3,8 +3,8 @@ using VM;
 
 namespace PC.TechTree
 {
-	/// <summary>A tech-tree perk's content asset: its table record and icon.</summary>
-	public class PCTechTreePerkAsset : VMAsset<PCDataTechTreePerksTuple>
+	/// <summary>A perk's content asset: its table record and icon.</summary>
+	public class PCTechTreePerkAsset : VMAsset<PCDataTechTreeTuple>
 	{
 		[SerializeField] Sprite Icon;
 

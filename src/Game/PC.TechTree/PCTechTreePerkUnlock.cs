@@ -1,20 +1,25 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using VM;
 
 namespace PC.TechTree
 {
-	/// <summary>A perk that unlocks buildings; it is named after the first of them.</summary>
+	/// <summary>A perk that unlocks buildings or roads.</summary>
 	public class PCTechTreePerkUnlock : PCTechTreePerk
 	{
-		[SerializeField] List<PCBuilding> BuildingsToUnlock = new List<PCBuilding>();
+		[SerializeField] List<VMAsset> StructuresToUnlock = new List<VMAsset>();
 
-		public PCBuilding GetFirstFromPosiblyManyBuildingToUnlock() => BuildingsToUnlock.FirstOrDefault();
+		public IEnumerable<IPerkLock> ProvideStructureToLocks => StructuresToUnlock.OfType<IPerkLock>();
 
-		public override string GetNameOfUnlockedContent => GetFirstFromPosiblyManyBuildingToUnlock() ? GetFirstFromPosiblyManyBuildingToUnlock().GetName() : base.GetNameOfUnlockedContent;
+		public PCBuilding GetFirstFromPosiblyManyBuildingToUnlock() => StructuresToUnlock.OfType<PCBuilding>().FirstOrDefault();
 
-		public override string GetDescriptionOfUnlockedObjectOrReturnTechnicalDescription => GetFirstFromPosiblyManyBuildingToUnlock()
-			? GetFirstFromPosiblyManyBuildingToUnlock().GetDescription()
+		IBuildableArchetype FirstUnlocked => StructuresToUnlock.OfType<IBuildableArchetype>().FirstOrDefault();
+
+		public override string GetNameOfUnlockedContent => FirstUnlocked is PCBuilding building ? building.GetName()
+			: FirstUnlocked is PCLogisticRoad road ? road.GetName() : base.GetNameOfUnlockedContent;
+
+		public override string GetDescriptionOfUnlockedObjectOrReturnTechnicalDescription => FirstUnlocked != null ? FirstUnlocked.GetDescription()
 			: base.GetDescriptionOfUnlockedObjectOrReturnTechnicalDescription;
 	}
 }

@@ -5,23 +5,44 @@ using Zenject;
 namespace PC.TerrainGrid
 {
 	/// <summary>
-	/// A tile of the map: its place on the grid, the structure standing on it, and its terrain, which
-	/// decides whether the city's people can reach it with the equipment they have.
+	/// A tile of the map: its place on the grid, its ground, how seen it is, the structure standing on it,
+	/// and whether the city's people can reach it with the equipment they have.
 	/// </summary>
 	public class PCTerrainGridTile : VMSerializableScriptableObject
 	{
+		/// <summary>What the tile is: ground or water.</summary>
+		public enum ETerrain
+		{
+			Ground,
+			ShallowWater,
+			DeepWater
+		}
+
 		public int GlobalIndex_X;
 		public int GlobalIndex_Y;
+		public ETerrain Terrain;
+		/// <summary>Walled off: the city's workers can't reach it yet.</summary>
+		public bool ClosedTerrain;
+		public PCTerrainGridTileVisibilityController.Visibility Visibility = PCTerrainGridTileVisibilityController.Visibility.Seen;
 		[SerializeField] PCStructureInstance Structure;
-		public bool ShallowWater;
 		public bool HighRegion;
 		public bool UnderWater;
-		public bool ClosedTerrain;
 		public bool OutsideLogisticArea;
 
 		[Inject] PCTerrainGridManager GridManager;
 
+		public bool IsHiddenInFogOfWar => Visibility == PCTerrainGridTileVisibilityController.Visibility.HiddenInFogOfWar;
+
 		public static bool Exist(PCTerrainGridTile tile) => tile;
+
+		public bool IsDeepWater() => Terrain == ETerrain.DeepWater;
+
+		public bool IsShallowWater() => Terrain == ETerrain.ShallowWater;
+
+		public bool IsInClosedTerrain() => ClosedTerrain;
+
+		/// <summary>Where carriers find the tile.</summary>
+		public Vector2Int GetLogisticPosition() => new Vector2Int(GlobalIndex_X, GlobalIndex_Y);
 
 		public bool TryGetStructure(out PCStructureInstance structure)
 		{
@@ -29,10 +50,8 @@ namespace PC.TerrainGrid
 			return structure;
 		}
 
-		public bool IsInClosedTerrain() => ClosedTerrain;
-
 		/// <summary>Shallow water needs a scavenger boat.</summary>
-		public bool CheckShallowWaterReachability() => !ShallowWater || GridManager.GetState().HasScavengerBoat;
+		public bool CheckShallowWaterReachability() => !IsShallowWater() || GridManager.GetState().HasScavengerBoat;
 
 		public bool CheckLogisticReachability() => !OutsideLogisticArea;
 

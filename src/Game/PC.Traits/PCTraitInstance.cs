@@ -8,14 +8,19 @@ namespace PC.Traits
 {
 	/// <summary>
 	/// A trait in play: its name, icon and colour, where it comes from, what its effect does and the ids
-	/// it targets, whether it is active and its conditions hold, where it shows; tells when its strength
-	/// changes.
+	/// it targets with a value for each, what it belongs to, whether it is active and its conditions
+	/// hold, where it shows; tells when its strength changes.
 	/// </summary>
 	public class PCTraitInstance : VMSerializableScriptableObject
 	{
 		public PCDataTraitsTuple.EFunctionalType FunctionalType;
+		public PCDataTraitsTuple.EEntityType EntityType;
 		/// <summary>The ids of what the effect applies to (skills, buildings...).</summary>
 		public List<string> TargetIDs = new List<string>();
+		/// <summary>The effect's value for each target id, at the same index.</summary>
+		public List<int> IntValues = new List<int>();
+		/// <summary>More ids the effect names (the buildings whose deposits it refills...).</summary>
+		public List<string> StringValues = new List<string>();
 		[field: SerializeField] public string NameKey { get; private set; }
 		[SerializeField] string MechDescKey;
 		[field: SerializeField] public Sprite Icon { get; private set; }

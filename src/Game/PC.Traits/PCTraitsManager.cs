@@ -14,5 +14,9 @@ namespace PC.Traits
 
 		public List<PCTraitInstance> GetActivatedTraitsByTypes(List<PCDataTraitsTuple.EFunctionalType> types) =>
 			State.ActiveTraits.Where(trait => types.Contains(trait.FunctionalType)).ToList();
+
+		/// <summary>The traits targeting the kind of building, active or (with onlyActive false) not.</summary>
+		public List<PCTraitInstance> GetTraitsAffectingBuildingWithId(string buildingId, bool onlyActive) =>
+			(onlyActive ? State.ActiveTraits : State.ActiveTraits.Union(State.Traits)).Where(trait => trait.TargetIDs.Contains(buildingId)).ToList();
 	}
 }

@@ -2,7 +2,7 @@ using VM;
 
 namespace PC
 {
-	/// <summary>A building kind's content asset: its table record.</summary>
+	/// <summary>A kind of building's content asset: its table record.</summary>
 	public class PCBuildingAsset : VMAsset<PCDataBuildingsTuple>
 	{
 	}

@@ -1,11 +1,10 @@
-using System;
 using System.Collections.Generic;
+using VM;
 
 namespace PC
 {
-	/// <summary>The citizens a building houses.</summary>
-	[Serializable]
-	public class PCBuildingFunctionModuleCitizensHolder
+	/// <summary>The citizens living in a building.</summary>
+	public class PCBuildingFunctionModuleCitizensHolder : VMSerializableScriptableObject
 	{
 		public List<PCCitizen> AccommodatedCitizens = new List<PCCitizen>();
 	}

@@ -4,6 +4,7 @@ using System.Linq;
 using PC.Citizens;
 using PC.Logistics;
 using PC.TerrainGrid;
+using PC.Tokens;
 using UnityEngine;
 using VM;
 using Zenject;
@@ -12,8 +13,9 @@ namespace PC
 {
 	/// <summary>
 	/// One expedition of an expedition building: the camp made for it, where it sets out for, its
-	/// expeditors, and the rations and materials its supplies gather before it leaves (the preparation);
-	/// tells when the preparation advances and when the camp changes.
+	/// expeditors, the rations and materials its supplies gather before it leaves (the preparation),
+	/// and the tokens its expedition brought back; tells when the preparation advances and when the camp
+	/// changes.
 	/// </summary>
 	public class PCBuildingFunctionModuleExpeditionHandlerExpeditionSlot : VMSerializableScriptableObject
 	{
@@ -27,6 +29,7 @@ namespace PC
 		/// <summary>What the preparation gathers; none until the expedition is set up.</summary>
 		[SerializeField] PCResourceSet Requirements;
 		[SerializeField] Dictionary<PCCitizenTribe, int> Expeditors = new Dictionary<PCCitizenTribe, int>();
+		public PCTokensController TokensController = new PCTokensController();
 
 		[Inject] PCResourceManager ResourceManager;
 
@@ -66,7 +69,7 @@ namespace PC
 			if (MovingInstance) return false;
 			MovingInstance = CreateInstance<PCMovingBuildingInstance>();
 			MovingInstance.LogisticPoint = SlotLogisticPoint;
-			MovingInstance.SetTarget(SlotLogisticPoint);
+			MovingInstance.SetDestination(SlotLogisticPoint);
 			EventScavengeCampStateChanged?.Invoke();
 			return true;
 		}
@@ -74,14 +77,14 @@ namespace PC
 		/// <summary>The camp sets out for the destination.</summary>
 		public void SetExpeditionDestination()
 		{
-			MovingInstance.SetTarget(Destination);
+			MovingInstance.SetDestination(Destination);
 			MovingInstance.ExecuteMove();
 		}
 
 		/// <summary>The camp heads back to the slot.</summary>
 		public void RequestReturn()
 		{
-			MovingInstance.SetTarget(SlotLogisticPoint);
+			MovingInstance.SetDestination(SlotLogisticPoint);
 			EventScavengeCampStateChanged?.Invoke();
 		}
 

@@ -2,7 +2,7 @@ using VM;
 
 namespace PC
 {
-	/// <summary>The part of a building's function that takes in immigrants; its panel hands it on to its parts.</summary>
+	/// <summary>A radio tower's calling in of new citizens.</summary>
 	public class PCBuildingFunctionModuleImmigrationHandler : VMSerializableScriptableObject
 	{
 	}

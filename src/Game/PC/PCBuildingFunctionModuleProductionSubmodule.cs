@@ -23,13 +23,35 @@ namespace PC
 		public event Action<PCBuildingFunctionModuleProductionSubmodule> EventNeededSuppliesArePrepared;
 		public event Action<PCBuildingFunctionModuleProductionSubmodule> EventNeededSuppliesAreUnprepared;
 		public event Action<PCBuildingFunctionModuleProductionSubmodule> EventProvidedMaterialsStatusChanged;
+		public event Action<PCBuildingFunctionModuleProductionSubmodule> EventStartingProductionCycle;
 		public event Action<PCBuildingFunctionModuleProductionSubmodule> EventProductionProgressUpdated;
+		public event Action<PCBuildingFunctionModuleProductionSubmodule> EventFinishedProductionCycle;
+
+		/// <summary>The cycle under way; none between cycles.</summary>
+		public PCProductionCycle ProductionCycle => Cycle;
 
 		public PCResourceSet GetMaterials => Materials;
 		public PCResourceHeapManager HeapManager => Heaps;
 		public PCResourceSupplyManager SupplyManager => Supplies;
 		public bool IsManuallyPaused => ManuallyPaused;
-		public PCProductionCycle ProductionCycle => Cycle;
+
+		void OnEnable()
+		{
+			if (!Cycle) return;
+			Cycle.EventNonSerializedProductionCycleValueUpdated += OnCycleProgress;
+			Cycle.EventNonSerializedCycleRunned += OnCycleRunned;
+		}
+
+		void OnDisable()
+		{
+			if (!Cycle) return;
+			Cycle.EventNonSerializedProductionCycleValueUpdated -= OnCycleProgress;
+			Cycle.EventNonSerializedCycleRunned -= OnCycleRunned;
+		}
+
+		void OnCycleProgress(float progress) => EventProductionProgressUpdated?.Invoke(this);
+
+		void OnCycleRunned() => EventFinishedProductionCycle?.Invoke(this);
 
 		public PCCitizenWorkforce GetWorkforce() => Workforce;
 
@@ -47,12 +69,6 @@ namespace PC
 		{
 			Paused = ManuallyPaused = false;
 			EventProvidedMaterialsStatusChanged?.Invoke(this);
-		}
-
-		public void AdvanceProductionCycle(float delta)
-		{
-			Cycle.Advance(delta);
-			EventProductionProgressUpdated?.Invoke(this);
 		}
 	}
 }

@@ -10,8 +10,8 @@ namespace PC
 {
 	/// <summary>
 	/// The radio tower's part: listening for anything, or broadcasting for a resource or for people, paid
-	/// in batteries. A transmission runs its production cycle over some game ticks, then finds the next
-	/// point of interest that answers it; tells when it starts or ends.
+	/// in batteries. A transmission runs its production cycle, a point of work a game tick, then finds the
+	/// next point of interest that answers it; tells when it starts or ends.
 	/// </summary>
 	public class PCBuildingFunctionModuleTransmissionHandler : VMSerializableScriptableObject
 	{
@@ -29,8 +29,6 @@ namespace PC
 		[SerializeField] PCBuildingFunctionModuleProductionSubmodule ProductionSubmodule;
 		[SerializeField] int ReceivingBatteriesCost = 1;
 		[SerializeField] int CitizensBroadcastingBatteriesCost = 3;
-		/// <summary>How many game ticks a transmission lasts.</summary>
-		[SerializeField] int TransmissionTicks = 20;
 		[SerializeField] TransmissionStatus Status;
 		[SerializeField] PCResource SearchedResource;
 		[SerializeField] bool SearchingForCitizens;
@@ -82,13 +80,12 @@ namespace PC
 
 		void Tick()
 		{
-			ProductionSubmodule.AdvanceProductionCycle(1f / TransmissionTicks);
-			if (ProductionSubmodule.ProductionCycle.GetProgress() < 1f)
+			ProductionSubmodule.ProductionCycle.AddWork(1);
+			if (ProductionSubmodule.ProductionCycle.IsRunning())
 			{
 				CoroutineManager.DelayedCall(TickSeconds, Tick);
 				return;
 			}
-			ProductionSubmodule.ProductionCycle.StopCycle();
 			var found = PointOfInterestManager.DiscoverPointOfInterest(Answers);
 			if (found) LastFoundPointOfInterest = found;
 			Status = TransmissionStatus.Disabled;

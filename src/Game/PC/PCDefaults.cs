@@ -30,6 +30,10 @@ namespace PC
 			public int RationWarningAmount = 5;
 			/// <summary>How many travellers a scavenger camp takes in.</summary>
 			public int SCTravellersLimit = 5;
+			/// <summary>The day's phases (id, game ticks), work first.</summary>
+			public List<(string, int)> Phases = new List<(string, int)>();
+			/// <summary>The share of the rest phase that an emergency shift works on.</summary>
+			public float EmergencyShiftTicks;
 			/// <summary>The label keys of the relation levels, hostile (0) to brotherhood (4).</summary>
 			public string[] RelationLabelsKeys = new string[0];
 			/// <summary>The label keys of how far apart two tribes' ideologies are, by difference.</summary>
@@ -50,6 +54,12 @@ namespace PC
 		public PCUIPriorityVisualDefinition PriorityVisualDefinition;
 		public PCUICommonVisualDefinition CommonVisualDefinition;
 		public PCNoNameCitizensVisualDefinition NoNameCitizensVisualDefinition = new PCNoNameCitizensVisualDefinition();
+		/// <summary>The work points an unskilled worker puts in a production tick.</summary>
+		public int ProductivityPerCitizen = 10;
+		/// <summary>Game ticks in one production tick.</summary>
+		public int BaseTicksPerProductionTick = 10;
+		/// <summary>How many road tiles one price of road materials covers (and gives back).</summary>
+		public int RoadTilesPerPrice = 1;
 		/// <summary>The icon of each relation level, hostile (0) to brotherhood (4).</summary>
 		public List<Sprite> CurrentRelationsSprites = new List<Sprite>();
 

@@ -5,6 +5,7 @@ using PC.Citizens;
 using PC.Citizens.Needs;
 using PC.ContentLock;
 using PC.ContentUnit;
+using PC.Core;
 using PC.GameEvents;
 using PC.Hyperlinks;
 using PC.Laws;
@@ -15,6 +16,7 @@ using PC.Onboarding;
 using PC.PCInput;
 using PC.Quests;
 using PC.SaveLoad;
+using PC.TechTree;
 using PC.Scenarios;
 using PC.Statistics;
 using PC.TechTree;
@@ -84,6 +86,12 @@ namespace PC
 			Container.Bind<VMEventVoid>().WithId("CoreEventHighPrioritySetByPlayer").AsSingle();
 			Container.Bind<VMEventVoid>().WithId("CoreEventScavengingStarted").AsSingle();
 
+			// Buildings: build menu, structure panel, construction and deconstruction
+			BindFromWorld<PCContentLockManager>();
+			BindFromWorld<PCTechTreeManager>();
+			Container.Bind<IUIController>().To<PCUIController>().AsSingle();
+			Container.Bind<PCCoreEventIBuildableArchetypeParameter>().WithId("CoreEventBuildingConstructionStarted").AsSingle();
+
 			// Menus and settings: saves, pause menu, controls
 			Container.Bind<VMSerializationAssetDatabase>().AsSingle();
 			BindFromWorld<PCSaveSlotsManager>();
@@ -93,8 +101,6 @@ namespace PC
 			BindComponentFromWorld<PCInputManager>();
 
 			// World: derelicts, scavenging and deposits, expeditions, the radio tower, points of interest
-			BindFromWorld<PCTechTreeManager>();
-			BindFromWorld<PCContentLockManager>();
 			BindFromWorld<PCQuestManager>();
 			BindFromWorld<PCPointOfInterestManager>();
 			BindFromWorld<PCBuildingDerelictEncounterManager>();

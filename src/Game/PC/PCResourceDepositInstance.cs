@@ -19,6 +19,7 @@ namespace PC
 		[SerializeField] PCResourceSet Collection;
 		[SerializeField] PCResourceDepositInstanceReplenishController Replenish;
 		[SerializeField] PCDepositGroup DepositGroup;
+		[SerializeField] PCStructureInstance StructureInstance;
 
 		bool WasEmpty;
 
@@ -28,9 +29,6 @@ namespace PC
 		public event Action<PCResourceDepositInstance> EventDepositEmpty;
 		public event Action<PCResourceDepositInstance> EventNonSerializedDepositRemoved;
 
-		/// <summary>Set by the structure the deposit lies in.</summary>
-		public PCStructureInstance StructureInstance { get; internal set; }
-
 		public PCResourceDeposit ResourceDeposit => Deposit;
 		public PCResourceSet ResourceDepositsCollection => Collection;
 		public PCResourceDepositInstanceReplenishController ReplenishController => Replenish;
@@ -39,12 +37,18 @@ namespace PC
 		/// <summary>The group the deposit is worked in; null when it is in none.</summary>
 		public IDepositGroup GetRelatedDepositGroup() => DepositGroup ? DepositGroup : null;
 
-		public bool IsEmpty() => Collection.ValueByResource.Values.All(amount => amount <= 0);
-
 		public PCStructureInstance GetStructureInstance() => StructureInstance;
 
-		/// <summary>The building standing on the deposit.</summary>
+		/// <summary>The building standing on the deposit (a resource pile); none on open ground.</summary>
 		public PCBuildingInstance GetBuildingInstance() => StructureInstance ? StructureInstance.BuildingInstance : null;
+
+		/// <summary>A new group can be set up on the deposit while it is in none.</summary>
+		public bool CanCreateNewDepositGroup() => !DepositGroup;
+
+		public bool IsEmpty() => Collection.ValueByResource.Values.All(amount => amount <= 0);
+
+		/// <summary>The structure the deposit lies in tells it so.</summary>
+		internal void SetStructureInstance(PCStructureInstance structure) => StructureInstance = structure;
 
 		/// <summary>A new deposit of no kind, holding the resources.</summary>
 		public static PCResourceDepositInstance Create(PCResourceSet resources)

@@ -52,7 +52,8 @@ namespace PC
 			}
 		}
 
-		public void AddFromAnother(ValueByResourceData values)
+		/// <summary>Adds every amount of the table.</summary>
+		public void AddFromAnother(IDictionary<PCResource, int> values)
 		{
 			foreach (var entry in values) AddResource(entry.Key, entry.Value);
 		}
@@ -99,6 +100,9 @@ namespace PC
 		}
 
 		public bool ContainsResource(PCResource resource) => Values.ContainsKey(resource);
+
+		/// <summary>True when the set holds nothing: no resource, or none above 0.</summary>
+		public bool IsEmptyOrHasEmptyResources() => Values.Values.All(value => value <= 0);
 
 		public bool HasAnyHumans() => Values.Any(entry => entry.Key.IsHumanTypeResource() && entry.Value > 0);
 

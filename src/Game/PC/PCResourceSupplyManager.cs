@@ -62,6 +62,9 @@ namespace PC
 			EventNonSerializedSuppliesListChanged?.Invoke(this);
 			EventSupplyResourcesAdded?.Invoke(resource);
 		}
+		/// <summary>True when the supplies hold every material in full; a missing set needs nothing.</summary>
+		public bool ContainsResources(PCResourceSet materials) => !materials || materials.ValueByResource.All(material =>
+			TryGetSupplyByResource(material.Key, out var supply) && supply.SupplyAmount >= material.Value);
 
 		/// <summary>The share of the materials that the supplies hold, each counted up to its need; 1 for no materials.</summary>
 		public float GetSupplyFullfillAsPercentage(PCResourceSet materials)

@@ -1,6 +1,6 @@
-namespace PC.ContentLock
+namespace PC
 {
-	/// <summary>The parts of the game (the tech tree...) that stay locked until play opens them.</summary>
+	/// <summary>Which parts of the game are still locked to the player.</summary>
 	public class PCContentLockManager : PCManagerWithState<PCContentLockManagerState>
 	{
 		public bool IsLockTypeActive(PCContentLockManagerState.EContentLockType type) => State.ActiveLocks.Contains(type);

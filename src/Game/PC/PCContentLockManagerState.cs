@@ -1,16 +1,17 @@
 using System;
 using System.Collections.Generic;
 
-namespace PC.ContentLock
+namespace PC
 {
-	/// <summary>The content lock manager's state: the parts of the game still locked to the player.</summary>
+	/// <summary>The content lock manager's state: the locks in force.</summary>
 	[Serializable]
 	public class PCContentLockManagerState
 	{
-		/// <summary>A part of the game that opens during play.</summary>
+		/// <summary>A part of the game that can be locked.</summary>
 		public enum EContentLockType
 		{
 			TechTree,
+			UnlockTechTreeLink,
 			TechTreeIntroduction
 		}
 
