@@ -391,5 +391,42 @@ namespace Tests
 			// A point whose delivery is over is no longer offered.
 			Assert.Contains("PointOfInterestAvailable = false\n", Run("open PCPointOfInterestViewModel @poi_old"));
 		}
+
+		[Fact]
+		public void DepositGroupPanelShowsItsResourcesPriorityWorkersAndTraitsAndIsDeletedOnceNobodyWorksIt()
+		{
+			Start("world.json");
+			string group = Run("open PCScavengeViewModel @g_copper");
+			Assert.Contains("ResourceSet = [Copper 30]\nPriority = @p_copper\nIsVeryHighPriority = true\n", group);
+			// The hidden trait is left out.
+			Assert.Contains("Traits =\n  [0] @trait_fast_hands\nIsAffectedByTraits = true\nCanDepositGroupBeDeleted = false\n", group);
+			Assert.Contains("PriorityDescription = \"TOOLTIPDESCRIPTIONS_Reduce_Priority_Description\"\n", group);
+			// Copper is at its storage limit.
+			Assert.Contains("ResourceLimitReachedText = \"<copper> storage full\n\"\n", group);
+			Assert.Contains("CurrentWorkersCountString = \"2\"\nWorkforcesInDepositsInGroupCountString = \"/5\"\n", group);
+			Run("call OnResourceToggled @copper false");
+			Assert.False(WorldObject<PC.Buildings.PCDepositGroup>("g_copper").Resources[0].Active);
+			Run("set @wf_quarry.WorkingCitizens []");
+			Assert.Contains("CanDepositGroupBeDeleted = true\n", Run("show"));
+			string deleted = Run("call OnGroupDeleteClicked");
+			Assert.Contains("ResourceSet = []\n", deleted);
+			Assert.Contains("ResourceLimitReachedText = \"\"\n", deleted);
+		}
+
+		[Fact]
+		public void ExplorationFlagListsTheStoragesInReachAndIsTakenDownUntilAnExplorerSetsOut()
+		{
+			Start("world.json");
+			string flag = Run("open PCExplorationFlagViewModel @pt_flag");
+			Assert.Contains("CanBeDeleted = true\nDeleteFlagTooltipContent = \"TOOLTIPDESCRIPTIONS_DeleteExplorationAreaButtonDescription\"\n", flag);
+			// The storage two tiles away comes before the camp four tiles away.
+			Assert.Contains("=> 0\n", Run("call RelatedStorageWorkforceModel.ReceiversList.IndexOf @recv_store"));
+			Assert.Contains("=> 1\n", Run("call RelatedStorageWorkforceModel.ReceiversList.IndexOf @recv_camp"));
+			Assert.Contains("CanBeDeleted = false\nDeleteFlagTooltipContent = \"TOOLTIPDESCRIPTIONS_ExplorationAreaDeleteNotPossible\"\n",
+				Run("call @req_flag.SetState ELogisticRequestState.InProgress"));
+			Run("call @req_flag.SetState ELogisticRequestState.Pending", "call DeleteExplorationArea");
+			Assert.Equal(PC.Logistics.ELogisticRequestState.Done, WorldObject<PC.Logistics.PCLogisticRequest>("req_flag").State);
+			Assert.Contains("CanBeDeleted = false\n", Run("show"));
+		}
 	}
 }
