@@ -4,6 +4,7 @@ namespace DG.Tweening.Core { internal static class NamespaceMarker { } }
 namespace DG.Tweening.Core.Easing { internal static class NamespaceMarker { } }
 namespace Junkhive.Audio { internal static class NamespaceMarker { } }
 namespace KP.Utils { internal static class NamespaceMarker { } }
+namespace MVVM.Collections { internal static class NamespaceMarker { } }
 namespace MVVM.Extensions { internal static class NamespaceMarker { } }
 namespace RVLocalization { internal static class NamespaceMarker { } }
 namespace SerializedDBClientSide.Attributes { internal static class NamespaceMarker { } }
@@ -17,3 +18,4 @@ namespace VM.DecoratorPattern { internal static class NamespaceMarker { } }
 namespace VM.MVVM.Views { internal static class NamespaceMarker { } }
 namespace VM.Template { internal static class NamespaceMarker { } }
 namespace VM.VMScriptableObjectInstallers { internal static class NamespaceMarker { } }
+namespace VMResourcesOutputs { internal static class NamespaceMarker { } }

@@ -1,6 +1,9 @@
+using System.Collections.Generic;
 using System.Linq;
+using PC.Buildings;
 using PC.Citizens;
 using PC.Citizens.Needs;
+using PC.ContentLock;
 using PC.ContentUnit;
 using PC.Core;
 using PC.GameEvents;
@@ -12,10 +15,12 @@ using PC.Mods;
 using PC.Notifications;
 using PC.Onboarding;
 using PC.PCInput;
+using PC.Quests;
 using PC.SaveLoad;
 using PC.TechTree;
 using PC.Scenarios;
 using PC.Statistics;
+using PC.TechTree;
 using PC.TerrainGrid;
 using PC.Traits;
 using PC.UI;
@@ -32,6 +37,9 @@ namespace PC
 	public class PCGameInstaller : MonoInstaller
 	{
 		[Inject] VMSerializationSaveData World;
+
+		/// <summary>The world's objects bound as managers, already queued for injection.</summary>
+		readonly HashSet<object> InjectedFromWorld = new HashSet<object>();
 
 		public override void InstallBindings()
 		{
@@ -93,6 +101,13 @@ namespace PC
 			Container.Bind<PCScreenshotManager>().AsSingle();
 			BindComponentFromWorld<PCInputManager>();
 
+			// World: derelicts, scavenging and deposits, expeditions, the radio tower, points of interest
+			BindFromWorld<PCQuestManager>();
+			BindFromWorld<PCPointOfInterestManager>();
+			BindFromWorld<PCBuildingDerelictEncounterManager>();
+			BindFromWorld<PCExploreRequestsManager>();
+			Container.Bind<PCScavengeRequestsManager>().AsSingle();
+
 			// Menus and settings: game over and statistics
 			BindFromWorld<PCStatisticsManager>();
 			BindFromWorld<PCTimeManager>();
@@ -103,6 +118,12 @@ namespace PC
 			Container.Bind<PCCameraController>().AsSingle();
 			Container.Bind<PCWorldObjectController>().AsSingle();
 			BindFromWorld<PCUIBasicIconsVisualDefinition>();
+
+			// The world's other objects that call on the game's services (derelicts, tiles, stocks...) get them too.
+			foreach (var found in World.Objects.OfType<ScriptableObject>().Where(found => !InjectedFromWorld.Contains(found)))
+			{
+				Container.QueueForInject(found);
+			}
 		}
 
 		/// <summary>
@@ -131,6 +152,7 @@ namespace PC
 			{
 				binder.FromInstance(instance);
 				Container.QueueForInject(instance);
+				InjectedFromWorld.Add(instance);
 			}
 			return binder;
 		}

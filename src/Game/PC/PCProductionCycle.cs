@@ -30,6 +30,13 @@ namespace PC
 
 		public bool IsPaused() => Paused;
 
+		/// <summary>A new run starts from nothing.</summary>
+		public void StartCycle()
+		{
+			Running = true;
+			Progress = 0;
+		}
+
 		public void ManuallyPauseProductionCycle() => Paused = ManuallyPaused = true;
 
 		public void ManuallyUnpauseProductionCycle() => Paused = ManuallyPaused = false;
