@@ -336,11 +336,15 @@ namespace VM
 				foreach (var entry in data.Meta) writer.WriteString(entry.Key, entry.Value);
 				writer.WriteEndObject();
 				writer.WriteStartArray("Objects");
+				var gameObjectIds = new Dictionary<GameObject, string>();
 				foreach (var entry in data.ObjectsWithIds)
 				{
 					writer.WriteStartObject();
 					writer.WriteString("$id", entry.Key);
 					writer.WriteString("$type", entry.Value.GetType().FullName);
+					// A component on the game object of an object written before it goes back on it.
+					var holder = entry.Value as GameObject ?? (entry.Value as Component)?.gameObject;
+					if (holder != null && !gameObjectIds.TryAdd(holder, entry.Key)) writer.WriteString("$gameObject", "@" + gameObjectIds[holder]);
 					WriteFields(writer, entry.Value, data, new HashSet<object>(ReferenceEqualityComparer.Instance));
 					writer.WriteEndObject();
 				}
