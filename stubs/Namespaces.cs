@@ -3,6 +3,8 @@
 namespace DG.Tweening.Core { internal static class NamespaceMarker { } }
 namespace DG.Tweening.Core.Easing { internal static class NamespaceMarker { } }
 namespace Junkhive.Audio { internal static class NamespaceMarker { } }
+namespace KP.Utils { internal static class NamespaceMarker { } }
+namespace MVVM.Collections { internal static class NamespaceMarker { } }
 namespace MVVM.Extensions { internal static class NamespaceMarker { } }
 namespace RVLocalization { internal static class NamespaceMarker { } }
 namespace SerializedDBClientSide.Attributes { internal static class NamespaceMarker { } }
@@ -18,3 +20,4 @@ namespace VM.Odin { internal static class NamespaceMarker { } }
 namespace VM.Template { internal static class NamespaceMarker { } }
 namespace VM.VMScriptableObjectInstallers { internal static class NamespaceMarker { } }
 namespace VM.VMScriptableObjects { internal static class NamespaceMarker { } }
+namespace VMResourcesOutputs { internal static class NamespaceMarker { } }

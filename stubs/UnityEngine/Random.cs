@@ -1,4 +1,4 @@
-// Stand-in for the engine's UnityEngine.Random: named by a using alias only; no member is called.
+// Stand-in for the engine's UnityEngine.Random: src/ only names it in an alias, so it has no members.
 namespace UnityEngine
 {
 	public static class Random

@@ -46,7 +46,8 @@ namespace PC.Citizens
 
 		public List<PCCitizenTribe> GetActiveTribes() => State.GetActiveTribes();
 
-		public List<PCCitizenTribe> GetActiveTribesList() => GetActiveTribes();
+		public List<PCCitizenTribe> GetActiveTribesList() => State.GetActiveTribes();
+
 
 		public List<PCCitizenTribe> GetActiveTribesListSortedByArriveTick() => GetActiveTribes().OrderBy(tribe => tribe.ArriveTick).ToList();
 

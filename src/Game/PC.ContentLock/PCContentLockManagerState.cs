@@ -13,7 +13,8 @@ namespace PC.ContentLock
 			TechTree,
 			UnlockTechTreeLink,
 			/// <summary>The law tree of the demo.</summary>
-			PCContentLock_LawTreeDemo
+			PCContentLock_LawTreeDemo,
+			TechTreeIntroduction
 		}
 
 		public List<EContentLockType> ActiveLocks = new List<EContentLockType>();

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using PC.TechTree;
 using PC.ViewModels;
+using UnityEngine;
 using Zenject;
 
 namespace PC
@@ -13,6 +14,11 @@ namespace PC
 	/// </summary>
 	public class PCBuildingManager : PCManagerWithState<PCBuildingManagerState>
 	{
+		[SerializeField] PCBuildingAsset ScavengerCampAsset;
+
+		/// <summary>The scavenger camp's asset, whose id names the camp building.</summary>
+		public PCBuildingAsset ScavengerCamp => ScavengerCampAsset;
+
 		/// <summary>A game tick lasts one frame.</summary>
 		const float TickSeconds = 0.1f;
 
