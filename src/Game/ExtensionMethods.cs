@@ -8,7 +8,12 @@ using UnityEngine.UI;
 /// </summary>
 public static class ExtensionMethods
 {
+	static readonly System.Random Rng = new System.Random();
+
 	public static bool IsNullOrEmpty<T>(this IEnumerable<T> collection) => collection == null || !collection.Any();
+
+	/// <summary>An element drawn at random; the default for an empty or missing list.</summary>
+	public static T GetRandomElement<T>(this IList<T> list) => list.IsNullOrEmpty() ? default : list[Rng.Next(list.Count)];
 
 	/// <summary>Keeps the image's colour, with that opacity.</summary>
 	public static void SetAlpha(this Image image, float alpha)

@@ -25,7 +25,8 @@ public class PCDataBuildingsModesTuple
 		FACTORY,
 		EXTRACTOR,
 		SCAVENGERCAMP,
-		SERVICE
+		SERVICE,
+		Upkeep
 	}
 
 	/// <summary>The ids of the deposit kinds the mode extracts from.</summary>
@@ -37,4 +38,7 @@ public class PCDataBuildingsModesTuple
 	public int FunctionWorkforceSlots;
 	/// <summary>The work points one cycle takes.</summary>
 	public int FunctionProductionPoints;
+	public string DescriptionKey;
+	/// <summary>A perk or a law has to unlock the mode.</summary>
+	public bool PerkLock;
 }

@@ -4,6 +4,7 @@ using System;
 [Serializable]
 public class PCDataBuildingsTuple
 {
+	public string NameKey;
 	public bool Constructable = true;
 	public bool Deconstructable = true;
 	/// <summary>A resource pile: its deposits are worked as a group, not by a production.</summary>
@@ -12,4 +13,6 @@ public class PCDataBuildingsTuple
 	public bool AllowsExtendedShifts;
 	/// <summary>What the building's guests are called, when not the generic guests.</summary>
 	public string CustomGuestsNameKey;
+	/// <summary>The ids of the modes the building can run.</summary>
+	public string[] ProductionModes = new string[0];
 }

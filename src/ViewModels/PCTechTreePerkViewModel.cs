@@ -405,7 +405,7 @@ namespace PC.ViewModels {
 						PCEntryWithTechTreePerkModel entry = new PCEntryWithTechTreePerkModel {
 							EntryTextContent = LocalizationStaticKeys.TECHTREE_Perk_Requirements_Perk.GetTranslationFromId(parameters),
 							EntryTextType = parentPerk.IsLocked() 
-								? PCEntryWithTypeModel.EntryType.Exception : 
+								? PCEntryWithTypeModel.EntryType.Negative : 
 								PCEntryWithTypeModel.EntryType.Positive,
 							TechTreePerk = parentPerk
 						};

@@ -24,6 +24,9 @@ namespace UnityEngine
 		public static Color black => new Color(0f, 0f, 0f, 1f);
 		public static Color clear => new Color(0f, 0f, 0f, 0f);
 		public static Color magenta => new Color(1f, 0f, 1f, 1f);
+		public static Color green => new Color(0f, 1f, 0f, 1f);
+		public static Color blue => new Color(0f, 0f, 1f, 1f);
+		public static Color grey => new Color(0.5f, 0.5f, 0.5f, 1f);
 
 		/// <summary>The colour of a hue, saturation and value, each from 0 to 1.</summary>
 		public static Color HSVToRGB(float h, float s, float v)

@@ -43,6 +43,11 @@ namespace PC.Citizens
 
 		public List<PCCitizenTribe> GetActiveTribes() => State.GetActiveTribes();
 
+		public List<PCCitizenTribe> GetActiveTribesList() => State.GetActiveTribes();
+
+		/// <summary>Some active tribe has the skill at that level or higher.</summary>
+		public bool HasTribeWithSufficientSkillLvl(string skillId, int level) => GetActiveTribes().Any(tribe => tribe.TribeSkills.HasSufficientSkillLvl(skillId, level));
+
 		public List<PCCitizenTribe> GetActiveTribesListSortedByArriveTick() => GetActiveTribes().OrderBy(tribe => tribe.ArriveTick).ToList();
 
 		public bool TryGetIdeologyById(string id, out PCCitizenIdeology ideology) => State.IdeologyById.TryGetValue(id, out ideology);

@@ -6,5 +6,8 @@ namespace PC.TechTree
 	public interface IPerkLock
 	{
 		event Action<IPerkLock> EventPerkLockUnlocked;
+
+		/// <summary>The perk that locked it is gained.</summary>
+		void Unlock();
 	}
 }

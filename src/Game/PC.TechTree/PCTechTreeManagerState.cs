@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace PC.TechTree
 {
-	/// <summary>The tech tree's state: its perks by id, and the perks that the camps' upgrades wait for.</summary>
+	/// <summary>The tech tree's state: its perks by id, the perks that the camps' upgrades wait for, and the shallow-water road's.</summary>
 	[Serializable]
 	public class PCTechTreeManagerState
 	{
@@ -12,5 +12,10 @@ namespace PC.TechTree
 		public PCTechTreePerk ScavengerCampClimbingPerk;
 		/// <summary>Lets a scavenger camp become a warehouse.</summary>
 		public PCTechTreePerk ScavengerCampToWarehouse;
+		/// <summary>Lets roads cross shallow water, at a cost of its own.</summary>
+		public PCTechTreePerk ShallowWaterRoad;
+
+		/// <summary>A state reads as true while it exists, as the view models' teardown checks do.</summary>
+		public static implicit operator bool(PCTechTreeManagerState state) => state != null;
 	}
 }

@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using PC.Conditions;
 using PC.Extensions;
 using UnityEngine;
-using VM;
+using VM.MVVM;
 
 namespace PC.Traits
 {
@@ -11,7 +13,7 @@ namespace PC.Traits
 	/// it targets with a value for each, what it belongs to, whether it is active and its conditions
 	/// hold, where it shows; tells when its strength changes.
 	/// </summary>
-	public class PCTraitInstance : VMSerializableScriptableObject
+	public class PCTraitInstance : VMScriptableObject
 	{
 		public PCDataTraitsTuple.EFunctionalType FunctionalType;
 		public PCDataTraitsTuple.EEntityType EntityType;
@@ -32,11 +34,18 @@ namespace PC.Traits
 		[field: SerializeField] public bool HideInTribeSummary { get; private set; }
 		/// <summary>The trait this one is part of, if any.</summary>
 		[SerializeField] PCTraitInstance Parent;
+		/// <summary>The conditions it holds under, as the tables write them.</summary>
+		public List<PCConditionDescription> ConditionDescriptions = new List<PCConditionDescription>();
+		/// <summary>The values its description's placeholders take, by name.</summary>
+		[SerializeField] Dictionary<string, string> DescriptionParams = new Dictionary<string, string>();
 
 		public event Action EventNonSerializedQuotientUpdated;
 
 		/// <summary>What the trait does, in the words of the game's mechanics.</summary>
 		public string LocalizedMechDesc => MechDescKey.GetTranslationFromId();
+
+		/// <summary>The description's placeholder values, translated.</summary>
+		public Dictionary<string, string> LocalizedParams => DescriptionParams.ToDictionary(entry => entry.Key, entry => entry.Value.GetTranslationFromId());
 
 		public bool HasParent() => Parent;
 	}

@@ -92,6 +92,8 @@ namespace PC
 		/// <summary>The building's first function, the one it starts with.</summary>
 		public PCBuildingFunction GetFunction() => FunctionList.FirstOrDefault();
 
+		public void SetDefaultFunctionOverride(PCBuildingFunction function) => DefaultFunctionOverride = function;
+
 		public PCBuildingFunction GetFunctionByType(PCDataBuildingsModesTuple.EFunctionType type) => FunctionList.FirstOrDefault(function => function.Type == type);
 
 		public bool ContainsFunctionOfAtLeastOneType(PCDataBuildingsModesTuple.EFunctionType[] types) => FunctionList.Any(function => types.Contains(function.Type));

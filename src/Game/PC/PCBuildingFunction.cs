@@ -11,7 +11,8 @@ namespace PC
 	public class PCBuildingFunction : VMAsset
 	{
 		public PCDataBuildingsModesTuple.EFunctionType Type;
-		public PCBuildingMode RelatedBuildingMode;
+		public PCBuildingModeInstance RelatedBuildingMode;
+		public string FunctionNameKey;
 		public string FunctionDescriptionKey;
 		public PCResourceSet Resources;
 		/// <summary>How many residents it houses.</summary>

@@ -45,6 +45,9 @@ namespace PC
 			&& !GetStructureInstance().MovingBuildingInstance;
 
 		public string GetNameKey() => Building.GetNameKey();
+
+		/// <summary>The first level its kind upgrades to.</summary>
+		public PCBuilding GetUpgradeBuilding() => Building.GetUpgradeBuilding();
 		public string GetDescription() => Building.GetDescription();
 		public string GetDescriptionKey() => Building.GetDescriptionKey();
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using PC.Citizens;
 using PC.ViewModels;
 using UnityEngine;
@@ -19,6 +20,10 @@ namespace PC
 		/// <summary>The build menu's categories, each with its buildings' entries.</summary>
 		public List<PCBuldingsCategoryModel> BuildingCategories = new List<PCBuldingsCategoryModel>();
 		public PCCreatedStructures CreatedStructures = new PCCreatedStructures();
+
+		/// <summary>The kinds of building by id.</summary>
+		public Dictionary<string, PCBuilding> BuildingById => Buildings.ToDictionary(building => building.GetId());
+
 		/// <summary>Per social building and its place, the citizens of each tribe who met there.</summary>
 		[NonSerialized] public Dictionary<(PCBuilding, Vector2Int), Dictionary<PCCitizenTribe, HashSet<PCCitizen>>> SocialEncouters =
 			new Dictionary<(PCBuilding, Vector2Int), Dictionary<PCCitizenTribe, HashSet<PCCitizen>>>();

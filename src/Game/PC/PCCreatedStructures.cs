@@ -3,11 +3,15 @@ using System.Collections.Generic;
 
 namespace PC
 {
-	/// <summary>The structures the player built, such as the storage buildings; tells when their count changes.</summary>
+	/// <summary>The structures the player built, such as the storage buildings, the first camp and the derelicts found; tells when their count changes.</summary>
 	[Serializable]
 	public class PCCreatedStructures
 	{
 		public List<PCBuildingInstance> StorageBuildingInstances = new List<PCBuildingInstance>();
+		/// <summary>The camp the city started from; none once it is gone.</summary>
+		public PCBuildingInstance EncampmentInstance;
+		/// <summary>The derelict buildings found.</summary>
+		public List<PCBuildingInstance> Derelicts = new List<PCBuildingInstance>();
 
 		public event Action<int> EventNonSerializedStorageInstancesCountChanged;
 	}

@@ -1,6 +1,7 @@
 using System.Linq;
 using PC.Citizens;
 using PC.Citizens.Needs;
+using PC.ContentLock;
 using PC.ContentUnit;
 using PC.Core;
 using PC.GameEvents;
@@ -83,6 +84,13 @@ namespace PC
 			BindFromWorld<PCTechTreeManager>();
 			Container.Bind<IUIController>().To<PCUIController>().AsSingle();
 			Container.Bind<PCCoreEventIBuildableArchetypeParameter>().WithId("CoreEventBuildingConstructionStarted").AsSingle();
+
+			// Progression: the tech tree, laws and the bottom-right toolbar; perks and laws get the managers they ask
+			Container.Bind<VMEventVoid>().WithId("CoreEventLawEstablishedByPlayer").AsSingle();
+			foreach (var content in World.Objects.Where(found => found is PCTechTreePerk || found is PCLaw))
+			{
+				Container.QueueForInject(content);
+			}
 
 			// Menus and settings: saves, pause menu, controls
 			Container.Bind<VMSerializationAssetDatabase>().AsSingle();

@@ -1,5 +1,7 @@
 // Stand-in for the I2 Localization manager: translates a term through the language sources that are
-// enabled (the world's LanguageSourceAsset objects); a missing term comes back as its own key.
+// enabled (the world's LanguageSourceAsset objects); a missing term comes back as its own key. A change
+// of language tells the listeners.
+using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -9,8 +11,22 @@ namespace I2.Loc
 	{
 		internal static readonly List<LanguageSourceAsset> Sources = new List<LanguageSourceAsset>();
 
+		static string LanguageCode = "en";
+
+		/// <summary>Raised when the language changes, so that texts translate again.</summary>
+		public static event Action OnLocalizeEvent;
+
 		/// <summary>The code of the language the game runs in.</summary>
-		public static string CurrentLanguageCode { get; set; } = "en";
+		public static string CurrentLanguageCode
+		{
+			get => LanguageCode;
+			set
+			{
+				if (LanguageCode == value) return;
+				LanguageCode = value;
+				OnLocalizeEvent?.Invoke();
+			}
+		}
 
 		/// <summary>Every term of the enabled sources.</summary>
 		public static List<string> GetTermsList() => Sources.SelectMany(source => source.Terms.Keys).Distinct().ToList();

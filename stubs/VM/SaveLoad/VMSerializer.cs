@@ -1,8 +1,8 @@
 // Stand-in for the VM save system's serializer: reads and writes the world format (a save file), JSON
 // with "Meta" (string values) and "Objects" (every object of the game, with "$id" and "$type").
 // Fields are filled as the engine serializes them: public and [SerializeField] fields by name; "@id"
-// is a reference to another object of the file; enums by name; lists, arrays and dictionaries; a
-// blank named asset (a sprite) for a name that is no reference.
+// is a reference to another object of the file; enums by name; lists, arrays and dictionaries; tuples
+// by their items ("Item1"...); a blank named asset (a sprite) for a name that is no reference.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -249,6 +249,11 @@ namespace VM
 				var arguments = type.GetGenericArguments();
 				return Activator.CreateInstance(type, Convert(element.GetProperty("Key"), arguments[0], data), Convert(element.GetProperty("Value"), arguments[1], data));
 			}
+			if (type.IsClass && typeof(ITuple).IsAssignableFrom(type))
+			{
+				var items = type.GetGenericArguments().Select((argument, i) => Convert(element.GetProperty("Item" + (i + 1)), argument, data)).ToArray();
+				return Activator.CreateInstance(type, items);
+			}
 			if (element.ValueKind == JsonValueKind.Object)
 			{
 				var concrete = element.TryGetProperty("$type", out var typeName) ? FindType(typeName.GetString()) : type;
@@ -411,6 +416,16 @@ namespace VM
 				WriteValue(writer, type.GetProperty("Key").GetValue(value), type.GetGenericArguments()[0], data, path);
 				writer.WritePropertyName("Value");
 				WriteValue(writer, type.GetProperty("Value").GetValue(value), type.GetGenericArguments()[1], data, path);
+				writer.WriteEndObject();
+			}
+			else if (value is ITuple tuple && type.IsClass)
+			{
+				writer.WriteStartObject();
+				for (int i = 0; i < tuple.Length; i++)
+				{
+					writer.WritePropertyName("Item" + (i + 1));
+					WriteValue(writer, tuple[i], type.GetGenericArguments()[i], data, path);
+				}
 				writer.WriteEndObject();
 			}
 			else

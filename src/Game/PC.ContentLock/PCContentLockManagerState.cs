@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace PC
+namespace PC.ContentLock
 {
 	/// <summary>The content lock manager's state: the locks in force.</summary>
 	[Serializable]
@@ -11,9 +11,12 @@ namespace PC
 		public enum EContentLockType
 		{
 			TechTree,
-			UnlockTechTreeLink
+			UnlockTechTreeLink,
+			LawTree,
+			DistrictsView,
+			PCContentLock_LawTreeDemo
 		}
 
-		public List<EContentLockType> ActiveLocks = new List<EContentLockType>();
+		public HashSet<EContentLockType> ActiveContentLocks = new HashSet<EContentLockType>();
 	}
 }

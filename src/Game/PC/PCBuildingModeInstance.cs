@@ -6,7 +6,7 @@ using VM;
 namespace PC
 {
 	/// <summary>A mode a building function belongs to: its content asset, its skilled worker slots, the traits on it, whether it is locked.</summary>
-	public class PCBuildingMode : VMAsset
+	public class PCBuildingModeInstance : VMAsset
 	{
 		[SerializeField] PCBuildingModeAsset ModeAsset;
 		[SerializeField] bool Locked;
@@ -19,5 +19,10 @@ namespace PC
 
 		/// <summary>True while a perk or law still locks the mode (for the given running function, or for new buildings).</summary>
 		public bool IsLocked(PCBuildingFunctionAbstract function) => Locked;
+
+		public bool IsPerkLocked() => Locked;
+
+		/// <summary>The perk or law that locked the mode has been gained.</summary>
+		public void Unlock() => Locked = false;
 	}
 }
