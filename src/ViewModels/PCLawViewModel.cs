@@ -1014,8 +1014,8 @@ namespace PC.ViewModels
             {
                 if (IsSuspended)
                 {
-                    // This return is what the label shows for a suspended law.
-                    return LAW_Law_State_Established.GetTranslationFromId();
+                    // A suspended law shows the suspended label.
+                    return LAW_Law_State_Suspended.GetTranslationFromId();
                 }
 
                 if (Established == false)
@@ -1023,7 +1023,7 @@ namespace PC.ViewModels
                     return "";
                 }
 
-                return LAW_Law_State_Suspended.GetTranslationFromId();
+                return LAW_Law_State_Established.GetTranslationFromId();
             }
         }
 
