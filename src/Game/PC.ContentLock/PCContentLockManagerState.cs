@@ -14,7 +14,8 @@ namespace PC.ContentLock
 			UnlockTechTreeLink,
 			LawTree,
 			DistrictsView,
-			PCContentLock_LawTreeDemo
+			PCContentLock_LawTreeDemo,
+			TechTreeIntroduction
 		}
 
 		public HashSet<EContentLockType> ActiveContentLocks = new HashSet<EContentLockType>();

@@ -4,6 +4,7 @@ using System.Linq;
 using PC.Citizens;
 using PC.ContentLock;
 using PC.Extensions;
+using PC.Hyperlinks;
 using UnityEngine;
 using VM;
 using Zenject;
@@ -20,10 +21,11 @@ namespace PC.TechTree
 		[SerializeField] bool Locked = true;
 		[SerializeField] bool IsSeenByPlayer;
 		public PCTechTreePerkAsset Asset;
-		/// <summary>A perk that a quest gives; it keeps its own icon.</summary>
+		/// <summary>A perk that a quest gives instead; it keeps its own icon.</summary>
 		public bool IsQuestPerk;
 		/// <summary>A perk whose icon is not shown yet.</summary>
 		public bool IsHidden;
+		[SerializeField] PCHyperlinkAsset HyperlinkAsset;
 
 		[Inject] PCTechTreeManager TechTreeManager;
 		[Inject] PCCitizenManager CitizenManager;
@@ -32,9 +34,9 @@ namespace PC.TechTree
 		public event Action<bool> EventNonSerializedPerkSeenStateChanged;
 		public event Action<PCTechTreePerk> OnPerkUnlocked;
 
-		public string GetId() => Asset.Data.ID;
-
 		public bool IsLocked() => Locked;
+
+		public string GetId() => Asset.Data.ID;
 
 		public string GetName() => Asset.Data.NameKey.GetTranslationFromId();
 
@@ -118,5 +120,8 @@ namespace PC.TechTree
 		protected virtual void UnlockContent()
 		{
 		}
+
+		/// <summary>The link to the perk's page in the tech tree: the link kind and the perk's id.</summary>
+		public KeyValuePair<PCHyperlinkAsset, string> GetHyperlinkData() => new KeyValuePair<PCHyperlinkAsset, string>(HyperlinkAsset, GetId());
 	}
 }

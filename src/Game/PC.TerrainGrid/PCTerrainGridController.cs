@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Linq;
 using UnityEngine;
 using Zenject;
@@ -26,12 +27,29 @@ namespace PC.TerrainGrid
 		public PCTerrainGridTile UnsafeGetTile(Vector2Int position) =>
 			GridManager.GetState().Tiles.FirstOrDefault(tile => tile.GlobalIndex_X == position.x && tile.GlobalIndex_Y == position.y);
 
+		/// <summary>The effect last played on a structure.</summary>
+		public (PCStructureInstance structure, GameObject effect) StructureEffect { get; private set; }
+
+		/// <summary>Turns the camera to the structure; it gets there at once, or on the next frame.</summary>
 		public void RequestFocusOnStructureInstance(PCStructureInstance structure, bool instant = false, bool focusAfterDirtyGridUpdate = false, bool playFocusSound = false,
 			bool pulse = false, bool delayed = false)
 		{
 			FocusedStructure = structure;
+			if (instant)
+			{
+				GridManager.GetState().InvokeCameraFocusReached();
+				return;
+			}
+			StartCoroutine(ReachFocus());
 		}
 
+		IEnumerator ReachFocus()
+		{
+			yield return null;
+			GridManager.GetState().InvokeCameraFocusReached();
+		}
+
+		public void RequestStructureEffect(PCStructureInstance structure, GameObject effect, bool playOnce) => StructureEffect = (structure, effect);
 		/// <summary>The building starts moving: it waits for the player to pick the tile it goes to.</summary>
 		public void RequestBuildingMove(PCBuildingInstance building)
 		{

@@ -1,9 +1,13 @@
 using UnityEngine;
 using VM;
+using Zenject;
 
 namespace PC.TerrainGrid
 {
-	/// <summary>A tile of the map: its place on the grid, its ground, how seen it is and the structure standing on it.</summary>
+	/// <summary>
+	/// A tile of the map: its place on the grid, its ground, how seen it is, the structure standing on it,
+	/// and whether the city's people can reach it with the equipment they have.
+	/// </summary>
 	public class PCTerrainGridTile : VMSerializableScriptableObject
 	{
 		/// <summary>What the tile is: ground or water.</summary>
@@ -21,6 +25,11 @@ namespace PC.TerrainGrid
 		public bool ClosedTerrain;
 		public PCTerrainGridTileVisibilityController.Visibility Visibility = PCTerrainGridTileVisibilityController.Visibility.Seen;
 		[SerializeField] PCStructureInstance Structure;
+		public bool HighRegion;
+		public bool UnderWater;
+		public bool OutsideLogisticArea;
+
+		[Inject] PCTerrainGridManager GridManager;
 
 		public bool IsHiddenInFogOfWar => Visibility == PCTerrainGridTileVisibilityController.Visibility.HiddenInFogOfWar;
 
@@ -40,5 +49,16 @@ namespace PC.TerrainGrid
 			structure = Structure;
 			return structure;
 		}
+
+		/// <summary>Shallow water needs a scavenger boat.</summary>
+		public bool CheckShallowWaterReachability() => !IsShallowWater() || GridManager.GetState().HasScavengerBoat;
+
+		public bool CheckLogisticReachability() => !OutsideLogisticArea;
+
+		/// <summary>A high region needs climbing equipment.</summary>
+		public bool CheckHighRegionReachability() => !HighRegion || GridManager.GetState().HasClimbingEquipment;
+
+		/// <summary>Under water needs diving equipment.</summary>
+		public bool CheckUnderWaterReachability() => !UnderWater || GridManager.GetState().HasDivingEquipment;
 	}
 }

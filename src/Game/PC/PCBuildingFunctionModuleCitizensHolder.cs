@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using VM;
 
 namespace PC
@@ -5,5 +6,6 @@ namespace PC
 	/// <summary>The citizens living in a building.</summary>
 	public class PCBuildingFunctionModuleCitizensHolder : VMSerializableScriptableObject
 	{
+		public List<PCCitizen> AccommodatedCitizens = new List<PCCitizen>();
 	}
 }

@@ -22,6 +22,14 @@ namespace PC
 			public int LocalStockTransferValue = 5;
 			/// <summary>How many priority levels a job can have (0 very low and up).</summary>
 			public int WorkforcePrioritiesCount = 5;
+			/// <summary>The fewest days of rations an expedition sets out with.</summary>
+			public int SCMinimumDays = 3;
+			/// <summary>The fewest expeditors an expedition sets out with.</summary>
+			public int SCMinimumExpeditors = 1;
+			/// <summary>Under this many days of rations, the expedition setup warns.</summary>
+			public int RationWarningAmount = 5;
+			/// <summary>How many travellers a scavenger camp takes in.</summary>
+			public int SCTravellersLimit = 5;
 			/// <summary>The day's phases (id, game ticks), work first.</summary>
 			public List<(string, int)> Phases = new List<(string, int)>();
 			/// <summary>The share of the rest phase that an emergency shift works on.</summary>
@@ -45,6 +53,7 @@ namespace PC
 		public string TechTreeCurrencyID;
 		public PCUIPriorityVisualDefinition PriorityVisualDefinition;
 		public PCUICommonVisualDefinition CommonVisualDefinition;
+		public PCNoNameCitizensVisualDefinition NoNameCitizensVisualDefinition = new PCNoNameCitizensVisualDefinition();
 		/// <summary>The work points an unskilled worker puts in a production tick.</summary>
 		public int ProductivityPerCitizen = 10;
 		/// <summary>Game ticks in one production tick.</summary>

@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.Linq;
+using PC.Buildings;
 using PC.Citizens;
 using PC.Citizens.Needs;
 using PC.ContentLock;
@@ -12,10 +14,12 @@ using PC.LevelGenerator;
 using PC.Mods;
 using PC.Onboarding;
 using PC.PCInput;
+using PC.Quests;
 using PC.SaveLoad;
 using PC.TechTree;
 using PC.Scenarios;
 using PC.Statistics;
+using PC.TechTree;
 using PC.TerrainGrid;
 using PC.Traits;
 using PC.UI;
@@ -32,6 +36,9 @@ namespace PC
 	public class PCGameInstaller : MonoInstaller
 	{
 		[Inject] VMSerializationSaveData World;
+
+		/// <summary>The world's objects bound as managers, already queued for injection.</summary>
+		readonly HashSet<object> InjectedFromWorld = new HashSet<object>();
 
 		public override void InstallBindings()
 		{
@@ -100,10 +107,23 @@ namespace PC
 			Container.Bind<PCScreenshotManager>().AsSingle();
 			BindComponentFromWorld<PCInputManager>();
 
+			// World: derelicts, scavenging and deposits, expeditions, the radio tower, points of interest
+			BindFromWorld<PCQuestManager>();
+			BindFromWorld<PCPointOfInterestManager>();
+			BindFromWorld<PCBuildingDerelictEncounterManager>();
+			BindFromWorld<PCExploreRequestsManager>();
+			Container.Bind<PCScavengeRequestsManager>().AsSingle();
+
 			// Menus and settings: game over and statistics
 			BindFromWorld<PCStatisticsManager>();
 			BindFromWorld<PCTimeManager>();
 			BindFromWorld<PCContentUnitManager>();
+
+			// The world's other objects that call on the game's services (derelicts, tiles, stocks...) get them too.
+			foreach (var found in World.Objects.OfType<ScriptableObject>().Where(found => !InjectedFromWorld.Contains(found)))
+			{
+				Container.QueueForInject(found);
+			}
 		}
 
 		/// <summary>
@@ -132,6 +152,7 @@ namespace PC
 			{
 				binder.FromInstance(instance);
 				Container.QueueForInject(instance);
+				InjectedFromWorld.Add(instance);
 			}
 			return binder;
 		}
