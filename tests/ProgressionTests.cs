@@ -153,6 +153,11 @@ namespace Tests
 			Assert.Contains("NameKey = \"LAW_Category_Order\"\nColor = RGBA(1.000, 0.000, 0.000, 1.000)\nBackgroundImage = bg_order (Sprite)\n",
 				Run("open PCLawTreeCategoryViewModel @laws.Categories[\"ORDER\"]"));
 
+			string entry = Run("open PCEntryWithLawTreePerkViewModel @law_entry");
+			Assert.Contains("EntryTextContent = \"Needs Curfew\"\nIsNegative = true\n", entry);
+			Assert.Contains("LawPerk = @law_curfew\nLawTreeAccessUnlocked = true\n", entry);
+			Assert.Contains("event: EventFocusOnLawPerk @law_curfew\n", Run("call OnFocusOnRequiredLawButton"));
+
 			// A category the manager doesn't know keeps the near-white colour.
 			Assert.Contains("CategoryColor = RGBA(1.000, 0.988, 1.000, 1.000)\n", Run("open PCLawViewModel @law_feast"));
 		}
