@@ -136,7 +136,7 @@ namespace Tests
 			string perk = Run("open PCBuildingPerkUpgradeViewModel @workshop_1");
 			Assert.Contains("UnlockTargetPerk = @perk_factory\n", perk);
 			Assert.Contains("NextUnlockBuildingNameString = \"Factory\"\n", perk);
-			Assert.Contains("ButtonIsInteractable = false\n", Run("call @locks.State.ActiveLocks.Add PCContentLockManagerState.EContentLockType.TechTree", "open PCBuildingUpgradeButtonViewModel @workshop_1"));
+			Assert.Contains("ButtonIsInteractable = false\n", Run("call @locks.SetLockTypeActive PCContentLockManagerState.EContentLockType.TechTree true", "open PCBuildingUpgradeButtonViewModel @workshop_1"));
 		}
 
 		[Fact]

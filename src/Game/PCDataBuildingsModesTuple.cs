@@ -45,8 +45,6 @@ public class PCDataBuildingsModesTuple
 	public string Description;
 	/// <summary>What the mode does when it is switched on (a progress action's flag).</summary>
 	public string FlagActivationDescKey;
-	/// <summary>A tech-tree perk or a law must unlock the mode.</summary>
-	public bool PerkLock;
 	/// <summary>The electricity the mode makes (above 0) or takes (below 0).</summary>
 	public int Energy;
 	/// <summary>What scales the experience a cycle gives; 0 counts as 1.</summary>
@@ -60,4 +58,7 @@ public class PCDataBuildingsModesTuple
 	public int FunctionWorkforceSlots;
 	/// <summary>The work points one cycle takes.</summary>
 	public int FunctionProductionPoints;
+	public string DescriptionKey;
+	/// <summary>A perk or a law has to unlock the mode.</summary>
+	public bool PerkLock;
 }

@@ -1,4 +1,4 @@
-// Stand-in for TextMesh Pro's FontStyles: the styles a text can be drawn in.
+// Stand-in for TextMesh Pro's FontStyles: the styles a text is drawn with.
 namespace TMPro
 {
 	public enum FontStyles

@@ -12,11 +12,13 @@ namespace PC.ContentLock
 		{
 			TechTree,
 			UnlockTechTreeLink,
+			LawTree,
+			DistrictsView,
 			/// <summary>The law tree of the demo.</summary>
 			PCContentLock_LawTreeDemo,
 			TechTreeIntroduction
 		}
 
-		public List<EContentLockType> ActiveLocks = new List<EContentLockType>();
+		public HashSet<EContentLockType> ActiveContentLocks = new HashSet<EContentLockType>();
 	}
 }

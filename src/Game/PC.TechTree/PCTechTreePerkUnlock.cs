@@ -5,9 +5,18 @@ using VM;
 
 namespace PC.TechTree
 {
-	/// <summary>A perk that unlocks buildings or roads.</summary>
+	/// <summary>A perk that unlocks buildings, roads or building modes.</summary>
 	public class PCTechTreePerkUnlock : PCTechTreePerk
 	{
+		/// <summary>The kinds of content a perk's record says it unlocks.</summary>
+		public enum UnlockType
+		{
+			Building,
+			Road,
+			Mode,
+			Trait
+		}
+
 		[SerializeField] List<VMAsset> StructuresToUnlock = new List<VMAsset>();
 		[SerializeField] List<PCBuildingModeInstance> ModesToUnlock = new List<PCBuildingModeInstance>();
 
@@ -17,6 +26,8 @@ namespace PC.TechTree
 
 		public PCBuilding GetFirstFromPosiblyManyBuildingToUnlock() => StructuresToUnlock.OfType<PCBuilding>().FirstOrDefault();
 
+		public PCLogisticRoad GetRoadToUnlock() => StructuresToUnlock.OfType<PCLogisticRoad>().FirstOrDefault();
+
 		IBuildableArchetype FirstUnlocked => StructuresToUnlock.OfType<IBuildableArchetype>().FirstOrDefault();
 
 		public override string GetNameOfUnlockedContent => FirstUnlocked is PCBuilding building ? building.GetName()
@@ -24,5 +35,11 @@ namespace PC.TechTree
 
 		public override string GetDescriptionOfUnlockedObjectOrReturnTechnicalDescription => FirstUnlocked != null ? FirstUnlocked.GetDescription()
 			: base.GetDescriptionOfUnlockedObjectOrReturnTechnicalDescription;
+
+		protected override void UnlockContent()
+		{
+			foreach (var structure in ProvideStructureToLocks) structure.Unlock();
+			GetBuildingModesToUnlock().ForEach(mode => mode.Unlock());
+		}
 	}
 }

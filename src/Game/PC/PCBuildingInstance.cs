@@ -51,6 +51,9 @@ namespace PC
 		}
 
 		public string GetNameKey() => Building.GetNameKey();
+
+		/// <summary>The first level its kind upgrades to.</summary>
+		public PCBuilding GetUpgradeBuilding() => Building.GetUpgradeBuilding();
 		public string GetDescription() => Building.GetDescription();
 		public string GetDescriptionKey() => Building.GetDescriptionKey();
 

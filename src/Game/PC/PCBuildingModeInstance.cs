@@ -16,7 +16,12 @@ namespace PC
 		/// <summary>True while a perk or law still locks the mode (for the given running function, or for new buildings).</summary>
 		public bool IsLocked(PCBuildingFunctionAbstract function) => Locked;
 
-		/// <summary>A perk or law must unlock the mode, and has not yet.</summary>
-		public bool IsPerkLocked() => Locked && Data.PerkLock;
+		public bool IsPerkLocked() => Locked;
+
+		/// <summary>The perk or law that locked the mode has been gained.</summary>
+		public void Unlock() => Locked = false;
+
+		/// <summary>The id of the mode's record.</summary>
+		public string GetId() => Data.ID;
 	}
 }

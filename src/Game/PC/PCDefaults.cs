@@ -46,6 +46,8 @@ namespace PC
 			public List<(float, string)> SocialEncountersBrackets = new List<(float, string)>();
 			/// <summary>(shared districts, label key) from the lowest up.</summary>
 			public List<(float, string)> ContactInDistrictsBrackets = new List<(float, string)>();
+			/// <summary>The experience a cycle of study with books (materials) gives.</summary>
+			public int TextbookExperience;
 			/// <summary>The most influence the city can hold.</summary>
 			public int MaxInfluenceValue = 100;
 		}
@@ -61,6 +63,8 @@ namespace PC
 		public PCNoNameCitizensVisualDefinition NoNameCitizensVisualDefinition = new PCNoNameCitizensVisualDefinition();
 		/// <summary>The work points an unskilled worker puts in a production tick.</summary>
 		public int ProductivityPerCitizen = 10;
+		/// <summary>The experience one work point of study gives.</summary>
+		public float ProductionToExperienceRatio;
 		/// <summary>Game ticks in one production tick.</summary>
 		public int BaseTicksPerProductionTick = 10;
 		/// <summary>How many road tiles one price of road materials covers (and gives back).</summary>
