@@ -223,6 +223,28 @@ namespace Tests
 		}
 
 		[Fact]
+		public void InfoCardShowsTheModesDailyUseAndOutputItsSlotsResidentsGuestsAndExperience()
+		{
+			// Full slots: 2 unskilled at 100 and 2 crafters at 100 + 100 put in 600 points a tick; a day's
+			// 1200 ticks are 120 production ticks, so 120 * 600 / 1200 = 60 cycles of 1 tool for 2 wood.
+			string card = Open("open PCBuildingInfoViewModel @b_workshop");
+			Assert.Contains("TechnicalDescription = \"Makes tools Hammers and saws\"\n", card);
+			Assert.Contains("Slots =\n  [0] (@skill_crafting, 2)\n  [1] (null, 3)\n", card);
+			Assert.Contains("EfficiencyValueString = \"+120.0\"\n", Run("open PCProductionEfficiencyResourcesViewModel $.UsedResourcesForProduction[0]", "close"));
+			Assert.Contains("EfficiencyValueString = \"+60.0\"\n", Run("open PCProductionEfficiencyResourcesViewModel $.ProducedResources[0]", "close"));
+			string past = Run("call SetFunctionIndex 3");
+			Assert.Contains("ProducedResources = null\n", past);
+			Assert.Contains("ShowSlots = false\nSlots = []\n", past);
+			Assert.Contains("ConstructionResourcesNeed = [Wood 10, Tools 4]\n", Run("set BuildingToUpgradeFrom @b_workshop", "call Set @b_workshop2"));
+
+			Assert.Contains("ShowShelterInfo = true\nIsHoldingResidents = true\nTotalResidentsString = \"5\"\n", Run("set BuildingToUpgradeFrom null", "call Set @b_house"));
+			Assert.Contains("TotalGuestsString = \"3\"\nIsServiceBuilding = true\n", Run("call Set @b_clinic"));
+			Assert.Contains("IsElectricityGeneratorBuilding = true\nElectricityGeneratedAmount = \"50\"\n", Run("call Set @b_generator"));
+			// A school's cycle of 100 points gives half as much experience; its two learners run 240 cycles a day.
+			Assert.Contains("IsExperienceGatheringType = true\nExperienceGatheredOnCycleFinishString = \"12000\"\n", Run("call Set @b_school"));
+		}
+
+		[Fact]
 		public void PolicePointShowsItsDistrictsCrimeAndItsEfficiency()
 		{
 			Assert.Contains("CrimeValue = 12.5\nPolicePointEfficiencyString = \"3\"\n", Open("open PCFunctionPolicePointViewModel @police_handler"));
