@@ -232,6 +232,8 @@ namespace Tests
 			Assert.Contains("Slots =\n  [0] (@skill_crafting, 2)\n  [1] (null, 3)\n", card);
 			Assert.Contains("EfficiencyValueString = \"+120.0\"\n", Run("open PCProductionEfficiencyResourcesViewModel $.UsedResourcesForProduction[0]", "close"));
 			Assert.Contains("EfficiencyValueString = \"+60.0\"\n", Run("open PCProductionEfficiencyResourcesViewModel $.ProducedResources[0]", "close"));
+			Assert.Contains("SkillIcon = icon_crafting (Sprite)\nSkillSlotCapacityString = \"2\"\n", Run("open PCSkillSlotViewModel $.Slots[0]", "close"));
+			Assert.Contains("SkillIcon = icon_citizen (Sprite)\nSkillSlotCapacityString = \"3\"\n", Run("open PCSkillSlotViewModel $.Slots[1]", "close"));
 			string past = Run("call SetFunctionIndex 3");
 			Assert.Contains("ProducedResources = null\n", past);
 			Assert.Contains("ShowSlots = false\nSlots = []\n", past);
