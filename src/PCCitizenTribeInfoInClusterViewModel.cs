@@ -94,7 +94,7 @@ namespace PC
         public string Population => Model.PopulationCountWithTransferIncluded.ToString();
 
         [MVVMBiding]
-        public string PopulationCountAllowSick => Model.PopulationCountAllowSick.ToString();
+        public string PopulationCountAllowSick => Model.PopulationCountAllowSickWithTransferIncluded.ToString();
 
         [MVVMBiding]
         public string TribeName => ((PCCitizenTribe)Tribe).GetName();

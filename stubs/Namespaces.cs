@@ -17,3 +17,4 @@ namespace VM.DecoratorPattern { internal static class NamespaceMarker { } }
 namespace VM.MVVM.Views { internal static class NamespaceMarker { } }
 namespace VM.Template { internal static class NamespaceMarker { } }
 namespace VM.VMScriptableObjectInstallers { internal static class NamespaceMarker { } }
+namespace VM.VMStates { internal static class NamespaceMarker { } }

@@ -263,6 +263,8 @@ public static class LocalizationStaticKeys
 	public const string TOOLTIPDESCRIPTIONS_DeleteExplorationAreaButtonDescription = "TOOLTIPDESCRIPTIONS_DeleteExplorationAreaButtonDescription";
 	public const string TOOLTIPDESCRIPTIONS_Derelict_CantBeScavenged_NoSelectedResources = "TOOLTIPDESCRIPTIONS_Derelict_CantBeScavenged_NoSelectedResources";
 	public const string TOOLTIPDESCRIPTIONS_DistrictsViewDescription = "TOOLTIPDESCRIPTIONS_DistrictsViewDescription";
+	public const string TOOLTIPDESCRIPTIONS_EpidemicPreInfo = "TOOLTIPDESCRIPTIONS_EpidemicPreInfo";
+	public const string TOOLTIPDESCRIPTIONS_EpidemicTypeInfo = "TOOLTIPDESCRIPTIONS_EpidemicTypeInfo";
 	public const string TOOLTIPDESCRIPTIONS_ExileStatusStack = "TOOLTIPDESCRIPTIONS_ExileStatusStack";
 	public const string TOOLTIPDESCRIPTIONS_ExplorationAreaDeleteNotPossible = "TOOLTIPDESCRIPTIONS_ExplorationAreaDeleteNotPossible";
 	public const string TOOLTIPDESCRIPTIONS_ExplorationHeader = "TOOLTIPDESCRIPTIONS_ExplorationHeader";

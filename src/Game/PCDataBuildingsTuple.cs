@@ -4,6 +4,7 @@ using System;
 [Serializable]
 public class PCDataBuildingsTuple
 {
+	public string ID;
 	public bool Constructable = true;
 	public bool Deconstructable = true;
 	/// <summary>A resource pile: its deposits are worked as a group, not by a production.</summary>

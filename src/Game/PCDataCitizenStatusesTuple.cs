@@ -1,6 +1,6 @@
 using System;
 
-/// <summary>The table record of a citizen status: its texts, how grave a problem it is, its group and reach.</summary>
+/// <summary>The table record of a citizen status: its texts, how grave a problem it is, its group and reach, its effects.</summary>
 [Serializable]
 public class PCDataCitizenStatusesTuple
 {
@@ -45,4 +45,6 @@ public class PCDataCitizenStatusesTuple
 	public EStatusGroup StatusGroup;
 	public bool IsRelationshipStatus;
 	public bool IsTribeWide;
+	/// <summary>What the status does: the effect's name and its value (a multiplier).</summary>
+	public Tuple<string, float>[] Effects = new Tuple<string, float>[0];
 }

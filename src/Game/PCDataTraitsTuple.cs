@@ -38,7 +38,10 @@ public class PCDataTraitsTuple
 		ModifyChangeOfRelationBasedOnIdeology,
 		ModifyChangeOfRelation,
 		ModifyRelationsChangeByBracket,
-		ModifyInfluenceIncrease
+		ModifyInfluenceIncrease,
+		DiseaseSpreadChance,
+		ModifyMurdersRate,
+		ModifyTheftsRate
 	}
 
 	/// <summary>What a trait belongs to.</summary>

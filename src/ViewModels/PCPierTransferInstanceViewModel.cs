@@ -5,7 +5,6 @@ using PC.Extensions;
 using UnityEngine;
 using UnityEngine.UI;
 using VM.MVVM;
-using LocalizationStaticKeys = global::LocalizationStaticKeys;
 
 namespace PC.ViewModels {
 

@@ -231,7 +231,7 @@ namespace PC.ViewModels
             PCStructureStateData stateData = default;
             foreach (PCStructureStateData.StructureState structureState in Model.Item1.StatesManager.CurrentStates)
             {
-                if (StatesDataManager.TryGetStateData(structureState, ref stateData))
+                if (StatesDataManager.TryGetStateData(structureState, out stateData))
                 {
                     if (stateData.Icon)
                     {

@@ -66,7 +66,7 @@ namespace PC.Citizens
 		public void RemoveCitizen(PCCitizen citizen)
 		{
 			if (!State.Citizens.Remove(citizen)) return;
-			if (citizen.ClusterCitizenManager) citizen.ClusterCitizenManager.Citizens.Remove(citizen);
+			if (citizen.ClusterCitizenManager) citizen.ClusterCitizenManager.RemoveCitizen(citizen);
 			if (citizen.Tribe) citizen.Tribe.RemoveCitizen(citizen);
 			if (!citizen.Workplace) State.InvokeFreeCitizenCountChanged();
 		}

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using PC.Logistics;
 using UnityEngine;
 using VM;
 

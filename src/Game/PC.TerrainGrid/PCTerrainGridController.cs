@@ -11,7 +11,7 @@ namespace PC.TerrainGrid
 
 		[Inject] PCTerrainGridManager GridManager;
 
-		/// <summary>The structure the camera was last asked to look at.</summary>
+		/// <summary>The structure the camera was last asked to look at, which is selected; none once deselected.</summary>
 		public PCStructureInstance FocusedStructure { get; private set; }
 
 		/// <summary>The building the player is moving, waiting for a tile to go to; none while nothing moves.</summary>
@@ -31,6 +31,9 @@ namespace PC.TerrainGrid
 		{
 			FocusedStructure = structure;
 		}
+
+		/// <summary>The player leaves the selected structure.</summary>
+		public void RequestDeselectCurrentStructureInstance() => FocusedStructure = null;
 
 		/// <summary>The building starts moving: it waits for the player to pick the tile it goes to.</summary>
 		public void RequestBuildingMove(PCBuildingInstance building)

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace PC.TerrainGrid
@@ -13,10 +14,19 @@ namespace PC.TerrainGrid
 			public Sprite QuestMarkerBuildIcon;
 		}
 
+		/// <summary>A colour of the map's palette.</summary>
+		[Serializable]
+		public class ColorSwatch
+		{
+			public Color Color = Color.white;
+		}
+
 		public Sprite ApproachingIcon;
 		public Sprite DerelictResourceGatheringWorkforceIcon;
 		public Sprite PointOfInterestIcon;
 		public Sprite DefaultDeconstructionIcon;
 		public BillboardIcons BillboardIconsCollection = new BillboardIcons();
+		/// <summary>The colours districts are drawn in, by each district's colour index.</summary>
+		public List<ColorSwatch> ColorSwatches = new List<ColorSwatch>();
 	}
 }

@@ -1,3 +1,4 @@
+using System;
 using UnityEngine;
 using VM;
 
@@ -21,6 +22,11 @@ namespace PC.TerrainGrid
 		public bool ClosedTerrain;
 		public PCTerrainGridTileVisibilityController.Visibility Visibility = PCTerrainGridTileVisibilityController.Visibility.Seen;
 		[SerializeField] PCStructureInstance Structure;
+		/// <summary>The land the tile lies on: tiles of one region reach each other without crossing water.</summary>
+		public int Region;
+		[NonSerialized] PCTerrainGridTileVisibilityController _VisibilityController;
+
+		public PCTerrainGridTileVisibilityController VisibilityController => _VisibilityController ??= new PCTerrainGridTileVisibilityController(this);
 
 		public bool IsHiddenInFogOfWar => Visibility == PCTerrainGridTileVisibilityController.Visibility.HiddenInFogOfWar;
 
@@ -31,6 +37,9 @@ namespace PC.TerrainGrid
 		public bool IsShallowWater() => Terrain == ETerrain.ShallowWater;
 
 		public bool IsInClosedTerrain() => ClosedTerrain;
+
+		/// <summary>The tile can be reached by land from the other tile: both lie on one region.</summary>
+		public bool IsOnAvailableRegion(PCTerrainGridTile from) => from && Region == from.Region;
 
 		/// <summary>Where carriers find the tile.</summary>
 		public Vector2Int GetLogisticPosition() => new Vector2Int(GlobalIndex_X, GlobalIndex_Y);

@@ -21,6 +21,8 @@ namespace PC.Traits
 		public List<int> IntValues = new List<int>();
 		/// <summary>More ids the effect names (the buildings whose deposits it refills...).</summary>
 		public List<string> StringValues = new List<string>();
+		/// <summary>The effect's fractional values, such as a multiplier.</summary>
+		public List<float> FloatValues = new List<float>();
 		[field: SerializeField] public string NameKey { get; private set; }
 		[SerializeField] string MechDescKey;
 		[field: SerializeField] public Sprite Icon { get; private set; }

@@ -1,3 +1,5 @@
+using PC.Logistics;
+
 namespace PC
 {
 	/// <summary>

@@ -4,6 +4,7 @@ using System.Linq;
 using PC.Buildings;
 using PC.Extensions;
 using PC.Hyperlinks;
+using PC.Logistics;
 using PC.TechTree;
 using PC.Traits;
 using UnityEngine;

@@ -34,6 +34,11 @@ namespace PC
 		public event Action EventNonSerializedDeconstructableChanged;
 
 		public PCStructureInstance ProvideStructureInstance => GetStructureInstance();
+		public PCBuilding ProvideBuilding => Building;
+		/// <summary>Where carriers find the building: its structure's point.</summary>
+		public PCLogisticPoint LogisticPoint => GetStructureInstance() ? GetStructureInstance().LogisticPoint : null;
+		/// <summary>Work is building on its structure: an upgrade is under way.</summary>
+		public bool IsDuringConstruction => GetStructureInstance() && GetStructureInstance().GetStructureContent() is PCConstructionCommand;
 		public PCBuildingClosureData ClosureData => Closure;
 		/// <summary>What taking the building down gives back.</summary>
 		public PCResourceSet DeconstructionProducts => DemountProducts;
@@ -53,6 +58,12 @@ namespace PC
 
 		/// <summary>The running function of that type, else another of its functions of that type.</summary>
 		public T GetFunctionInstanceByType<T>() where T : class => ActiveFunction as T ?? Functions.OfType<T>().FirstOrDefault();
+
+		/// <summary>The workforces of the function it runs; null for a function without workers.</summary>
+		public IReadOnlyList<PCCitizenWorkforce> GetWorkforces() => (ActiveFunction as PCBuildingFunctionWithWorkforces)?.Workforces;
+
+		/// <summary>Its structure is being taken down.</summary>
+		public bool IsDuringDeconstruction() => GetStructureInstance() && GetStructureInstance().GetStructureContent() is PCDeconstructionCommand command && command.GetInstanceToDeconstruct() == this;
 
 		public PCStructureContentUsageSlots GetUsageSlots() => UsageSlots;
 

@@ -8,8 +8,8 @@ namespace PC
 {
 	/// <summary>
 	/// The city's buildings, and what their productions make and use each day; the build menu; the
-	/// building the player chose to place. It runs the closures' timers and the building and taking-down work, one game
-	/// tick a frame.
+	/// building the player chose to place. It runs the closures' timers, the building and taking-down work and the piers'
+	/// ferries, one game tick a frame.
 	/// </summary>
 	public class PCBuildingManager : PCManagerWithState<PCBuildingManagerState>
 	{
@@ -78,7 +78,26 @@ namespace PC
 					case PCDeconstructionProductionCycleCommand deconstruction: deconstruction.Work(); break;
 				}
 			}
+			foreach (var pier in State.CreatedStructures.Piers) pier.Tick();
 			CoroutineManager.DelayedCall(TickSeconds, Tick);
+		}
+
+		/// <summary>A building comes to stand: it joins the lists of its kind and its district, and the state tells.</summary>
+		public void AddBuildingInstance(PCBuildingInstance instance)
+		{
+			State.BuildingInstances.Add(instance);
+			instance.Building.BuildingInstances.Add(instance);
+			if (instance.ClusterInfo.Cluster) instance.ClusterInfo.Cluster.ClusterBuildingManager.BuildingInstances.Add(instance);
+			State.InvokeBuildingInstanceCreated(instance);
+		}
+
+		/// <summary>A building is gone: it leaves those lists, and the state tells.</summary>
+		public void DisposeBuildingInstance(PCBuildingInstance instance)
+		{
+			if (!State.BuildingInstances.Remove(instance)) return;
+			instance.Building.BuildingInstances.Remove(instance);
+			if (instance.ClusterInfo.Cluster) instance.ClusterInfo.Cluster.ClusterBuildingManager.BuildingInstances.Remove(instance);
+			State.InvokeBuildingInstanceDisposed(instance);
 		}
 
 		public void ChooseBuildingToVisualizeDistanceLine(PCBuilding building) => DistanceLineBuilding = building;

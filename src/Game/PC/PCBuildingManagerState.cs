@@ -27,6 +27,10 @@ namespace PC
 		public event Action<PCBuildingInstance> BuildingInstanceDisposedEvent;
 		public event Action EventConstructionModeOff;
 
+		internal void InvokeBuildingInstanceCreated(PCBuildingInstance instance) => EventBuildingInstanceCreated?.Invoke(instance);
+
+		internal void InvokeBuildingInstanceDisposed(PCBuildingInstance instance) => BuildingInstanceDisposedEvent?.Invoke(instance);
+
 		/// <summary>The player leaves construction mode.</summary>
 		public void NotifyConstructionModeOff() => EventConstructionModeOff?.Invoke();
 	}

@@ -38,6 +38,12 @@ namespace PC
 			public List<(float, string)> ContactInDistrictsBrackets = new List<(float, string)>();
 			/// <summary>The most influence the city can hold.</summary>
 			public int MaxInfluenceValue = 100;
+			/// <summary>The name keys of the crime brackets, lowest first.</summary>
+			public string[] CrimeBrachetsNamesKeys = new string[0];
+			/// <summary>The population below which a district's crime has no consequences.</summary>
+			public int CrimeExcludedPopulationThreshold;
+			/// <summary>What goes before the name of a structure hidden in the fog of war.</summary>
+			public string UnexploredLocalizationPrefix;
 		}
 
 		public DefaultsData Data = new DefaultsData();
@@ -53,6 +59,10 @@ namespace PC
 		public int RoadTilesPerPrice = 1;
 		/// <summary>The icon of each relation level, hostile (0) to brotherhood (4).</summary>
 		public List<Sprite> CurrentRelationsSprites = new List<Sprite>();
+		/// <summary>Where each crime bracket ends on the crime bar, lowest first.</summary>
+		public float[] CrimeBrackets = new float[0];
+		/// <summary>The icon of each crime bracket, lowest first.</summary>
+		public List<Sprite> CurrentCrimeSprites = new List<Sprite>();
 
 		/// <summary>
 		/// What a relation trait adds to a relation: a percentage (values[0]) of its change, or the change

@@ -1,8 +1,9 @@
 using System;
+using UnityEngine;
 
 namespace PC
 {
-	/// <summary>What the game tells of a structure state: its name.</summary>
+	/// <summary>What the game tells of a structure state: its name and icon.</summary>
 	[Serializable]
 	public class PCStructureStateData
 	{
@@ -17,5 +18,7 @@ namespace PC
 
 		public StructureState State;
 		public string NameKey;
+		/// <summary>The icon the state shows with on lists of structures; none for a state shown only by name.</summary>
+		public Sprite Icon;
 	}
 }

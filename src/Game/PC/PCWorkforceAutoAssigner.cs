@@ -7,5 +7,7 @@ namespace PC
 	public class PCWorkforceAutoAssigner
 	{
 		public bool Enabled;
+		/// <summary>The district may manage its workers by itself: the law allowing it is in force.</summary>
+		public bool CanEnable;
 	}
 }

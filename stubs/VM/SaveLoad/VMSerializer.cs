@@ -2,7 +2,7 @@
 // with "Meta" (string values) and "Objects" (every object of the game, with "$id" and "$type").
 // Fields are filled as the engine serializes them: public and [SerializeField] fields by name; "@id"
 // is a reference to another object of the file; enums by name; lists, arrays and dictionaries; a
-// blank named asset (a sprite) for a name that is no reference.
+// blank named asset (a sprite) for a name that is no reference; a tuple by its items.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -249,6 +249,11 @@ namespace VM
 				var arguments = type.GetGenericArguments();
 				return Activator.CreateInstance(type, Convert(element.GetProperty("Key"), arguments[0], data), Convert(element.GetProperty("Value"), arguments[1], data));
 			}
+			if (IsTuple(type))
+			{
+				var arguments = type.GetGenericArguments();
+				return Activator.CreateInstance(type, arguments.Select((argument, i) => Convert(element.GetProperty("Item" + (i + 1)), argument, data)).ToArray());
+			}
 			if (element.ValueKind == JsonValueKind.Object)
 			{
 				var concrete = element.TryGetProperty("$type", out var typeName) ? FindType(typeName.GetString()) : type;
@@ -280,6 +285,9 @@ namespace VM
 			}
 			throw new FormatException($"'{text}' is no {type.Name}");
 		}
+
+		/// <summary>A System.Tuple, read and written as its items "Item1", "Item2"...</summary>
+		static bool IsTuple(Type type) => type.IsGenericType && type.IsClass && type.FullName.StartsWith("System.Tuple`");
 
 		public static Type[] DictionaryTypes(Type type)
 		{
@@ -411,6 +419,16 @@ namespace VM
 				WriteValue(writer, type.GetProperty("Key").GetValue(value), type.GetGenericArguments()[0], data, path);
 				writer.WritePropertyName("Value");
 				WriteValue(writer, type.GetProperty("Value").GetValue(value), type.GetGenericArguments()[1], data, path);
+				writer.WriteEndObject();
+			}
+			else if (IsTuple(type))
+			{
+				writer.WriteStartObject();
+				for (int i = 1; i <= type.GetGenericArguments().Length; i++)
+				{
+					writer.WritePropertyName("Item" + i);
+					WriteValue(writer, type.GetProperty("Item" + i).GetValue(value), type.GetGenericArguments()[i - 1], data, path);
+				}
 				writer.WriteEndObject();
 			}
 			else

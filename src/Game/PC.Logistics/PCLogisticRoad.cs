@@ -4,7 +4,7 @@ using PC.TechTree;
 using UnityEngine;
 using VM;
 
-namespace PC
+namespace PC.Logistics
 {
 	/// <summary>A kind of road: its texts, icon, what a piece costs and gives back, and whether a perk still locks it.</summary>
 	public class PCLogisticRoad : VMAsset, IBuildableArchetype, IPerkLock, IStructureDetailsProvider
