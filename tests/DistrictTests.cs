@@ -166,5 +166,89 @@ namespace Tests
 			Run("call Set @divide_info", "set @divide_info.ShowInfoWindow true");
 			Assert.Equal(4, redraws[0]);
 		}
+
+		[Fact]
+		public void CrimePanelShowsCrimeLawEnforcementBracketAndTraitsAndDiseaseTooltipWhatSpreadsIt()
+		{
+			Start("districts.json");
+			string shown = Run("open PCClusterCrimeManagerViewModel @north.ClusterCitizenManager.ClusterCrimeManager");
+			// Unrest 30, 30, 30 and 60 over 4 citizens: 37.5; crime 25 after the police.
+			Assert.Contains("CrimeValue = 25\nTotalCrimeValue = 37.5\nLawEnforcementStrengthValue = 12\nLawEnforcementStrengthValueString = \"12\"\n", shown);
+			Assert.Contains("TheftAndMurderString = \"Thefts 4% Murders: every 3 days\"\nTheftString = \"4%\"\nShowCrimeLabel = true\n", shown);
+			Assert.Contains("CrimeLvlName = \"Crime: Restless\"\nCrimeLvlNameKey = \"CRIME_Mid\"\nCrimeLevel = \"Restless\"\nCrimeExistenceThreshold = 5\n", shown);
+			Assert.Contains("CrimeHasConsequences = true\nGrayoutCrimeBar = false\n", shown);
+			Assert.Contains("TraitInstances =\n  [0] @trait_watch\n", shown);
+			Assert.Contains("CrimeSprite = crime_mid (Sprite)\n", Run("open PCClusterCrimeBracketsViewModel @north.ClusterCitizenManager.ClusterCrimeManager"));
+
+			shown = Run("open PCClusterDiseaseManagerViewModel @north.ClusterDiseaseManager");
+			Assert.Contains("DiseaseSpreadingChanceString = \"Medium\"\nFinalDiseaseSpreadingChanceString = \"38\"\nFinalDiseaseSpreadingChanceNormalized = 0.376\nRelatedClusterName = \"North\"\n", shown);
+			// The traits at work, then each status of the district's citizens once: at 1 and above it spreads the disease (red).
+			Assert.Contains("GetListOfStatusesThatInfluenceTheDiseaseSpreadingChanceString = \"Spread by:\n<color=#E2765DFF>Crowded</color>\n<color=#70B603FF>Clean water</color>\n" +
+				"<color=#70B603FF>Masked</color>\n<color=#E2765DFF>Sick</color>\n\"\n", shown);
+			Assert.Contains("EpidemicPreInfo = \"Epidemic threat in North\"\nEpidemicSpreadingChanceLabel = \"12%\"\nEpidemicTypeInfo = \"Disease: Flu\"\n", shown);
+		}
+
+		[Fact]
+		public void MurdersReadAsADailyCountOrDaysBetweenAndNoneWithoutCitizens()
+		{
+			Start("districts.json");
+			Run("open PCClusterCrimeManagerViewModel @north.ClusterCitizenManager.ClusterCrimeManager");
+			Assert.Contains("MurderString = \"2 a day\"\nMurderValueString = \"2 a day\"\n", Run("set @north.ClusterCitizenManager.ClusterCrimeManager.MurdersFrequency 2.7", "show"));
+			Assert.Contains("MurderString = \"every day\"\n", Run("set @north.ClusterCitizenManager.ClusterCrimeManager.MurdersFrequency 0.7", "show"));
+			string shown = Run("set @north.ClusterCitizenManager.ClusterCrimeManager.MurdersFrequency 0", "show");
+			Assert.Contains("ShowMurderTitle = false\nMurderString = \"No murders\"\nMurderValueString = \"0\"\n", shown);
+			Assert.Contains("TheftAndMurderString = \"Thefts 4%  No murders\"\n", shown);
+			// Without consequences there is no theft and murder line.
+			Assert.Contains("TheftAndMurderString = \"\"\n", Run("set @north.ClusterCitizenManager.ClusterCrimeManager.CrimeHasConsequences false", "show"));
+			Assert.Contains("GrayoutCrimeBar = true\n", Run("show"));
+
+			// A district with nobody: no unrest to share, no thefts, no murders whatever the rates.
+			shown = Run("set @outpost.ClusterCitizenManager.ClusterCrimeManager.MurdersFrequency 3", "open PCClusterCrimeManagerViewModel @outpost.ClusterCitizenManager.ClusterCrimeManager");
+			Assert.Contains("TotalCrimeValue = 0\n", shown);
+			Assert.Contains("TheftString = \"0%\"\n", shown);
+			Assert.Contains("MurderString = \"No murders\"\nMurderValueString = \"0\"\n", shown);
+		}
+
+		[Fact]
+		public void CrimeSimulationReckonsWithThePlannedTransferAndPanelsFollowTheirOwnDistrictsCrime()
+		{
+			Start("districts.json");
+			Run("open PCClusterCrimeManagerViewModel @north.ClusterCitizenManager.ClusterCrimeManager");
+			// Two of Rivers leave and one of Ash comes: 30, 60 and 60 over 3.
+			string shown = Run("set @north.ClusterCitizenManager.ClusterCrimeManager.IsSimulation true", "show");
+			Assert.Contains("TotalCrimeValue = 50\nLawEnforcementStrengthValue = 25\n", shown);
+
+			var redraws = CountRedraws();
+			Run("call @north.ClusterCitizenManager.ClusterCrimeManager.SetCrimeValue 30 1", "call @north.ClusterCitizenManager.ClusterCrimeManager.SetOverallPoliceEfficiency 20");
+			Assert.Equal(2, redraws[0]);
+			Assert.Contains("TraitInstances =\n  [0] @trait_watch\n  [1] @trait_pickpockets\n", Run("call @north.ClusterTraitsManager.AddTrait @trait_pickpockets"));
+			Assert.Equal(3, redraws[0]);
+			// Showing the harbour's crime, the panel no longer follows the north's.
+			Run("call Set @harbour.ClusterCitizenManager.ClusterCrimeManager");
+			redraws[0] = 0;
+			Run("call @north.ClusterCitizenManager.ClusterCrimeManager.SetCrimeValue 60 2", "call @north.ClusterTraitsManager.RemoveTrait @trait_watch");
+			Assert.Equal(0, redraws[0]);
+			Assert.Contains("MurderString = \"2 a day\"\n", Run("show"));
+
+			Run("open PCClusterCrimeBracketsViewModel @harbour.ClusterCitizenManager.ClusterCrimeManager", "call Set @north.ClusterCitizenManager.ClusterCrimeManager");
+			redraws = CountRedraws();
+			Assert.Contains("CrimeSprite = crime_high (Sprite)\n", Run("show"));
+			Run("call @harbour.ClusterCitizenManager.ClusterCrimeManager.SetCrimeValue 5 0");
+			Assert.Equal(0, redraws[0]);
+			Run("call @north.ClusterCitizenManager.ClusterCrimeManager.SetOverallPoliceEfficiency 40");
+			Assert.Equal(1, redraws[0]);
+		}
+
+		[Fact]
+		public void DiseaseTooltipWithoutADistrictOrAnythingThatSpreadsIt()
+		{
+			Start("districts.json");
+			Run("open PCClusterDiseaseManagerViewModel");
+			Assert.Equal("\"-\"", Value("$.DiseaseSpreadingChanceString"));
+			Assert.Equal("\"0\"", Value("$.FinalDiseaseSpreadingChanceString"));
+			// The harbour's people have no status that spreads it, and no trait is at work: no list, no epidemic.
+			string shown = Run("call @traits.State.ActiveTraits.Clear", "call Set @harbour.ClusterDiseaseManager");
+			Assert.Contains("GetListOfStatusesThatInfluenceTheDiseaseSpreadingChanceString = \"\"\nEpidemicPreInfo = \"\"\nEpidemicSpreadingChanceLabel = \"\"\nEpidemicTypeInfo = \"\"\n", shown);
+		}
 	}
 }
