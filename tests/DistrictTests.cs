@@ -250,5 +250,123 @@ namespace Tests
 			string shown = Run("call @traits.State.ActiveTraits.Clear", "call Set @harbour.ClusterDiseaseManager");
 			Assert.Contains("GetListOfStatusesThatInfluenceTheDiseaseSpreadingChanceString = \"\"\nEpidemicPreInfo = \"\"\nEpidemicSpreadingChanceLabel = \"\"\nEpidemicTypeInfo = \"\"\n", shown);
 		}
+
+		[Fact]
+		public void StructuresPanelRowsTheDistrictsBuildingTypesAndListsAClickedTypesNumberedInstances()
+		{
+			Start("districts.json");
+			Assert.Contains("BuildingsInClusterOneRowModelList =\n  [0] PCStructuresInClusterRowModel\n  [1] PCStructuresInClusterRowModel\n", Run("open PCStructuresInClusterViewModel @north"));
+			Assert.Contains("BuildingsInOneRow =\n  [0] (@b_farm, @north)\n  [1] (@b_pier, @north)\n", Run("open PCStructuresInClusterRowViewModel $.BuildingsInClusterOneRowModelList[0]"));
+			string shown = Run("open PCStructuresInClusterByBuildingViewModel $.BuildingsInOneRow[0]");
+			Assert.Contains("BuildingName = \"Farm\"\nBuildingIcon = icon_farm (Sprite)\nCounterText = \"x2\"\nShowCounter = true\nBuildingArchetype = @b_farm\n", shown);
+			Assert.Contains("ShowStructureStatuses = true\nStrucureStates =\n  [0] StructureState.NoWorkers\n  [1] StructureState.NoMaterials\n", shown);
+			Assert.Contains("event: EventBuildingInRowClicked @b_farm\n", Run("call InvokeEventBuildingInRowClicked"));
+
+			// The click lists the farms of this district only, numbered from 1.
+			Run("close", "close", "open PCStructuresBuiltInClusterViewModel $.BuildingsInClusterOneRowModelList[0]");
+			Assert.Contains("SelectedStructureInstances =\n  [0] (@s_farm_1, 1)\n  [1] (@s_farm_2, 2)\n", Run("call BuildingClickedHandler @b_farm"));
+			shown = Run("open PCStructureInClusterInfoPanelViewModel $.SelectedStructureInstances[1]");
+			Assert.Contains("StructureName = \"Farm\"\nStructureIndex = \"2.\"\nShowStructureWorkforceLabel = true\n", shown);
+			Assert.Contains("StructureWorkforceLabel = \"<color=#FF564B><sprite name=\\\"IconCitizens\\\" tint=1> 0/2\"\n", shown);
+			// Only the states with an icon.
+			Assert.Contains("ShowStructureStatuses = true\nShowWorkforceLabelWarning = true\nStrucureStates =\n  [0] StructureState.NoWorkers\n", shown);
+			Run("call SelectStructureInstanceOnMap true");
+			Assert.Equal("@s_farm_2", Value("PCTerrainGridController.FocusedStructure"));
+
+			Assert.Contains("StructureTitleWithVisibilityInfoPrefix = \"Unexplored Old hut\"\n", Run("open PCStructureVisibilityDependantInfoViewModel @s_hut"));
+		}
+
+		[Fact]
+		public void StructureRowShowsWorkforceElseShelterElseServiceAndFollowsThem()
+		{
+			Start("districts.json");
+			string shown = Run("open PCStructureInClusterInfoPanelViewModel [@s_farm_1, 1]");
+			Assert.Contains("StructureWorkforceLabel = \"<sprite name=\\\"IconEmergencyShift\\\" tint=1> <sprite name=\\\"IconCitizens\\\" tint=1> 1/3\"\n", shown);
+			Assert.Contains("ShowWorkforceLabelWarning = false\n", shown);
+			Assert.Contains("1> 2/3\"\n", Run("call @farm_workers.AddCitizen @r2"));
+			// Stopped work: no label, no warning.
+			shown = Run("call Set [@s_farm_3, 1]");
+			Assert.Contains("ShowStructureWorkforceLabel = false\nShowWorkforceStoppedLabel = true\nShowServiceBuildingStatus = false\nShowShelterBuildingStatus = false\nStructureWorkforceLabel = \"\"\n", shown);
+			Assert.Contains("ShowWorkforceLabelWarning = false\n", shown);
+			shown = Run("call Set [@s_hut, 1]");
+			Assert.Contains("ShowServiceBuildingStatus = false\nShowShelterBuildingStatus = true\n", shown);
+			Assert.Contains("ShelterBuildingLabel = \"<sprite name=\\\"IconCitizens\\\" tint=1> 2/4\"\n", shown);
+			Assert.Contains("1> 1/4\"\n", Run("call @hut_residents.RemoveCitizen @r3"));
+			// The tavern's workforce has no places: its guests show.
+			shown = Run("call Set [@s_tavern, 1]");
+			Assert.Contains("ShowServiceBuildingStatus = true\nShowShelterBuildingStatus = false\n", shown);
+			Assert.Contains("ServiceBuildingLabel = \"<sprite name=\\\"IconCitizens\\\" tint=1> 1/6\"\n", shown);
+			Assert.Contains("1> 2/6\"\n", Run("call @tavern_guests.AddActiveUser @r1"));
+			// The hut no longer refreshes the row.
+			var redraws = CountRedraws();
+			Run("call @hut_residents.RemoveCitizen @r2");
+			Assert.Equal(0, redraws[0]);
+		}
+
+		[Fact]
+		public void StructureRowToggleFollowsTheStructureSelectedOnTheMap()
+		{
+			Start("districts.json");
+			Run("call PCTerrainGridController.RequestFocusOnStructureInstance @s_farm_1", "open PCStructureInClusterInfoPanelViewModel [@s_farm_1, 1]");
+			Assert.Contains("=> true\n", Run("call ThisToggle.get_isOn"));
+			Assert.Contains("=> false\n", Run("call Set [@s_farm_2, 2]", "call ThisToggle.get_isOn"));
+			Assert.Contains("=> true\n", Run("call SetToggleStateIfBuildingIsSelectedAndItemActive @s_farm_2", "call ThisToggle.get_isOn"));
+			Assert.Contains("=> false\n", Run("call SetToggleOffIfSameStructure @s_farm_2", "call ThisToggle.get_isOn"));
+			Run("call SelectStructureInstanceOnMap false");
+			Assert.Equal("null", Value("PCTerrainGridController.FocusedStructure"));
+		}
+
+		[Fact]
+		public void TypeTilesAndThePanelFollowBuildingsComingAndGoingInTheirDistrict()
+		{
+			Start("districts.json");
+			string shown = Run("open PCStructuresInClusterByBuildingViewModel [@b_farm, @harbour]");
+			Assert.Contains("CounterText = \"x1\"\n", shown);
+			Assert.Contains("StrucureStates =\n  [0] StructureState.NoMaterials\n", shown);
+
+			Run("open PCStructuresInClusterByBuildingViewModel [@b_farm, @north]", "set BuildingToggle.isOn true");
+			var redraws = CountRedraws();
+			// A new farm here is counted and its state joins; the open list is raised again.
+			shown = Run("call PCBuildingManager.AddBuildingInstance @farm_4", "show");
+			Assert.Contains("CounterText = \"x3\"\n", shown);
+			Assert.Contains("StrucureStates =\n  [0] StructureState.NoWorkers\n  [1] StructureState.NoMaterials\n  [2] StructureState.Paused\n", shown);
+			Assert.Contains("event: EventBuildingInRowClicked @b_farm\n", shown);
+			Assert.Equal(1, redraws[0]);
+			Run("call PCBuildingManager.AddBuildingInstance @well_1");
+			Assert.Equal(1, redraws[0]);
+			Assert.Contains("CounterText = \"x2\"\n", Run("call PCBuildingManager.DisposeBuildingInstance @farm_4", "show"));
+
+			// The panel lists a new kind, drops it when none is left, and keeps a kind while any stands.
+			Run("open PCStructuresInClusterViewModel @north", "call PCBuildingManager.AddBuildingInstance @farm_4");
+			Assert.Equal("[@b_farm, @b_pier, @b_hut, @b_tavern, @b_well]", Value("$._BuildingsInCluster"));
+			Run("call PCBuildingManager.DisposeBuildingInstance @farm_4", "call PCBuildingManager.DisposeBuildingInstance @well_1");
+			Assert.Equal("[@b_farm, @b_pier, @b_hut, @b_tavern]", Value("$._BuildingsInCluster"));
+			Run("set NumberOfBuildingsInOneRow 3");
+			Assert.Equal("[@b_farm, @b_pier, @b_hut]", Value("$.BuildingsInClusterOneRowModelList[0].BuildingsInOneRow"));
+			Assert.Equal("[@b_tavern]", Value("$.BuildingsInClusterOneRowModelList[1].BuildingsInOneRow"));
+
+			// A road's click leaves the list as it is.
+			Run("open PCStructuresBuiltInClusterViewModel $.BuildingsInClusterOneRowModelList[0]", "call BuildingClickedHandler @b_farm");
+			Assert.Contains("[1] (@s_farm_2, 2)\n", Run("call BuildingClickedHandler @road_dirt"));
+		}
+
+		[Fact]
+		public void TitleTakesTheUnexploredPrefixOnlyUnderFogAndOutsideConstruction()
+		{
+			Start("districts.json");
+			Run("open PCStructureVisibilityDependantInfoViewModel @s_hut");
+			var redraws = CountRedraws();
+			Assert.Contains("StructureTitleWithVisibilityInfoPrefix = \"Old hut\"\n",
+				Run("call @tile_fog.VisibilityController.SetVisibility PCTerrainGridTileVisibilityController.Visibility.Seen", "show"));
+			Assert.Equal(1, redraws[0]);
+			Run("call @tile_fog.VisibilityController.SetVisibility PCTerrainGridTileVisibilityController.Visibility.HiddenInFogOfWar", "set @s_hut.Content @hut_site");
+			Assert.Contains("StructureTitleWithVisibilityInfoPrefix = \"Old hut\"\n", Run("show"));
+			// A kind of building, a road, nothing.
+			Assert.Contains("StructureTitleWithVisibilityInfoPrefix = \"Hut\"\n", Run("call Set @b_hut"));
+			Assert.Contains("StructureTitleWithVisibilityInfoPrefix = \"Dirt road\"\n", Run("call Set @road_dirt"));
+			// Away from the hut, its tile's fog no longer redraws the title.
+			Run("call @tile_fog.VisibilityController.SetVisibility PCTerrainGridTileVisibilityController.Visibility.Seen");
+			Assert.Equal(4, redraws[0]);
+		}
 	}
 }
