@@ -368,5 +368,68 @@ namespace Tests
 			Run("call @tile_fog.VisibilityController.SetVisibility PCTerrainGridTileVisibilityController.Visibility.Seen");
 			Assert.Equal(4, redraws[0]);
 		}
+
+		float Journey() => (float)Player.Evaluate("$.JourneyProgressSlider.value", typeof(object));
+
+		[Fact]
+		public void PierPanelListsDeparturesAndArrivalsAndATransfersTribesLabelAndJourney()
+		{
+			Start("districts.json");
+			string shown = Run("open PCPierModuleViewModel @pier_n_handler");
+			Assert.Contains("RelatedCluster = @north\nAreMigrationsPossible = true\nAnyDeparturesActive = true\nAnyArrivalsActive = true\nShowTransferCollection = true\nShowNoTransfersLabel = false\n", shown);
+			Assert.Contains("NoTransfersLabel = \"No departures\"\n", shown);
+			Assert.Contains("TransferListBasedOnDisplayMode =\n  [0] @to_harbour\n", shown);
+			// Two of Rivers on their way to the pier, one of Ash waiting there.
+			shown = Run("open PCPierTransferInstanceViewModel $.TransferListBasedOnDisplayMode[0]");
+			Assert.Contains("TribesWithCitizenCountToTransfer =\n  [@tribe_rivers] 2\n  [@tribe_ash] 1\nSourceClusterName = \"North\"\nDestinationClusterName = \"Harbour\"\nJourneyLabel = \"To Harbour\"\n", shown);
+			Assert.Equal(0.1f, Journey(), 5);
+
+			shown = Run("close", "call SetArrivalsMode true");
+			Assert.Contains("NoTransfersLabel = \"No arrivals\"\n", shown);
+			Assert.Contains("TransferListBasedOnDisplayMode =\n  [0] @to_north\n", shown);
+			// The ferry from the harbour is half way: waiting 1 of 1 (0.3) and the path (0.5 of 0.7).
+			Run("open PCPierTransferInstanceViewModel $.TransferListBasedOnDisplayMode[0]");
+			Assert.Equal(0.65f, Journey(), 5);
+			Assert.Contains("JourneyLabel = \"From Harbour\"\n", Run("call @pier_panel.SetArrivalsMode true", "show"));
+			Run("tick");
+			Assert.Equal(0.825f, Journey(), 5);
+
+			// It lands: its people live in the north now, and the pier has no arrivals left.
+			Run("tick", "close");
+			Assert.Contains("ShowTransferCollection = false\nShowNoTransfersLabel = true\n", Run("show"));
+			Assert.Contains("ActiveTransfersArrivalsList = []\n", Run("show"));
+			Assert.Equal("5", Value("@north.ClusterCitizenManager.Citizens.Count"));
+		}
+
+		[Fact]
+		public void CitizensAtThePierReadyTheFerryWhoseJourneyMovesTheRowUntilItLands()
+		{
+			Start("districts.json");
+			Run("open PCPierModuleViewModel @pier_n_handler");
+			var panelRedraws = CountRedraws();
+			Run("open PCPierTransferInstanceViewModel $.TransferListBasedOnDisplayMode[0]");
+			Run("call @to_harbour.CitizenReady @r2");
+			Assert.Equal(0.2f, Journey(), 5);
+			// The last one in: the ferry is made ready and the row follows its journey.
+			Run("call @to_harbour.CitizenReady @r3");
+			Assert.Equal(0.3f, Journey(), 5);
+			Run("tick");
+			Assert.Equal(0.335f, Journey(), 5);
+			Run("tick 19");
+			Assert.Equal(1f, Journey(), 5);
+			// Both of the pier's transfers have ended: the arrival from the harbour, then this one.
+			Assert.Equal(2, panelRedraws[0]);
+			Assert.Equal("5", Value("@harbour.ClusterCitizenManager.Citizens.Count"));
+			// Without a model the row keeps its transfer.
+			Assert.Contains("SourceClusterName = \"North\"\n", Run("call Set null", "show"));
+
+			// A new transfer is listed, and followed until it ends; a toggle turning off changes nothing.
+			Run("close");
+			Assert.Contains("TransferListBasedOnDisplayMode =\n  [0] PCBuildingFunctionModulePierHandlerTransfer (PCBuildingFunctionModulePierHandlerTransfer)\n", Run("call @pier_n_handler.CreateTransfer @pier_h_handler [@r1]", "show"));
+			Assert.Equal(3, panelRedraws[0]);
+			Run("call $.TransferListBasedOnDisplayMode[0].CitizenReady @r1", "tick 20");
+			Assert.Equal(4, panelRedraws[0]);
+			Assert.Contains("NoTransfersLabel = \"No departures\"\n", Run("call SetArrivalsMode false"));
+		}
 	}
 }
