@@ -1,6 +1,6 @@
 using System;
 
-/// <summary>The table record of a kind of building: how it is built, taken down and used.</summary>
+/// <summary>The table record of a kind of building: its id, how it is built, taken down and used.</summary>
 [Serializable]
 public class PCDataBuildingsTuple
 {

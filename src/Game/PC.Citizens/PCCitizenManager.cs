@@ -43,6 +43,9 @@ namespace PC.Citizens
 
 		public List<PCCitizenTribe> GetActiveTribes() => State.GetActiveTribes();
 
+		public List<PCCitizenTribe> GetActiveTribesList() => State.GetActiveTribes();
+
+
 		public List<PCCitizenTribe> GetActiveTribesListSortedByArriveTick() => GetActiveTribes().OrderBy(tribe => tribe.ArriveTick).ToList();
 
 		public bool TryGetIdeologyById(string id, out PCCitizenIdeology ideology) => State.IdeologyById.TryGetValue(id, out ideology);

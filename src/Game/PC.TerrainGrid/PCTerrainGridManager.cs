@@ -28,5 +28,7 @@ namespace PC.TerrainGrid
 		public BillboardIcons BillboardIconsCollection = new BillboardIcons();
 		/// <summary>The colours districts are drawn in, by each district's colour index.</summary>
 		public List<ColorSwatch> ColorSwatches = new List<ColorSwatch>();
+		/// <summary>The effect played on a point of interest's derelict once the camera reaches it.</summary>
+		public GameObject POIEffectObject;
 	}
 }

@@ -12,6 +12,7 @@ namespace PC
 		{
 			TechTree,
 			UnlockTechTreeLink,
+			TechTreeIntroduction,
 			Districts
 		}
 

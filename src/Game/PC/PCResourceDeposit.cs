@@ -3,7 +3,7 @@ using VM;
 
 namespace PC
 {
-	/// <summary>A kind of deposit (a copper vein, a fish shoal): its asset and the resources it holds.</summary>
+	/// <summary>A kind of deposit (a copper vein, a fish shoal): its asset, the resources it holds, and whether it is still locked to the city.</summary>
 	public class PCResourceDeposit : VMAsset
 	{
 		[SerializeField] PCResourceDepositAsset DepositAsset;
