@@ -1,8 +1,8 @@
 // Stand-in for the VM save system's serializer: reads and writes the world format (a save file), JSON
 // with "Meta" (string values) and "Objects" (every object of the game, with "$id" and "$type").
 // Fields are filled as the engine serializes them: public and [SerializeField] fields by name; "@id"
-// is a reference to another object of the file; enums by name; lists, arrays and dictionaries; a
-// blank named asset (a sprite) for a name that is no reference; a tuple by its items.
+// is a reference to another object of the file; enums by name; lists, arrays and dictionaries; tuples
+// by their items ("Item1"...); a blank named asset (a sprite) for a name that is no reference.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -258,10 +258,10 @@ namespace VM
 				var arguments = type.GetGenericArguments();
 				return Activator.CreateInstance(type, Convert(element.GetProperty("Key"), arguments[0], data), Convert(element.GetProperty("Value"), arguments[1], data));
 			}
-			if (IsTuple(type))
+			if (type.IsClass && typeof(ITuple).IsAssignableFrom(type))
 			{
-				var arguments = type.GetGenericArguments();
-				return Activator.CreateInstance(type, arguments.Select((argument, i) => Convert(element.GetProperty("Item" + (i + 1)), argument, data)).ToArray());
+				var items = type.GetGenericArguments().Select((argument, i) => Convert(element.GetProperty("Item" + (i + 1)), argument, data)).ToArray();
+				return Activator.CreateInstance(type, items);
 			}
 			if (element.ValueKind == JsonValueKind.Object)
 			{
@@ -296,9 +296,6 @@ namespace VM
 			}
 			throw new FormatException($"'{text}' is no {type.Name}");
 		}
-
-		/// <summary>A System.Tuple, read and written as its items "Item1", "Item2"...</summary>
-		static bool IsTuple(Type type) => type.IsGenericType && type.IsClass && type.FullName.StartsWith("System.Tuple`");
 
 		public static Type[] DictionaryTypes(Type type)
 		{
@@ -436,13 +433,13 @@ namespace VM
 				WriteValue(writer, type.GetProperty("Value").GetValue(value), type.GetGenericArguments()[1], data, path);
 				writer.WriteEndObject();
 			}
-			else if (IsTuple(type))
+			else if (value is ITuple tuple && type.IsClass)
 			{
 				writer.WriteStartObject();
-				for (int i = 1; i <= type.GetGenericArguments().Length; i++)
+				for (int i = 0; i < tuple.Length; i++)
 				{
-					writer.WritePropertyName("Item" + i);
-					WriteValue(writer, type.GetProperty("Item" + i).GetValue(value), type.GetGenericArguments()[i - 1], data, path);
+					writer.WritePropertyName("Item" + (i + 1));
+					WriteValue(writer, tuple[i], type.GetGenericArguments()[i], data, path);
 				}
 				writer.WriteEndObject();
 			}

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace PC
+namespace PC.ContentLock
 {
 	/// <summary>The content lock manager's state: the locks in force.</summary>
 	[Serializable]
@@ -12,10 +12,14 @@ namespace PC
 		{
 			TechTree,
 			UnlockTechTreeLink,
+			LawTree,
+			DistrictsView,
+			PCContentLock_LawTreeDemo,
 			TechTreeIntroduction,
-			Districts
+			/// <summary>The districts window names the districts view's lock so.</summary>
+			Districts = DistrictsView
 		}
 
-		public List<EContentLockType> ActiveLocks = new List<EContentLockType>();
+		public HashSet<EContentLockType> ActiveContentLocks = new HashSet<EContentLockType>();
 	}
 }
