@@ -30,7 +30,7 @@ namespace PC
 		}
 
 		/// <summary>One game tick: the ferries leaving from here sail on.</summary>
-		public void Tick()
+		internal void Tick()
 		{
 			foreach (var transfer in new List<PCBuildingFunctionModulePierHandlerTransfer>(Departures)) transfer.Sail();
 		}

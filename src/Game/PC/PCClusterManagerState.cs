@@ -9,9 +9,9 @@ namespace PC
 	{
 		public List<PCCluster> Clusters = new List<PCCluster>();
 
+		public event Action EventNonSerializedClustersStateChanged;
 		public event Action<PCCluster> EventClusterCreated;
 		public event Action<PCCluster> EventClusterRemoved;
-		public event Action EventNonSerializedClustersStateChanged;
 
 		internal void InvokeClusterCreated(PCCluster cluster)
 		{
