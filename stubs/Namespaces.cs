@@ -20,4 +20,5 @@ namespace VM.Odin { internal static class NamespaceMarker { } }
 namespace VM.Template { internal static class NamespaceMarker { } }
 namespace VM.VMScriptableObjectInstallers { internal static class NamespaceMarker { } }
 namespace VM.VMScriptableObjects { internal static class NamespaceMarker { } }
+namespace VM.VMStates { internal static class NamespaceMarker { } }
 namespace VMResourcesOutputs { internal static class NamespaceMarker { } }

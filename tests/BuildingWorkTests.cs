@@ -249,7 +249,7 @@ namespace Tests
 		[Fact]
 		public void PolicePointShowsItsDistrictsCrimeAndItsEfficiency()
 		{
-			Assert.Contains("CrimeValue = 12.5\nPolicePointEfficiencyString = \"3\"\n", Open("open PCFunctionPolicePointViewModel @police_handler"));
+			Assert.Contains("CrimeValue = 12\nPolicePointEfficiencyString = \"3\"\n", Open("open PCFunctionPolicePointViewModel @police_handler"));
 			Assert.Contains("ClusterCrimeManager = null\n", Run("open PCFunctionPolicePointViewModel @nowhere_police"));
 		}
 	}

@@ -40,6 +40,9 @@ public class PCDataTraitsTuple
 		ModifyChangeOfRelation,
 		ModifyRelationsChangeByBracket,
 		ModifyInfluenceIncrease,
+		DiseaseSpreadChance,
+		ModifyMurdersRate,
+		ModifyTheftsRate,
 		/// <summary>Changes what a production building makes.</summary>
 		BuildingProduction,
 		/// <summary>Changes what a police point does.</summary>

@@ -16,7 +16,9 @@ namespace PC.ContentLock
 			DistrictsView,
 			/// <summary>The law tree of the demo.</summary>
 			PCContentLock_LawTreeDemo,
-			TechTreeIntroduction
+			TechTreeIntroduction,
+			/// <summary>The districts window names the districts view's lock so.</summary>
+			Districts = DistrictsView
 		}
 
 		public HashSet<EContentLockType> ActiveContentLocks = new HashSet<EContentLockType>();

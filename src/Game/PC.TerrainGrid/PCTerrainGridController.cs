@@ -12,7 +12,7 @@ namespace PC.TerrainGrid
 
 		[Inject] PCTerrainGridManager GridManager;
 
-		/// <summary>The structure the camera was last asked to look at.</summary>
+		/// <summary>The structure the camera was last asked to look at, which is selected; none once deselected.</summary>
 		public PCStructureInstance FocusedStructure { get; private set; }
 
 		/// <summary>The building the player is moving, waiting for a tile to go to; none while nothing moves.</summary>
@@ -49,7 +49,11 @@ namespace PC.TerrainGrid
 			GridManager.GetState().InvokeCameraFocusReached();
 		}
 
+		/// <summary>The player leaves the selected structure.</summary>
+		public void RequestDeselectCurrentStructureInstance() => FocusedStructure = null;
+
 		public void RequestStructureEffect(PCStructureInstance structure, GameObject effect, bool playOnce) => StructureEffect = (structure, effect);
+
 		/// <summary>The building starts moving: it waits for the player to pick the tile it goes to.</summary>
 		public void RequestBuildingMove(PCBuildingInstance building)
 		{

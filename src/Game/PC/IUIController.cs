@@ -1,6 +1,6 @@
 namespace PC
 {
-	/// <summary>The game's interface: what it has the player placing now, and which windows are open.</summary>
+	/// <summary>The game's interface: what it has the player placing now, which windows are open, and the structure whose panel is open.</summary>
 	public interface IUIController
 	{
 		/// <summary>What the structures being placed cost; null while nothing is placed.</summary>
@@ -12,5 +12,8 @@ namespace PC
 		bool SaveOrLoadMenuActive();
 
 		bool QuestWindowActive();
+
+		/// <summary>A structure's panel is open: the structure selected on the map.</summary>
+		bool IsBuildingPanelActive(out PCStructureInstance structureInstance);
 	}
 }

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace PC
 {
-	/// <summary>The structures the player built, such as the storage buildings, the first camp and the derelicts found; tells when their count changes.</summary>
+	/// <summary>The structures the player built, such as the storage buildings, the first camp, the derelicts found and the piers; tells when their count changes.</summary>
 	[Serializable]
 	public class PCCreatedStructures
 	{
@@ -12,6 +12,7 @@ namespace PC
 		public PCBuildingInstance EncampmentInstance;
 		/// <summary>The derelict buildings found.</summary>
 		public List<PCBuildingInstance> Derelicts = new List<PCBuildingInstance>();
+		public List<PCBuildingFunctionModulePierHandler> Piers = new List<PCBuildingFunctionModulePierHandler>();
 
 		public event Action<int> EventNonSerializedStorageInstancesCountChanged;
 	}

@@ -1,21 +1,29 @@
 using System;
 using System.Collections.Generic;
-using UnityEngine;
 using VM;
 
 namespace PC
 {
-	/// <summary>A service building's places for guests, and the guests using them; tells when guests come and go.</summary>
+	/// <summary>A service building's places for guests and the guests using them now; tells when a guest comes or goes.</summary>
 	public class PCStructureContentUsageSlots : VMSerializableScriptableObject
 	{
 		public List<PCCitizen> ActiveUsers = new List<PCCitizen>();
-		[SerializeField] int Slots;
+		public int SlotsCount;
 
 		public event Action<PCStructureContentUsageSlots, PCCitizen> EventUserAddedAsActive;
 		public event Action<PCStructureContentUsageSlots, PCCitizen> EventUserRemoved;
 		public event Action<PCStructureContentUsageSlots> EventNonSerializedAllUsersRemoved;
 		public event Action<PCStructureContentUsageSlots, PCCitizen> EventNonSerializedUserReassignedAsActive;
 
-		public int SlotsCount => Slots;
+		public void AddActiveUser(PCCitizen citizen)
+		{
+			ActiveUsers.Add(citizen);
+			EventUserAddedAsActive?.Invoke(this, citizen);
+		}
+
+		public void RemoveUser(PCCitizen citizen)
+		{
+			if (ActiveUsers.Remove(citizen)) EventUserRemoved?.Invoke(this, citizen);
+		}
 	}
 }

@@ -1,13 +1,15 @@
 using System.Collections.Generic;
 using System.Linq;
 using PC.Logistics;
+using PC.TerrainGrid;
 using Zenject;
 
 namespace PC
 {
 	/// <summary>
 	/// The game's interface: the structure being placed is the building or road chosen to build; the
-	/// windows open now, by name, as they open and close.
+	/// windows open now, by name, as they open and close; the panel open is that of the structure selected
+	/// on the map.
 	/// </summary>
 	public class PCUIController : IUIController
 	{
@@ -34,5 +36,11 @@ namespace PC
 		public bool SaveOrLoadMenuActive() => OpenWindows.Contains(SaveLoadMenuWindow);
 
 		public bool QuestWindowActive() => OpenWindows.Contains(QuestWindow);
+
+		public bool IsBuildingPanelActive(out PCStructureInstance structureInstance)
+		{
+			structureInstance = PCTerrainGridController.Instance ? PCTerrainGridController.Instance.FocusedStructure : null;
+			return structureInstance;
+		}
 	}
 }
