@@ -10,6 +10,8 @@ public static class ExtensionMethods
 {
 	public static bool IsNullOrEmpty<T>(this IEnumerable<T> collection) => collection == null || !collection.Any();
 
+	public static bool IsValidIndex<T>(this IList<T> list, int index) => list != null && index >= 0 && index < list.Count;
+
 	/// <summary>Keeps the image's colour, with that opacity.</summary>
 	public static void SetAlpha(this Image image, float alpha)
 	{

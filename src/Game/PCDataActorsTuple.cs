@@ -4,5 +4,7 @@ using System;
 [Serializable]
 public class PCDataActorsTuple
 {
+	public string NameKey;
+	public string TitleKey;
 	public string FluffKey;
 }

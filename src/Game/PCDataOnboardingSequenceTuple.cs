@@ -7,6 +7,10 @@ public class PCDataOnboardingSequenceTuple
 	public enum EStartingIDKey
 	{
 		/// <summary>A tribe's unrest reached 40.</summary>
-		E40UnrestTribe
+		E40UnrestTribe,
+		/// <summary>A choice added unrest.</summary>
+		Seq_Unrest,
+		/// <summary>An event with choices that tribes weigh differently is open.</summary>
+		PooledEventToMiniEvent
 	}
 }

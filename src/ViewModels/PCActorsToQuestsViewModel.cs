@@ -35,9 +35,9 @@ namespace PC.ViewModels
         protected override bool IsModelNotNull() => Model.Key != null && !Model.Value.IsNullOrEmpty();
 
         [VM.MVVM.MVVMBiding]
-        public List<PCQuestInstance> ShownMainQuests => Model.Value.Where(q => q.Quest.Asset.Data.Type == PCDataQuestsTuple.EType.main).ToList();
+        public List<PCQuestInstance> ShownMainQuests => Model.Value.Where(q => q.Quest.Asset.Data.Type == PCDataQuestsTuple.EType.Main).ToList();
         [VM.MVVM.MVVMBiding]
-        public List<PCQuestInstance> ShownSideQuests => Model.Value.Where(q => q.Quest.Asset.Data.Type == PCDataQuestsTuple.EType.side).ToList();
+        public List<PCQuestInstance> ShownSideQuests => Model.Value.Where(q => q.Quest.Asset.Data.Type == PCDataQuestsTuple.EType.Side).ToList();
 
         [VM.MVVM.MVVMBiding]
         public Sprite ActorPortrait => Actor ? Actor.Actor.Asset.GetCharacterIcon : null;

@@ -1,5 +1,5 @@
-// Stand-in for the VM framework's on-demand resource (an asset loaded by address while someone holds
-// it): LoadItem loads it for an owner, ReleaseItem lets the owner go, and it unloads when nobody holds
+// Stand-in for the VM framework's on-demand resource (an asset loaded by address, GetPath, while someone
+// holds it): LoadItem loads it for an owner, ReleaseItem lets the owner go, and it unloads when nobody holds
 // it. The engine's art is not here: a sprite loads as a blank placeholder named after the address.
 using System.Collections.Generic;
 using UnityEngine;
@@ -12,6 +12,9 @@ namespace VM
 
 		readonly HashSet<object> Owners = new HashSet<object>();
 		Object LoadedObject;
+
+		/// <summary>The address the asset is loaded from.</summary>
+		public string GetPath => Address;
 
 		public void LoadItem<T>(object owner) where T : Object, new()
 		{

@@ -44,6 +44,8 @@ namespace PC.Buildings
 		public List<PCTechTreePerk> LockingTechTreePerks = new List<PCTechTreePerk>();
 		/// <summary>The key resource its taking down asks for; none when it needs no key.</summary>
 		public PCResource LockingResource;
+		/// <summary>The derelict's structure on the map.</summary>
+		public PCStructureInstance RelatedStructureInstance;
 
 		public event Action<PCBuildingDerelictModule> EventNonSerializedStateChanged;
 

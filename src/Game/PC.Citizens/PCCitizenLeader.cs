@@ -12,7 +12,7 @@ namespace PC.Citizens
 {
 	/// <summary>
 	/// A tribe's leader, or a candidate to lead it: name, title and story, portrait, the actor whose
-	/// character image is shown, traits, and the advice given on game events.
+	/// character image is shown, traits, and the advice given and the choices favoured on game events.
 	/// </summary>
 	public class PCCitizenLeader : VMSerializableScriptableObject
 	{
@@ -42,6 +42,7 @@ namespace PC.Citizens
 		[field: SerializeField] public PCActorInstance Actor { get; private set; }
 		[SerializeField] List<PCTraitInstance> Traits = new List<PCTraitInstance>();
 		[SerializeField] Dictionary<PCGameEventInstance, List<Advice>> AdvicesByEvent = new Dictionary<PCGameEventInstance, List<Advice>>();
+		[SerializeField] Dictionary<PCGameEventInstance, List<PCGameEventChoiceAsset>> HighlightedChoicesByEvent = new Dictionary<PCGameEventInstance, List<PCGameEventChoiceAsset>>();
 
 		public string Name => NameKey.GetTranslationFromId();
 
@@ -50,9 +51,13 @@ namespace PC.Citizens
 		public string Fluff => FluffKey.GetTranslationFromId();
 
 		/// <summary>The actor's character image while it is loaded; none without an actor.</summary>
-		public Sprite CharacterImage => Actor ? Actor.Actor.Asset.GetCharacterImage() : null;
+		public Sprite CharacterImage => Actor ? Actor.Actor.Asset.GetCharacterImage : null;
 
 		public List<PCTraitInstance> GetTraits() => Traits;
+
+		/// <summary>The choices the leader favours in the event; none when it favours none.</summary>
+		public List<PCGameEventChoiceAsset> GetHighlightedChoices(PCGameEventInstance gameEvent) =>
+			gameEvent && HighlightedChoicesByEvent.TryGetValue(gameEvent, out var choices) ? choices : new List<PCGameEventChoiceAsset>();
 
 		/// <summary>The leader's advice on the event, strongest first; null when the leader has none.</summary>
 		public List<Advice> GiveAdvicesAbout(PCGameEventInstance gameEvent) =>

@@ -21,6 +21,13 @@ namespace PC.Citizens
 
 		public event Action<PCCitizenTribe, int> EventUnrestChanged;
 
+		/// <summary>Adds to the tribe's unrest (below 0 calms it), kept within 0 and 100.</summary>
+		public void ChangeUnrest(PCCitizenTribe tribe, int change)
+		{
+			UnrestValue = Math.Clamp(UnrestValue + change, 0, 100);
+			EventUnrestChanged?.Invoke(tribe, UnrestValue);
+		}
+
 		/// <summary>The word for the unrest's quarter of the range.</summary>
 		public string GetCurrentUnrestValueDescriptiveLabel() => DescriptiveLabelKeys[Mathf.Min(UnrestValue / 25, DescriptiveLabelKeys.Length - 1)].GetTranslationFromId();
 	}

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using I2.Loc;
+using PC.Conditions;
 
 namespace PC.Extensions
 {
@@ -10,20 +11,20 @@ namespace PC.Extensions
 	public static class LocalizationExtensionMethods
 	{
 		/// <summary>
-		/// A missing term gives the translation of fallbackId when one is given, else null when
-		/// nullIfMissing, else its own id.
+		/// A missing term gives null when nullIfMissing, else its own id. The context's named values
+		/// (an event's, a quest's) fill what the parameters leave.
 		/// </summary>
-		public static string GetTranslationFromId(this string id, Dictionary<string, string> parameters = null, bool nullIfMissing = false, string fallbackId = null)
+		public static string GetTranslationFromId(this string id, Dictionary<string, string> parameters = null, bool nullIfMissing = false, IConditionContext context = null)
 		{
 			if (!LocalizationManager.TryGetTranslation(id, out string translation))
 			{
-				if (fallbackId != null) return fallbackId.GetTranslationFromId(parameters);
 				if (nullIfMissing) return null;
 				translation = id;
 			}
-			if (parameters != null && translation != null)
+			foreach (var values in new[] { parameters, context?.GetContextParameters() })
 			{
-				foreach (var parameter in parameters)
+				if (values == null || translation == null) continue;
+				foreach (var parameter in values)
 				{
 					translation = translation.Replace("{[" + parameter.Key + "]}", parameter.Value);
 				}

@@ -26,6 +26,7 @@ namespace PC.PCInput
 
 		event Action EventShowKeyShortcutsButtonDown;
 		event Action EventShowKeyShortcutsButtonUp;
+		event Action EventOpenQuestsButtonDown;
 
 		/// <summary>Binds the key to the action's primary or secondary slot; KeyCode.None clears the slot.</summary>
 		void ChangeInputBinding(string actionName, KeyCode keyCode, bool isPrimary);

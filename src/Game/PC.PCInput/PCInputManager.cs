@@ -9,13 +9,15 @@ namespace PC.PCInput
 	/// <summary>
 	/// The game's IInputManager over the input library's player: the bindable actions read and write the
 	/// keyboard maps (the map index of a binding counts among the keyboard maps only); each frame it
-	/// follows the device in use and the show-shortcuts key, which is ignored while a key is being
-	/// captured for a binding.
+	/// follows the device in use, the show-shortcuts key and the quests key, which are ignored while a
+	/// key is being captured for a binding.
 	/// </summary>
 	public class PCInputManager : MonoBehaviour, IInputManager
 	{
 		/// <summary>The action whose key, while held, shows the key shortcuts over the buttons.</summary>
 		public const string ShowKeyShortcutsAction = "ShowKeyShortcuts";
+		/// <summary>The action that opens the quest window.</summary>
+		public const string OpenQuestsAction = "OpenQuests";
 
 		[SerializeField] Player RewiredPlayer = new Player();
 		[field: SerializeField] public List<PCInputActionBindingHelper> CustomizableActionsAndMapCategories { get; private set; } = new List<PCInputActionBindingHelper>();
@@ -29,6 +31,7 @@ namespace PC.PCInput
 		public event Action<bool> EventActiveControllerChangedToJoystick;
 		public event Action EventShowKeyShortcutsButtonDown;
 		public event Action EventShowKeyShortcutsButtonUp;
+		public event Action EventOpenQuestsButtonDown;
 
 		void Awake() => RefreshCurrentKeys();
 
@@ -48,6 +51,7 @@ namespace PC.PCInput
 			}
 			if (RewiredPlayer.GetButtonDown(ShowKeyShortcutsAction)) EventShowKeyShortcutsButtonDown?.Invoke();
 			if (RewiredPlayer.GetButtonUp(ShowKeyShortcutsAction)) EventShowKeyShortcutsButtonUp?.Invoke();
+			if (RewiredPlayer.GetButtonDown(OpenQuestsAction)) EventOpenQuestsButtonDown?.Invoke();
 		}
 
 		public void ChangeInputBinding(string actionName, KeyCode keyCode, bool isPrimary)

@@ -12,6 +12,8 @@ namespace PC.TechTree
 
 		public bool IsLocked() => Locked;
 
+		public void Unlock() => Locked = false;
+
 		public string GetName() => Asset.Data.NameKey.GetTranslationFromId();
 
 		/// <summary>The name of what the perk gives.</summary>

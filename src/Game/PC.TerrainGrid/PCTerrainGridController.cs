@@ -4,7 +4,7 @@ using Zenject;
 
 namespace PC.TerrainGrid
 {
-	/// <summary>The map in the scene: finds tiles by position, moves the camera to structures and starts moving buildings.</summary>
+	/// <summary>The map in the scene: finds tiles by position, moves the camera to structures and districts and starts moving buildings.</summary>
 	public class PCTerrainGridController : MonoBehaviour
 	{
 		public static PCTerrainGridController Instance { get; private set; }
@@ -13,6 +13,9 @@ namespace PC.TerrainGrid
 
 		/// <summary>The structure the camera was last asked to look at.</summary>
 		public PCStructureInstance FocusedStructure { get; private set; }
+
+		/// <summary>The district the camera was last asked to look at.</summary>
+		public PCCluster FocusedCluster { get; private set; }
 
 		/// <summary>The building the player is moving, waiting for a tile to go to; none while nothing moves.</summary>
 		public PCMovingBuildingInstance MovingBuilding { get; private set; }
@@ -31,6 +34,8 @@ namespace PC.TerrainGrid
 		{
 			FocusedStructure = structure;
 		}
+
+		public void RequestFocusOnSelectedCluster(PCCluster cluster) => FocusedCluster = cluster;
 
 		/// <summary>The building starts moving: it waits for the player to pick the tile it goes to.</summary>
 		public void RequestBuildingMove(PCBuildingInstance building)

@@ -104,6 +104,9 @@ namespace PC
 
 		public bool IsPerkLocked() => Locked;
 
+		/// <summary>The city holds the materials to build one now.</summary>
+		public bool CanBuildNow() => !ConstructionMaterials || ConstructionMaterials.ValueByResource.All(cost => cost.Key.GetResourceValue() >= cost.Value);
+
 		/// <summary>The perk that locked the building is researched.</summary>
 		public void Unlock()
 		{

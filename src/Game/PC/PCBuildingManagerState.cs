@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using PC.Citizens;
 using PC.ViewModels;
 using UnityEngine;
@@ -22,6 +23,9 @@ namespace PC
 		/// <summary>Per social building and its place, the citizens of each tribe who met there.</summary>
 		[NonSerialized] public Dictionary<(PCBuilding, Vector2Int), Dictionary<PCCitizenTribe, HashSet<PCCitizen>>> SocialEncouters =
 			new Dictionary<(PCBuilding, Vector2Int), Dictionary<PCCitizenTribe, HashSet<PCCitizen>>>();
+
+		/// <summary>The kinds of building by id.</summary>
+		public Dictionary<string, PCBuilding> BuildingById => Buildings.ToDictionary(building => building.GetId());
 
 		public event Action<PCBuildingInstance> EventBuildingInstanceCreated;
 		public event Action<PCBuildingInstance> BuildingInstanceDisposedEvent;

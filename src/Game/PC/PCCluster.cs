@@ -22,6 +22,7 @@ namespace PC
 		void Awake()
 		{
 			ClusterCitizenManager.Cluster = this;
+			ClusterDiseaseManager.Cluster = this;
 			ClusterCitizenManager.Citizens.ForEach(citizen => citizen.ClusterCitizenManager = ClusterCitizenManager);
 		}
 	}

@@ -11,7 +11,8 @@ namespace PC
 		public enum EContentLockType
 		{
 			TechTree,
-			UnlockTechTreeLink
+			UnlockTechTreeLink,
+			Laws
 		}
 
 		public List<EContentLockType> ActiveLocks = new List<EContentLockType>();

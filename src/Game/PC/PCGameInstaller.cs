@@ -1,8 +1,11 @@
 using System.Linq;
+using PC.Buildings;
 using PC.Citizens;
 using PC.Citizens.Needs;
+using PC.Conditions;
 using PC.ContentUnit;
 using PC.Core;
+using PC.Effects;
 using PC.GameEvents;
 using PC.Hyperlinks;
 using PC.Laws;
@@ -11,11 +14,14 @@ using PC.LevelGenerator;
 using PC.Mods;
 using PC.Onboarding;
 using PC.PCInput;
+using PC.Quests;
 using PC.SaveLoad;
 using PC.TechTree;
 using PC.Scenarios;
 using PC.Statistics;
+using PC.StoryChapters;
 using PC.TerrainGrid;
+using PC.Tokens;
 using PC.Traits;
 using PC.UI;
 using UnityEngine;
@@ -96,6 +102,18 @@ namespace PC
 			BindFromWorld<PCStatisticsManager>();
 			BindFromWorld<PCTimeManager>();
 			BindFromWorld<PCContentUnitManager>();
+
+			// Progression: quests, game events and their choices, collectables, crises
+			BindFromWorld<PCQuestManager>();
+			BindFromWorld<PCStoryChaptersManager>();
+			BindFromWorld<PCTokensManager>();
+			BindFromWorld<PCBuildingDerelictModulesDataManager>();
+			Container.Bind<PCGameEventsFlagsController>().AsSingle();
+			// Conditions, effects and events act on the city: they get its managers.
+			foreach (var content in World.Objects.Where(found => found is PCCondition || found is PCEffect || found is PCGameEventInstance))
+			{
+				Container.QueueForInject(content);
+			}
 		}
 
 		/// <summary>

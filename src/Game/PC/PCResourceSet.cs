@@ -66,6 +66,8 @@ namespace PC
 
 		public bool ContainsResource(PCResource resource) => Values.ContainsKey(resource);
 
+		public bool IsEmpty() => Values.Count == 0;
+
 		/// <summary>True when the set holds nothing: no resource, or none above 0.</summary>
 		public bool IsEmptyOrHasEmptyResources() => Values.Values.All(value => value <= 0);
 

@@ -1,0 +1,15 @@
+using System;
+using System.Collections.Generic;
+
+namespace PC.Quests
+{
+	/// <summary>The quest manager's state: the quests under way, those succeeded and failed, and the map places they point at.</summary>
+	[Serializable]
+	public class PCQuestManagerState
+	{
+		public List<PCQuestInstance> ActiveQuestInstances = new List<PCQuestInstance>();
+		public List<PCQuestInstance> SucceededQuestInstances = new List<PCQuestInstance>();
+		public List<PCQuestInstance> FailedQuestInstances = new List<PCQuestInstance>();
+		public PCQuestsLocationController LocationController = new PCQuestsLocationController();
+	}
+}

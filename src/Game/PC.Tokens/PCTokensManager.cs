@@ -1,0 +1,7 @@
+namespace PC.Tokens
+{
+	/// <summary>The game's tokens, and those the city holds.</summary>
+	public class PCTokensManager : PCManagerWithState<PCTokensManagerState>
+	{
+	}
+}
