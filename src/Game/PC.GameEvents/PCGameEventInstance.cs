@@ -14,9 +14,10 @@ namespace PC.GameEvents
 {
 	/// <summary>
 	/// A game event that has happened (a story beat, a choice...): its content, the actor who speaks,
-	/// the quest it starts, the clan it finds or banishes, its named values, where workers answer it,
-	/// and the choice made with what it did. A choice is made once: its conditions must hold, its
-	/// resources and influence are paid, its effects run, and a starting quest begins.
+	/// the quest it starts or ends, the clan it finds or banishes, its named values, where workers
+	/// answer it, and the choice made with what it did. A choice is made once: its conditions must
+	/// hold, its resources and influence are paid, its effects run, and a starting quest begins (the
+	/// end of an ended one is closed).
 	/// </summary>
 	public class PCGameEventInstance : VMAsset, IConditionContext
 	{
@@ -72,9 +73,13 @@ namespace PC.GameEvents
 			InfluenceManager.ChangeInfluence(-choice.GetInfluenceAmountById(context));
 			SelectedChoice = choice;
 			LastChoiceLogs = choice.EffectDescriptionsReadOnly.Select(effect => effect.Execute(context)).ToList();
-			if (StartingQuest && Quest)
+			if (Quest && StartingQuest)
 			{
 				QuestManager.StartQuest(Quest);
+			}
+			else if (Quest)
+			{
+				QuestManager.CloseQuest(Quest);
 			}
 		}
 	}

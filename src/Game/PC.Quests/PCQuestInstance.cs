@@ -17,8 +17,9 @@ namespace PC.Quests
 		public enum EQuestInstanceState
 		{
 			InProgress,
-			/// <summary>Fulfilled; waits for the player to hand it in.</summary>
+			/// <summary>Just succeeded: its end is being shown.</summary>
 			Completed,
+			/// <summary>Succeeded, its end shown.</summary>
 			Succeeded,
 			Failed
 		}
@@ -42,7 +43,8 @@ namespace PC.Quests
 		public IReadOnlyList<PCQuestConditionInstance> SuccessConditions => Success;
 		public IReadOnlyList<PCQuestConditionInstance> FailureConditions => Failure;
 
-		public bool CanManuallyReturnQuest => Quest.Asset.Data.PlayerFinalization && State == EQuestInstanceState.Completed;
+		/// <summary>A quest the player hands in, under way, with all its success conditions holding.</summary>
+		public bool CanManuallyReturnQuest => Quest.Asset.Data.PlayerFinalization && State == EQuestInstanceState.InProgress && Success.All(condition => condition.IsFulfilled());
 
 		void OnEnable()
 		{

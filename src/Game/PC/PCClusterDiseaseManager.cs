@@ -17,5 +17,8 @@ namespace PC
 		public string GetDiseaseSpreadingChanceLabel() => DiseaseSpreadingChanceKey.GetTranslationFromId();
 
 		public int GetSickCitizensCount() => Cluster.ClusterCitizenManager.Citizens.Count(citizen => citizen.CitizenDiseaseManager.IsSick());
+
+		/// <summary>The district, as a list of contaminated districts names it.</summary>
+		public override string ToString() => Cluster.GetClusterName();
 	}
 }
