@@ -1,284 +1,259 @@
-using PC.Quests;
-using VM;
-using VM.MVVM;
 using Xunit;
 
 namespace Tests
 {
 	public class ProgressionTests : PlayerTest
 	{
-		/// <summary>What a path holds, as the player prints it.</summary>
-		string Value(string path) => Player.Format(Player.Evaluate(path, typeof(object)));
-
-		T WorldObject<T>(string id)
+		/// <summary>
+		/// Opens a category panel of the tech tree window: one the view gives perks goes in the window's
+		/// list; one without (a panel elsewhere) is left to take them from the window's.
+		/// </summary>
+		string OpenCategory(string category, string perks)
 		{
-			Player.World.TryGetObject(id, out var value);
-			return (T)value;
+			Run("open PCTechTreeMainCategoryViewModel", "call TechTreeWindowViewModel.Set @tt_window");
+			if (perks != null) Run("call @tt_window.CategoriesViewModelList.Add $", "set PerksInCategory " + perks);
+			return Run("call Set " + category);
 		}
 
 		[Fact]
-		public void QuestWindowListsPinnedQuestsByActorTheCompletedOnesAndTheChapter()
+		public void TechTreeWindowStepsThroughItsCategoriesWhosePanelsCountTheirPerksAndNewOnes()
 		{
 			Start("progression.json");
-			string window = Run("open PCQuestManagerViewModel PCQuestManager");
-			Assert.Contains("CollectedEventsCountString = \"2/5\"\n", window);
-			// Juno's trade quest is not pinned: only Hale's two are grouped, the main one first.
-			Assert.Contains("ShownMainQuests =\n  [0] @qi_well\nShownSideQuests =\n  [0] @qi_scout\n", window);
-			Assert.Contains("ShownActorsWithQuests =\n  [@hale] [@qi_well, @qi_scout]\n", window);
-			// Succeeded newest first, then the failed ones.
-			Assert.Contains("CompletedQuests =\n  [0] @qi_old\n  [1] @qi_ancient\n  [2] @qi_lost\n", window);
-			Assert.Contains("AnyStoryChapterActive = true\nChapterObjectiveText = \"Last the winter\"\n", window);
+			string industry = OpenCategory("@cat_industry", "[@perk_tools, @perk_mill, @perk_salvage]");
+			// Of three perks none is unlocked; only Tools can be bought (Mill waits for it, Salvage is scavenged).
+			Assert.Contains("NameKey = \"TECHTREE_Industry\"\nCategoryBackground = bg_industry (Sprite)\nCategoryForeground = fg_industry (Sprite)\n", industry);
+			Assert.Contains("UnlockedToLockedString = \"0/3\"\nNewAvailableTechTreePerksInCategoryString = \"1\"\nShowNewPerksAvailable = true\n", industry);
+			Assert.Contains("NotificationStatusesForCategory = \"1 new\"\n", industry);
+			Assert.Contains("UnlockedToLockedString = \"0/1\"\n", OpenCategory("@cat_society", "[@perk_school]"));
 
-			// The notes list takes no quest selection; back on the quests, the first active one is picked.
-			Assert.Contains("ListHeaderString = \"Notes\"\n", Run("call SetWindowListType 1"));
-			Assert.Contains("SelectedQuest = null\n", Run("call OnQuestInstanceSelected @qi_scout"));
-			Assert.Contains("SelectedQuest = @qi_well\n", Run("call SetWindowListType 0", "call OnQuestWindowOpenedWithoutSelectedQuest"));
-			Assert.Equal("true", Value("@qi_well.IsSelectedInQuestWindow"));
+			string window = Run("open PCTechTreeWindowViewModel @tt_window");
+			Assert.Contains("CategoriesModelList =\n  [0] @cat_industry\n  [1] @cat_society\nWindowTitleString = \"Tech tree\"\n", window);
+			Assert.Contains("AnchorsDependingOnWindowStyle = (0.50, 0.50)\n", window);
+			string first = Run("call SetNextCategoryMode");
+			Assert.Contains("event: EventWindowModeChanged\nevent: EventSetCategoryCarouselIndexInstant 0\n", first);
+			Assert.Contains("WindowTitleString = \"Industry\"\n", first);
+			Assert.Contains("WindowActiveCategoryBackground = bg_industry (Sprite)\nWindowActiveCategoryForeground = fg_industry (Sprite)\nAnchorsDependingOnWindowStyle = (0.00, 0.50)\nPositionDependingOnWindowStyle = (600.00, 0.00)\n", first);
+			Assert.Contains("WindowTitleString = \"Society\"\n", Run("call SetNextCategoryMode"));
+			// The last category wraps round to the first, and back.
+			Assert.Contains("WindowTitleString = \"Industry\"\n", Run("call SetNextCategoryMode"));
+			Assert.Contains("WindowTitleString = \"Society\"\n", Run("call SetPreviousCategoryMode"));
+			string clicked = Run("call SetActiveCategoryMode @cat_industry");
+			Assert.Contains("event: EventSetCategoryCarouselIndexSmooth 0\nevent: EventScrollCategoryProvideDirection -1\n", clicked);
+			Assert.Contains("Category1Active = true\nCategory2Active = false\n", clicked);
 
-			int opened = 0;
-			WorldObject<VMEventVoid>("open_quests").Event += () => opened++;
-			Run("key J", "tick");
-			Assert.Equal(1, opened);
-			Run("close", "key J", "tick");
-			Assert.Equal(1, opened);
-
-			string actor = Run("open PCActorsToQuestsViewModel [@hale, [@qi_scout, @qi_well]]");
-			Assert.Contains("ActorPortrait = hale_icon (Sprite)\nShowSeparator = true\nFirstQuestInstanceToOpen = @qi_well\n", actor);
-			Assert.Contains("ActorsAssignmentsHeader = \"Hale gave 2 quests\"\nActorsAssignmentsDescription = \"Fill the well\nScout the ridge\"\n", actor);
-			Assert.Contains("(no model)", Run("open PCActorsToQuestsViewModel [@juno, []]"));
+			// Buying Tools leaves nothing new to buy in the category.
+			Run("call @perk_tools.TryUnlock true false false");
+			Assert.Contains("UnlockedToLockedString = \"1/3\"\nNewAvailableTechTreePerksInCategoryString = \"0\"\nShowNewPerksAvailable = false\n",
+				OpenCategory("@cat_industry", null));
 		}
 
 		[Fact]
-		public void AQuestShowsItsTimerAndConditionsIsPinnedAndIsHandedInOnceFulfilled()
+		public void ACategoryPanelWithoutPerksTakesThoseOfTheWindowsPanelOfTheSameCategoryOnlyWhileEmpty()
 		{
 			Start("progression.json");
-			string row = Run("open PCQuestInstanceViewModel @qi_well");
-			Assert.Contains("LocalizedDescription = \"Hale asks for 20 logs.\"\n", row);
-			Assert.Contains("Actor = @hale\nActorPortrait = hale_icon (Sprite)\nActorImage = hale_full (Sprite)\n", row);
-			Assert.Contains("ConditionsString = \"Logs: 12 / 20\n---------\nFood runs out\"\n", row);
-			// 600 ticks allowed, 150 passed, 60 a day.
-			Assert.Contains("DaysLeft = \"7days\"\nDaysLeftText = \"7 days left\"\n", row);
-			Assert.Contains("RemainingTimeProgress = 0.75\n", row);
-			Assert.Contains("IsPlayerFinishedQuest = true\nCanFinishQuest = false\n", row);
-			Assert.Contains("IsShownOnQuestsTooblar = false\n", Run("call OnShowOnQuestsToolbarToggle false"));
-
-			Run("call OnFinishQuestButtonClick");
-			Assert.DoesNotContain("@qi_well", Value("PCQuestManager.State.SucceededQuestInstances"));
-			row = Run("call @wood.SetResourceValue 25", "tick", "show");
-			Assert.Contains("ConditionsString = \"<color=\\\"green\\\">Logs: 25 / 20</color>\n---------\nFood runs out\"\n", row);
-			Assert.Contains("IsPlayerFinishedQuest = true\nCanFinishQuest = true\n", row);
-			row = Run("call OnFinishQuestButtonClick");
-			Assert.Contains("IsPlayerFinishedQuest = false\nCanFinishQuest = false\n", row);
-			Assert.Contains("QuestOutcome =\n  [0] Stock: +15 Food\nHasAnyOutcome = true\n", row);
-			Assert.Equal("23", Value("@food.Value"));
+			OpenCategory("@cat_industry", "[@perk_tools, @perk_salvage]");
+			Assert.Contains("UnlockedToLockedString = \"0/2\"\n", OpenCategory("@cat_industry", null));
+			Assert.Contains("UnlockedToLockedString = \"0/2\"\n", Run("call Set @cat_industry"));
+			Assert.Contains("UnlockedToLockedString = \"0/1\"\n", OpenCategory("@cat_industry", "[@perk_mill]"));
+			Assert.Contains("UnlockedToLockedString = \"0/0\"\n", OpenCategory("@cat_society", null));
 		}
 
 		[Fact]
-		public void AConditionShowsItsProgressTooltipAndMapPlacesAndItsButtonsFocusThem()
+		public void ATabLockedByAPerkOpensWhenThePerkIsUnlockedAndTheInspectedPerkIsHeld()
 		{
 			Start("progression.json");
-			string condition = Run("open PCQuestConditionInstanceViewModel @qi_well.SuccessConditions[0]");
-			Assert.Contains("RegisteredLocation =\n  [0] (@s_forest, MarkerType.Structure)\n  [1] (@harbour, MarkerType.Cluster)\n  [2] (@tile_ridge, MarkerType.Tile)\n", condition);
-			Assert.Contains("Log = \"Logs: 12 / 20\"\n", condition);
-			Assert.Contains("ProgressString = \"12 / 20\"\nShowTimeLeftLabel = true\nDaysLeft = \"7 days\"\n", condition);
-			Assert.Contains("HasRegisteredLocation = true\n", condition);
-			Assert.Contains("TooltipHeader = \"Fill the well\"\nTooltipDescription = \"Bring 20 logs to the well\"\n", condition);
-
-			Assert.Contains("event: EventShowConditionLocationOnMap\n", Run("call OnShowConditionLocationButton @harbour"));
-			Assert.Equal("@harbour", Value("PCTerrainGridController.FocusedCluster"));
-			Run("call OnShowConditionLocationButton @s_forest");
-			Assert.Equal("@s_forest", Value("PCTerrainGridController.FocusedStructure"));
-			object tile = null;
-			WorldObject<PC.PCCoreEventTerrainGridTileParameter>("focus_tile").Event += focused => tile = focused;
-			Run("call OnShowConditionLocationButton @tile_ridge");
-			Assert.Same(WorldObject<object>("tile_ridge"), tile);
-
-			Assert.Contains("event: EventGoToLocationButton @harbour\n", Run("open PCQuestLocationViewModel $.RegisteredLocation[1]", "call OnGoToLocationButton"));
-			// A failure condition without a tooltip of its own shows its text with the progress.
-			Assert.Contains("TooltipDescription = \"Food runs out\u00A0\u00A0<sprite name=\\\"IconCircleInfo\\\">\"\n", Run("open PCQuestConditionInstanceViewModel @qi_well.FailureConditions[0]"));
+			Assert.Contains("IsLocked = false\nNameKey = \"TECHTREE_Society\"\n", Run("open PCTechTreeVerticalCategoryViewModel @cat_society"));
+			Assert.Contains("IsLocked = true\n", Run("set TechTreePerk @perk_school", "call Set @cat_society"));
+			Assert.Contains("IsLocked = false\n", Run("call @perk_school.TryUnlock false true false", "show"));
+			Assert.Contains("InspectedTechTreePerk = @perk_mill\n", Run("open PCTechTreeManagerViewModel", "call SetInspectedTechTreePerk @perk_mill"));
 		}
 
 		[Fact]
-		public void AConditionRowRefreshesEveryFiveTicksAndCapsProgressUnlessItCounts()
+		public void APerkShowsItsRequirementsAndCostAndIsBoughtWithResearchPointsOnlyWhenEveryRequirementHolds()
 		{
 			Start("progression.json");
-			Run("open PCQuestConditionInstanceViewModel @qi_well.SuccessConditions[0]", "call @wood.SetResourceValue 25");
-			string shown = Run("tick 4", "show");
-			Assert.Contains("Fullfilled = true\n", shown);
-			Assert.Contains("IconCached = icon_open (Sprite)\nIcon = icon_done (Sprite)\n", shown);
-			Assert.Contains("CachedProgressString = \"<nobr>12 / 20</nobr>\"\n", shown);
-			// Tick 155: the fulfilment flipped, the progress is capped at what is required.
-			shown = Run("tick", "show");
-			Assert.StartsWith("event: EventBeginAnimationForCompleted\n", shown);
-			Assert.Contains("IconCached = icon_done (Sprite)\n", shown);
-			Assert.Contains("CachedProgressString = \"<nobr>20 / 20</nobr>\"\n", shown);
-			Assert.Contains("BackgroundColor = RGBA(0.459, 0.510, 0.075, 1.000)\n", shown);
-
-			Assert.Contains("CachedProgressString = \"<nobr>150 / 100</nobr>\"\n", Run("call @wood.SetResourceValue 150", "open PCQuestConditionInstanceViewModel @qi_scout.SuccessConditions[0]"));
-		}
-
-		[Fact]
-		public void QuestsFailOnAFailureConditionOrWhenTheirTimeRunsOutAndLeaveOnceTheirEndIsClosed()
-		{
-			Start("progression.json");
-			Run("call @food.SetResourceValue 0", "tick");
-			Assert.Equal("EQuestInstanceState.Failed", Value("@qi_well.State"));
-			Assert.Equal("[@qi_lost, @qi_well]", Value("PCQuestManager.State.FailedQuestInstances"));
-			Assert.Contains("CanBeShownOnQuestsToolbar = false\n", Run("open PCQuestInstanceViewModel @qi_well"));
-			// The scout quest has 20 ticks.
-			Run("tick 18");
-			Assert.Equal("EQuestInstanceState.InProgress", Value("@qi_scout.State"));
-			Run("tick");
-			Assert.Equal("EQuestInstanceState.Failed", Value("@qi_scout.State"));
-			Assert.Equal("[@qi_well, @qi_scout, @qi_trade]", Value("PCQuestManager.State.ActiveQuestInstances"));
-
-			// A choice in the well quest's event closes its end.
-			Run("open PCGameEventViewModel @ev_walls", "open PCGameEventChoiceViewModel $.EventChoicesWithIndex[0]", "call GameEventViewModel.Set @ev_walls", "call EventChoiceButtonClick");
-			Assert.Equal("[@qi_scout, @qi_trade]", Value("PCQuestManager.State.ActiveQuestInstances"));
-			Assert.Equal("EQuestInstanceState.Failed", Value("@qi_well.State"));
-		}
-
-		[Fact]
-		public void AnEventShowsItsChoicesAndChoosingOnePaysItRunsItsEffectsAndStartsItsQuest()
-		{
-			Start("progression.json");
-			string window = Run("open PCGameEventViewModel @ev_well");
-			Assert.Contains("EventHeader = \"The dry well\"\nEventDescription = \"The well of Lowmill ran dry.\n\n\"\n", window);
-			// The cistern asks for 50 food: not offered.
-			Assert.Contains("EventChoicesWithIndex =\n  [0] (1, @choice_dig)\n  [1] (2, @choice_trade)\n", window);
-			Assert.Contains("ActiveTribeLeaders =\n  [0] @leader_mira\n  [1] @leader_tova\n", window);
-			Assert.Contains("HasSuccessConditions = true\n", window);
-			Assert.Contains("ActorName = \"Hale\"\nActorTitle = \"The elder\"\nActorImage = hale_full (Sprite)\n", window);
-
-			string choice = Run("open PCGameEventChoiceViewModel $.EventChoicesWithIndex[0]", "call GameEventViewModel.Set @ev_well");
-			Assert.Contains("ChoiceAssetDescription = \"Dig a new well\"\nChoiceIndex = \"1\"\nIsSuggested = false\n", choice);
-			Assert.Contains("ChoiceCost = [Wood 5]\nHasInfluenceCost = true\nChoiceInfluenceString = \"2\"\nChoiceInfluenceCost = 2\n", choice);
-			Assert.Contains("IsSuggested = true\n", Run("call OnEventLeaderHoverStart @leader_mira"));
-			Run("call EventChoiceButtonClick", "close");
-			Assert.Equal("7", Value("@wood.Value"));
-			Assert.Equal("8", Value("PCCitizenInfluenceManager.Influence"));
-			Assert.Equal("18", Value("@food.Value"));
-			Assert.Equal("35", Value("@tribe_rivers.TribeUnrest.UnrestValue"));
-			Assert.Equal("[EStartingIDKey.Seq_Unrest]", Value("PCOnboardingSequenceManager.State.TriggeredSequences"));
-			Assert.Equal("[@qi_well, @qi_scout, @qi_trade, quest_dig (PCQuestInstance)]", Value("PCQuestManager.State.ActiveQuestInstances"));
-
-			window = Run("show");
-			Assert.Contains("EventEffectsDescription = \"Dig a new well\nStock: +10 Food\nRivers unrest +5\"\n", window);
-			Assert.Contains("EventOutcomeList =\n  [0] Stock: +10 Food\n  [1] Rivers unrest +5\nHasAnyOutcome = true\n", window);
-			Assert.Contains("TextColor = RGBA(0.000, 0.000, 0.000, 255.000)\n", Run("open PCLogEntryViewModel $.EventOutcomeList[0]"));
+			string mill = Run("open PCTechTreePerkViewModel @perk_mill");
+			Assert.Contains("PerkName = \"Mill\"\n", mill);
+			Assert.Contains("UnlockBlockageReasonLabel = \"Unlock Tools first\"\nUnlockBlockageReasonVisible = true\nIsLocked = true\n", mill);
+			Assert.Contains("ShowUnlockButton = true\nCanPurchase = false\n", mill);
+			Assert.Contains("RequirementsText = \"<color=\\\"green\\\">Building 2</color>\n<color=\\\"red\\\">Needs Tools</color>\n\"\n", mill);
+			Assert.Contains("CostText = \"Cost: <size=\\\"50%\\\"><sprite name=\\\"IconResearchpoints\\\"></size> 4\"\n", mill);
+			Assert.Contains("BuildingToUnlock = @b_mill\n", mill);
+			// The requirement entry is negative while Tools is locked, and jumps to it.
+			string entry = Run("open PCEntryWithTechTreePerkViewModel $.RequirementsList[0]");
+			Assert.Contains("EntryTextContent = \"Needs Tools\"\nIsNegative = true\n", entry);
+			Assert.Contains("event: EventFocusOnPerk @perk_tools\n", Run("call OnFocusOnRequiredTechButton"));
 			Run("close");
-			Assert.Contains("TextColor = RGBA(255.000, 255.000, 255.000, 255.000)\n", Run("open PCLogEntryViewModel $.EventOutcomeList[1]"));
-			Assert.Equal("RGBA(0.886, 0.463, 0.365, 1.000)", Value("$.EntryColor"));
+			Assert.Contains("IsLocked = true\n", Run("call TryUnlockPerk"));
+
+			Assert.Contains("UnlockBlockageReasonLabel = \"\"\n", Run("open PCTechTreePerkViewModel @perk_tools"));
+			Assert.Contains("IsLocked = false\n", Run("call TryUnlockPerk"));
+			Assert.Contains("TechTreePointsString = \"2\"\n", Run("open PCBottomRightToolbarViewModel"));
+
+			// 2 points of 4: still refused.
+			string poor = Run("open PCTechTreePerkViewModel @perk_mill", "call TryUnlockPerk");
+			Assert.Contains("NotEnoughResearchPoints = true\n", poor);
+			Assert.Contains("UnlockBlockageReasonLabel = \"Not enough points\"\nUnlockBlockageReasonVisible = true\nIsLocked = true\n", poor);
+			Assert.Contains("CostTextColor = RGBA(1.000, 0.000, 0.000, 1.000)\n", poor);
+			string bought = Run("call @techpoints.SetResourceValue 10", "call TryUnlockPerk", "call Refresh");
+			Assert.Contains("IsLocked = false\nIsUnlocked = true\n", bought);
+			Assert.Contains("ShowUnlockedIndicator = true\n", bought);
+			Assert.Contains("=> false\n", Run("call @b_mill.IsPerkLocked"));
+			Assert.Contains("TechTreePointsString = \"6\"\n", Run("open PCBottomRightToolbarViewModel"));
+
+			// A skill level no tribe has, and a perk that only scavenging gives.
+			string school = Run("open PCTechTreePerkViewModel @perk_school", "call TryUnlockPerk");
+			Assert.Contains("UnlockBlockageReasonLabel = \"Skill too low\"\n", school);
+			Assert.Contains("IsLocked = true\n", school);
+			Assert.Contains("RequirementsText = \"<color=\\\"red\\\">Building 3</color>\n\"\n", school);
+			Assert.Contains("ShowUnlockButton = false\nCanPurchase = false\n", Run("open PCTechTreePerkViewModel @perk_salvage"));
+		}
+
+		[Fact]
+		public void ALockedTechTreeKeepsItsPerksLockedAndTheToolbarIndicatorOffUntilTheGameLiftsTheLock()
+		{
+			Start("progression.json");
+			Run("call @locks.SetLockTypeActive PCContentLockManagerState.EContentLockType.TechTree true");
+			string toolbar = Run("open PCBottomRightToolbarViewModel");
+			Assert.Contains("AnyTechTreePointsAvailable = false\n", toolbar);
+			Assert.Contains("CanPurchaseAnyTechTreePerk = false\n", toolbar);
+			Assert.Contains("TechTreeTooltip = \"TOOLTIPDESCRIPTIONS_LockedFeatureWarning\"\n", toolbar);
+			Assert.Contains("CanPurchase = true\n", Run("open PCTechTreePerkViewModel @perk_tools"));
+			Assert.Contains("IsLocked = true\n", Run("call TryUnlockPerk"));
+
 			Run("close");
-
-			// The dig quest's 5 logs are there: it succeeds on its own, and its perk gives power.
-			Run("tick");
-			Assert.Equal("false", Value("@perk_power.Locked"));
-			Assert.Contains("IsUnlockElectricity = true\n", Run("show"));
+			string lifted = Run("call @locks.SetLockTypeActive PCContentLockManagerState.EContentLockType.TechTree false");
+			Assert.Contains("AnyTechTreePointsAvailable = true\n", lifted);
+			Assert.Contains("CanPurchaseAnyTechTreePerk = true\n", lifted);
+			Assert.Contains("IsLocked = false\n", Run("open PCTechTreePerkViewModel @perk_tools", "call TryUnlockPerk"));
 		}
 
 		[Fact]
-		public void AChoiceWhoseConditionsFailIsRefusedAndAnEventTakesOneChoice()
+		public void ALawCardShowsItsCostCategoryDescriptionAndEveryReasonItIsLocked()
 		{
 			Start("progression.json");
-			Run("open PCGameEventViewModel @ev_well", "open PCGameEventChoiceViewModel $.EventChoicesWithIndex[1]");
-			string choice = Run("call GameEventViewModel.Set @ev_well");
-			Assert.Contains("HasCost = false\nGrantsToken = true\nToken = @token_map\n", choice);
-			Assert.Contains("ConditionText = \"Logs to trade: 12 / 30\"\n", Run("open PCGameEventChoiceConditionViewModel $.EventConditions[0]"));
-			Run("close", "call EventChoiceButtonClick");
-			Assert.Equal("[]", Value("PCTokensManager.State.CollectedTokens"));
-			Assert.Equal("[]", Value("@ev_well.LastChoiceLogs"));
+			string school = Run("open PCLawViewModel @law_school");
+			Assert.Contains("EstablishingLockedReasonSummaryString = \"- Establish the laws before\n- Building 3\n- Needs more Wood\n- Build a Mill\"\n", school);
+			Assert.Contains("CostText = \"Costs 9\"\nIsLawNotAffordable = true\nCostTextColor = RGBA(0.800, 0.000, 0.000, 1.000)\n", school);
+			Assert.Contains("CanEstablishOrSuspend = false\n", school);
 
-			Run("call @wood.SetResourceValue 30", "call EventChoiceButtonClick");
-			Assert.Equal("[@token_map]", Value("PCTokensManager.State.CollectedTokens"));
-			Run("close", "open PCGameEventChoiceViewModel $.EventChoicesWithIndex[0]", "call GameEventViewModel.Set @ev_well", "call EventChoiceButtonClick");
-			Assert.Equal("30", Value("@wood.Value"));
-			Assert.Equal("8", Value("@food.Value"));
-		}
-
-		[Fact]
-		public void ObjectivesTurnGreenWhenTheQuestSucceedsAndRedWhenItFails()
-		{
-			Start("progression.json");
-			Run("open PCGameEventViewModel @ev_walls");
-			string objective = Run("open PCQuestObjectiveViewModel $.QuestObjectives[0]", "call EventInstance.Set @ev_walls");
-			Assert.Contains("IsQuestCompleted = false\nIsQuestFailed = false\nBackgroundColor = RGBA(0.898, 0.843, 0.710, 1.000)\n", objective);
-			Assert.Contains("ObjectiveDescription = \"Logs: 12 / 20\"\nIsObjectiveFulfilled = false\nIsObjectiveNotFulfilled = true\n", objective);
-			objective = Run("call @wood.SetResourceValue 25", "tick", "call @qi_well.ReturnQuestManually", "show");
-			Assert.Contains("IsQuestCompleted = true\nIsQuestFailed = false\nBackgroundColor = RGBA(0.063, 0.722, 0.247, 1.000)\n", objective);
-			Assert.Contains("ObjectiveTextColor = RGBA(255.000, 255.000, 255.000, 255.000)\n", objective);
-			Run("close", "close");
-
-			Run("open PCGameEventViewModel @ev_scout", "open PCQuestObjectiveViewModel $.QuestObjectives[0]", "call EventInstance.Set @ev_scout", "tick 20");
-			Assert.Contains("IsQuestCompleted = false\nIsQuestFailed = true\nBackgroundColor = RGBA(0.945, 0.333, 0.145, 1.000)\n", Run("show"));
-		}
-
-		[Fact]
-		public void AMajorEventOpensTallerWithItsGraphicAndAnEndingWithThatOfTheIdeologiesChosenMost()
-		{
-			Start("progression.json");
-			string walls = Run("open PCGameEventViewModel @ev_walls");
-			Assert.Contains("ShowSpecialConfirmButtonChoice = true\nShowStandardButtonChoices = false\n", walls);
-			Assert.Contains("AnchorsMaxDependingOnWindowStyle = (0.50, 0.70)\nMajorEventGraphic = walls_art (Sprite)\nIsMajorEvent = true\n", walls);
-			// New world 3 and autocracy 2 beat new world and liberty, 3 and 1.
-			Assert.Contains("MajorEventGraphic = end_graphite_new (Sprite)\n", Run("open PCGameEventViewModel @ev_end"));
-			Run("set @events.State.ChoicesStatisticsManager.SupportingChoicesByIdeology []");
-			Assert.Contains("MajorEventGraphic = end_neutral (Sprite)\n", Run("open PCGameEventViewModel @ev_end"));
-		}
-
-		[Fact]
-		public void TheCollectablesWindowListsTheCollectedEventsAndSelectsOne()
-		{
-			Start("progression.json");
-			string window = Run("open PCEventsManagerViewModel");
-			Assert.Contains("CollectedCollectables =\n  [0] @ev_ruins\n  [1] @ev_song\nSelectedCollectableEventInstance = @ev_ruins\nAnyCollectedCollectables = true\n", window);
-			Assert.Contains("SelectedCollectableEventInstance = @ev_song\n", Run("call OnSelectCollectableEventInstance @ev_song"));
-			string row = Run("open PCCollectableEventViewModel $.CollectedCollectables[1]");
-			Assert.Contains("CollectableNameKey = \"STORY_Song\"\nCollectableDescriptionKey = null\nCollectableCountString = \"2 / 5\"\n", row);
-			Assert.Contains("event: EventCollectableEventInstanceSelected @ev_song\n", Run("call OnCollectableEventInstanceSelected"));
-			string story = Run("open PCGameEventViewModel @ev_ruins");
-			Assert.Contains("event: OnCollectableEvent\n", story);
-			Assert.Contains("IsStandardEvent = false\nIsCollectableEvent = true\nCollectedEventsCountString = \"2 / 5\"\n", story);
-		}
-
-		[Fact]
-		public void TheCrisisBarShowsKnownCrisesAndTheDiseaseTooltipListsContaminatedDistricts()
-		{
-			Start("progression.json");
-			string bar = Run("open PCCrisisesViewModel [\"EpidemicCrisis\", \"FloodCrisis\", \"CrimeStateCrisis\"]");
-			Assert.Contains("AnyActiveCrisises = true\nActiveCrisises =\n  [0] @crisis_epidemic\n  [1] @crisis_crime\nExpectedCrisises =\n  [@crisis_crime] (100, 300)\n", bar);
-			string disease = Run("open PCCrisisViewModel $.ActiveCrisises[0]");
-			Assert.Contains("LocalizedDescriptionWithEmptyEpidemicStateParameter = \"Sickness spreads.\"\n", disease);
-			Assert.Contains("EpidemicStateSummary = \"3 sick in 2 districts\"\n", disease);
-			Assert.Contains("ContaminatedClustersWithDiseaseManagers =\n  [0] Harbour\n  [1] Hill\nEnableDiseaseSpecialTooltip = true\nEnableStandardCrisisTooltip = false\n", disease);
-			Run("set @c1.CitizenDiseaseManager.Sick false");
-			Assert.Contains("ContaminatedClustersWithDiseaseManagers =\n  [0] Hill\n", Run("call OnHover"));
+			string curfew = Run("open PCLawViewModel @law_curfew");
+			Assert.Contains("NameTranslated = \"Curfew\"\n", curfew);
+			Assert.Contains("ExcludingLawEstablishedString = \"Blocked by Feast day\"\n", curfew);
+			Assert.Contains("EstablishingLockedReasonSummaryString = \"- Blocked by Feast day\"\n", curfew);
+			Assert.Contains("CategoryColor = RGBA(1.000, 0.000, 0.000, 1.000)\nCategoryColorDesaturated = RGBA(0.650, 0.150, 0.150, 1.000)\n", curfew);
+			Assert.Contains("CategoryBackground = bg_order (Sprite)\n", curfew);
+			Assert.Contains("TechnicalDescriptionFormatted = \"<sprite name=\\\"IconDotOutline\\\"><indent=5%>Crime -20%</indent>\n<sprite name=\\\"IconDotOutline\\\"><indent=5%>Leisure -10%</indent>\n\"\n", curfew);
+			Assert.Contains("CostValueString = \" <size=\\\"35%\\\"><sprite name=\\\"IconInfluence\\\"></size> 4\"\n", curfew);
+			// Tagged lines start entries, untagged ones join the entry before, those before any tag are dropped.
+			Assert.Contains("EntryTextContent = \"Less crime\nat night\"\nIsNegative = false\nIsPositive = true\n", Run("open PCEntryWithTypeViewModel $.LawDescriptionEntries[0]"));
 			Run("close");
-			string crime = Run("open PCCrisisViewModel $.ActiveCrisises[1]");
-			Assert.Contains("CrimeSummary = \"Harbour: crime 12\"\n", crime);
-			Assert.Contains("EnableDiseaseSpecialTooltip = false\nEnableStandardCrisisTooltip = true\n", crime);
-			Run("close", "close");
-			Assert.Contains("ActiveCrisises = []\n", Run("open PCCrisisesViewModel []"));
+			Assert.Contains("EntryTextContent = \"Quiet streets\nok\"\nIsNegative = false\nIsPositive = false\nIsNeutral = true\n", Run("open PCEntryWithTypeViewModel $.LawDescriptionEntries[2]"));
+			Run("close");
+			Assert.Contains("NameKey = \"LAW_Category_Order\"\nColor = RGBA(1.000, 0.000, 0.000, 1.000)\nBackgroundImage = bg_order (Sprite)\n",
+				Run("open PCLawTreeCategoryViewModel @laws.Categories[\"ORDER\"]"));
+
+			string entry = Run("open PCEntryWithLawTreePerkViewModel @law_entry");
+			Assert.Contains("EntryTextContent = \"Needs Curfew\"\nIsNegative = true\n", entry);
+			Assert.Contains("LawPerk = @law_curfew\nLawTreeAccessUnlocked = true\n", entry);
+			Assert.Contains("event: EventFocusOnLawPerk @law_curfew\n", Run("call OnFocusOnRequiredLawButton"));
+
+			// A category the manager doesn't know keeps the near-white colour.
+			Assert.Contains("CategoryColor = RGBA(1.000, 0.988, 1.000, 1.000)\n", Run("open PCLawViewModel @law_feast"));
 		}
 
 		[Fact]
-		public void AnExpectedCrisisShowsHowFarItHasComeAndRefreshesEveryFifthTickWhileShown()
+		public void SuspendingALawLiftsWhatItBlockedAndStartsItsRetrieveCooldownAndEstablishingALawStartsTheCooldownBeforeTheNext()
 		{
 			Start("progression.json");
-			Run("open PCCrisisesViewModel []");
-			string expected = Run("open PCExpectedCrisisViewModel [@crisis_crime, $.ExpectedCrisises[@crisis_crime]]");
-			Assert.Contains("LocalizedName = \"\"\nLocalizedDescription = \"Crime wave is coming\"\n", expected);
-			// Tick 150 of 100 to 300.
-			Assert.Contains("TimeToCrisisStart = 0.25\n", expected);
-			int redraws = 0;
-			((MVVMViewModel)Player.Open).EventViewModelChanged += () => redraws++;
-			Run("tick 4");
-			Assert.Equal(0, redraws);
-			Run("tick");
-			Assert.Equal(1, redraws);
-			Assert.Contains("TimeToCrisisStart = 0.275\n", Run("show"));
-			Run("set enabled false", "tick 10");
-			Assert.Equal(1, redraws);
+			string feast = Run("open PCLawViewModel @law_feast");
+			Assert.Contains("MainActionString = \"LAW_Law_SuspendLaw\"\n", feast);
+			Assert.Contains("LawStateString = \"Established\"\n", feast);
+			string suspended = Run("call OnSuspendButtonClick");
+			Assert.Contains("LawStateString = \"Suspended\"\n", suspended);
+			Assert.Contains("MainActionString = \"LAW_Law_RetrieveLaw\"\n", suspended);
+			Assert.Contains("RetrieveLockedReasonSummaryString = \"- Retrieve cooldown\"\n", suspended);
+			Assert.Contains("RetrieveCooldownString = \"Retrieve in 3 TIMEMANAGEMENT_DayPlural\"\n", suspended);
+			// Retrieving asks the view to confirm.
+			Assert.Contains("event: EventRetrieveButtonClicked\n", Run("call OnSuspendButtonClick"));
+			Assert.Contains("RetrieveLockedReasonSummaryString = \"\"\n", Run("tick 30", "show"));
+
+			string curfew = Run("open PCLawViewModel @law_curfew");
+			Assert.Contains("EstablishingLockedReasonSummaryString = \"\"\n", curfew);
+			Assert.Contains("ShowNewItemNotification = true\n", curfew);
+			Assert.Contains("CanEstablishOrSuspend = true\n", curfew);
+			string established = Run("call OnEstablishSuspendButtonClick");
+			Assert.Contains("LawStateString = \"Established\"\n", established);
+			Assert.Contains("CostValueString = \" free\"\n", established);
+			Assert.Contains("InfluenceValueString = \"2\"\n", Run("open PCInfluenceViewModel", "call Set"));
+
+			string cooldown = Run("open PCLawManagerViewModel");
+			Assert.Contains("CooldownString = \"Wait 3 TIMEMANAGEMENT_DayPlural\"\nIsLawCooldown = true\nCooldownValueInCycles = 3\n", cooldown);
+			Assert.Contains("CooldownValueInCycles = 1\n", Run("tick 16", "show"));
+			// Another law waits for the cooldown, and says so.
+			Assert.Contains("- Wait 1 TIMEMANAGEMENT_DaySingular", Run("open PCLawViewModel @law_school"));
+			Assert.Contains("IsLawCooldown = false\n", Run("open PCLawManagerViewModel", "tick 10", "show"));
+		}
+
+		[Fact]
+		public void APerTribeLawTakesTheTribesSelectedWithinItsLimitAndChangesOnlyForANewTribe()
+		{
+			Start("progression.json");
+			Run("call @law_feast.TrySuspend null true");
+			string rations = Run("open PCLawViewModel @law_rations");
+			Assert.Contains("EstablishingLockedReasonSummaryString = \"- Choose a tribe\n- Choose at least 1 clans\"\n", rations);
+			Assert.Contains("CanEstablishOrSuspend = false\n", rations);
+			Assert.Contains("SelectedTribesCountString = \"LAW_SidePanel_SelectClans <sprite name=\\\"IconCitizens\\\" tint>2/1\"\n",
+				Run("call SelectTribe @tribe_rivers", "call SelectTribe @tribe_ash", "show"));
+			Assert.Contains("CanEstablishOrSuspend = false\n", Run("call OnEstablishSuspendButtonClick"));
+			string established = Run("call DeselectTribe @tribe_ash", "call OnEstablishSuspendButtonClick");
+			Assert.Contains("AlreadySelectedTribes =\n  [0] @tribe_rivers\n", established);
+			Assert.Contains("Established = true\n", established);
+			// The same tribe again is no change; another one is.
+			string same = Run("show");
+			Assert.Contains("EstablishingLockedReasonSummaryString = \"- LAW_Law_Warning_ToChangeLaw_ChangeTheTribesUnderLaw\"\n", same);
+			Assert.Contains("MainActionString = \"LAW_Law_ChangeLawButton\"\n", same);
+			string changed = Run("call DeselectTribe @tribe_rivers", "call SelectTribe @tribe_ash", "call OnEstablishSuspendButtonClick");
+			Assert.Contains("AlreadySelectedTribes =\n  [0] @tribe_ash\n", changed);
+			// With nobody selected the button suspends it for every tribe.
+			string suspended = Run("call DeselectTribe @tribe_ash", "call OnEstablishSuspendButtonClick");
+			Assert.Contains("AlreadySelectedTribes = []\n", suspended);
+			Assert.Contains("LawStateString = \"Suspended\"\n", suspended);
+		}
+
+		[Fact]
+		public void LawCardArtIsDrawnFromItsPoolsAndHoverIsClearedWhenHidden()
+		{
+			Start("progression.json");
+			string art = Run("open PCLawImageRandomizerViewModel");
+			Assert.Contains("ActiveImage = active_a (Sprite)\nAvailableImage = available_a (Sprite)\nHoverImage = hover_a (Sprite)\nSelectedImage = selected_a (Sprite)\nTrueHover = false\n", art);
+			Assert.Contains("TrueHover = true\n", Run("call SetTrueHoverAndRefresh true"));
+			Assert.Contains("TrueHover = false\n", Run("close"));
+		}
+
+		[Fact]
+		public void ToolbarShowsPointsLawCooldownNewItemsUntilSeenAndTribeButtonsByActiveTribes()
+		{
+			Start("progression.json");
+			string toolbar = Run("open PCBottomRightToolbarViewModel");
+			Assert.Contains("TechTreePointsString = \"5\"\nAnyTechTreePointsAvailable = true\nLawCooldownLeft = 0\nLawCooldownLeftForVisualisation = 0\nLawCooldowEnabled = false\n", toolbar);
+			Assert.Contains("RelationsPanelUnlocked = true\nTribesPanelUnlocked = true\nCanPurchaseAnyTechTreePerk = true\n", toolbar);
+			Assert.Contains("CanEstablishAnyLaw = false\n", toolbar);
+			Assert.Contains("CanPurchaseAnyTechTreePerk = false\n", Run("call TechTreeNodeToggled @perk_tools"));
+
+			// Once the feast is suspended, influence coming in shows the laws that can now be established, until each is seen.
+			Run("call @law_feast.TrySuspend null true");
+			Assert.Contains("CanEstablishAnyLaw = true\n", Run("call PCCitizenInfluenceManager.ChangeInfluence 1"));
+			Assert.Contains("CanEstablishAnyLaw = true\n", Run("call LawTreeNodeToggled @law_curfew"));
+			Assert.Contains("CanEstablishAnyLaw = false\n", Run("call LawTreeNodeToggled @law_rations"));
+
+			Assert.Contains("LawCooldownLeft = 25\nLawCooldownLeftForVisualisation = 1\nLawCooldowEnabled = true\n", Run("call @law_curfew.TryToEstablish"));
+			Assert.Contains("LawCooldownLeft = 15\nLawCooldownLeftForVisualisation = 0.6\n", Run("tick 10", "show"));
+			Assert.Contains("LawCooldownLeft = 0\nLawCooldownLeftForVisualisation = 0\nLawCooldowEnabled = false\n", Run("tick 20", "show"));
+
+			string alone = Run("call PCCitizenManager.RemoveCitizen @c3");
+			Assert.Contains("RelationsPanelUnlocked = false\nTribesPanelUnlocked = true\n", alone);
+			Assert.Contains("RelationsPanelTooltip = \"TOOLTIPDESCRIPTIONS_RelationPanelLocked_NoOtherTribe\"\n", alone);
 		}
 	}
 }

@@ -32,6 +32,7 @@ public class PCDataTraitsTuple
 		ModifyBuildingFunctionCapacity,
 		DepositReplenishRate,
 		ToggleDeconstruction,
+		RESOURCE_GATHERING_SPEED_MODIFIER,
 		ModifyStatusUnrestEffect,
 		ModifyRationTuning,
 		ModifyDiseaseProgressRate,

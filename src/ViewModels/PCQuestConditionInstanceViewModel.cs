@@ -331,7 +331,7 @@ namespace PC.ViewModels {
 
         [MVVMBidingAttribute] public bool ShowUnlockBuildingLawTreeButton => RequiresBuilding
             && RequiredBuilding.IsPerkLocked()
-            && ContentLockManager.IsLockTypeActive(PCContentLockManagerState.EContentLockType.Laws) == false
+            && ContentLockManager.IsLockTypeActive(PCContentLockManagerState.EContentLockType.LawTree) == false
             && LawManager.GetState().LawsById.Values.ToList().Find(law => law.UnlockedBuildings.Contains(RequiredBuilding));
 
         [MVVMBidingAttribute] public bool ShowBuildBuildingButton => RequiresBuilding

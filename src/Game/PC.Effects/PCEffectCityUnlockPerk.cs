@@ -6,7 +6,7 @@ using Zenject;
 
 namespace PC.Effects
 {
-	/// <summary>Unlocks a tech-tree perk (values: its id).</summary>
+	/// <summary>Unlocks a tech-tree perk (values: its id), without its cost or requirements.</summary>
 	public class PCEffectCityUnlockPerk : PCEffect
 	{
 		[Inject] PCTechTreeManager TechTreeManager;
@@ -14,7 +14,7 @@ namespace PC.Effects
 		public override PCGameEventsLogEntry Execute(PCEffectDescription description, IConditionContext context)
 		{
 			var perk = TechTreeManager.GetPerkById(description.Values[0]);
-			perk.Unlock();
+			perk.TryUnlock(false, true, true);
 			return Log(PCGameEventsLogEntry.ELogType.Positive, perk.GetName(), "", context);
 		}
 

@@ -1,9 +1,13 @@
+using UnityEngine;
 using VM;
 
 namespace PC.Onboarding
 {
-	/// <summary>A tutorial hint (an onboarding sequence); its ID names it.</summary>
-	public class PCOnboardingSequence : VMAsset
+	/// <summary>An onboarding sequence (a tutorial hint) of the game, by its content asset.</summary>
+	public class PCOnboardingSequence : VMSerializableScriptableObject
 	{
+		[field: SerializeField] public PCOnboardingSequenceAsset Asset { get; private set; }
+
+		public string ID => Asset.Data.ID;
 	}
 }

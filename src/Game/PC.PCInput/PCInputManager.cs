@@ -9,8 +9,8 @@ namespace PC.PCInput
 	/// <summary>
 	/// The game's IInputManager over the input library's player: the bindable actions read and write the
 	/// keyboard maps (the map index of a binding counts among the keyboard maps only); each frame it
-	/// follows the device in use, the show-shortcuts key and the quests key, which are ignored while a
-	/// key is being captured for a binding.
+	/// follows the device in use, the show-shortcuts, quests and go-to-last-event keys, which are
+	/// ignored while a key is being captured for a binding.
 	/// </summary>
 	public class PCInputManager : MonoBehaviour, IInputManager
 	{
@@ -18,6 +18,8 @@ namespace PC.PCInput
 		public const string ShowKeyShortcutsAction = "ShowKeyShortcuts";
 		/// <summary>The action that opens the quest window.</summary>
 		public const string OpenQuestsAction = "OpenQuests";
+		/// <summary>The action whose key jumps to where the newest notification happened.</summary>
+		public const string GoToLastEventAction = "GoToLastEvent";
 
 		[SerializeField] Player RewiredPlayer = new Player();
 		[field: SerializeField] public List<PCInputActionBindingHelper> CustomizableActionsAndMapCategories { get; private set; } = new List<PCInputActionBindingHelper>();
@@ -32,6 +34,7 @@ namespace PC.PCInput
 		public event Action EventShowKeyShortcutsButtonDown;
 		public event Action EventShowKeyShortcutsButtonUp;
 		public event Action EventOpenQuestsButtonDown;
+		public event Action EventGoToLastEventButtonDown;
 
 		void Awake() => RefreshCurrentKeys();
 
@@ -52,6 +55,7 @@ namespace PC.PCInput
 			if (RewiredPlayer.GetButtonDown(ShowKeyShortcutsAction)) EventShowKeyShortcutsButtonDown?.Invoke();
 			if (RewiredPlayer.GetButtonUp(ShowKeyShortcutsAction)) EventShowKeyShortcutsButtonUp?.Invoke();
 			if (RewiredPlayer.GetButtonDown(OpenQuestsAction)) EventOpenQuestsButtonDown?.Invoke();
+			if (RewiredPlayer.GetButtonDown(GoToLastEventAction)) EventGoToLastEventButtonDown?.Invoke();
 		}
 
 		public void ChangeInputBinding(string actionName, KeyCode keyCode, bool isPrimary)
@@ -71,6 +75,8 @@ namespace PC.PCInput
 		public void EnableInputContext(EInputContext context, GameObject owner) => InputContexts.Add((context, owner));
 
 		public void DisableInputContext(GameObject owner) => InputContexts.RemoveAll(entry => entry.Owner == owner);
+
+		public void ResetInputContext() => InputContexts.Clear();
 
 		void RefreshCurrentKeys()
 		{

@@ -3,7 +3,10 @@ using System.Collections.Generic;
 
 namespace PC.Quests
 {
-	/// <summary>The quest manager's state: the quests under way, those succeeded and failed, and the map places they point at.</summary>
+	/// <summary>
+	/// The quest manager's state: the quests under way, those succeeded and failed, the map places they
+	/// point at, and whether the radio has sent anything yet, which opens expeditions.
+	/// </summary>
 	[Serializable]
 	public class PCQuestManagerState
 	{
@@ -11,5 +14,6 @@ namespace PC.Quests
 		public List<PCQuestInstance> SucceededQuestInstances = new List<PCQuestInstance>();
 		public List<PCQuestInstance> FailedQuestInstances = new List<PCQuestInstance>();
 		public PCQuestsLocationController LocationController = new PCQuestsLocationController();
+		public bool AnyTransmissionDone;
 	}
 }

@@ -1,17 +1,18 @@
+using System.Collections.Generic;
 using System.Linq;
 using PC.Buildings;
 using PC.Citizens;
 using PC.Citizens.Needs;
-using PC.Conditions;
+using PC.ContentLock;
 using PC.ContentUnit;
 using PC.Core;
-using PC.Effects;
 using PC.GameEvents;
 using PC.Hyperlinks;
 using PC.Laws;
 using PC.Logistics;
 using PC.LevelGenerator;
 using PC.Mods;
+using PC.Notifications;
 using PC.Onboarding;
 using PC.PCInput;
 using PC.Quests;
@@ -37,6 +38,9 @@ namespace PC
 	public class PCGameInstaller : MonoInstaller
 	{
 		[Inject] VMSerializationSaveData World;
+
+		/// <summary>The world's objects bound as managers, already queued for injection.</summary>
+		readonly HashSet<object> InjectedFromWorld = new HashSet<object>();
 
 		public override void InstallBindings()
 		{
@@ -90,6 +94,13 @@ namespace PC
 			Container.Bind<IUIController>().To<PCUIController>().AsSingle();
 			Container.Bind<PCCoreEventIBuildableArchetypeParameter>().WithId("CoreEventBuildingConstructionStarted").AsSingle();
 
+			// Progression: the tech tree, laws and the bottom-right toolbar; perks and laws get the managers they ask
+			Container.Bind<VMEventVoid>().WithId("CoreEventLawEstablishedByPlayer").AsSingle();
+			foreach (var content in World.Objects.Where(found => found is PCTechTreePerk || found is PCLaw))
+			{
+				Container.QueueForInject(content);
+			}
+
 			// Menus and settings: saves, pause menu, controls
 			Container.Bind<VMSerializationAssetDatabase>().AsSingle();
 			BindFromWorld<PCSaveSlotsManager>();
@@ -98,21 +109,34 @@ namespace PC
 			Container.Bind<PCScreenshotManager>().AsSingle();
 			BindComponentFromWorld<PCInputManager>();
 
+			// World: derelicts, scavenging and deposits, expeditions, the radio tower, points of interest
+			BindFromWorld<PCQuestManager>();
+			BindFromWorld<PCPointOfInterestManager>();
+			BindFromWorld<PCBuildingDerelictEncounterManager>();
+			BindFromWorld<PCExploreRequestsManager>();
+			Container.Bind<PCScavengeRequestsManager>().AsSingle();
+
 			// Menus and settings: game over and statistics
 			BindFromWorld<PCStatisticsManager>();
 			BindFromWorld<PCTimeManager>();
 			BindFromWorld<PCContentUnitManager>();
 
 			// Progression: quests, game events and their choices, collectables, crises
-			BindFromWorld<PCQuestManager>();
 			BindFromWorld<PCStoryChaptersManager>();
 			BindFromWorld<PCTokensManager>();
 			BindFromWorld<PCBuildingDerelictModulesDataManager>();
 			Container.Bind<PCGameEventsFlagsController>().AsSingle();
-			// Conditions, effects and events act on the city: they get its managers.
-			foreach (var content in World.Objects.Where(found => found is PCCondition || found is PCEffect || found is PCGameEventInstance))
+
+			// HUD: notifications, task list, leader comments, onboarding, time, tooltips, hyperlinks
+			BindFromWorld<PCNotificationManager>();
+			Container.Bind<PCCameraController>().AsSingle();
+			Container.Bind<PCWorldObjectController>().AsSingle();
+			BindFromWorld<PCUIBasicIconsVisualDefinition>();
+
+			// The world's other objects that call on the game's services (derelicts, tiles, stocks...) get them too.
+			foreach (var found in World.Objects.OfType<ScriptableObject>().Where(found => !InjectedFromWorld.Contains(found)))
 			{
-				Container.QueueForInject(content);
+				Container.QueueForInject(found);
 			}
 		}
 
@@ -142,6 +166,7 @@ namespace PC
 			{
 				binder.FromInstance(instance);
 				Container.QueueForInject(instance);
+				InjectedFromWorld.Add(instance);
 			}
 			return binder;
 		}

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace PC
+namespace PC.ContentLock
 {
 	/// <summary>The content lock manager's state: the locks in force.</summary>
 	[Serializable]
@@ -12,9 +12,12 @@ namespace PC
 		{
 			TechTree,
 			UnlockTechTreeLink,
-			Laws
+			LawTree,
+			DistrictsView,
+			PCContentLock_LawTreeDemo,
+			TechTreeIntroduction
 		}
 
-		public List<EContentLockType> ActiveLocks = new List<EContentLockType>();
+		public HashSet<EContentLockType> ActiveContentLocks = new HashSet<EContentLockType>();
 	}
 }
