@@ -244,7 +244,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void TheCrisisBarShowsKnownCrisesAndTheDiseaseTooltipListsContaminatedDistricts()
+		public void TheCrisisBarShowsKnownCrisesAndTheDiseaseTooltipListsTheDistrictsAnEpidemicThreatens()
 		{
 			Start("quests-events.json");
 			string bar = Run("open PCCrisisesViewModel [\"EpidemicCrisis\", \"FloodCrisis\", \"CrimeStateCrisis\"]");
@@ -253,8 +253,11 @@ namespace Tests
 			Assert.Contains("LocalizedDescriptionWithEmptyEpidemicStateParameter = \"Sickness spreads.\"\n", disease);
 			Assert.Contains("EpidemicStateSummary = \"3 sick in 2 districts\"\n", disease);
 			Assert.Contains("ContaminatedClustersWithDiseaseManagers =\n  [0] Harbour\n  [1] Hill\nEnableDiseaseSpecialTooltip = true\nEnableStandardCrisisTooltip = false\n", disease);
-			Run("set @c1.CitizenDiseaseManager.Sick false");
-			Assert.Contains("ContaminatedClustersWithDiseaseManagers =\n  [0] Hill\n", Run("call OnHover"));
+			// The fever leaves the harbour; one sick citizen there is cured.
+			Run("set @harbour.ClusterDiseaseManager.EpidemicTypeKey null", "set @c1.CitizenDiseaseManager.Sick false");
+			string hover = Run("call OnHover");
+			Assert.Contains("EpidemicStateSummary = \"2 sick in 1 districts\"\n", hover);
+			Assert.Contains("ContaminatedClustersWithDiseaseManagers =\n  [0] Hill\n", hover);
 			Run("close");
 			string crime = Run("open PCCrisisViewModel $.ActiveCrisises[1]");
 			Assert.Contains("CrimeSummary = \"Harbour: crime 12\"\n", crime);

@@ -3,11 +3,13 @@ namespace OldLEGACY_Conditions { }
 namespace PC.Almanach.Bookmarks { }
 namespace PC.BalanceDiagram { }
 namespace PC.CheatsAndDebug { }
+namespace PC.Citizens.Tribes { }
 namespace PC.CloudUserData { }
 namespace PC.Commands { }
 namespace PC.Common { }
 namespace PC.Conditions.View { }
 namespace PC.Core { }
+namespace PC.DataLaws { }
 namespace PC.DataWithConditions { }
 namespace PC.Descriptions { }
 namespace PC.Descriptions.Tutorial { }
@@ -29,11 +31,12 @@ namespace PC.InputController { }
 namespace PC.Interface.DialogueBox { }
 namespace PC.Interface.Widgets.CarouselItems { }
 namespace PC.Localization.DataModel { }
+namespace PC.Logging { }
 namespace PC.Managers { }
-namespace PC.MVVM { }
 namespace PC.Maps { }
 namespace PC.MessageSystem { }
 namespace PC.Modifiers { }
+namespace PC.MVVM { }
 namespace PC.Network { }
 namespace PC.PCPerks { }
 namespace PC.PCResources.Legacy { }
@@ -41,6 +44,7 @@ namespace PC.Perks { }
 namespace PC.PointsOfInterests { }
 namespace PC.Popups { }
 namespace PC.Reactive { }
+namespace PC.Runtime { }
 namespace PC.ShoppingList { }
 namespace PC.Sky { }
 namespace PC.Sound { }
@@ -56,4 +60,5 @@ namespace PC.ViewModels.Citizens.Need { }
 namespace PC.Widgets { }
 namespace PC.Widgets.Resources { }
 namespace PC.World { }
+namespace PCLocalization { }
 namespace Tutorial { }

@@ -15,7 +15,9 @@ namespace PC.ContentLock
 			LawTree,
 			DistrictsView,
 			PCContentLock_LawTreeDemo,
-			TechTreeIntroduction
+			TechTreeIntroduction,
+			/// <summary>The districts window names the districts view's lock so.</summary>
+			Districts = DistrictsView
 		}
 
 		public HashSet<EContentLockType> ActiveContentLocks = new HashSet<EContentLockType>();

@@ -4,6 +4,7 @@ using System.Linq;
 using PC.Citizens;
 using PC.ContentLock;
 using PC.Extensions;
+using PC.Hyperlinks;
 using PC.Traits;
 using UnityEngine;
 using VM;
@@ -16,11 +17,12 @@ namespace PC.Laws
 	/// A law: whether it is in force (established and not suspended), what it costs in influence and
 	/// resources, what it needs first (parent laws, tribe skill levels, buildings standing, no excluding
 	/// law in force), and for a per-tribe law the tribes it applies to. A suspended law can be retrieved
-	/// once its retrieve cooldown is over. Tells when the player has seen it.
+	/// once its retrieve cooldown is over. Tells when the player has seen it; links to its page.
 	/// </summary>
 	public class PCLaw : VMSerializableScriptableObject
 	{
 		public PCLawAsset Asset;
+		[SerializeField] PCHyperlinkAsset HyperlinkAsset;
 		public bool Established;
 		public bool IsSuspended;
 		public PCResourceSet ResourcesNeeded;
@@ -57,6 +59,9 @@ namespace PC.Laws
 		public int InfluenceCost => Asset.Data.InfluenceCost;
 
 		public string GetId() => Asset.Data.ID;
+
+		/// <summary>The link to the law's page: the link kind and the law's id.</summary>
+		public KeyValuePair<PCHyperlinkAsset, string> GetHyperlinkData() => new KeyValuePair<PCHyperlinkAsset, string>(HyperlinkAsset, GetId());
 
 		public string GetDescription() => Asset.Data.DescriptionKey.GetTranslationFromId();
 

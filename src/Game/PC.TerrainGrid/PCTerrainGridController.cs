@@ -12,7 +12,7 @@ namespace PC.TerrainGrid
 
 		[Inject] PCTerrainGridManager GridManager;
 
-		/// <summary>The structure the camera was last asked to look at.</summary>
+		/// <summary>The structure the camera was last asked to look at, which is selected; none once deselected.</summary>
 		public PCStructureInstance FocusedStructure { get; private set; }
 
 		/// <summary>The district the camera was last asked to look at.</summary>
@@ -53,6 +53,9 @@ namespace PC.TerrainGrid
 			yield return null;
 			GridManager.GetState().InvokeCameraFocusReached();
 		}
+
+		/// <summary>The player leaves the selected structure.</summary>
+		public void RequestDeselectCurrentStructureInstance() => FocusedStructure = null;
 
 		public void RequestStructureEffect(PCStructureInstance structure, GameObject effect, bool playOnce) => StructureEffect = (structure, effect);
 

@@ -1,3 +1,4 @@
+using System;
 using UnityEngine;
 using VM;
 using Zenject;
@@ -6,7 +7,7 @@ namespace PC.TerrainGrid
 {
 	/// <summary>
 	/// A tile of the map: its place on the grid, its ground, how seen it is, the structure standing on it,
-	/// and whether the city's people can reach it with the equipment they have.
+	/// the land it lies on, and whether the city's people can reach it with the equipment they have.
 	/// </summary>
 	public class PCTerrainGridTile : VMSerializableScriptableObject
 	{
@@ -28,8 +29,13 @@ namespace PC.TerrainGrid
 		public bool HighRegion;
 		public bool UnderWater;
 		public bool OutsideLogisticArea;
+		/// <summary>The land the tile lies on: tiles of one region reach each other without crossing water.</summary>
+		public int Region;
+		[NonSerialized] PCTerrainGridTileVisibilityController _VisibilityController;
 
 		[Inject] PCTerrainGridManager GridManager;
+
+		public PCTerrainGridTileVisibilityController VisibilityController => _VisibilityController ??= new PCTerrainGridTileVisibilityController(this);
 
 		public bool IsHiddenInFogOfWar => Visibility == PCTerrainGridTileVisibilityController.Visibility.HiddenInFogOfWar;
 
@@ -40,6 +46,9 @@ namespace PC.TerrainGrid
 		public bool IsShallowWater() => Terrain == ETerrain.ShallowWater;
 
 		public bool IsInClosedTerrain() => ClosedTerrain;
+
+		/// <summary>The tile can be reached by land from the other tile: both lie on one region.</summary>
+		public bool IsOnAvailableRegion(PCTerrainGridTile from) => from && Region == from.Region;
 
 		/// <summary>Where carriers find the tile.</summary>
 		public Vector2Int GetLogisticPosition() => new Vector2Int(GlobalIndex_X, GlobalIndex_Y);

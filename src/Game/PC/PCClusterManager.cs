@@ -5,25 +5,24 @@ using PC.TerrainGrid;
 
 namespace PC
 {
-	/// <summary>The city's districts, and their sickness and crime as the crisis tooltips sum them up.</summary>
+	/// <summary>
+	/// The city's districts: the city is divided into them and they are joined again; their sickness
+	/// and crime as the crisis tooltips sum them up.
+	/// </summary>
 	public class PCClusterManager : PCManagerWithState<PCClusterManagerState>
 	{
 		public List<PCCluster> GetClusters() => State.Clusters;
 
-		/// <summary>The districts with sick citizens, by their disease managers.</summary>
+		/// <summary>The districts an epidemic threatens, by their disease managers.</summary>
 		public List<PCClusterDiseaseManager> GetAllContaminatedClustersWithDiseaseManagers() =>
-			State.Clusters.Select(cluster => cluster.ClusterDiseaseManager).Where(disease => disease.GetSickCitizensCount() > 0).ToList();
+			State.Clusters.Select(cluster => cluster.ClusterDiseaseManager).Where(disease => !string.IsNullOrEmpty(disease.EpidemicTypeKey)).ToList();
 
-		/// <summary>How many citizens are sick, in how many districts.</summary>
-		public string GetOverallEpidemicSummary()
+		/// <summary>How many citizens are sick in the city, and how many districts an epidemic threatens.</summary>
+		public string GetOverallEpidemicSummary() => "CRISIS_EpidemicSummary".GetTranslationFromId(new Dictionary<string, string>
 		{
-			var contaminated = GetAllContaminatedClustersWithDiseaseManagers();
-			return "CRISIS_EpidemicSummary".GetTranslationFromId(new Dictionary<string, string>
-			{
-				{ "Sick", contaminated.Sum(disease => disease.GetSickCitizensCount()).ToString() },
-				{ "Districts", contaminated.Count.ToString() }
-			});
-		}
+			{ "Sick", State.Clusters.Sum(cluster => cluster.ClusterCitizenManager.GetTotalSickCitizens()).ToString() },
+			{ "Districts", GetAllContaminatedClustersWithDiseaseManagers().Count.ToString() }
+		});
 
 		/// <summary>Each active district with crime, a line each: its name and crime.</summary>
 		public string GetCrimeSummary() => string.Join("\n", State.Clusters
@@ -31,10 +30,24 @@ namespace PC
 			.Select(cluster => "CRISIS_CrimeSummaryLine".GetTranslationFromId(new Dictionary<string, string>
 			{
 				{ "District", cluster.GetClusterName() },
-				{ "Crime", cluster.ClusterCitizenManager.ClusterCrimeManager.CurrentCrimeValue.ToString(System.Globalization.CultureInfo.InvariantCulture) }
+				{ "Crime", cluster.ClusterCitizenManager.ClusterCrimeManager.CurrentCrimeValue.ToString() }
 			})));
 
 		/// <summary>The district the tile lies in, or null.</summary>
 		public PCCluster GetClusterWithTileInRange(PCTerrainGridTile tile) => State.Clusters.FirstOrDefault(cluster => cluster.Tiles.Contains(tile));
+
+		/// <summary>A new district is divided off.</summary>
+		public void CreateCluster(PCCluster cluster)
+		{
+			if (State.Clusters.Contains(cluster)) return;
+			State.Clusters.Add(cluster);
+			State.InvokeClusterCreated(cluster);
+		}
+
+		/// <summary>The district is joined back into the others.</summary>
+		public void RemoveCluster(PCCluster cluster)
+		{
+			if (State.Clusters.Remove(cluster)) State.InvokeClusterRemoved(cluster);
+		}
 	}
 }
