@@ -1,4 +1,3 @@
-using PC.Quests;
 using VM;
 using VM.MVVM;
 using Xunit;
