@@ -12,6 +12,8 @@ public static class ExtensionMethods
 
 	public static bool IsNullOrEmpty<T>(this IEnumerable<T> collection) => collection == null || !collection.Any();
 
+	public static bool IsValidIndex<T>(this IList<T> list, int index) => list != null && index >= 0 && index < list.Count;
+
 	/// <summary>An element drawn at random; the default for an empty or missing list.</summary>
 	public static T GetRandomElement<T>(this IList<T> list) => list.IsNullOrEmpty() ? default : list[Rng.Next(list.Count)];
 

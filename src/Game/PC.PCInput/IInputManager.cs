@@ -26,6 +26,7 @@ namespace PC.PCInput
 
 		event Action EventShowKeyShortcutsButtonDown;
 		event Action EventShowKeyShortcutsButtonUp;
+		event Action EventOpenQuestsButtonDown;
 
 		/// <summary>The go-to-last-event key went down.</summary>
 		event Action EventGoToLastEventButtonDown;

@@ -5,7 +5,7 @@ using Zenject;
 
 namespace PC.TerrainGrid
 {
-	/// <summary>The map in the scene: finds tiles by position, moves the camera to structures and starts moving buildings.</summary>
+	/// <summary>The map in the scene: finds tiles by position, moves the camera to structures and districts and starts moving buildings.</summary>
 	public class PCTerrainGridController : MonoBehaviour
 	{
 		public static PCTerrainGridController Instance { get; private set; }
@@ -14,6 +14,9 @@ namespace PC.TerrainGrid
 
 		/// <summary>The structure the camera was last asked to look at, which is selected; none once deselected.</summary>
 		public PCStructureInstance FocusedStructure { get; private set; }
+
+		/// <summary>The district the camera was last asked to look at.</summary>
+		public PCCluster FocusedCluster { get; private set; }
 
 		/// <summary>The building the player is moving, waiting for a tile to go to; none while nothing moves.</summary>
 		public PCMovingBuildingInstance MovingBuilding { get; private set; }
@@ -42,6 +45,8 @@ namespace PC.TerrainGrid
 			}
 			StartCoroutine(ReachFocus());
 		}
+
+		public void RequestFocusOnSelectedCluster(PCCluster cluster) => FocusedCluster = cluster;
 
 		IEnumerator ReachFocus()
 		{

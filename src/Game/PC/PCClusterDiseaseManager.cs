@@ -35,6 +35,9 @@ namespace PC
 			? LocalizationStaticKeys.TOOLTIPDESCRIPTIONS_EpidemicTypeInfo.GetTranslationFromId(new Dictionary<string, string> { { "DiseaseName", EpidemicTypeKey.GetTranslationFromId() } })
 			: "";
 
+		/// <summary>The district, as a list of the districts an epidemic threatens names it.</summary>
+		public override string ToString() => ProvideRelatedCluster.GetClusterName();
+
 		/// <summary>A disease manager reads as true while it exists.</summary>
 		public static implicit operator bool(PCClusterDiseaseManager manager) => manager != null;
 	}

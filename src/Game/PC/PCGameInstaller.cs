@@ -20,8 +20,9 @@ using PC.SaveLoad;
 using PC.TechTree;
 using PC.Scenarios;
 using PC.Statistics;
-using PC.TechTree;
+using PC.StoryChapters;
 using PC.TerrainGrid;
+using PC.Tokens;
 using PC.Traits;
 using PC.UI;
 using UnityEngine;
@@ -123,6 +124,12 @@ namespace PC
 			BindFromWorld<PCStatisticsManager>();
 			BindFromWorld<PCTimeManager>();
 			BindFromWorld<PCContentUnitManager>();
+
+			// Progression: quests, game events and their choices, collectables, crises
+			BindFromWorld<PCStoryChaptersManager>();
+			BindFromWorld<PCTokensManager>();
+			BindFromWorld<PCBuildingDerelictModulesDataManager>();
+			Container.Bind<PCGameEventsFlagsController>().AsSingle();
 
 			// HUD: notifications, task list, leader comments, onboarding, time, tooltips, hyperlinks
 			BindFromWorld<PCNotificationManager>();
