@@ -8,7 +8,6 @@ namespace PC.CloudUserData { }
 namespace PC.Commands { }
 namespace PC.Common { }
 namespace PC.Conditions.View { }
-namespace PC.Core { }
 namespace PC.DataLaws { }
 namespace PC.DataWithConditions { }
 namespace PC.Descriptions { }
@@ -57,7 +56,6 @@ namespace PC.Structures { }
 namespace PC.TimeInGame { }
 namespace PC.Timeline { }
 namespace PC.Tools { }
-namespace PC.Traits.ReflectionComposition { }
 namespace PC.TutorialImplementations { }
 namespace PC.UserData { }
 namespace PC.Utilities.Values { }
