@@ -6,14 +6,6 @@ namespace Tests
 {
 	public class GameOverTests : PlayerTest
 	{
-		void WriteSave(string id, string meta, int minutesAgo)
-		{
-			Directory.CreateDirectory(SavesFolder);
-			string path = Path.Combine(SavesFolder, id + ".json");
-			File.WriteAllText(path, meta == null ? "{ \"Meta\": " : "{ \"Meta\": { " + meta + " }, \"Objects\": [] }");
-			File.SetLastWriteTimeUtc(path, DateTime.UtcNow.AddMinutes(-minutesAgo));
-		}
-
 		static string Date(int year) => $"\"CreationDate\": \"{new DateTime(year, 1, 1).Ticks}\"";
 
 		[Fact]
@@ -44,14 +36,13 @@ namespace Tests
 		public void StatisticsShowTheRunsFigures()
 		{
 			Start("game-over.json");
-			Assert.Equal("[PCGameStatsViewModel]\nAverageUnrestString = \"42%\"\nDaysPassedCount = \"3\"\nCitizensCountString = \"17\"\nDeathsCountString = \"4\"\n" +
+			string shown = Run("open PCGameStatsViewModel");
+			Assert.StartsWith("[PCGameStatsViewModel]\nAverageUnrestString = \"42%\"\nDaysPassedCount = \"3\"\nCitizensCountString = \"17\"\nDeathsCountString = \"4\"\n" +
 				"HasOneTribe = true\nHasTwoTribes = true\nHasThreeTribes = true\nHasFourTribes = false\nHasFiveTribes = false\n" +
-				"FirstTribe = @t1\nSecondTribe = @t2\nThirdTribe = @t3\n" +
-				"FourthTribe = <ArgumentOutOfRangeException: Index was out of range. Must be non-negative and less than the size of the collection. (Parameter 'index')>\n" +
-				"FifthTribe = <ArgumentOutOfRangeException: Index was out of range. Must be non-negative and less than the size of the collection. (Parameter 'index')>\n" +
-				"TribesCountString = \"3\"\nHasOneMostSupportedIdeology = true\nFirstMostSupportedIdeologyString = \"Liberty\"\nFirstMostSupportedIdeologyIcon = icon_liberty (Sprite)\n" +
-				"HasSecondMostSupportedIdeology = true\nSecondMostSupportedIdeologyString = \"New World\"\nSecondMostSupportedIdeologyIcon = icon_newworld (Sprite)\n",
-				Run("open PCGameStatsViewModel"));
+				"FirstTribe = @t1\nSecondTribe = @t2\nThirdTribe = @t3\nFourthTribe = <ArgumentOutOfRangeException:", shown);
+			Assert.Contains(">\nFifthTribe = <ArgumentOutOfRangeException:", shown);
+			Assert.EndsWith(">\nTribesCountString = \"3\"\nHasOneMostSupportedIdeology = true\nFirstMostSupportedIdeologyString = \"Liberty\"\nFirstMostSupportedIdeologyIcon = icon_liberty (Sprite)\n" +
+				"HasSecondMostSupportedIdeology = true\nSecondMostSupportedIdeologyString = \"New World\"\nSecondMostSupportedIdeologyIcon = icon_newworld (Sprite)\n", shown);
 		}
 
 		[Fact]

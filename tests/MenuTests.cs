@@ -7,14 +7,6 @@ namespace Tests
 {
 	public class MenuTests : PlayerTest
 	{
-		void WriteSave(string id, string text, int minutesAgo)
-		{
-			Directory.CreateDirectory(SavesFolder);
-			string path = Path.Combine(SavesFolder, id + ".json");
-			File.WriteAllText(path, text);
-			File.SetLastWriteTimeUtc(path, DateTime.UtcNow.AddMinutes(-minutesAgo));
-		}
-
 		[Fact]
 		public void CreditsListEachEntryWithItsRoleNamesAndOneStyle()
 		{
@@ -39,9 +31,9 @@ namespace Tests
 		[Fact]
 		public void MainMenuContinuesTheFirstListedReadableSave()
 		{
-			WriteSave("older", "{ \"Meta\": { \"CreationDate\": \"639000000000000000\" }, \"Objects\": [] }", 20);
-			WriteSave("newer", "{ \"Meta\": { \"CreationDate\": \"638000000000000000\" }, \"Objects\": [] }", 10);
-			WriteSave("broken", "{ \"Meta\": ", 1);
+			WriteSave("older", "\"CreationDate\": \"639000000000000000\"", 20);
+			WriteSave("newer", "\"CreationDate\": \"638000000000000000\"", 10);
+			WriteSave("broken", null, 1);
 			Start("first-screens.json");
 			Assert.Contains("LatestSaveId = \"newer\"\nIsLoadPossible = true\n", Run("open PCMainMenuViewModel"));
 		}

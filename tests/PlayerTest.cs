@@ -20,6 +20,15 @@ namespace Tests
 			return Player;
 		}
 
+		/// <summary>Writes a save of the saves folder with these meta entries (null: a damaged file), last written minutes ago.</summary>
+		protected void WriteSave(string id, string meta, int minutesAgo = 0)
+		{
+			Directory.CreateDirectory(SavesFolder);
+			string path = Path.Combine(SavesFolder, id + ".json");
+			File.WriteAllText(path, meta == null ? "{ \"Meta\": " : "{ \"Meta\": { " + meta + " }, \"Objects\": [] }");
+			File.SetLastWriteTimeUtc(path, DateTime.UtcNow.AddMinutes(-minutesAgo));
+		}
+
 		/// <summary>Runs the commands and returns all they printed.</summary>
 		protected string Run(params string[] commands) => string.Concat(commands.Select(Player.Execute));
 

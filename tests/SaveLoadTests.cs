@@ -11,14 +11,6 @@ namespace Tests
 	{
 		static readonly string March1 = new DateTime(2025, 3, 1, 14, 5, 0).Ticks.ToString();
 
-		void WriteSave(string id, string meta, int minutesAgo = 0)
-		{
-			Directory.CreateDirectory(SavesFolder);
-			string path = Path.Combine(SavesFolder, id + ".json");
-			File.WriteAllText(path, "{ \"Meta\": { " + meta + " }, \"Objects\": [] }");
-			File.SetLastWriteTimeUtc(path, DateTime.UtcNow.AddMinutes(-minutesAgo));
-		}
-
 		string Meta(string extra = "") => $"\"CreationDate\": \"{March1}\", \"Autosave\": \"False\"" + extra;
 
 		string SaveMeta(string id) => string.Join(",", VMSerializer.Load(Path.Combine(SavesFolder, id + ".json")).Meta.Select(entry => entry.Key + "=" + entry.Value));
