@@ -62,6 +62,15 @@ namespace Tests
 		}
 
 		[Fact]
+		public void ATierCommittedWithAnUnlearnedSkillTeachesItAtLevelOne()
+		{
+			Start("tribes.json");
+			Assert.Contains("[1] (@skill_scavenging_asset, PCCitizenSkillInstance (PCCitizenSkillInstance))\n",
+				Run("open PCCitizenTribeViewModel @tribe_rivers", "call LevelUpTribe @skill_scavenging_asset"));
+			Assert.Contains("SkillNameWithLevel = \" 1\"\n", Run("open PCCitizenSkillViewModel [@skill_scavenging, @tribe_rivers.TribeSkills.Skills[1]]"));
+		}
+
+		[Fact]
 		public void SmallTribeWidgetsShowEmblemNumbersSkillBadgesAndUnrest()
 		{
 			Start("tribes.json");

@@ -23,5 +23,13 @@ namespace PC.Citizens
 		}
 
 		public void LevelUp() => Level++;
+
+		/// <summary>A new instance of the skill, at level 1: a tribe learns it.</summary>
+		public static PCCitizenSkillInstance Create(PCCitizenSkill skill)
+		{
+			var instance = CreateInstance<PCCitizenSkillInstance>();
+			instance.Skill = skill;
+			return instance;
+		}
 	}
 }

@@ -6,6 +6,7 @@ using PC.Extensions;
 using PC.Traits;
 using UnityEngine;
 using VM;
+using Zenject;
 
 namespace PC.Citizens
 {
@@ -54,6 +55,9 @@ namespace PC.Citizens
 		public bool IsActive => Active;
 
 		public bool IsUnlocked => Unlocked;
+
+		/// <summary>The citizen manager, whose skills the tribe learns.</summary>
+		[Inject] internal PCCitizenManager CitizenManager { get; private set; }
 
 		/// <summary>The city's influence, which the tribe's leisure adds to; set by the citizen manager.</summary>
 		public PCCitizenInfluenceManager InfluenceManager { get; internal set; }

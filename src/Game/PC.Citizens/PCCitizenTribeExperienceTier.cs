@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 using UnityEngine;
 
 namespace PC.Citizens
@@ -26,12 +25,18 @@ namespace PC.Citizens
 		/// <summary>The tier's place among its tribe's tiers, from 0.</summary>
 		public int TierIndex => Experience.ExperienceTiers.IndexOf(this);
 
-		/// <summary>Levels up the tribe's skill of that id, once the tier is reached; a tier is committed once.</summary>
+		/// <summary>
+		/// Levels up the tribe's skill of that id, or teaches it at level 1 when the tribe has not learned it,
+		/// once the tier is reached; a tier is committed once.
+		/// </summary>
 		public void Commit(string skillId)
 		{
 			if (!IsAchieved || IsCommitted) return;
 			IsCommitted = true;
-			Experience.Tribe.GetSkills().FirstOrDefault(skill => skill.GetSkill().GetId() == skillId)?.LevelUp();
+			var tribe = Experience.Tribe;
+			var learned = tribe.GetSkill(skillId);
+			if (learned) learned.LevelUp();
+			else if (tribe.CitizenManager.TryGetSkillById(skillId, out var skill)) tribe.GetSkills().Add(PCCitizenSkillInstance.Create(skill));
 			EventCommitted?.Invoke(this, skillId);
 		}
 
