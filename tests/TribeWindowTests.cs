@@ -120,6 +120,17 @@ namespace Tests
 		}
 
 		[Fact]
+		public void OnTheSampleWorldTheHungerAndHealthRingsFindTheirStatusesAndTheLeadersTheirActors()
+		{
+			Start("sample/world.json");
+			Run("open PCTribeSummaryViewModel @tribe_rivers");
+			Assert.Contains("CategoryAsset = @cat_hunger\nFulfilledCitizens = 2\nIssueLvl1Citizens = 2\nIssueLvl2Citizens = 1\n", Run("open PCTribeSummaryIssueIndicatorViewModel $.HungerIndicatorModel"));
+			Assert.Contains("CategoryAsset = @cat_sickness\n", Run("close", "open PCTribeSummaryIssueIndicatorViewModel $.HealthIndicatorModel"));
+			Assert.Contains("TribeLeaderDescription = \"Dug the first shaft.\"\n", Run("open PCTribeRelationsViewModel @tribe_ash"));
+			Assert.Contains("LeaderImage = oren_full (Sprite)\n", Run("open PCCitizenTribeLeaderViewModel @leader_oren"));
+		}
+
+		[Fact]
 		public void SeparatedTribesHideTheirTraitsAndATinyChangeMovesNoArrow()
 		{
 			Start("tribe-window.json");
