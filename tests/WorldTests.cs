@@ -339,7 +339,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void RadioBroadcastsForAResourcePaysBatteriesAndFindsWhereItWaits()
+		public void RadioBroadcastsForAResourcePaysBatteriesFindsWhereItWaitsAndTurnsItsChoicesOff()
 		{
 			Start("world.json");
 			Assert.Contains("StartTransmissionCostString = \"2\"\n", Run("open PCFunctionTransmissionViewModel @h_radio"));
@@ -351,7 +351,10 @@ namespace Tests
 			Assert.Contains("TransmissionProgress = 0.5\n", started);
 			Assert.Contains("BatteriesString = \"2\"\n", started);
 			Assert.Contains("ProgressBarEnabled = true\n", started);
+			// A choice toggle under the panel's toggle group goes off as the ended transmission falls back to listening.
+			Run("call @radio_choice.transform.SetParent $.TransmissionChoiceToggleGroup.transform", "call @radio_choice.gameObject.SetActive true", "set @radio_choice.isOn true");
 			string found = Run("tick 5", "call DisableProgressBar");
+			Assert.Contains("=> false\n", Run("call @radio_choice.get_isOn"));
 			Assert.Contains("LastMessagesString = \"1/2\"\nLastMessageName = \"Supply cache\"\n", found);
 			Assert.Contains("BroadcasButtonString = \"Anything\"\n", found);
 			Assert.Contains("ProgressBarEnabled = false\n", found);
