@@ -21,7 +21,5 @@ namespace UnityEngine
 				}
 			}
 		}
-
-		public bool isActiveAndEnabled => Enabled && gameObject != null && gameObject.activeInHierarchy;
 	}
 }

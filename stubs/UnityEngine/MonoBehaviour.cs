@@ -20,7 +20,5 @@ namespace UnityEngine
 
 		/// <summary>Stops the coroutines started with that very routine object.</summary>
 		public void StopCoroutine(IEnumerator routine) => Engine.StopCoroutines(this, routine);
-
-		public void StopAllCoroutines() => Engine.StopCoroutines(this);
 	}
 }

@@ -39,8 +39,6 @@ namespace UnityEngine
 			gameObject.OnHierarchyActivationChanged(wasActive);
 		}
 
-		public Transform GetChild(int index) => Children[index];
-
 		public int GetSiblingIndex() => Parent == null ? 0 : Parent.Children.IndexOf(this);
 
 		public IEnumerator GetEnumerator() => Children.ToArray().GetEnumerator();

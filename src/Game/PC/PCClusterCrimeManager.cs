@@ -34,7 +34,6 @@ namespace PC
 
 		public int CurrentCrimeValue => CrimeValue;
 		public int CurrentCrimeBracketIndex => CrimeBracketIndex;
-		public int CurrentOverallPoliceEfficiency => OverallPoliceEfficiency;
 
 		/// <summary>The unrest of every citizen reckoned with (each bears its tribe's).</summary>
 		public float TotalUnrestValue => (IsSimulation ? ClusterCitizenManager.CalculateTransferSimulationPool() : ClusterCitizenManager.Citizens)

@@ -20,10 +20,5 @@ namespace PC
 			ActiveUsers.Add(citizen);
 			EventUserAddedAsActive?.Invoke(this, citizen);
 		}
-
-		public void RemoveUser(PCCitizen citizen)
-		{
-			if (ActiveUsers.Remove(citizen)) EventUserRemoved?.Invoke(this, citizen);
-		}
 	}
 }
