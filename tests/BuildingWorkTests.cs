@@ -154,6 +154,17 @@ namespace Tests
 		}
 
 		[Fact]
+		public void TicksWorkTheCycleUnlessPausedAndAFinishedCycleTurnsTheSuppliesIntoTheHeap()
+		{
+			// Mira puts 100 points a tick into a cycle of 400.
+			Assert.Contains("ProgressString = \"50%\"\n", Open("open PCProductionChainViewModel @workshop_tools", "tick", "show"));
+			Assert.Contains("ProgressString = \"50%\"\n", Run("call OnProductionPauseToggle true", "tick", "show"));
+			Assert.Contains("ProgressString = \"0%\"\n", Run("call OnProductionPauseToggle false", "tick 2", "show"));
+			Assert.Contains("HeapAmountString = \"4\"\n", Run("open PCHeapViewModel $.Heaps[0]", "close"));
+			Assert.Contains("SupplyValueString = \"4/20\"\n", Run("open PCSupplyViewModel $.Supplies[0]"));
+		}
+
+		[Fact]
 		public void EfficiencyTooltipShowsDailyUseAndOutputWorkerSharesCyclesAndTraitEffects()
 		{
 			string tooltip = Open("open PCProductionEfficiencyViewModel @workshop_tools");
@@ -186,7 +197,7 @@ namespace Tests
 			Assert.Contains("PowerConsumptionInformationLabelWithSign = \"+50\"\n", generator);
 			Assert.Contains("ProductionSubmodule = @gen_sub\n", generator);
 			// Without the generator's power the workshop stops and asks for it.
-			string dark = Run("set @gen_service.ProvidedEnergy 0", "set @workshop_tools.IsNeededServiceProvided false", "open PCElectricityModuleViewModel @s_workshop");
+			string dark = Run("set @gen_service.ProvidedEnergy 0", "tick", "open PCElectricityModuleViewModel @s_workshop");
 			Assert.Contains("PowerInGrid = -30\n", dark);
 			Assert.Contains("IsElectricityFunctional = false\n", dark);
 			Assert.Contains("BUILDINGPANEL_Electricity_ProvidePower\"", dark);

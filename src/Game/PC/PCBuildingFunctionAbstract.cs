@@ -8,7 +8,10 @@ namespace PC
 		public PCBuildingFunction Function;
 		public PCBuildingInstance BuildingInstance;
 
-		/// <summary>The service the function needs (electricity) reaches it; set by the grid that serves it.</summary>
-		[field: UnityEngine.SerializeField] public bool IsNeededServiceProvided { get; set; }
+		/// <summary>The electricity grid its building draws on; set by the grid.</summary>
+		public PCElectricityGrid ElectricityGrid { get; internal set; }
+
+		/// <summary>The service the function needs (electricity) reaches it: the grid it draws on is not short.</summary>
+		public bool IsNeededServiceProvided => ElectricityGrid && ElectricityGrid.Balance >= 0;
 	}
 }

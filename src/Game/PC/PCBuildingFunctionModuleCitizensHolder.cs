@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using PC.Buildings;
+using UnityEngine;
 using VM;
 
 namespace PC
@@ -10,7 +12,7 @@ namespace PC
 		public List<PCCitizen> AccommodatedCitizens = new List<PCCitizen>();
 		/// <summary>The citizens on their way to live here.</summary>
 		public List<PCCitizen> CitizensDuringRelocation = new List<PCCitizen>();
-		public int TotalSlots;
+		[SerializeField] int Slots;
 
 		public event Action<PCCitizen> EventCitizenAdded;
 		public event Action<PCCitizen> EventCitizenRemoved;
@@ -20,6 +22,21 @@ namespace PC
 		public PCBuildingFunctionAbstract RootFunction { get; internal set; }
 
 		public int SlotsInUse => AccommodatedCitizens.Count;
+
+		/// <summary>
+		/// Its places: in a building's function, the function's capacity plus what the building's traits add to it;
+		/// else (travellers at a pier) the number it is given.
+		/// </summary>
+		public int TotalSlots
+		{
+			get
+			{
+				if (!RootFunction || !RootFunction.Function) return Slots;
+				var traits = RootFunction.BuildingInstance.Building.BuildingTraitsManager;
+				return RootFunction.Function.Capacity + (traits ? traits.GetIntModifier(EBuildingModifiers.Capacity) : 0);
+			}
+			set => Slots = value;
+		}
 
 		void OnEnable() => AccommodatedCitizens.ForEach(citizen => citizen.Residence = this);
 

@@ -15,7 +15,6 @@ namespace PC
 		[SerializeField] PCResourceHeapManager Heaps;
 		[SerializeField] PCResourceSupplyManager Supplies;
 		[SerializeField] PCCitizenWorkforce Workforce;
-		[SerializeField] float Progress;
 		[SerializeField] bool Paused;
 		[SerializeField] bool ManuallyPaused;
 		[SerializeField] PCProductionCycle Cycle;
@@ -57,9 +56,27 @@ namespace PC
 
 		public PCProductionCycle GetProductionCycle() => Cycle;
 
-		public float GetProductionProgress() => Progress;
+		public float GetProductionProgress() => Cycle ? Cycle.GetProgress() : 0f;
 
 		public bool IsProductionPaused() => Paused;
+
+		/// <summary>
+		/// One game tick: unless paused or its work stopped, its workers' points go into the running cycle; a
+		/// finished cycle puts the products into the heaps, takes the materials from the supplies, and the next starts.
+		/// </summary>
+		public void Work(PCResourceSet products)
+		{
+			if (!Cycle || !Cycle.IsRunning() || Paused || !Workforce || Workforce.IsWorkStopped) return;
+			Cycle.AddWork(Workforce.GetCalculatedProductionPoints());
+			if (Cycle.IsRunning()) return;
+			if (products) foreach (var product in products.ValueByResource) Heaps.GetHeapByResource(product.Key)?.AddAmount(product.Value);
+			foreach (var material in Materials.ValueByResource)
+			{
+				if (Supplies.TryGetSupplyByResource(material.Key, out var supply)) supply.AddAmount(-material.Value);
+			}
+			Cycle.StartCycle();
+			EventStartingProductionCycle?.Invoke(this);
+		}
 
 		public void ManuallyPauseProduction()
 		{

@@ -9,7 +9,7 @@ namespace PC
 {
 	/// <summary>
 	/// The city's buildings, and what their productions make and use each day; the build menu; the
-	/// building the player chose to place. It runs the closures' timers, the building and taking-down work and the piers'
+	/// building the player chose to place. It runs the closures' timers, the building and taking-down work, the production cycles and the piers'
 	/// ferries, one game tick a frame.
 	/// </summary>
 	public class PCBuildingManager : PCManagerWithState<PCBuildingManagerState>
@@ -20,7 +20,7 @@ namespace PC
 		public PCBuildingAsset ScavengerCamp => ScavengerCampAsset;
 
 		/// <summary>A game tick lasts one frame.</summary>
-		const float TickSeconds = 0.1f;
+		internal const float TickSeconds = 0.1f;
 
 		PCCoroutineManager CoroutineManager;
 
@@ -83,6 +83,10 @@ namespace PC
 					case PCConstructionProductionCycleCommand construction: construction.Work(); break;
 					case PCDeconstructionProductionCycleCommand deconstruction: deconstruction.Work(); break;
 				}
+			}
+			foreach (var production in State.BuildingInstances.Select(instance => instance.ActiveFunction).OfType<IPCBuildingFunctionModuleProductionProvider>())
+			{
+				production.GetProductionSubmodule()?.Work((production as PCBuildingFunctionResourceProduction)?.GetResourceProductionModule().GetPotentialProducts);
 			}
 			foreach (var pier in State.CreatedStructures.Piers) pier.Tick();
 			CoroutineManager.DelayedCall(TickSeconds, Tick);
