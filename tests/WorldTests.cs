@@ -39,6 +39,7 @@ namespace Tests
 			Assert.Contains("ScavengingProgress = 0.5\n", Run("call @dmc_wreck.UpdateScavengeProgress 0.5"));
 			// The wood is brought back; what is left (copper) lies in the vault, closed by a key.
 			string done = Run("call @dmc_wreck.UpdateScavengeProgress 1");
+			Assert.Equal(60, WorldObject<PCResource>("wood").GetResourceValue());
 			Assert.Contains("event: EventAnyDerelictModuleChangedState\n", done);
 			Assert.Contains("UnlockedResources = []\n", done);
 			Assert.Contains("ScavengeButtonText = \"Unlock and scavenge\"\n", done);

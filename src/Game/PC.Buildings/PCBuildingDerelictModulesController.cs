@@ -178,7 +178,7 @@ namespace PC.Buildings
 
 		/// <summary>
 		/// The scavengers report how far they got: the modules are then in progress, and at 1 their loot is
-		/// taken from the deposit and they are scavenged.
+		/// taken from the deposit into the city's stock and they are scavenged.
 		/// </summary>
 		public void UpdateScavengeProgress(float progress)
 		{
@@ -193,6 +193,7 @@ namespace PC.Buildings
 			foreach (var loot in ScavengeRequest.ResourcesToScavenge.ValueByResource.ToList())
 			{
 				Deposit.ResourceDepositsCollection.AddResource(loot.Key, -loot.Value);
+				loot.Key.ChangeResourceValue(loot.Value);
 			}
 			ScavengeRequestsManager.EndRequest(ScavengeRequest);
 			ScavengeRequest = null;
