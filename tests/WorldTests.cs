@@ -405,6 +405,10 @@ namespace Tests
 			// Copper is at its storage limit.
 			Assert.Contains("ResourceLimitReachedText = \"<copper> storage full\n\"\n", group);
 			Assert.Contains("CurrentWorkersCountString = \"2\"\nWorkforcesInDepositsInGroupCountString = \"/5\"\n", group);
+			// A worker leaving the quarry on the group's deposit redraws the panel.
+			var redraws = CountRedraws();
+			Assert.Contains("CurrentWorkersCountString = \"1\"\n", Run("call @wf_quarry.RemoveCitizen @c8"));
+			Assert.Equal(1, redraws());
 			Run("call OnResourceToggled @copper false");
 			Assert.False(WorldObject<PC.Buildings.PCDepositGroup>("g_copper").Resources[0].Active);
 			Run("set @wf_quarry.WorkingCitizens []");

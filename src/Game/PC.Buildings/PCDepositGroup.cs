@@ -1,9 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using PC.Citizens;
 using PC.Logistics;
 using UnityEngine;
 using VM;
+using Zenject;
 
 namespace PC.Buildings
 {
@@ -63,13 +65,23 @@ namespace PC.Buildings
 			}
 		}
 
+		/// <summary>The workforces of the buildings on the group's deposits.</summary>
+		IEnumerable<PCCitizenWorkforce> Workforces => Deposits.Select(deposit => deposit.GetBuildingInstance()).Where(building => building)
+			.Select(building => building.GetPrimaryWorkforce()).Where(workforce => workforce);
+
 		/// <summary>The citizens at work in the buildings on the group's deposits.</summary>
-		public int CurrentWorkersCount => Deposits.Select(deposit => deposit.GetBuildingInstance()).Where(building => building)
-			.Select(building => building.GetPrimaryWorkforce()).Where(workforce => workforce).Sum(workforce => workforce.WorkingCitizens.Count);
+		public int CurrentWorkersCount => Workforces.Sum(workforce => workforce.WorkingCitizens.Count);
 
 		void OnEnable()
 		{
 			foreach (var resource in ResourceList) resource.Group = this;
+		}
+
+		/// <summary>Tells of a worker joining or leaving a building on the group's deposits, once every deposit knows its building.</summary>
+		[Inject]
+		void Initialize()
+		{
+			foreach (var workforce in Workforces) workforce.EventWorkforceValueChanged += _ => EventCurrentWorkersCountChanged?.Invoke(this);
 		}
 
 		/// <summary>A group can be given up while nobody works it.</summary>
