@@ -115,9 +115,12 @@ namespace Tests
 		public void DistrictCardFollowsItsCitizensAndWritesAutomaticManagement()
 		{
 			Start("districts.json");
-			Run("open PCDistrictViewModel @harbour");
+			// The autonomy law in force unlocks every district's automatic management; suspended, it locks them again.
+			Run("call @law_autonomy.TryToEstablish", "open PCDistrictViewModel @harbour");
 			Assert.Contains("IsAutomaticModeUnlocked = true\n", Run("show"));
 			Assert.Contains("AutoManagementLawHyperlink = (null, null)\nAutoToggleTooltipDescription = \"Assigns workers\"\n", Run("show"));
+			Assert.Contains("IsAutomaticModeUnlocked = true\n", Run("call Set @north"));
+			Assert.Contains("IsAutomaticModeUnlocked = false\n", Run("call @law_autonomy.TrySuspend null true", "call Set @harbour"));
 			Run("call ToggleAutoClusterManagement false");
 			Assert.Equal("false", Value("@harbour.ClusterCitizenManager.WorkforceDistributor.WorkforceAutoAssigner.Enabled"));
 

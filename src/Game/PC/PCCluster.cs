@@ -2,8 +2,10 @@ using System;
 using System.Collections.Generic;
 using PC.TerrainGrid;
 using PC.Extensions;
+using PC.Laws;
 using UnityEngine;
 using VM;
+using Zenject;
 
 namespace PC
 {
@@ -42,5 +44,9 @@ namespace PC
 			ClusterDiseaseManager.ProvideRelatedCluster = this;
 			foreach (var citizen in ClusterCitizenManager.Citizens) citizen.ClusterCitizenManager = ClusterCitizenManager;
 		}
+
+		/// <summary>Its workers' auto-assigner follows the law that allows it.</summary>
+		[Inject]
+		void Initialize(PCLawManager lawManager) => ClusterCitizenManager.WorkforceDistributor.WorkforceAutoAssigner.LawManager = lawManager;
 	}
 }

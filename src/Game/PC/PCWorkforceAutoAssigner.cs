@@ -1,4 +1,5 @@
 using System;
+using PC.Laws;
 
 namespace PC
 {
@@ -7,7 +8,11 @@ namespace PC
 	public class PCWorkforceAutoAssigner
 	{
 		public bool Enabled;
+
+		/// <summary>Set by the district.</summary>
+		internal PCLawManager LawManager;
+
 		/// <summary>The district may manage its workers by itself: the law allowing it is in force.</summary>
-		public bool CanEnable;
+		public bool CanEnable => LawManager && LawManager.GetState().LawsById.TryGetValue(LawManager.GetLawAssetSet().DistrictAutonomy.Data.ID, out var law) && law.IsLawInForce;
 	}
 }
