@@ -91,6 +91,15 @@ namespace Tests
 		}
 
 		[Fact]
+		public void AStatusOfTheSicknessCategoryMakesTheCitizenSickOnTheDistrictCardAndItsTribeRow()
+		{
+			Start("districts.json");
+			Run("open PCDistrictViewModel @harbour");
+			Assert.Contains("DiseaseStatusLabel = \"1 sick\"\n", Run("call @r4.AddStatus @sick", "call Set @harbour"));
+			Assert.Contains("Population = \"0\"\nPopulationCountAllowSick = \"1\"\n", Run("open PCCitizenTribeInfoInClusterViewModel $.TribesInDistrict[0]"));
+		}
+
+		[Fact]
 		public void TransferNeedsTwoDistrictsEachWithAFinishedPierOnItsOwnLand()
 		{
 			Start("districts.json");

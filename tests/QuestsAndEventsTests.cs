@@ -253,7 +253,7 @@ namespace Tests
 			Assert.Contains("EpidemicStateSummary = \"3 sick in 2 districts\"\n", disease);
 			Assert.Contains("ContaminatedClustersWithDiseaseManagers =\n  [0] Harbour\n  [1] Hill\nEnableDiseaseSpecialTooltip = true\nEnableStandardCrisisTooltip = false\n", disease);
 			// The fever leaves the harbour; one sick citizen there is cured.
-			Run("set @harbour.ClusterDiseaseManager.EpidemicTypeKey null", "set @c1.CitizenDiseaseManager.Sick false");
+			Run("set @harbour.ClusterDiseaseManager.EpidemicTypeKey null", "call @c1.RemoveStatus @sick");
 			string hover = Run("call OnHover");
 			Assert.Contains("EpidemicStateSummary = \"2 sick in 1 districts\"\n", hover);
 			Assert.Contains("ContaminatedClustersWithDiseaseManagers =\n  [0] Hill\n", hover);

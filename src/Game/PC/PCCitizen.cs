@@ -46,7 +46,11 @@ namespace PC
 
 		public int CalculateProductionPoints() => Productivity;
 
-		void Awake() => NeedManager.Needs.ForEach(need => need.Owner = this);
+		void Awake()
+		{
+			NeedManager.Needs.ForEach(need => need.Owner = this);
+			CitizenDiseaseManager.Citizen = this;
+		}
 
 		/// <summary>The citizen comes to or leaves its workplace.</summary>
 		public void SetInWorkplace(bool inWorkplace)

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 
 namespace PC
 {
@@ -6,11 +7,16 @@ namespace PC
 	[Serializable]
 	public class PCCitizenDiseaseManager
 	{
-		public bool Sick;
+		const string SicknessCategoryId = "Sickness";
+
 		public bool Healing;
 		public bool Isolated;
 
-		public bool IsSick() => Sick;
+		/// <summary>Set by the citizen.</summary>
+		public PCCitizen Citizen { get; internal set; }
+
+		/// <summary>The citizen has a status of the sickness category.</summary>
+		public bool IsSick() => Citizen.StatusManager.ActiveStatuses.Any(status => status.CategoryAsset && status.CategoryAsset.Data.ID == SicknessCategoryId);
 
 		/// <summary>The citizen lies in a hospital, cured or isolated.</summary>
 		public bool IsHospitalized() => Healing || Isolated;
