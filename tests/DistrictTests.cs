@@ -91,6 +91,15 @@ namespace Tests
 		}
 
 		[Fact]
+		public void AStatusOfTheSicknessCategoryMakesTheCitizenSickOnTheDistrictCardAndItsTribeRow()
+		{
+			Start("districts.json");
+			Run("open PCDistrictViewModel @harbour");
+			Assert.Contains("DiseaseStatusLabel = \"1 sick\"\n", Run("call @r4.AddStatus @sick", "call Set @harbour"));
+			Assert.Contains("Population = \"0\"\nPopulationCountAllowSick = \"1\"\n", Run("open PCCitizenTribeInfoInClusterViewModel $.TribesInDistrict[0]"));
+		}
+
+		[Fact]
 		public void TransferNeedsTwoDistrictsEachWithAFinishedPierOnItsOwnLand()
 		{
 			Start("districts.json");
@@ -115,9 +124,12 @@ namespace Tests
 		public void DistrictCardFollowsItsCitizensAndWritesAutomaticManagement()
 		{
 			Start("districts.json");
-			Run("open PCDistrictViewModel @harbour");
+			// The autonomy law in force unlocks every district's automatic management; suspended, it locks them again.
+			Run("call @law_autonomy.TryToEstablish", "open PCDistrictViewModel @harbour");
 			Assert.Contains("IsAutomaticModeUnlocked = true\n", Run("show"));
 			Assert.Contains("AutoManagementLawHyperlink = (null, null)\nAutoToggleTooltipDescription = \"Assigns workers\"\n", Run("show"));
+			Assert.Contains("IsAutomaticModeUnlocked = true\n", Run("call Set @north"));
+			Assert.Contains("IsAutomaticModeUnlocked = false\n", Run("call @law_autonomy.TrySuspend null true", "call Set @harbour"));
 			Run("call ToggleAutoClusterManagement false");
 			Assert.Equal("false", Value("@harbour.ClusterCitizenManager.WorkforceDistributor.WorkforceAutoAssigner.Enabled"));
 

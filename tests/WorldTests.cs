@@ -39,6 +39,7 @@ namespace Tests
 			Assert.Contains("ScavengingProgress = 0.5\n", Run("call @dmc_wreck.UpdateScavengeProgress 0.5"));
 			// The wood is brought back; what is left (copper) lies in the vault, closed by a key.
 			string done = Run("call @dmc_wreck.UpdateScavengeProgress 1");
+			Assert.Equal(60, WorldObject<PCResource>("wood").GetResourceValue());
 			Assert.Contains("event: EventAnyDerelictModuleChangedState\n", done);
 			Assert.Contains("UnlockedResources = []\n", done);
 			Assert.Contains("ScavengeButtonText = \"Unlock and scavenge\"\n", done);
@@ -407,6 +408,10 @@ namespace Tests
 			// Copper is at its storage limit.
 			Assert.Contains("ResourceLimitReachedText = \"<copper> storage full\n\"\n", group);
 			Assert.Contains("CurrentWorkersCountString = \"2\"\nWorkforcesInDepositsInGroupCountString = \"/5\"\n", group);
+			// A worker leaving the quarry on the group's deposit redraws the panel.
+			var redraws = CountRedraws();
+			Assert.Contains("CurrentWorkersCountString = \"1\"\n", Run("call @wf_quarry.RemoveCitizen @c8"));
+			Assert.Equal(1, redraws());
 			Run("call OnResourceToggled @copper false");
 			Assert.False(WorldObject<PC.Buildings.PCDepositGroup>("g_copper").Resources[0].Active);
 			Run("set @wf_quarry.WorkingCitizens []");
