@@ -198,6 +198,20 @@ namespace Tests
 		}
 
 		[Fact]
+		public void AQuestsEventChoiceCostsTheQuestsAmountsAndIsRefusedWhileTheCityLacksThem()
+		{
+			Start("quests-events.json");
+			Run("set @choice_accept.ResourceCost [[@wood, \"Amount\"]]", "set @choice_accept.InfluenceCost \"Amount\"", "open PCGameEventViewModel @ev_walls");
+			Assert.Contains("ChoiceCost = [Wood 20]\n", Run("open PCGameEventChoiceViewModel $.EventChoicesWithIndex[0]", "call GameEventViewModel.Set @ev_walls"));
+			// 12 logs, then 25 logs and 10 influence: refused; with 20 influence it is paid.
+			Run("call EventChoiceButtonClick", "call @wood.SetResourceValue 25", "call EventChoiceButtonClick");
+			Assert.Equal("25", Value("@wood.Value"));
+			Run("call PCCitizenInfluenceManager.ChangeInfluence 10", "call EventChoiceButtonClick");
+			Assert.Equal("5", Value("@wood.Value"));
+			Assert.Equal("0", Value("PCCitizenInfluenceManager.Influence"));
+		}
+
+		[Fact]
 		public void ObjectivesTurnGreenWhenTheQuestSucceedsAndRedWhenItFails()
 		{
 			Start("quests-events.json");

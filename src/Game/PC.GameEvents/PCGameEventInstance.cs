@@ -16,8 +16,8 @@ namespace PC.GameEvents
 	/// A game event that has happened (a story beat, a choice...): its content, the actor who speaks,
 	/// the quest it starts or ends, the clan it finds or banishes, its named values, where workers
 	/// answer it, and the choice made with what it did. A choice is made once: its conditions must
-	/// hold, its resources and influence are paid, its effects run, and a starting quest begins (the
-	/// end of an ended one is closed).
+	/// hold and the city must have its resources and influence, which are paid, its effects run, and
+	/// a starting quest begins (the end of an ended one is closed).
 	/// </summary>
 	public class PCGameEventInstance : VMAsset, IConditionContext
 	{
@@ -39,7 +39,10 @@ namespace PC.GameEvents
 		/// <summary>The events' state this event is kept in; set by the events manager.</summary>
 		public PCGameEventsManagerState RuntimeEventManager { get; internal set; }
 
-		/// <summary>What each choice's texts and amounts are read in: the event.</summary>
+		/// <summary>
+		/// What each choice's texts, conditions and effects are read in: the event (its amounts are read
+		/// in its quest, when it has one).
+		/// </summary>
 		public Dictionary<PCGameEventChoiceAsset, IConditionContext> ChoicesContext => HubAsset.ChoicesReadOnly.ToDictionary(choice => choice, choice => (IConditionContext)this);
 
 		public Dictionary<string, string> GetContextParameters() => Parameters;
@@ -65,12 +68,17 @@ namespace PC.GameEvents
 		public void SelectChoice(PCGameEventChoiceAsset choice)
 		{
 			var context = ChoicesContext[choice];
-			if (SelectedChoice != null || !choice.ConditionDescriptionsReadOnly.All(condition => condition.IsFulfilled(context))) return;
-			foreach (var cost in choice.GetResourceAmountById(context))
+			// Amounts are read as the choice's view reads them: in the quest, when there is one.
+			IConditionContext amountsContext = Quest ? Quest : this;
+			var costs = choice.GetResourceAmountById(amountsContext);
+			int influenceCost = choice.GetInfluenceAmountById(amountsContext);
+			if (SelectedChoice != null || !choice.ConditionDescriptionsReadOnly.All(condition => condition.IsFulfilled(context))
+				|| costs.Any(cost => cost.Key.GetResourceValue() < cost.Value) || InfluenceManager.Influence < influenceCost) return;
+			foreach (var cost in costs)
 			{
 				cost.Key.SetResourceValue(cost.Key.GetResourceValue() - cost.Value);
 			}
-			InfluenceManager.ChangeInfluence(-choice.GetInfluenceAmountById(context));
+			InfluenceManager.ChangeInfluence(-influenceCost);
 			SelectedChoice = choice;
 			LastChoiceLogs = choice.EffectDescriptionsReadOnly.Select(effect => effect.Execute(context)).ToList();
 			if (Quest && StartingQuest)
