@@ -68,6 +68,9 @@ namespace Tests
 			var logs = ((PC.ViewModels.NotificationsRuntimeViewModel)Player.Open).NotificationLogs;
 			Assert.Equal(4, logs.Count);
 			Assert.DoesNotContain(logs, row => row.NotificationLog == World("log_storm"));
+			// Dropped, its display is over: told again, it is the newest row.
+			Run(Add("@log_storm"));
+			Assert.Same(World("log_storm"), logs[0].NotificationLog);
 		}
 
 		[Fact]

@@ -56,7 +56,7 @@ namespace PC.ViewModels
                 NotificationsLogModel lastUnmarkedLog = NotificationLogs.FindLast(l => l.IsMarkedForKeepingOnScreen == false);
                 if (lastUnmarkedLog != null)
                 {
-                    RemoveLog(lastUnmarkedLog.NotificationLog);
+                    lastUnmarkedLog.NotificationLog.EndDisplayEarly();
                 }
             }
             // Index 0 holds the most recent log.

@@ -50,6 +50,13 @@ namespace PC.Notifications
 			DisplayCoroutine = CoroutineManager.DelayedCall(DisplayTime, EndDisplay, true);
 		}
 
+		/// <summary>Dropped from the feed before its time is over: it leaves the screen as at the end of its time.</summary>
+		public void EndDisplayEarly()
+		{
+			CancelNotificationDisplayCoroutine();
+			EndDisplay();
+		}
+
 		void EndDisplay()
 		{
 			DisplayCoroutine = null;
