@@ -192,13 +192,15 @@ namespace Tests
 		}
 
 		[Fact]
-		public void OnboardingSkipEndsTheSequenceAndDisablingStopsAnyOtherFromStarting()
+		public void OnboardingSkipEndsTheSequenceATriggerStartsOneWhileNoneRunsAndDisablingStopsAnyFromStarting()
 		{
 			Start("hud.json");
 			Run(Onboarding, "call OnSkipOnboardingButton");
 			var state = ((PCOnboardingSequenceManager)World("onboarding")).GetState();
 			Assert.Null(state.CurrentSequence);
 			Assert.StartsWith("=> true", Run("call PCOnboardingSequenceManager.State.TryTriggerSequenceById PCDataOnboardingSequenceTuple.EStartingIDKey.E40UnrestTribe"));
+			Assert.Same(World("step_camera"), state.CurrentSequence);
+			Assert.StartsWith("=> false", Run("call PCOnboardingSequenceManager.State.TryTriggerSequenceById PCDataOnboardingSequenceTuple.EStartingIDKey.E40UnrestTribe"));
 			Run("set @onboarding.State.Current @step_roads", "close", Onboarding, "call OnDisableTutorialsButton");
 			Assert.Null(state.CurrentSequence);
 			Assert.StartsWith("=> false", Run("call PCOnboardingSequenceManager.State.TryTriggerSequenceById PCDataOnboardingSequenceTuple.EStartingIDKey.E40UnrestTribe"));

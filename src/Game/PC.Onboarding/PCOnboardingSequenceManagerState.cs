@@ -12,18 +12,24 @@ namespace PC.Onboarding
 	public class PCOnboardingSequenceManagerState
 	{
 		public List<PCDataOnboardingSequenceTuple.EStartingIDKey> TriggeredSequences = new List<PCDataOnboardingSequenceTuple.EStartingIDKey>();
+		/// <summary>The first step of the sequence each id starts.</summary>
+		public Dictionary<PCDataOnboardingSequenceTuple.EStartingIDKey, PCOnboardingSequenceInstance> SequencesById = new Dictionary<PCDataOnboardingSequenceTuple.EStartingIDKey, PCOnboardingSequenceInstance>();
 		[SerializeField] PCOnboardingSequenceInstance Current;
 		[field: SerializeField] public bool OnboardingDisabled { get; private set; }
 
 		/// <summary>The step shown now; none between sequences.</summary>
 		public PCOnboardingSequenceInstance CurrentSequence => Current;
 
-		/// <summary>Starts the sequence; one that can't repeat starts only the first time. Returns whether it started.</summary>
+		/// <summary>
+		/// Starts the sequence, its first step shown, while none is shown; one that can't repeat starts
+		/// only the first time. Returns whether it started.
+		/// </summary>
 		public bool TryTriggerSequenceById(PCDataOnboardingSequenceTuple.EStartingIDKey id, bool canRepeat = true)
 		{
-			if (OnboardingDisabled) return false;
+			if (OnboardingDisabled || Current) return false;
 			if (!canRepeat && TriggeredSequences.Contains(id)) return false;
 			TriggeredSequences.Add(id);
+			if (SequencesById.TryGetValue(id, out var sequence)) Current = sequence;
 			return true;
 		}
 
