@@ -242,6 +242,15 @@ namespace Tests
 		}
 
 		[Fact]
+		public void TheSampleWorldsDayIsItsWorkLeisureAndRestPhases()
+		{
+			Start("sample/world.json");
+			string day = Run("open PCUITimeManagerViewModel", "set SliderRectTransform.rect [0, 0, 300, 20]", "tick", "show");
+			Assert.Contains("DayGraphicWidth = 150\nLeisureGraphicWidth = 50\nRestGraphicWidth = 100\n", day);
+			Assert.Contains("PhaseName = \"Leisure\"\nPhaseDescription = \"Citizens rest from work.\"\n", Run("call SkipPhase", "tick 3", "show"));
+		}
+
+		[Fact]
 		public void PausedOverlayShowsWhenTimeStopsUnlessAWindowIsOpenAndItsButtonResumes()
 		{
 			Start("hud.json");
