@@ -68,6 +68,9 @@ namespace Tests
 			var logs = ((PC.ViewModels.NotificationsRuntimeViewModel)Player.Open).NotificationLogs;
 			Assert.Equal(4, logs.Count);
 			Assert.DoesNotContain(logs, row => row.NotificationLog == World("log_storm"));
+			// Dropped, its display is over: told again, it is the newest row.
+			Run(Add("@log_storm"));
+			Assert.Same(World("log_storm"), logs[0].NotificationLog);
 		}
 
 		[Fact]
@@ -189,13 +192,15 @@ namespace Tests
 		}
 
 		[Fact]
-		public void OnboardingSkipEndsTheSequenceAndDisablingStopsAnyOtherFromStarting()
+		public void OnboardingSkipEndsTheSequenceATriggerStartsOneWhileNoneRunsAndDisablingStopsAnyFromStarting()
 		{
 			Start("hud.json");
 			Run(Onboarding, "call OnSkipOnboardingButton");
 			var state = ((PCOnboardingSequenceManager)World("onboarding")).GetState();
 			Assert.Null(state.CurrentSequence);
 			Assert.StartsWith("=> true", Run("call PCOnboardingSequenceManager.State.TryTriggerSequenceById PCDataOnboardingSequenceTuple.EStartingIDKey.E40UnrestTribe"));
+			Assert.Same(World("step_camera"), state.CurrentSequence);
+			Assert.StartsWith("=> false", Run("call PCOnboardingSequenceManager.State.TryTriggerSequenceById PCDataOnboardingSequenceTuple.EStartingIDKey.E40UnrestTribe"));
 			Run("set @onboarding.State.Current @step_roads", "close", Onboarding, "call OnDisableTutorialsButton");
 			Assert.Null(state.CurrentSequence);
 			Assert.StartsWith("=> false", Run("call PCOnboardingSequenceManager.State.TryTriggerSequenceById PCDataOnboardingSequenceTuple.EStartingIDKey.E40UnrestTribe"));
@@ -234,6 +239,15 @@ namespace Tests
 			Assert.Contains("SliderValue = 0.5\nWorkPhaseColor = RGBA(0.608, 0.612, 0.573, 1.000)\nLeisurePhaseColor = RGBA(0.898, 0.902, 0.902, 1.000)\n", leisure);
 			Assert.Contains("PhaseString = \"Rest 22:45\"\n", Run("call SkipPhase", "tick 2", "show"));
 			Assert.Contains("PhaseIcon = icon_work (Sprite)\nDayString = \"Day 2\"\nPhaseString = \"Work 6:00\"\n", Run("call SkipPhase", "tick 3", "show"));
+		}
+
+		[Fact]
+		public void TheSampleWorldsDayIsItsWorkLeisureAndRestPhases()
+		{
+			Start("sample/world.json");
+			string day = Run("open PCUITimeManagerViewModel", "set SliderRectTransform.rect [0, 0, 300, 20]", "tick", "show");
+			Assert.Contains("DayGraphicWidth = 150\nLeisureGraphicWidth = 50\nRestGraphicWidth = 100\n", day);
+			Assert.Contains("PhaseName = \"Leisure\"\nPhaseDescription = \"Citizens rest from work.\"\n", Run("call SkipPhase", "tick 3", "show"));
 		}
 
 		[Fact]
