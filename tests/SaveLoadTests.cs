@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -14,6 +15,8 @@ namespace Tests
 		string Meta(string extra = "") => $"\"CreationDate\": \"{March1}\", \"Autosave\": \"False\"" + extra;
 
 		string SaveMeta(string id) => string.Join(",", VMSerializer.Load(Path.Combine(SavesFolder, id + ".json")).Meta.Select(entry => entry.Key + "=" + entry.Value));
+
+		List<string> Names() => ((List<PC.ViewModels.PCSavedGameModel>)Player.Evaluate("$.Saves", typeof(object))).Select(save => save.SaveName).ToList();
 
 		static int Count(string text, string part) => Regex.Matches(text, Regex.Escape(part)).Count;
 
@@ -112,8 +115,17 @@ namespace Tests
 			Assert.Contains("  [18] PCSavedGameModel\nAutoSaves", shown);
 			Assert.DoesNotContain("[19]", Run("set ScrollRect.verticalScrollbar.value 0.5", "show"));
 			Run("set ScrollRect.verticalScrollbar.value 0.1", "set ScrollRect.verticalScrollbar.value 0.15", "set ScrollRect.verticalScrollbar.value 0.05");
-			var names = ((System.Collections.Generic.List<PC.ViewModels.PCSavedGameModel>)Player.Evaluate("$.Saves", typeof(object))).Select(save => save.SaveName).ToList();
-			Assert.Equal(Enumerable.Range(0, 25).Select(i => $"save {i:00}"), names);
+			Assert.Equal(Enumerable.Range(0, 25).Select(i => $"save {i:00}"), Names());
+		}
+
+		[Fact]
+		public void PagingAfterADeleteGoesOnAfterTheShownCardsThoughTheLastCardsSaveIsGone()
+		{
+			for (int i = 0; i < 22; i++) WriteSave($"save {i:00}", Meta(), i);
+			Start("menus.json");
+			Run("open PCSaveLoadGameViewModel", "open PCSaveLoadGameViewModel", "call OnDeleteSaveButtonClick $.Saves[19]", "close");
+			Run("call OnDeleteSaveButtonClick $.Saves[0]", "set ScrollRect.verticalScrollbar.value 0.1");
+			Assert.Equal(Enumerable.Range(1, 21).Select(i => $"save {i:00}"), Names());
 		}
 
 		[Fact]

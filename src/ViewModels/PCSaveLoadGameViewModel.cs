@@ -127,14 +127,17 @@ namespace PC.ViewModels
         }
 
         /// <summary>
-        /// Reads up to value saves starting after the last save in Model (a save that did not parse is
-        /// not read again); e.g. with 25 names and the 20 first read, a call with 4 reads indices 20 to 23.
+        /// Reads up to value saves starting after the highest index among the saves in Model, so a card
+        /// whose save was deleted meanwhile does not send the list back to the top. A save that gave no
+        /// card (one that did not parse is logged as corrupted) is read, and logged, again by the next
+        /// call when it ended the batch; e.g. with 25 names and the 20 first read, a call with 4 reads
+        /// indices 20 to 23.
         /// </summary>
         private void LoadSaveCount(int value)
         {
             IsLoadingSaves = true;
             int totalSaves = SavesList.Count;
-            int savesLoaded = Model.Count == 0 ? 0 : SavesList.IndexOf(Model[Model.Count - 1].SaveName) + 1;
+            int savesLoaded = Model.Select(save => SavesList.IndexOf(save.SaveName)).DefaultIfEmpty(-1).Max() + 1;
 
             // Load saves in chunks to avoid freeze while loading a lot of them at once
             for (int i = savesLoaded; i < savesLoaded + value; i++)
