@@ -39,6 +39,8 @@ namespace App
 		{
 			Current = this;
 			Engine.Reset();
+			// The user preferences of this game are a file of its saves folder, read as the world's assets wake.
+			PlayerPrefs.UseFile(System.IO.Path.Combine(savesFolder ?? "saves", "prefs.txt"));
 			World = VMSerializer.Load(worldPath);
 			Container = new DiContainer();
 			Container.Bind<VMSerializationSaveData>().FromInstance(World);

@@ -57,15 +57,17 @@ namespace Tests
 		}
 
 		[Fact]
-		public void SavedVolumeIsKeptInTheUserPreferencesAcrossARestart()
+		public void SavedVolumeIsKeptInTheUserPreferencesOfTheSavesFolderAcrossARestart()
 		{
-			PlayerPrefs.DeleteAll();
+			string[] openRow = { "open PCAudioSettingsViewModel [@master_row, @music_row]", "open PCAudioSettingViewModel @music_row" };
 			Start("menus.json");
-			Run("open PCAudioSettingsViewModel [@master_row, @music_row]", "open PCAudioSettingViewModel @music_row", "set AudioSlider.value 0.25", "close");
-			Run("call SaveAudioVolumeToUserSettings @music");
+			Run(openRow);
+			Run("set AudioSlider.value 0.25", "close", "call SaveAudioVolumeToUserSettings @music");
 			Start("menus.json");
-			Assert.Contains("CurrentValue = 0.25\n", Run("open PCAudioSettingsViewModel [@master_row, @music_row]", "open PCAudioSettingViewModel @music_row"));
-			PlayerPrefs.DeleteAll();
+			Assert.Contains("CurrentValue = 0.25\n", Run(openRow));
+			Directory.Delete(SavesFolder, true);
+			Start("menus.json");
+			Assert.Contains("CurrentValue = 0.8\n", Run(openRow));
 		}
 
 		[Fact]
