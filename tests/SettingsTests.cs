@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using PC.Audio;
 using PC.PCInput;
 using PC.ViewModels;
@@ -149,6 +150,16 @@ namespace Tests
 			Assert.Contains("IsGamepad = false\nIsNotGamepad = true\n", Run("open PCInputManagerViewModel"));
 			Assert.Contains("IsGamepad = true\nIsNotGamepad = false\n", Run("key JoystickButton0", "tick", "show"));
 			Assert.Contains("IsGamepad = false\n", Run("key Space", "tick", "show"));
+		}
+
+		[Fact]
+		public void TipsOwnerOfTheSampleWorldShowsOneOfItsTipsThenTheOtherAfterATipsTime()
+		{
+			Start("sample/world.json");
+			Run("open PCTipsAndTricksController");
+			var first = Value("$.TipsPanel.TipHeader");
+			Assert.Equal("", Run("tick 78"));
+			Assert.Equal(new[] { "Roads", "Wells" }, new[] { first, Value("$.TipsPanel.TipHeader") }.OrderBy(header => header));
 		}
 
 		[Fact]
