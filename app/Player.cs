@@ -153,9 +153,11 @@ namespace App
 			var prefab = World.Objects.FirstOrDefault(found => found.GetType() == type);
 			if (prefab != null)
 			{
-				foreach (var field in Engine.SerializedFields(type).Where(field => !typeof(UnityEventBase).IsAssignableFrom(field.FieldType)))
+				// A UnityEvent comes with the listeners that the inspector gave the prefab's, not with those added while running.
+				foreach (var field in Engine.SerializedFields(type))
 				{
-					field.SetValue(viewModel, field.GetValue(prefab));
+					var value = field.GetValue(prefab);
+					field.SetValue(viewModel, value is UnityEventBase unityEvent ? unityEvent.Copy() : value);
 				}
 			}
 			FillPrefabFields(viewModel, new List<Type> { type });

@@ -33,6 +33,21 @@ namespace Tests
 		}
 
 		[Fact]
+		public void GameOverAndTheMainMenuLoadTheirSaveThroughTheSampleWorldsListenersAndAMissingSaveLoadsNothing()
+		{
+			Start("sample/world.json");
+			object Wood() => Player.Evaluate("@wood.Value", typeof(int));
+			Run("open PCSaveLoadGameViewModel", "call OnNewSaveButtonClick \"Harbor\"", "tick", "close", "call @wood.SetResourceValue 7");
+			Run("open PCGameOverViewModel", "call InvokeEventLoadLastSaveClicked");
+			Assert.Equal(120, Wood());
+			Run("call @wood.SetResourceValue 7", "open PCSaveLoadGameViewModel", "call OnLoadGameButtonClickForMainMenu $.Saves[0]");
+			Assert.Equal(120, Wood());
+			File.Delete(Path.Combine(SavesFolder, "Harbor.json"));
+			Assert.DoesNotContain("error", Run("call @wood.SetResourceValue 7", "close", "call InvokeEventLoadLastSaveClicked"));
+			Assert.Equal(7, Wood());
+		}
+
+		[Fact]
 		public void StatisticsShowTheRunsFigures()
 		{
 			Start("game-over.json");

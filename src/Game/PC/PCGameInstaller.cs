@@ -47,7 +47,15 @@ namespace PC
 			BindFromWorld<VMSaveLoadSettings>();
 			Container.Bind<VMSerializableScriptableObject.VMGenericFactory>().AsSingle();
 			Container.Bind<PCCoroutineManager>().AsSingle();
-			Container.BindInterfacesAndSelfTo<PCGameManager>().AsSingle().NonLazy();
+			// The scene's game manager, which the world's UnityEvent listeners name: the world's when it has one.
+			var gameManager = Container.BindInterfacesAndSelfTo<PCGameManager>().AsSingle().NonLazy();
+			var worldGameManager = World.Objects.OfType<PCGameManager>().FirstOrDefault();
+			if (worldGameManager != null)
+			{
+				gameManager.FromInstance(worldGameManager);
+				Container.QueueForInject(worldGameManager);
+				worldGameManager.gameObject.SetActive(true);
+			}
 
 			// Resources, storage and extraction
 			BindFromWorld<PCDefaults>();

@@ -18,7 +18,7 @@ namespace PC
 	/// object of the running game in the world format, with its meta (creation date, autosave flag, map
 	/// seed, content checksums); it runs until the end of the frame, and no other save can start meanwhile
 	/// nor while a game event is open. A load fills the running game's objects from the save, unless the
-	/// save needs mods that are missing.
+	/// save is missing or needs mods that are missing.
 	/// </summary>
 	public class PCGameManager : MonoBehaviour, IGameManager
 	{
@@ -88,7 +88,7 @@ namespace PC
 		public void Load(string saveName)
 		{
 			var neededMods = new Dictionary<string, Tuple<string, string>>();
-			if (!ModsManager.AreSaveModsAvailable(saveName, ref neededMods, true))
+			if (!IsSaveExist(saveName) || !ModsManager.AreSaveModsAvailable(saveName, ref neededMods, true))
 			{
 				return;
 			}

@@ -7,6 +7,7 @@ namespace UnityEngine.Events
 	{
 		public void Invoke(T0 arg0, T1 arg1)
 		{
+			CallPersistent(arg0, arg1);
 			foreach (var call in Calls) call(arg0, arg1);
 		}
 	}
