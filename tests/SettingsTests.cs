@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using PC.Audio;
 using PC.PCInput;
 using PC.ViewModels;
@@ -57,15 +58,17 @@ namespace Tests
 		}
 
 		[Fact]
-		public void SavedVolumeIsKeptInTheUserPreferencesAcrossARestart()
+		public void SavedVolumeIsKeptInTheUserPreferencesOfTheSavesFolderAcrossARestart()
 		{
-			PlayerPrefs.DeleteAll();
+			string[] openRow = { "open PCAudioSettingsViewModel [@master_row, @music_row]", "open PCAudioSettingViewModel @music_row" };
 			Start("menus.json");
-			Run("open PCAudioSettingsViewModel [@master_row, @music_row]", "open PCAudioSettingViewModel @music_row", "set AudioSlider.value 0.25", "close");
-			Run("call SaveAudioVolumeToUserSettings @music");
+			Run(openRow);
+			Run("set AudioSlider.value 0.25", "close", "call SaveAudioVolumeToUserSettings @music");
 			Start("menus.json");
-			Assert.Contains("CurrentValue = 0.25\n", Run("open PCAudioSettingsViewModel [@master_row, @music_row]", "open PCAudioSettingViewModel @music_row"));
-			PlayerPrefs.DeleteAll();
+			Assert.Contains("CurrentValue = 0.25\n", Run(openRow));
+			Directory.Delete(SavesFolder, true);
+			Start("menus.json");
+			Assert.Contains("CurrentValue = 0.8\n", Run(openRow));
 		}
 
 		[Fact]
@@ -147,6 +150,16 @@ namespace Tests
 			Assert.Contains("IsGamepad = false\nIsNotGamepad = true\n", Run("open PCInputManagerViewModel"));
 			Assert.Contains("IsGamepad = true\nIsNotGamepad = false\n", Run("key JoystickButton0", "tick", "show"));
 			Assert.Contains("IsGamepad = false\n", Run("key Space", "tick", "show"));
+		}
+
+		[Fact]
+		public void TipsOwnerOfTheSampleWorldShowsOneOfItsTipsThenTheOtherAfterATipsTime()
+		{
+			Start("sample/world.json");
+			Run("open PCTipsAndTricksController");
+			var first = Value("$.TipsPanel.TipHeader");
+			Assert.Equal("", Run("tick 78"));
+			Assert.Equal(new[] { "Roads", "Wells" }, new[] { first, Value("$.TipsPanel.TipHeader") }.OrderBy(header => header));
 		}
 
 		[Fact]
