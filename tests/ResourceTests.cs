@@ -1,3 +1,4 @@
+using System.Globalization;
 using PC;
 using VM.MVVM;
 using Xunit;
@@ -70,6 +71,18 @@ namespace Tests
 			Assert.Contains("ResourceValue = \"1.5k\"\n", copper);
 			Assert.Contains("ResourceStorageValueString = \"<color=#FF2800>1.5k / 1.5k</color>\"\n", copper);
 			Assert.Contains("ShouldDisplayLimitReached = true\nIsResourceLimitReached = true\nSetToolbarResourceFillBar = 1\n", copper);
+		}
+
+		[Fact]
+		public void SampleFoodBalanceReadsTheLawsAndProductionsAndGainsOneWhenACitizenGoes()
+		{
+			Start("sample/world.json");
+			float Balance(string shown) => float.Parse(shown.Split("BalancePerDayValueString = \"")[1].Split(' ')[0], CultureInfo.InvariantCulture);
+			// A stock of 100 covers what the city eats, so the balance is production less consumption.
+			string food = Run("open PCResourceViewModel [@food, -3]", "call @food.SetResourceValue 100");
+			Assert.DoesNotContain("Exception", food);
+			Assert.Contains("HasProductionInfoString = true\n", food);
+			Assert.Equal(Balance(food) + 1, Balance(Run("call PCCitizenManager.RemoveCitizen @c8")));
 		}
 
 		[Fact]
