@@ -139,6 +139,15 @@ namespace Tests
 		}
 
 		[Fact]
+		public void StorageNavigationFollowsAWarehousePulledDownAndBuilt()
+		{
+			Start("resources.json");
+			Run("open PCStorageCountViewModel");
+			Assert.Contains("CanSetNextOrPreviousStorage = false\n", Run("call PCBuildingManager.DisposeBuildingInstance @warehouse2"));
+			Assert.Contains("CanSetNextOrPreviousStorage = true\n", Run("call PCBuildingManager.AddBuildingInstance @warehouse2"));
+		}
+
+		[Fact]
 		public void StockButtonsRequestWhatTheProvidersHaveAndMoveTheSupplyToTheHeap()
 		{
 			Start("resources.json");

@@ -88,12 +88,17 @@ namespace PC
 			CoroutineManager.DelayedCall(TickSeconds, Tick);
 		}
 
-		/// <summary>A building comes to stand: it joins the lists of its kind and its district, and the state tells.</summary>
+		/// <summary>A building comes to stand: it joins the lists of its kind, its district and (a warehouse) the storages, and the state tells.</summary>
 		public void AddBuildingInstance(PCBuildingInstance instance)
 		{
 			State.BuildingInstances.Add(instance);
 			instance.Building.BuildingInstances.Add(instance);
 			if (instance.ClusterInfo.Cluster) instance.ClusterInfo.Cluster.ClusterBuildingManager.BuildingInstances.Add(instance);
+			if (instance.Building.IsWarehouse())
+			{
+				State.CreatedStructures.StorageBuildingInstances.Add(instance);
+				State.CreatedStructures.InvokeStorageInstancesCountChanged();
+			}
 			State.InvokeBuildingInstanceCreated(instance);
 		}
 
@@ -103,6 +108,7 @@ namespace PC
 			if (!State.BuildingInstances.Remove(instance)) return;
 			instance.Building.BuildingInstances.Remove(instance);
 			if (instance.ClusterInfo.Cluster) instance.ClusterInfo.Cluster.ClusterBuildingManager.BuildingInstances.Remove(instance);
+			if (State.CreatedStructures.StorageBuildingInstances.Remove(instance)) State.CreatedStructures.InvokeStorageInstancesCountChanged();
 			State.InvokeBuildingInstanceDisposed(instance);
 		}
 

@@ -15,5 +15,7 @@ namespace PC
 		public List<PCBuildingFunctionModulePierHandler> Piers = new List<PCBuildingFunctionModulePierHandler>();
 
 		public event Action<int> EventNonSerializedStorageInstancesCountChanged;
+
+		internal void InvokeStorageInstancesCountChanged() => EventNonSerializedStorageInstancesCountChanged?.Invoke(StorageBuildingInstances.Count);
 	}
 }
