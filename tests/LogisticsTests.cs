@@ -115,6 +115,15 @@ namespace Tests
 		}
 
 		[Fact]
+		public void MovingARowDownUnderARoadGroupRaisesEveryPieceOfTheGroup()
+		{
+			OpenPanel("recv_wh");
+			Run(Construction, "call ChangePriority $.ConstructionCommandStructureInstances[3] 0 -1");
+			Assert.Equal("@s_far @s_hut @s_old @s_r1 @s_mill", Sites());
+			Assert.Equal(new[] { 1, 1, 1, 0 }, new[] { "p_road1", "p_road2", "p_road3", "p_mill" }.Select(id => WorldObject<PCLogisticPriority>(id).GetTopPriorityValue));
+		}
+
+		[Fact]
 		public void ConstructionRowNamesItsWorkWithItsIconAndStates()
 		{
 			OpenPanel("recv_wh");

@@ -228,7 +228,7 @@ namespace PC.ViewModels
             // priority so the group moves together.
             if (isConstructionGroup)
             {
-                if (changedTasksCollection[startTaskIndex] is PCConstructionTaskModel constructionTask)
+                if (changedTasksCollection[indexToSetPriority] is PCConstructionTaskModel constructionTask)
                 {
                     if (constructionTask.StructureContentGroup.IsNullOrEmpty() == false)
                     {
@@ -236,11 +236,11 @@ namespace PC.ViewModels
                         {
                             if (content is PCConstructionCommand constructionCommand)
                             {
-                                constructionCommand.LogisticPriority.SetTopPriority(changedTasksCollection[startTaskIndex].GetLogisticPriority().GetTopPriorityValue);
+                                constructionCommand.LogisticPriority.SetTopPriority(changedTasksCollection[indexToSetPriority].GetLogisticPriority().GetTopPriorityValue);
                             }
                             if (content is PCDeconstructionCommand deconstructionCommand)
                             {
-                                deconstructionCommand.LogisticPriority.SetTopPriority(changedTasksCollection[startTaskIndex].GetLogisticPriority().GetTopPriorityValue);
+                                deconstructionCommand.LogisticPriority.SetTopPriority(changedTasksCollection[indexToSetPriority].GetLogisticPriority().GetTopPriorityValue);
                             }
                         }
                     }
