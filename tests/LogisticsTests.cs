@@ -208,6 +208,14 @@ namespace Tests
 		}
 
 		[Fact]
+		public void APriorityTheManagerDoesNotListIsRankedWithTheOthers()
+		{
+			Start("sample/world.json");
+			Assert.Contains("IsCurrentlyTopPriority = true\n", Run("open PCPrioritiesViewModel @p_grove", "call OnHighPriorityButton"));
+			Assert.Contains("IsCurrentlyTopPriority = false\n", Run("call @p_hut.SetTopPriority"));
+		}
+
+		[Fact]
 		public void APriorityLevelRowNamesItsLevelAndSetsItWhenTurnedOn()
 		{
 			Start("logistics.json");

@@ -24,5 +24,12 @@ namespace PC.Logistics
 		{
 			foreach (var priority in State.Priorities) priority.LogisticManager = this;
 		}
+
+		/// <summary>A priority of the game joins the city's: linked to the manager and counted among the ranks.</summary>
+		public void Register(PCLogisticPriority priority)
+		{
+			priority.LogisticManager = this;
+			if (!State.Priorities.Contains(priority)) State.Priorities.Add(priority);
+		}
 	}
 }

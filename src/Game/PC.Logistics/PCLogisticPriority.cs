@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using VM;
+using Zenject;
 
 namespace PC.Logistics
 {
@@ -20,8 +21,11 @@ namespace PC.Logistics
 
 		/// <summary>Set when a move in a task list changed this priority, so the job's row plays its highlight once.</summary>
 		[NonSerialized] public bool TopPriorityModified;
-		/// <summary>The manager that keeps the city's ranks; it links its priorities when it starts.</summary>
+		/// <summary>The manager that keeps the city's ranks; it links its priorities when it starts, and each priority registers with it.</summary>
 		[NonSerialized] public PCLogisticManager LogisticManager;
+
+		[Inject]
+		void Register(PCLogisticManager manager) => manager.Register(this);
 
 		/// <summary>What the priority belongs to: a building, a construction or deconstruction, a deposit group...</summary>
 		public VMSerializableScriptableObject PriorityProvider => Provider;
