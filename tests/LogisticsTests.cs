@@ -124,6 +124,20 @@ namespace Tests
 		}
 
 		[Fact]
+		public void StorageTaskListsFollowTheRequestsMadeAndDone()
+		{
+			Start("sample/world.json");
+			Run("open PCStorageTasksViewModel @recv_wh.TasksModel", "set enabled false", "set enabled true");
+			Assert.Contains("@req_explore", Rows("VentureTaskList", "PCVentureTaskViewModel", "ExploreLogisticRequest"));
+			Run("open PCExplorationFlagViewModel @pt_explore", "call DeleteExplorationArea", "close");
+			Assert.DoesNotContain("@req_explore", Rows("VentureTaskList", "PCVentureTaskViewModel", "ExploreLogisticRequest"));
+			Run("call @dmc_wreck.RequestScavenge");
+			Assert.Contains("@dmc_wreck", Rows("VentureTaskList", "PCVentureTaskViewModel", "DerelictModulesController"));
+			Run("call @dmc_wreck.CancelScavenge");
+			Assert.DoesNotContain("@dmc_wreck", Rows("VentureTaskList", "PCVentureTaskViewModel", "DerelictModulesController"));
+		}
+
+		[Fact]
 		public void ConstructionRowNamesItsWorkWithItsIconAndStates()
 		{
 			OpenPanel("recv_wh");

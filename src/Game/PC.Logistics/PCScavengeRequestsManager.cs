@@ -40,7 +40,7 @@ namespace PC.Logistics
 		{
 			request.SetProvider(provider);
 			if (provider) provider.Requests.Add(request);
-			RequestManager.GetState().Requests.Add(request);
+			RequestManager.AddRequest(request);
 			LogisticManager.GetState().ChangeLogisticActionsCount(1);
 		}
 
