@@ -115,6 +115,29 @@ namespace Tests
 		}
 
 		[Fact]
+		public void MovingARowDownUnderARoadGroupRaisesEveryPieceOfTheGroup()
+		{
+			OpenPanel("recv_wh");
+			Run(Construction, "call ChangePriority $.ConstructionCommandStructureInstances[3] 0 -1");
+			Assert.Equal("@s_far @s_hut @s_old @s_r1 @s_mill", Sites());
+			Assert.Equal(new[] { 1, 1, 1, 0 }, new[] { "p_road1", "p_road2", "p_road3", "p_mill" }.Select(id => WorldObject<PCLogisticPriority>(id).GetTopPriorityValue));
+		}
+
+		[Fact]
+		public void StorageTaskListsFollowTheRequestsMadeAndDone()
+		{
+			Start("sample/world.json");
+			Run("open PCStorageTasksViewModel @recv_wh.TasksModel", "set enabled false", "set enabled true");
+			Assert.Contains("@req_explore", Rows("VentureTaskList", "PCVentureTaskViewModel", "ExploreLogisticRequest"));
+			Run("open PCExplorationFlagViewModel @pt_explore", "call DeleteExplorationArea", "close");
+			Assert.DoesNotContain("@req_explore", Rows("VentureTaskList", "PCVentureTaskViewModel", "ExploreLogisticRequest"));
+			Run("call @dmc_wreck.RequestScavenge");
+			Assert.Contains("@dmc_wreck", Rows("VentureTaskList", "PCVentureTaskViewModel", "DerelictModulesController"));
+			Run("call @dmc_wreck.CancelScavenge");
+			Assert.DoesNotContain("@dmc_wreck", Rows("VentureTaskList", "PCVentureTaskViewModel", "DerelictModulesController"));
+		}
+
+		[Fact]
 		public void ConstructionRowNamesItsWorkWithItsIconAndStates()
 		{
 			OpenPanel("recv_wh");
@@ -196,6 +219,14 @@ namespace Tests
 			// Another job made top takes the top from it.
 			WorldObject<PCLogisticPriority>("p_mill").SetTopPriority();
 			Assert.Contains("IsCurrentlyTopPriority = false\n", Run("show"));
+		}
+
+		[Fact]
+		public void APriorityTheManagerDoesNotListIsRankedWithTheOthers()
+		{
+			Start("sample/world.json");
+			Assert.Contains("IsCurrentlyTopPriority = true\n", Run("open PCPrioritiesViewModel @p_grove", "call OnHighPriorityButton"));
+			Assert.Contains("IsCurrentlyTopPriority = false\n", Run("call @p_hut.SetTopPriority"));
 		}
 
 		[Fact]

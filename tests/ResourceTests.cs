@@ -1,3 +1,4 @@
+using System.Globalization;
 using PC;
 using VM.MVVM;
 using Xunit;
@@ -73,6 +74,18 @@ namespace Tests
 		}
 
 		[Fact]
+		public void SampleFoodBalanceReadsTheLawsAndProductionsAndGainsOneWhenACitizenGoes()
+		{
+			Start("sample/world.json");
+			float Balance(string shown) => float.Parse(shown.Split("BalancePerDayValueString = \"")[1].Split(' ')[0], CultureInfo.InvariantCulture);
+			// A stock of 100 covers what the city eats, so the balance is production less consumption.
+			string food = Run("open PCResourceViewModel [@food, -3]", "call @food.SetResourceValue 100");
+			Assert.DoesNotContain("Exception", food);
+			Assert.Contains("HasProductionInfoString = true\n", food);
+			Assert.Equal(Balance(food) + 1, Balance(Run("call PCCitizenManager.RemoveCitizen @c8")));
+		}
+
+		[Fact]
 		public void ResourceValueMarkersAndMultiplier()
 		{
 			Start("resources.json");
@@ -123,6 +136,15 @@ namespace Tests
 			// While a warehouse is built, only the supplies of its materials show: 8 of 20 wood delivered.
 			Assert.Contains("Supplies =\n  [0] @storage_wood_supply\nGetMaterialsDeliveryPercentage = 0.4\n", Run("set AssociatedStructureInstance @s_construction", "show"));
 			Assert.Contains("CanSetNextOrPreviousStorage = true\n", Run("open PCStorageCountViewModel"));
+		}
+
+		[Fact]
+		public void StorageNavigationFollowsAWarehousePulledDownAndBuilt()
+		{
+			Start("resources.json");
+			Run("open PCStorageCountViewModel");
+			Assert.Contains("CanSetNextOrPreviousStorage = false\n", Run("call PCBuildingManager.DisposeBuildingInstance @warehouse2"));
+			Assert.Contains("CanSetNextOrPreviousStorage = true\n", Run("call PCBuildingManager.AddBuildingInstance @warehouse2"));
 		}
 
 		[Fact]
