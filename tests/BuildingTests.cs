@@ -150,6 +150,31 @@ namespace Tests
 		}
 
 		[Fact]
+		public void AFinishedSiteBecomesItsBuildingInItsDistrictAndAFinishedDeconstructionTakesItsBuildingAway()
+		{
+			Start("buildings.json");
+			Assert.Contains("CounterText = \"x3\"\n", Run("open PCBuldingToolbarItemViewModel @item_farm", "tick 3", "show"));
+			Assert.Contains("Building = @b_farm\n", Run("open PCStructureViewModel @s_site"));
+			Assert.Contains("=> 4\n", Run("call @district.ClusterBuildingManager.BuildingInstances.get_Count"));
+			Run("call PCBuildingManager.AddBuildingInstance @hut_1", "open PCBuldingToolbarItemViewModel @item_hut", "call @cycle_down.AddWork 100");
+			Assert.Contains("CounterText = \"x0\"\n", Run("show"));
+			Assert.Contains("=> null\n", Run("call @s_old.GetStructureContent"));
+			Assert.Contains("=> 0\n", Run("call PCBuildingManager.State.Constructions.get_Count"));
+		}
+
+		[Fact]
+		public void AnUpgradeIsASiteTheBuildingsWorkersBuildIntoTheUpgrade()
+		{
+			Start("building-work.json");
+			Run("open PCBuildingUpgradeViewModel @workshop_1", "call Upgrade");
+			Assert.Contains("=> 1\n", Run("call PCBuildingManager.State.Constructions.get_Count"));
+			Assert.Contains("=> @wf_workshop\n", Run("call @s_workshop.ProvideConstructionCycleProvider.GetPrimaryWorkforce"));
+			Assert.Contains("=> @workshop_1\n", Run("tick", "call @s_workshop.GetStructureContent"));
+			Assert.Contains("=> @b_workshop3\n", Run("call @workshop_1.GetUpgradeBuilding"));
+			Assert.Contains("=> 0\n", Run("call PCBuildingManager.State.Constructions.get_Count"));
+		}
+
+		[Fact]
 		public void CancelTooltipNamesConstructionDeconstructionUpgradeAndDowngrade()
 		{
 			Start("buildings.json");

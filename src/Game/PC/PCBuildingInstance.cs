@@ -8,6 +8,7 @@ using PC.Logistics;
 using PC.TerrainGrid;
 using PC.Traits;
 using UnityEngine;
+using Zenject;
 
 namespace PC
 {
@@ -27,6 +28,8 @@ namespace PC
 		[SerializeField] PCResourceSet DemountProducts;
 		[SerializeField] PCStructureContentUsageSlots UsageSlots;
 		[SerializeField] PCCitizenFulfillmentInstance LeisureFulfillment;
+
+		[Inject] PCBuildingManager BuildingManager;
 
 		public event Action EventNonSerializedClosureDataCreated;
 		public event Action EventNonSerializedClosureDataRemoved;
@@ -132,12 +135,23 @@ namespace PC
 			return true;
 		}
 
-		/// <summary>The upgrade is built on its structure, paid with the difference of materials.</summary>
+		/// <summary>
+		/// The upgrade is built on its structure by the building's workers, paid with the difference of
+		/// materials, among the building manager's sites; once built, the building becomes the upgrade and
+		/// stands there again.
+		/// </summary>
 		public void Upgrade(PCBuilding upgrade)
 		{
 			var command = CreateInstance<PCConstructionProductionCycleCommand>();
 			command.SetUp(upgrade, Building.GetResourcesNeedForUpgrade(upgrade), GetStructureInstance(), true);
+			if (GetPrimaryWorkforce()) command.GetWorkforces().Add(GetPrimaryWorkforce());
+			command.EventConstructionFinished += _ =>
+			{
+				UpgradeImmediate(upgrade);
+				GetStructureInstance().SetStructureContent(this);
+			};
 			GetStructureInstance().SetStructureContent(command);
+			BuildingManager.AddConstruction(command);
 		}
 
 		/// <summary>The building becomes the upgrade at once.</summary>

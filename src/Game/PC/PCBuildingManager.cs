@@ -23,6 +23,8 @@ namespace PC
 		const float TickSeconds = 0.1f;
 
 		PCCoroutineManager CoroutineManager;
+		[Inject] PCClusterManager ClusterManager;
+		[Inject] VMGenericFactory GenericFactory;
 
 		/// <summary>The kind of building the player is placing; none outside construction mode.</summary>
 		public PCBuilding ChosenBuildingToBuild { get; set; }
@@ -50,6 +52,7 @@ namespace PC
 			State.EventConstructionModeOff -= OnConstructionModeOff;
 			State.EventConstructionModeOff += OnConstructionModeOff;
 			foreach (var category in State.BuildingCategories) BindBuildMenu(category);
+			foreach (var site in State.Constructions) ListenToConstruction(site);
 		}
 
 		/// <summary>
@@ -104,6 +107,45 @@ namespace PC
 			instance.Building.BuildingInstances.Remove(instance);
 			if (instance.ClusterInfo.Cluster) instance.ClusterInfo.Cluster.ClusterBuildingManager.BuildingInstances.Remove(instance);
 			State.InvokeBuildingInstanceDisposed(instance);
+		}
+
+		/// <summary>A site joins the work under way: it is worked each tick, and its end is heard.</summary>
+		public void AddConstruction(PCStructureContent site)
+		{
+			State.Constructions.Add(site);
+			ListenToConstruction(site);
+		}
+
+		void ListenToConstruction(PCStructureContent site)
+		{
+			if (!(site is IConstructionProductionCycleProvider provider)) return;
+			provider.EventConstructionFinished -= OnConstructionFinished;
+			provider.EventConstructionFinished += OnConstructionFinished;
+		}
+
+		/// <summary>
+		/// A site is done and leaves the work under way: a construction's structure holds its new building,
+		/// which comes to stand in the district of its tile; a deconstruction takes the building standing
+		/// there away and leaves its structure empty. An upgrade's building becomes the upgrade by itself.
+		/// </summary>
+		void OnConstructionFinished(IPCConstructionRequestsProvider finished)
+		{
+			var site = (PCStructureContent)finished;
+			var structure = site.GetStructureInstance();
+			State.Constructions.Remove(site);
+			if (site is PCDeconstructionCommand)
+			{
+				DisposeBuildingInstance(State.BuildingInstances.FirstOrDefault(instance => instance.GetStructureInstance() == structure));
+				structure.SetStructureContent(null);
+			}
+			else if (site is PCConstructionProductionCycleCommand construction && !construction.IsUpgradeCommand)
+			{
+				var instance = GenericFactory.Create<PCBuildingInstance>();
+				instance.Building = construction.GetConstructionArchetype as PCBuilding;
+				instance.ClusterInfo.Cluster = ClusterManager.GetClusterWithTileInRange(structure.CenterTile);
+				structure.SetStructureContent(instance);
+				AddBuildingInstance(instance);
+			}
 		}
 
 		public void ChooseBuildingToVisualizeDistanceLine(PCBuilding building) => DistanceLineBuilding = building;

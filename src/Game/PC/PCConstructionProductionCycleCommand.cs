@@ -46,7 +46,7 @@ namespace PC
 			if (Cycle) Cycle.EventNonSerializedCycleRunned -= OnCycleRunned;
 		}
 
-		/// <summary>Sets the work up on its structure: what it builds, with what, and whether it upgrades.</summary>
+		/// <summary>Sets the work up on its structure and starts it: what it builds, with what, and whether it upgrades.</summary>
 		public void SetUp(IBuildableArchetype archetype, PCResourceSet materials, PCStructureInstance structure, bool upgrade)
 		{
 			Archetype = archetype as VMAsset;
@@ -55,6 +55,8 @@ namespace PC
 			SetStructureInstance(structure);
 			OnDisable();
 			Cycle = CreateInstance<PCProductionCycle>();
+			Cycle.StartCycle();
+			Running = true;
 			OnEnable();
 			AfterProductionCycleCreatedEventListeners?.Invoke(this);
 		}
