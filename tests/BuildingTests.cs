@@ -175,6 +175,16 @@ namespace Tests
 		}
 
 		[Fact]
+		public void TheSampleScrapDepositIsDescribedByItsKindsResources()
+		{
+			Start("sample/world.json");
+			string scrap = Run("open PCStructureViewModel @bm_s_scrap");
+			Assert.Contains("LocalizedStructureDescription = \"Metal to pick\"\n", scrap);
+			Assert.Contains("HasDescription = true\n", scrap);
+			Assert.Contains("AnyBaseInfo = true\n", scrap);
+		}
+
+		[Fact]
 		public void CancelTooltipNamesConstructionDeconstructionUpgradeAndDowngrade()
 		{
 			Start("buildings.json");

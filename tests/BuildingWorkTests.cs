@@ -127,6 +127,15 @@ namespace Tests
 		}
 
 		[Fact]
+		public void TheSampleSmithsAreAmongTheActiveTribesTheWorkshopPrefersAndTheCraftersEmblems()
+		{
+			Start("sample/world.json");
+			Run("open PCBuildingWorkforceViewModel [@bw_workshop_1, @bw_wf_workshop]");
+			Assert.Contains("PreferredTribeIndex = 2\n", Run("call OnPreferredTribeSelected @bw_tribe_smiths"));
+			Assert.Contains("Tribes =\n  [0] @bw_tribe_smiths\n", Run("open PCTooltipTribeEmblemsViewModel @bw_wf_workshop.WorkforceSkillsSlots[0]"));
+		}
+
+		[Fact]
 		public void ALockedUpgradeSendsThePlayerToTheTechTreeAndNamesThePerkThatUnlocksIt()
 		{
 			string button = Open("call @workshop_1.UpgradeImmediate @b_workshop2", "open PCBuildingUpgradeButtonViewModel @workshop_1");
