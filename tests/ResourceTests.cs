@@ -77,7 +77,7 @@ namespace Tests
 		public void SampleFoodBalanceReadsTheLawsAndProductionsAndGainsOneWhenACitizenGoes()
 		{
 			Start("sample/world.json");
-			float Balance(string shown) => float.Parse(shown.Split("BalancePerDayValueString = \"")[1].Split(' ')[0], CultureInfo.InvariantCulture);
+			float Balance(string shown) => float.Parse(shown.Split("BalancePerDayValueString = \"")[^1].Split(' ')[0], CultureInfo.InvariantCulture);
 			// A stock of 100 covers what the city eats, so the balance is production less consumption.
 			string food = Run("open PCResourceViewModel [@food, -3]", "call @food.SetResourceValue 100");
 			Assert.DoesNotContain("Exception", food);
