@@ -198,6 +198,7 @@ namespace Tests
 			Run(Onboarding, "call OnSkipOnboardingButton");
 			var state = ((PCOnboardingSequenceManager)World("onboarding")).GetState();
 			Assert.Null(state.CurrentSequence);
+			Assert.StartsWith("=> false", Run("call PCOnboardingSequenceManager.State.TryTriggerSequenceById PCDataOnboardingSequenceTuple.EStartingIDKey.Seq_Unrest"));
 			Assert.StartsWith("=> true", Run("call PCOnboardingSequenceManager.State.TryTriggerSequenceById PCDataOnboardingSequenceTuple.EStartingIDKey.E40UnrestTribe"));
 			Assert.Same(World("step_camera"), state.CurrentSequence);
 			Assert.StartsWith("=> false", Run("call PCOnboardingSequenceManager.State.TryTriggerSequenceById PCDataOnboardingSequenceTuple.EStartingIDKey.E40UnrestTribe"));
@@ -248,6 +249,14 @@ namespace Tests
 			string day = Run("open PCUITimeManagerViewModel", "set SliderRectTransform.rect [0, 0, 300, 20]", "tick", "show");
 			Assert.Contains("DayGraphicWidth = 150\nLeisureGraphicWidth = 50\nRestGraphicWidth = 100\n", day);
 			Assert.Contains("PhaseName = \"Leisure\"\nPhaseDescription = \"Citizens rest from work.\"\n", Run("call SkipPhase", "tick 3", "show"));
+		}
+
+		[Fact]
+		public void TheSampleWorldsClockLosesNoMinute()
+		{
+			Start("sample/world.json");
+			// Tick 726: 6:00 and 6 ticks of 24 minutes.
+			Assert.Contains("PhaseTime = \"8:24 AM\"\n", Run("open PCUITimeManagerViewModel", "tick", "show"));
 		}
 
 		[Fact]

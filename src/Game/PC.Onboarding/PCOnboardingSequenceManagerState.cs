@@ -28,8 +28,9 @@ namespace PC.Onboarding
 		{
 			if (OnboardingDisabled || Current) return false;
 			if (!canRepeat && TriggeredSequences.Contains(id)) return false;
+			if (!SequencesById.TryGetValue(id, out var sequence)) return false;
 			TriggeredSequences.Add(id);
-			if (SequencesById.TryGetValue(id, out var sequence)) Current = sequence;
+			Current = sequence;
 			return true;
 		}
 

@@ -54,7 +54,7 @@ namespace PC
 		{
 			float dayTick = tick % TicksPerCycle + TicksPerCycle * CycleDelayedStartFactor;
 			if (dayTick > TicksPerCycle) dayTick -= TicksPerCycle;
-			int dayMinutes = (int)(dayTick / TicksPerCycle * 24 * 60);
+			int dayMinutes = (int)(dayTick * 24 * 60 / TicksPerCycle);
 			hours = dayMinutes / 60 % 24;
 			minutes = dayMinutes % 60;
 		}
