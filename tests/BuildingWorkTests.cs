@@ -165,12 +165,62 @@ namespace Tests
 		[Fact]
 		public void TicksWorkTheCycleUnlessPausedAndAFinishedCycleTurnsTheSuppliesIntoTheHeap()
 		{
-			// Mira puts 100 points a tick into a cycle of 400.
-			Assert.Contains("ProgressString = \"50%\"\n", Open("open PCProductionChainViewModel @workshop_tools", "tick", "show"));
-			Assert.Contains("ProgressString = \"50%\"\n", Run("call OnProductionPauseToggle true", "tick", "show"));
-			Assert.Contains("ProgressString = \"0%\"\n", Run("call OnProductionPauseToggle false", "tick 2", "show"));
+			// Once a production tick (10 ticks) Mira puts 100 points and her crafting's 100 into the function's cycle of 1200.
+			Assert.Contains("ProgressString = \"25%\"\n", Open("open PCProductionChainViewModel @workshop_tools", "tick 9", "show"));
+			Assert.Contains("ProgressString = \"42%\"\n", Run("tick", "show"));
+			Assert.Contains("ProgressString = \"42%\"\n", Run("call OnProductionPauseToggle true", "tick 10", "show"));
+			Assert.Contains("ProgressString = \"0%\"\n", Run("call OnProductionPauseToggle false", "tick 40", "show"));
 			Assert.Contains("HeapAmountString = \"4\"\n", Run("open PCHeapViewModel $.Heaps[0]", "close"));
 			Assert.Contains("SupplyValueString = \"4/20\"\n", Run("open PCSupplyViewModel $.Supplies[0]"));
+		}
+
+		[Fact]
+		public void TicksMakeTheCyclesTheEfficiencyTooltipReckons()
+		{
+			// Oren at work too: 300 points a production tick, 30 cycles in a day's 1200 work ticks, 3 in 120.
+			string tooltip = Open("call @oren.SetInWorkplace true", "open PCProductionEfficiencyViewModel @workshop_tools");
+			Assert.Contains("DailyCyclesString = \"30.00\"\n", tooltip);
+			Assert.Contains("HeapAmountString = \"6\"\n", Run("tick 120", "open PCHeapViewModel @tools_heap"));
+		}
+
+		[Fact]
+		public void ACycleWaitsForTheMaterialsItsSuppliesLackAndTellsWhenTheyAreThere()
+		{
+			Open("set @workshop_wood.Amount 1", "open PCProductionChainViewModel @workshop_tools");
+			Player.World.TryGetObject("tools_sub", out var found);
+			var production = (PC.PCBuildingFunctionModuleProductionSubmodule)found;
+			var told = new System.Collections.Generic.List<string>();
+			production.EventNeededSuppliesAreUnprepared += _ => told.Add("short");
+			production.EventNeededSuppliesArePrepared += _ => told.Add("ready");
+			// 2 wood a cycle, 1 in the supply: the cycle stays, the supply too.
+			Assert.Contains("ProgressString = \"25%\"\n", Run("tick 60", "show"));
+			Assert.Contains("SupplyValueString = \"1/20\"\n", Run("open PCSupplyViewModel $.Supplies[0]", "close"));
+			Assert.Contains("ProgressString = \"42%\"\n", Run("set @workshop_wood.Amount 2", "tick 10", "show"));
+			// Without supplies it waits as well, and the buildings' ticks go on.
+			Assert.Contains("ProgressString = \"42%\"\n", Run("set @tools_sub.Supplies null", "tick 60", "show"));
+			Assert.Contains("ProgressString = \"59%\"\n", Run("set @tools_sub.Supplies @workshop_supplies", "tick 10", "show"));
+			Assert.Equal(new[] { "short", "ready", "short", "ready" }, told);
+		}
+
+		[Fact]
+		public void TheSampleGeneratorBurnsItsWoodOnItsOwnClockWithoutWorkers()
+		{
+			Start("sample/world.json");
+			// A cycle of 4 production ticks, a quarter gone; the bar counts down and starts full again.
+			Assert.Contains("Progress = 0.5\n", Run("open PCProductionChainProgressViewModel @bw_gen_power", "tick 10", "show"));
+			Assert.Contains("Progress = 1\n", Run("tick 20", "show"));
+			Assert.Contains("SupplyValueString = \"2/10\"\n", Run("open PCSupplyViewModel @bw_gen_wood"));
+		}
+
+		[Fact]
+		public void TheSampleRepairModeIsWorkedByTheWorkshopsWorkersWithItsWood()
+		{
+			Start("sample/world.json");
+			Run("open PCBuildingInstanceModesViewModel @bw_workshop_1", "call HandleModeSelected 1", "open PCBuildingActionProgressViewModel @bw_repair_action");
+			// Mira's 20 points a production tick of the repair's 100.
+			Assert.Contains("ActionProgress = 0.8\n", Run("tick 10", "show"));
+			Assert.Contains("ActionProgress = 0\n", Run("tick 10", "show"));
+			Assert.Contains("SupplyValueString = \"4/20\"\n", Run("open PCSupplyViewModel @bw_workshop_wood"));
 		}
 
 		[Fact]

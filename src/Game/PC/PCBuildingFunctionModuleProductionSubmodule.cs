@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using PC.Citizens;
 using UnityEngine;
 using VM;
@@ -18,6 +19,8 @@ namespace PC
 		[SerializeField] bool Paused;
 		[SerializeField] bool ManuallyPaused;
 		[SerializeField] PCProductionCycle Cycle;
+		/// <summary>The supplies were last found short of the materials.</summary>
+		bool Unprepared;
 
 		public event Action<PCBuildingFunctionModuleProductionSubmodule> EventNeededSuppliesArePrepared;
 		public event Action<PCBuildingFunctionModuleProductionSubmodule> EventNeededSuppliesAreUnprepared;
@@ -61,14 +64,28 @@ namespace PC
 		public bool IsProductionPaused() => Paused;
 
 		/// <summary>
-		/// One game tick: unless paused or its work stopped, its workers' points go into the running cycle; a
-		/// finished cycle puts the products into the heaps, takes the materials from the supplies, and the next starts.
+		/// One production tick: unless paused or its work stopped, its workers' points with their skill bonus (a generator,
+		/// on its own clock: one point, workers or not) go into the running cycle of the function's points, while its
+		/// supplies hold the materials (telling when that changes); a finished cycle puts the products into the heaps,
+		/// takes the materials from the supplies, and the next starts.
 		/// </summary>
-		public void Work(PCResourceSet products)
+		public void Work(IPCBuildingFunctionModuleProductionProvider production)
 		{
-			if (!Cycle || !Cycle.IsRunning() || Paused || !Workforce || Workforce.IsWorkStopped) return;
-			Cycle.AddWork(Workforce.GetCalculatedProductionPoints());
+			int cyclePoints = production is PCBuildingFunctionAbstract function && function.Function ? function.Function.GetProductionPoints() : 0;
+			bool ownClock = production is PCBuildingFunctionElectricityGenerator;
+			if (!Cycle || !Cycle.IsRunning() || Paused || cyclePoints <= 0) return;
+			if (!ownClock && (!Workforce || Workforce.IsWorkStopped)) return;
+			bool prepared = Supplies ? Supplies.ContainsResources(Materials) : Materials.ValueByResource.Count == 0;
+			if (prepared == Unprepared)
+			{
+				Unprepared = !prepared;
+				(prepared ? EventNeededSuppliesArePrepared : EventNeededSuppliesAreUnprepared)?.Invoke(this);
+			}
+			if (!prepared) return;
+			Cycle.AddWork(ownClock ? 1 : Workforce.WorkingCitizens.Where(citizen => citizen.IsInWorkplace()).Sum(citizen => citizen.CalculateProductionPoints()
+				+ Workforce.WorkforceSkillsSlots.Where(slots => slots.AssignedCitizens.Contains(citizen)).Sum(slots => slots.GetCitizenSkillBonus(citizen))), cyclePoints);
 			if (Cycle.IsRunning()) return;
+			var products = (production as PCBuildingFunctionResourceProduction)?.GetResourceProductionModule().GetPotentialProducts;
 			if (products) foreach (var product in products.ValueByResource) Heaps.GetHeapByResource(product.Key)?.AddAmount(product.Value);
 			foreach (var material in Materials.ValueByResource)
 			{

@@ -76,6 +76,10 @@ namespace PC
 
 		void OnConstructionModeOff() => ChosenBuildingToBuild = null;
 
+		[Inject] PCDefaults Defaults;
+		/// <summary>The game ticks run: the productions work once a production tick of them.</summary>
+		int Ticks;
+
 		void Tick()
 		{
 			foreach (var instance in State.BuildingInstances.ToList()) instance.TickClosure();
@@ -87,9 +91,9 @@ namespace PC
 					case PCDeconstructionProductionCycleCommand deconstruction: deconstruction.Work(); break;
 				}
 			}
-			foreach (var production in State.BuildingInstances.Select(instance => instance.ActiveFunction).OfType<IPCBuildingFunctionModuleProductionProvider>())
+			if (++Ticks % Defaults.BaseTicksPerProductionTick == 0) foreach (var production in State.BuildingInstances.Select(instance => instance.ActiveFunction).OfType<IPCBuildingFunctionModuleProductionProvider>())
 			{
-				production.GetProductionSubmodule()?.Work((production as PCBuildingFunctionResourceProduction)?.GetResourceProductionModule().GetPotentialProducts);
+				production.GetProductionSubmodule()?.Work(production);
 			}
 			foreach (var pier in State.CreatedStructures.Piers) pier.Tick();
 			CoroutineManager.DelayedCall(TickSeconds, Tick);

@@ -45,11 +45,11 @@ namespace PC
 
 		public void ManuallyUnpauseProductionCycle() => Paused = ManuallyPaused = false;
 
-		/// <summary>Work of the given points goes in while it runs unpaused; at 1 the cycle ends.</summary>
-		public void AddWork(int points)
+		/// <summary>Work of the given points goes in while it runs unpaused, of a cycle of its own points unless given; at 1 the cycle ends.</summary>
+		public void AddWork(int points, int requiredPoints = 0)
 		{
 			if (!Running || Paused || points <= 0) return;
-			Progress = Mathf.Min(1f, Progress + (float)points / Mathf.Max(1, RequiredPoints));
+			Progress = Mathf.Min(1f, Progress + (float)points / Mathf.Max(1, requiredPoints > 0 ? requiredPoints : RequiredPoints));
 			EventNonSerializedProductionCycleValueUpdated?.Invoke(Progress);
 			if (Progress < 1f) return;
 			Running = false;
