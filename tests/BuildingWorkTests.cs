@@ -169,7 +169,8 @@ namespace Tests
 			Assert.Contains("ProgressString = \"25%\"\n", Open("open PCProductionChainViewModel @workshop_tools", "tick 9", "show"));
 			Assert.Contains("ProgressString = \"42%\"\n", Run("tick", "show"));
 			Assert.Contains("ProgressString = \"42%\"\n", Run("call OnProductionPauseToggle true", "tick 10", "show"));
-			Assert.Contains("ProgressString = \"0%\"\n", Run("call OnProductionPauseToggle false", "tick 40", "show"));
+			// The 100 points past the cycle's end go into the next.
+			Assert.Contains("ProgressString = \"9%\"\n", Run("call OnProductionPauseToggle false", "tick 40", "show"));
 			Assert.Contains("HeapAmountString = \"4\"\n", Run("open PCHeapViewModel $.Heaps[0]", "close"));
 			Assert.Contains("SupplyValueString = \"4/20\"\n", Run("open PCSupplyViewModel $.Supplies[0]"));
 		}

@@ -19,6 +19,8 @@ namespace PC
 		[SerializeField] bool Reverted;
 		/// <summary>The cycle's progress is not shown (work that only waits).</summary>
 		[SerializeField] bool HideProgress;
+		/// <summary>The work past the end of the last cycle, which the next run starts with.</summary>
+		float Carried;
 
 		public event Action<float> EventNonSerializedProductionCycleValueUpdated;
 		public event Action EventNonSerializedCycleRunned;
@@ -34,11 +36,12 @@ namespace PC
 
 		public bool IsPaused() => Paused;
 
-		/// <summary>A new run starts from nothing.</summary>
+		/// <summary>A new run starts from the work carried past the last one's end.</summary>
 		public void StartCycle()
 		{
 			Running = true;
-			Progress = 0;
+			Progress = Carried;
+			Carried = 0;
 		}
 
 		public void ManuallyPauseProductionCycle() => Paused = ManuallyPaused = true;
@@ -49,9 +52,11 @@ namespace PC
 		public void AddWork(int points, int requiredPoints = 0)
 		{
 			if (!Running || Paused || points <= 0) return;
-			Progress = Mathf.Min(1f, Progress + (float)points / Mathf.Max(1, requiredPoints > 0 ? requiredPoints : RequiredPoints));
+			float progress = Progress + (float)points / Mathf.Max(1, requiredPoints > 0 ? requiredPoints : RequiredPoints);
+			Progress = Mathf.Min(1f, progress);
 			EventNonSerializedProductionCycleValueUpdated?.Invoke(Progress);
 			if (Progress < 1f) return;
+			Carried = progress - 1f;
 			Running = false;
 			EventNonSerializedCycleRunned?.Invoke();
 		}
