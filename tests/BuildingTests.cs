@@ -175,6 +175,25 @@ namespace Tests
 		}
 
 		[Fact]
+		public void AFinishedSitesBuildingRunsItsKindsFunctionWithAWorkforceOfItsOwn()
+		{
+			Start("buildings.json");
+			string farm = Run("tick 3", "open PCStructureViewModel @s_site");
+			Assert.Contains("Modes =\n  [0] PCBuildingFunctionResourceProduction (PCBuildingFunctionResourceProduction)\n", farm);
+			Assert.Contains("IsProductionBuildingInstance = true\n", farm);
+			Assert.Contains("WorkforceCountString = \"1/6\"\n", Run("open PCBuildingWorkforceViewModel $.BuildingWorkforce", "call Workforce.AddCitizen @c6"));
+		}
+
+		[Fact]
+		public void AStorageListsASiteWhileItIsUnderWay()
+		{
+			Start("buildings.json");
+			Run("open PCStorageTasksViewModel @recv_wh.TasksModel", "call @farm_1.Upgrade @b_farm2");
+			Assert.Contains("BuildingTaskCount = \"1\"\n", Run("set enabled false", "set enabled true", "show"));
+			Assert.Contains("BuildingTaskCount = \"0\"\n", Run("tick 10", "set enabled false", "set enabled true", "show"));
+		}
+
+		[Fact]
 		public void TheSampleScrapDepositIsDescribedByItsKindsResources()
 		{
 			Start("sample/world.json");

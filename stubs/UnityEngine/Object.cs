@@ -49,12 +49,20 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// A copy of a component on a new game object, as active as the original's: its serialized fields
-		/// are copied (references stay shared).
+		/// A copy of a component on a new game object, as active as the original's, or of an asset, woken as
+		/// a new one: its serialized fields are copied (references stay shared).
 		/// </summary>
 		public static T Instantiate<T>(T original) where T : Object
 		{
-			if (!(original is Component component)) throw new System.NotSupportedException("only a component is copied here");
+			if (original is ScriptableObject asset)
+			{
+				var copied = ScriptableObject.CreateInstanceWithoutAwake(asset.GetType());
+				copied.name = asset.name;
+				foreach (var field in Engine.SerializedFields(asset.GetType())) field.SetValue(copied, field.GetValue(asset));
+				Engine.Awake(copied);
+				return (T)(Object)copied;
+			}
+			if (!(original is Component component)) throw new System.NotSupportedException("only a component or an asset is copied here");
 			var gameObject = new GameObject(component.name);
 			gameObject.SetActive(false);
 			var copy = gameObject.AddComponent(component.GetType());

@@ -64,6 +64,16 @@ namespace PC.Citizens
 		/// <summary>Links its slots to it.</summary>
 		void OnEnable() => WorkforceSkillsSlots.ForEach(slots => slots.Workforce = this);
 
+		/// <summary>A workforce like this one for another building: the same slots, none of them opened or filled.</summary>
+		public PCCitizenWorkforce CopyEmptyFor(PCStructureContent provider)
+		{
+			var copy = CreateInstance<PCCitizenWorkforce>();
+			copy.WorkforceProvider = provider;
+			copy.Slots = Slots;
+			copy.WorkforceSkillsSlots = WorkforceSkillsSlots.Select(slots => new PCCitizenWorkforceSkillSlots { Skill = slots.Skill, MaxSlotsCount = slots.MaxSlotsCount, Workforce = copy }).ToList();
+			return copy;
+		}
+
 		/// <summary>The work its citizens at the workplace put in a tick, nothing while its work is stopped.</summary>
 		public int GetCalculatedProductionPoints() => WorkStopped ? 0 : WorkingCitizens.Where(citizen => citizen.IsInWorkplace()).Sum(citizen => citizen.Productivity);
 

@@ -5,7 +5,7 @@ using PC.ViewModels;
 
 namespace PC.Logistics
 {
-	/// <summary>Hands the city's jobs to its storages: the closest storage takes a job up; the storages' task lists follow the jobs made and done.</summary>
+	/// <summary>Hands the city's jobs to its storages: the closest storage takes a job up; the storages' task lists follow the jobs and sites made and done.</summary>
 	public class PCResourceRequestManager : PCManagerWithState<PCResourceRequestManagerState>, IResourceRequestManager
 	{
 		void OnEnable()
@@ -37,6 +37,20 @@ namespace PC.Logistics
 					case PCLogisticRequestResource resource: model.RemoveStockpileResourceFromModel(resource); break;
 				}
 			}
+		}
+
+		/// <summary>A site is under way: it joins the constructions and every storage's task lists, until it is done.</summary>
+		public void AddConstruction(PCStructureContent site)
+		{
+			State.Constructions.Add(site);
+			foreach (var receiver in State.Receivers) receiver.TasksModel.AssignConstructionCommandToModel(site);
+		}
+
+		/// <summary>A site is done: it leaves the constructions and every storage's task lists.</summary>
+		public void RemoveConstruction(PCStructureContent site)
+		{
+			State.Constructions.Remove(site);
+			foreach (var receiver in State.Receivers) receiver.TasksModel.RemoveConstructionCommandFromModel(site);
 		}
 
 		/// <summary>A storage's task lists: every open job, for its panel to sort out the storage's own.</summary>

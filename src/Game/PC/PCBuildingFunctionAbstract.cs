@@ -13,5 +13,14 @@ namespace PC
 
 		/// <summary>The service the function needs (electricity) reaches it: the grid it draws on is not short.</summary>
 		public bool IsNeededServiceProvided => ElectricityGrid && ElectricityGrid.Balance >= 0;
+
+		/// <summary>The same function for a new building of its kind, running there.</summary>
+		public virtual PCBuildingFunctionAbstract CopyFor(PCBuildingInstance building)
+		{
+			var copy = (PCBuildingFunctionAbstract)CreateInstance(GetType());
+			copy.Function = Function;
+			copy.BuildingInstance = building;
+			return copy;
+		}
 	}
 }

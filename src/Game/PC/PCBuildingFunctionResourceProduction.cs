@@ -16,5 +16,14 @@ namespace PC
 		{
 			if (ResourceProductionModule) ResourceProductionModule.Function = this;
 		}
+
+		/// <summary>The same production for a new building of its kind: copies of its modules, the resource module making for the copy.</summary>
+		public override PCBuildingFunctionAbstract CopyFor(PCBuildingInstance building)
+		{
+			var copy = (PCBuildingFunctionResourceProduction)base.CopyFor(building);
+			if (ProductionSubmodule) copy.ProductionSubmodule = Instantiate(ProductionSubmodule);
+			if (ResourceProductionModule) (copy.ResourceProductionModule = Instantiate(ResourceProductionModule)).Function = copy;
+			return copy;
+		}
 	}
 }

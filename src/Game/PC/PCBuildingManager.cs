@@ -1,5 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
+using PC.Citizens;
+using PC.Logistics;
 using PC.TechTree;
 using PC.ViewModels;
 using UnityEngine;
@@ -25,6 +27,7 @@ namespace PC
 		PCCoroutineManager CoroutineManager;
 		[Inject] PCClusterManager ClusterManager;
 		[Inject] VMGenericFactory GenericFactory;
+		[Inject] IResourceRequestManager ResourceRequestManager;
 
 		/// <summary>The kind of building the player is placing; none outside construction mode.</summary>
 		public PCBuilding ChosenBuildingToBuild { get; set; }
@@ -119,10 +122,11 @@ namespace PC
 			State.InvokeBuildingInstanceDisposed(instance);
 		}
 
-		/// <summary>A site joins the work under way: it is worked each tick, and its end is heard.</summary>
+		/// <summary>A site joins the work under way: it is worked each tick, the storages list it, and its end is heard.</summary>
 		public void AddConstruction(PCStructureContent site)
 		{
 			State.Constructions.Add(site);
+			((PCResourceRequestManager)ResourceRequestManager).AddConstruction(site);
 			ListenToConstruction(site);
 		}
 
@@ -134,15 +138,17 @@ namespace PC
 		}
 
 		/// <summary>
-		/// A site is done and leaves the work under way: a construction's structure holds its new building,
-		/// which comes to stand in the district of its tile; a deconstruction takes the building standing
-		/// there away and leaves its structure empty. An upgrade's building becomes the upgrade by itself.
+		/// A site is done and leaves the work under way and the storages' lists: a construction's structure
+		/// holds its new building, which comes to stand in the district of its tile with a priority of its own,
+		/// running its kind's functions; a deconstruction takes the building standing there away and leaves its
+		/// structure empty. An upgrade's building becomes the upgrade by itself.
 		/// </summary>
 		void OnConstructionFinished(IPCConstructionRequestsProvider finished)
 		{
 			var site = (PCStructureContent)finished;
 			var structure = site.GetStructureInstance();
 			State.Constructions.Remove(site);
+			((PCResourceRequestManager)ResourceRequestManager).RemoveConstruction(site);
 			if (site is PCDeconstructionCommand)
 			{
 				DisposeBuildingInstance(State.BuildingInstances.FirstOrDefault(instance => instance.GetStructureInstance() == structure));
@@ -153,9 +159,33 @@ namespace PC
 				var instance = GenericFactory.Create<PCBuildingInstance>();
 				instance.Building = construction.GetConstructionArchetype as PCBuilding;
 				instance.ClusterInfo.Cluster = ClusterManager.GetClusterWithTileInRange(structure.CenterTile);
+				instance.LogisticPriority = GenericFactory.Create<PCLogisticPriority>();
+				GiveFunctions(instance);
 				structure.SetStructureContent(instance);
 				AddBuildingInstance(instance);
 			}
+		}
+
+		/// <summary>
+		/// A new building runs each of its kind's functions as a standing building runs it: a copy with its
+		/// modules, worked by empty workforces of its own (one for functions that share one); the first runs.
+		/// </summary>
+		void GiveFunctions(PCBuildingInstance instance)
+		{
+			var workforces = new Dictionary<PCCitizenWorkforce, PCCitizenWorkforce>();
+			foreach (var function in instance.Building.Functions)
+			{
+				var standing = State.BuildingInstances.SelectMany(other => other.Functions.Append(other.ActiveFunction)).FirstOrDefault(other => other && other.Function == function);
+				if (!standing) continue;
+				var copy = standing.CopyFor(instance);
+				if (copy is PCBuildingFunctionWithWorkforces worked)
+				{
+					worked.Workforces = ((PCBuildingFunctionWithWorkforces)standing).Workforces
+						.Select(workforce => workforces.TryGetValue(workforce, out var own) ? own : workforces[workforce] = workforce.CopyEmptyFor(instance)).ToList();
+				}
+				instance.Functions.Add(copy);
+			}
+			instance.ActiveFunction = instance.Functions.FirstOrDefault();
 		}
 
 		public void ChooseBuildingToVisualizeDistanceLine(PCBuilding building) => DistanceLineBuilding = building;
