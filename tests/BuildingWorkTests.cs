@@ -176,12 +176,13 @@ namespace Tests
 		}
 
 		[Fact]
-		public void TicksMakeTheCyclesTheEfficiencyTooltipReckons()
+		public void ADayOfTicksMakesTheCyclesTheEfficiencyTooltipReckons()
 		{
-			// Oren at work too: 300 points a production tick, 30 cycles in a day's 1200 work ticks, 3 in 120.
-			string tooltip = Open("call @oren.SetInWorkplace true", "open PCProductionEfficiencyViewModel @workshop_tools");
-			Assert.Contains("DailyCyclesString = \"30.00\"\n", tooltip);
-			Assert.Contains("HeapAmountString = \"6\"\n", Run("tick 120", "open PCHeapViewModel @tools_heap"));
+			Start("sample/world.json");
+			// Mira's 20 and Oren's 10 of 100 in each production tick of the day's 30 work ticks; none in its other 30: from 0.25, a tool a day.
+			string tooltip = Run("call @bw_oren.SetInWorkplace true", "open PCProductionEfficiencyViewModel @bw_workshop_tools");
+			Assert.Contains("DailyCyclesString = \"0.90\"\n", tooltip);
+			Assert.Contains("HeapAmountString = \"4\"\n", Run("tick 60", "open PCHeapViewModel @bw_tools_heap"));
 		}
 
 		[Fact]

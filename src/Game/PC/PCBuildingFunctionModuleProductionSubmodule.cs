@@ -64,17 +64,17 @@ namespace PC
 		public bool IsProductionPaused() => Paused;
 
 		/// <summary>
-		/// One production tick: unless paused or its work stopped, its workers' points with their skill bonus (a generator,
+		/// One production tick: unless paused, its work stopped or (but a generator) out of the work phase, its workers' points with their skill bonus (a generator,
 		/// on its own clock: one point, workers or not) go into the running cycle of the function's points, while its
 		/// supplies hold the materials (telling when that changes); a finished cycle puts the products into the heaps,
 		/// takes the materials from the supplies, and the next starts.
 		/// </summary>
-		public void Work(IPCBuildingFunctionModuleProductionProvider production)
+		public void Work(IPCBuildingFunctionModuleProductionProvider production, bool workTime)
 		{
 			int cyclePoints = production is PCBuildingFunctionAbstract function && function.Function ? function.Function.GetProductionPoints() : 0;
 			bool ownClock = production is PCBuildingFunctionElectricityGenerator;
 			if (!Cycle || !Cycle.IsRunning() || Paused || cyclePoints <= 0) return;
-			if (!ownClock && (!Workforce || Workforce.IsWorkStopped)) return;
+			if (!ownClock && (!workTime || !Workforce || Workforce.IsWorkStopped)) return;
 			bool prepared = Supplies ? Supplies.ContainsResources(Materials) : Materials.ValueByResource.Count == 0;
 			if (prepared == Unprepared)
 			{

@@ -80,7 +80,8 @@ namespace PC
 		void OnConstructionModeOff() => ChosenBuildingToBuild = null;
 
 		[Inject] PCDefaults Defaults;
-		/// <summary>The game ticks run: the productions work once a production tick of them.</summary>
+		[Inject] PCCitizenScheduleManager ScheduleManager;
+		/// <summary>The game ticks run: the productions work once a production tick of them, in the day's work phase.</summary>
 		int Ticks;
 
 		void Tick()
@@ -96,7 +97,7 @@ namespace PC
 			}
 			if (++Ticks % Defaults.BaseTicksPerProductionTick == 0) foreach (var production in State.BuildingInstances.Select(instance => instance.ActiveFunction).OfType<IPCBuildingFunctionModuleProductionProvider>())
 			{
-				production.GetProductionSubmodule()?.Work(production);
+				production.GetProductionSubmodule()?.Work(production, ScheduleManager.Phase == Defaults.Data.Phases.FirstOrDefault().Item1);
 			}
 			foreach (var pier in State.CreatedStructures.Piers) pier.Tick();
 			CoroutineManager.DelayedCall(TickSeconds, Tick);
