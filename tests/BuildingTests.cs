@@ -185,6 +185,23 @@ namespace Tests
 		}
 
 		[Fact]
+		public void AFinishedSitesBuildingHoldsModulesOfItsOwnWithItsKindsSettings()
+		{
+			Start("sample/world.json");
+			// Built as a workshop: its cycle waits for workers of its own, its heap is its own and empty; the standing one's moves by Mira's 20 alone.
+			string workshop = Run("set @bm_cmd_build.Archetype @bw_b_workshop", "tick 3", "open PCProductionChainViewModel @bm_s_site.Content.ActiveFunction", "tick 10", "show");
+			Assert.Contains("ProgressString = \"0%\"\n", workshop);
+			Assert.DoesNotContain("@bw_tools_heap", workshop);
+			Assert.Contains("HeapAmountString = \"0\"\n", Run("open PCHeapViewModel $.Heaps[0]"));
+			Assert.Contains("WorkforceCountString = \"0/4\"\n", Run("open PCBuildingWorkforceViewModel [@bm_s_site.Content, @bm_s_site.Content.ActiveFunction.Workforces[0]]"));
+			Assert.Contains("ProgressString = \"45%\"\n", Run("open PCProductionChainViewModel @bw_workshop_tools"));
+			// Built as a house: its places, no one living there.
+			Start("sample/world.json");
+			string house = Run("set @bm_cmd_build.Archetype @bw_b_house", "tick 3", "open PCShelterViewModel @bm_s_site.Content.ActiveFunction.CitizensHolderModule");
+			Assert.Contains("ResidentsString = \"0\"\nTotalSlotsString = \"/4\"\n", house);
+		}
+
+		[Fact]
 		public void AStorageListsASiteWhileItIsUnderWay()
 		{
 			Start("buildings.json");

@@ -186,6 +186,33 @@ namespace Tests
 		}
 
 		[Fact]
+		public void AProductionTickWorthMoreThanACycleEndsEachWholeCycleWhileTheSuppliesHoldItsMaterials()
+		{
+			Start("sample/world.json");
+			// Mira's 30 and Oren's 10 a production tick of a cycle of 30: 4 cycles a day.
+			Assert.Contains("DailyCyclesString = \"4.00\"\n", Run("set @bw_smiths_crafting.Level 2", "set @bw_mode_tools_asset.Data.FunctionProductionPoints 30",
+				"call @bw_oren.SetInWorkplace true", "open PCProductionEfficiencyViewModel @bw_workshop_tools"));
+			// Wood for 3 cycles: from 0.25 they end at 1.58, 1.92 and 2.25, and the fourth waits for wood, full.
+			Assert.Contains("Progress = 1\n", Run("set @bw_workshop_wood.Amount 6", "open PCProductionChainViewModel @bw_workshop_tools", "tick 60", "show"));
+			Assert.Contains("HeapAmountString = \"6\"\n", Run("open PCHeapViewModel @bw_tools_heap"));
+			// With wood, the next production tick ends it and one more.
+			Assert.Contains("ProgressString = \"59%\"\n", Run("set @bw_workshop_wood.Amount 20", "open PCProductionChainViewModel @bw_workshop_tools", "tick 10", "show"));
+			Assert.Contains("HeapAmountString = \"8\"\n", Run("open PCHeapViewModel @bw_tools_heap"));
+		}
+
+		[Fact]
+		public void AnEmergencyShiftWorksOnIntoTheRestPhaseAsTheTooltipReckons()
+		{
+			Start("sample/world.json");
+			// 30 points of 100 in the day's 3 production ticks of work and, with the shift, the rest phase's first: from 0.25, 1.45 cycles.
+			string tooltip = Run("call @bw_oren.SetInWorkplace true", "open PCBuildingWorkforceViewModel [@bw_workshop_1, @bw_wf_workshop]", "call ToggleEmergencyShift true",
+				"open PCProductionEfficiencyViewModel @bw_workshop_tools");
+			Assert.Contains("DailyCyclesString = \"1.20\"\n", tooltip);
+			Assert.Contains("ProgressString = \"46%\"\n", Run("open PCProductionChainViewModel @bw_workshop_tools", "tick 60", "show"));
+			Assert.Contains("HeapAmountString = \"4\"\n", Run("open PCHeapViewModel @bw_tools_heap"));
+		}
+
+		[Fact]
 		public void ACycleWaitsForTheMaterialsItsSuppliesLackAndTellsWhenTheyAreThere()
 		{
 			Open("set @workshop_wood.Amount 1", "open PCProductionChainViewModel @workshop_tools");
@@ -212,6 +239,15 @@ namespace Tests
 			Assert.Contains("Progress = 0.5\n", Run("open PCProductionChainProgressViewModel @bw_gen_power", "tick 10", "show"));
 			Assert.Contains("Progress = 1\n", Run("tick 20", "show"));
 			Assert.Contains("SupplyValueString = \"2/10\"\n", Run("open PCSupplyViewModel @bw_gen_wood"));
+		}
+
+		[Fact]
+		public void TheSampleGeneratorsEfficiencyTooltipOpensOnItsWorkforce()
+		{
+			Start("sample/world.json");
+			string tooltip = Run("open PCProductionEfficiencyViewModel @bw_gen_power");
+			Assert.Contains("DailyUsageResourcesAvailable = true\n", tooltip);
+			Assert.Contains("ProductionDailySingleResourceString = \"0.0\"\n", Run("open PCProductionOutputDataViewModel @bw_gen_power"));
 		}
 
 		[Fact]

@@ -1,3 +1,5 @@
+using System;
+using PC.Citizens;
 using VM;
 
 namespace PC
@@ -14,8 +16,8 @@ namespace PC
 		/// <summary>The service the function needs (electricity) reaches it: the grid it draws on is not short.</summary>
 		public bool IsNeededServiceProvided => ElectricityGrid && ElectricityGrid.Balance >= 0;
 
-		/// <summary>The same function for a new building of its kind, running there.</summary>
-		public virtual PCBuildingFunctionAbstract CopyFor(PCBuildingInstance building)
+		/// <summary>The same function for a new building of its kind, running there with modules of its own and the building's own workforces.</summary>
+		public virtual PCBuildingFunctionAbstract CopyFor(PCBuildingInstance building, Func<PCCitizenWorkforce, PCCitizenWorkforce> ownWorkforce)
 		{
 			var copy = (PCBuildingFunctionAbstract)CreateInstance(GetType());
 			copy.Function = Function;

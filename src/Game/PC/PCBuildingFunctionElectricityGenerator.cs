@@ -1,4 +1,6 @@
+using System;
 using System.Linq;
+using PC.Citizens;
 using UnityEngine;
 
 namespace PC
@@ -14,6 +16,18 @@ namespace PC
 		void OnEnable()
 		{
 			if (ElectricityService) ElectricityService.Generator = this;
+		}
+
+		/// <summary>The same generator for a new building: a copy of its production, and a service of the same energy on no grid yet.</summary>
+		public override PCBuildingFunctionAbstract CopyFor(PCBuildingInstance building, Func<PCCitizenWorkforce, PCCitizenWorkforce> ownWorkforce)
+		{
+			var copy = (PCBuildingFunctionElectricityGenerator)base.CopyFor(building, ownWorkforce);
+			if (ProductionSubmodule) copy.ProductionSubmodule = ProductionSubmodule.CopyFor(ownWorkforce);
+			if (!ElectricityService) return copy;
+			copy.ElectricityService = CreateInstance<PCBuildingFunctionModuleElectricityService>();
+			copy.ElectricityService.ProvidedEnergy = ElectricityService.ProvidedEnergy;
+			copy.ElectricityService.Generator = copy;
+			return copy;
 		}
 
 		/// <summary>

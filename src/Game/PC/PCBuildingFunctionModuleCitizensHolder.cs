@@ -38,6 +38,14 @@ namespace PC
 			set => Slots = value;
 		}
 
+		/// <summary>A holder of the same places, no one in it, for a new building.</summary>
+		public PCBuildingFunctionModuleCitizensHolder CopyEmpty()
+		{
+			var copy = CreateInstance<PCBuildingFunctionModuleCitizensHolder>();
+			copy.Slots = Slots;
+			return copy;
+		}
+
 		void OnEnable() => AccommodatedCitizens.ForEach(citizen => citizen.Residence = this);
 
 		public void AddCitizen(PCCitizen citizen)

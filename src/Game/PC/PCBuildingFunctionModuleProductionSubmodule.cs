@@ -55,6 +55,22 @@ namespace PC
 
 		void OnCycleRunned() => EventFinishedProductionCycle?.Invoke(this);
 
+		/// <summary>
+		/// The same production for a new building: its materials, empty heaps and supplies of the same capacities and
+		/// a cycle just begun, worked by the new building's own workforce in place of this one's.
+		/// </summary>
+		public PCBuildingFunctionModuleProductionSubmodule CopyFor(Func<PCCitizenWorkforce, PCCitizenWorkforce> ownWorkforce)
+		{
+			var copy = CreateInstance<PCBuildingFunctionModuleProductionSubmodule>();
+			copy.Materials = Materials;
+			copy.Heaps = Heaps ? Heaps.CopyEmpty() : null;
+			copy.Supplies = Supplies ? Supplies.CopyEmpty() : null;
+			copy.Workforce = Workforce ? ownWorkforce(Workforce) : null;
+			copy.Cycle = Cycle ? Cycle.CopyStarted() : null;
+			copy.OnEnable();
+			return copy;
+		}
+
 		public PCCitizenWorkforce GetWorkforce() => Workforce;
 
 		public PCProductionCycle GetProductionCycle() => Cycle;
@@ -64,18 +80,18 @@ namespace PC
 		public bool IsProductionPaused() => Paused;
 
 		/// <summary>
-		/// One production tick: unless paused, its work stopped or (but a generator) out of the work phase, its workers' points with their skill bonus (a generator,
+		/// One production tick: unless paused, its work stopped or (but a generator) out of the work phase and its emergency shift, its workers' points with their skill bonus (a generator,
 		/// on its own clock: one point, workers or not) go into the running cycle of the function's points, while its
 		/// supplies hold the materials (telling when that changes); a finished cycle puts the products into the heaps,
-		/// takes the materials from the supplies, and the next starts.
+		/// takes the materials from the supplies, and the next starts, each whole cycle of the work ending so while the supplies hold the materials.
 		/// </summary>
-		public void Work(IPCBuildingFunctionModuleProductionProvider production, bool workTime)
+		public void Work(IPCBuildingFunctionModuleProductionProvider production, bool workTime, bool shiftTime = false)
 		{
 			int cyclePoints = production is PCBuildingFunctionAbstract function && function.Function ? function.Function.GetProductionPoints() : 0;
 			bool ownClock = production is PCBuildingFunctionElectricityGenerator;
 			if (!Cycle || !Cycle.IsRunning() || Paused || cyclePoints <= 0) return;
-			if (!ownClock && (!workTime || !Workforce || Workforce.IsWorkStopped)) return;
-			bool prepared = Supplies ? Supplies.ContainsResources(Materials) : Materials.ValueByResource.Count == 0;
+			if (!ownClock && (!Workforce || Workforce.IsWorkStopped || !workTime && !(shiftTime && Workforce.IsEmergencyShiftEnabled))) return;
+			bool prepared = Prepared;
 			if (prepared == Unprepared)
 			{
 				Unprepared = !prepared;
@@ -84,16 +100,22 @@ namespace PC
 			if (!prepared) return;
 			Cycle.AddWork(ownClock ? 1 : Workforce.WorkingCitizens.Where(citizen => citizen.IsInWorkplace()).Sum(citizen => citizen.CalculateProductionPoints()
 				+ Workforce.WorkforceSkillsSlots.Where(slots => slots.AssignedCitizens.Contains(citizen)).Sum(slots => slots.GetCitizenSkillBonus(citizen))), cyclePoints);
-			if (Cycle.IsRunning()) return;
-			var products = (production as PCBuildingFunctionResourceProduction)?.GetResourceProductionModule().GetPotentialProducts;
-			if (products) foreach (var product in products.ValueByResource) Heaps.GetHeapByResource(product.Key)?.AddAmount(product.Value);
-			foreach (var material in Materials.ValueByResource)
+			while (!Cycle.IsRunning())
 			{
-				if (Supplies.TryGetSupplyByResource(material.Key, out var supply)) supply.AddAmount(-material.Value);
+				var products = (production as PCBuildingFunctionResourceProduction)?.GetResourceProductionModule().GetPotentialProducts;
+				if (products) foreach (var product in products.ValueByResource) Heaps.GetHeapByResource(product.Key)?.AddAmount(product.Value);
+				foreach (var material in Materials.ValueByResource)
+				{
+					if (Supplies.TryGetSupplyByResource(material.Key, out var supply)) supply.AddAmount(-material.Value);
+				}
+				Cycle.StartCycle();
+				EventStartingProductionCycle?.Invoke(this);
+				if (Prepared) Cycle.AddWork(0, cyclePoints);
 			}
-			Cycle.StartCycle();
-			EventStartingProductionCycle?.Invoke(this);
 		}
+
+		/// <summary>The supplies hold the materials of a cycle.</summary>
+		bool Prepared => Supplies ? Supplies.ContainsResources(Materials) : Materials.ValueByResource.Count == 0;
 
 		public void ManuallyPauseProduction()
 		{

@@ -1,3 +1,5 @@
+using System;
+using PC.Citizens;
 using UnityEngine;
 using VM;
 
@@ -9,5 +11,13 @@ namespace PC
 		[SerializeField] PCBuildingFunctionModuleProductionSubmodule ProductionSubmodule;
 
 		public PCBuildingFunctionModuleProductionSubmodule GetProductionSubmodule() => ProductionSubmodule;
+
+		/// <summary>The same action for a new building, in a copy of its production.</summary>
+		public PCBuildingFunctionModuleProgressActionHandler CopyFor(Func<PCCitizenWorkforce, PCCitizenWorkforce> ownWorkforce)
+		{
+			var copy = CreateInstance<PCBuildingFunctionModuleProgressActionHandler>();
+			copy.ProductionSubmodule = ProductionSubmodule ? ProductionSubmodule.CopyFor(ownWorkforce) : null;
+			return copy;
+		}
 	}
 }

@@ -1,3 +1,6 @@
+using System;
+using PC.Citizens;
+
 namespace PC
 {
 	/// <summary>A function that works one long action through (a repair, a study), in its handler's production.</summary>
@@ -6,5 +9,12 @@ namespace PC
 		public PCBuildingFunctionModuleProgressActionHandler ProgressActionHandler;
 
 		public PCBuildingFunctionModuleProductionSubmodule GetProductionSubmodule() => ProgressActionHandler.GetProductionSubmodule();
+
+		public override PCBuildingFunctionAbstract CopyFor(PCBuildingInstance building, Func<PCCitizenWorkforce, PCCitizenWorkforce> ownWorkforce)
+		{
+			var copy = (PCBuildingFunctionProgressAction)base.CopyFor(building, ownWorkforce);
+			if (ProgressActionHandler) copy.ProgressActionHandler = ProgressActionHandler.CopyFor(ownWorkforce);
+			return copy;
+		}
 	}
 }

@@ -1,3 +1,5 @@
+using System;
+using PC.Citizens;
 using UnityEngine;
 
 namespace PC
@@ -17,12 +19,16 @@ namespace PC
 			if (ResourceProductionModule) ResourceProductionModule.Function = this;
 		}
 
-		/// <summary>The same production for a new building of its kind: copies of its modules, the resource module making for the copy.</summary>
-		public override PCBuildingFunctionAbstract CopyFor(PCBuildingInstance building)
+		/// <summary>The same production for a new building of its kind: copies of its modules, the resource module making for the copy, with no deposits in range yet.</summary>
+		public override PCBuildingFunctionAbstract CopyFor(PCBuildingInstance building, Func<PCCitizenWorkforce, PCCitizenWorkforce> ownWorkforce)
 		{
-			var copy = (PCBuildingFunctionResourceProduction)base.CopyFor(building);
-			if (ProductionSubmodule) copy.ProductionSubmodule = Instantiate(ProductionSubmodule);
-			if (ResourceProductionModule) (copy.ResourceProductionModule = Instantiate(ResourceProductionModule)).Function = copy;
+			var copy = (PCBuildingFunctionResourceProduction)base.CopyFor(building, ownWorkforce);
+			if (ProductionSubmodule) copy.ProductionSubmodule = ProductionSubmodule.CopyFor(ownWorkforce);
+			if (ResourceProductionModule)
+			{
+				(copy.ResourceProductionModule = Instantiate(ResourceProductionModule)).Function = copy;
+				copy.ResourceProductionModule.DepositsInRange = null;
+			}
 			return copy;
 		}
 	}

@@ -1,3 +1,5 @@
+using System;
+using PC.Citizens;
 using UnityEngine;
 
 namespace PC
@@ -12,6 +14,14 @@ namespace PC
 		void OnEnable()
 		{
 			if (CitizensHolder) CitizensHolder.RootFunction = this;
+		}
+
+		/// <summary>The same shelter for a new building: its places, no one living there yet.</summary>
+		public override PCBuildingFunctionAbstract CopyFor(PCBuildingInstance building, Func<PCCitizenWorkforce, PCCitizenWorkforce> ownWorkforce)
+		{
+			var copy = (PCBuildingFunctionShelter)base.CopyFor(building, ownWorkforce);
+			if (CitizensHolder) (copy.CitizensHolder = CitizensHolder.CopyEmpty()).RootFunction = copy;
+			return copy;
 		}
 	}
 }

@@ -81,7 +81,8 @@ namespace PC
 
 		[Inject] PCDefaults Defaults;
 		[Inject] PCCitizenScheduleManager ScheduleManager;
-		/// <summary>The game ticks run: the productions work once a production tick of them, in the day's work phase.</summary>
+		[Inject] PCTimeManager TimeManager;
+		/// <summary>The game ticks run: the productions work once a production tick of them, in the day's work phase (and an emergency shift).</summary>
 		int Ticks;
 
 		void Tick()
@@ -95,9 +96,13 @@ namespace PC
 					case PCDeconstructionProductionCycleCommand deconstruction: deconstruction.Work(); break;
 				}
 			}
+			var phases = Defaults.Data.Phases;
+			// An emergency shift works on into the rest phase, for that share of its ticks.
+			bool shiftTime = phases.Count > 2 && ScheduleManager.Phase == phases[2].Item1
+				&& TimeManager.CurrentTick % Defaults.Data.BaseTicksPerCycle - phases[0].Item2 - phases[1].Item2 < (int)(phases[2].Item2 * Defaults.Data.EmergencyShiftTicks);
 			if (++Ticks % Defaults.BaseTicksPerProductionTick == 0) foreach (var production in State.BuildingInstances.Select(instance => instance.ActiveFunction).OfType<IPCBuildingFunctionModuleProductionProvider>())
 			{
-				production.GetProductionSubmodule()?.Work(production, ScheduleManager.Phase == Defaults.Data.Phases.FirstOrDefault().Item1);
+				production.GetProductionSubmodule()?.Work(production, ScheduleManager.Phase == phases.FirstOrDefault().Item1, shiftTime);
 			}
 			foreach (var pier in State.CreatedStructures.Piers) pier.Tick();
 			CoroutineManager.DelayedCall(TickSeconds, Tick);
@@ -178,17 +183,11 @@ namespace PC
 		void GiveFunctions(PCBuildingInstance instance)
 		{
 			var workforces = new Dictionary<PCCitizenWorkforce, PCCitizenWorkforce>();
+			PCCitizenWorkforce OwnWorkforce(PCCitizenWorkforce workforce) => workforces.TryGetValue(workforce, out var own) ? own : workforces[workforce] = workforce.CopyEmptyFor(instance);
 			foreach (var function in instance.Building.Functions)
 			{
 				var standing = State.BuildingInstances.SelectMany(other => other.Functions.Append(other.ActiveFunction)).FirstOrDefault(other => other && other.Function == function);
-				if (!standing) continue;
-				var copy = standing.CopyFor(instance);
-				if (copy is PCBuildingFunctionWithWorkforces worked)
-				{
-					worked.Workforces = ((PCBuildingFunctionWithWorkforces)standing).Workforces
-						.Select(workforce => workforces.TryGetValue(workforce, out var own) ? own : workforces[workforce] = workforce.CopyEmptyFor(instance)).ToList();
-				}
-				instance.Functions.Add(copy);
+				if (standing) instance.Functions.Add(standing.CopyFor(instance, OwnWorkforce));
 			}
 			instance.ActiveFunction = instance.Functions.FirstOrDefault();
 		}

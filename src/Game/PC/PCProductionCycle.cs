@@ -19,7 +19,7 @@ namespace PC
 		[SerializeField] bool Reverted;
 		/// <summary>The cycle's progress is not shown (work that only waits).</summary>
 		[SerializeField] bool HideProgress;
-		/// <summary>The work past the end of the last cycle, which the next run starts with.</summary>
+		/// <summary>The work past the end of the last cycle, which the next runs start with, a cycle at a time.</summary>
 		float Carried;
 
 		public event Action<float> EventNonSerializedProductionCycleValueUpdated;
@@ -36,27 +36,40 @@ namespace PC
 
 		public bool IsPaused() => Paused;
 
-		/// <summary>A new run starts from the work carried past the last one's end.</summary>
+		/// <summary>A new run starts from the work carried past the last one's end, up to a whole cycle.</summary>
 		public void StartCycle()
 		{
 			Running = true;
-			Progress = Carried;
-			Carried = 0;
+			Progress = Mathf.Min(Carried, 1f);
+			Carried -= Progress;
+		}
+
+		/// <summary>A cycle of the same points for a new building, just begun.</summary>
+		public PCProductionCycle CopyStarted()
+		{
+			var copy = CreateInstance<PCProductionCycle>();
+			copy.RequiredPoints = RequiredPoints;
+			copy.HideProgress = HideProgress;
+			copy.StartCycle();
+			return copy;
 		}
 
 		public void ManuallyPauseProductionCycle() => Paused = ManuallyPaused = true;
 
 		public void ManuallyUnpauseProductionCycle() => Paused = ManuallyPaused = false;
 
-		/// <summary>Work of the given points goes in while it runs unpaused, of a cycle of its own points unless given; at 1 the cycle ends.</summary>
+		/// <summary>
+		/// Work of the given points goes in while it runs unpaused, of a cycle of its own points unless given; at 1 the
+		/// cycle ends (also with no points, when the carried work made a whole cycle).
+		/// </summary>
 		public void AddWork(int points, int requiredPoints = 0)
 		{
-			if (!Running || Paused || points <= 0) return;
+			if (!Running || Paused || points <= 0 && Progress < 1f) return;
 			float progress = Progress + (float)points / Mathf.Max(1, requiredPoints > 0 ? requiredPoints : RequiredPoints);
 			Progress = Mathf.Min(1f, progress);
 			EventNonSerializedProductionCycleValueUpdated?.Invoke(Progress);
 			if (Progress < 1f) return;
-			Carried = progress - 1f;
+			Carried += progress - 1f;
 			Running = false;
 			EventNonSerializedCycleRunned?.Invoke();
 		}

@@ -27,6 +27,16 @@ namespace PC
 
 		public int GetCapacity() => Capacity;
 
+		/// <summary>A heap of the same resource and capacity, empty, for a new building.</summary>
+		public PCResourceHeap CopyEmpty()
+		{
+			var copy = CreateInstance<PCResourceHeap>();
+			copy.HeapResource = HeapResource;
+			copy.Capacity = Capacity;
+			copy.ProductionResource = ProductionResource;
+			return copy;
+		}
+
 		public bool GetIsProductionResource() => ProductionResource;
 
 		public bool IsAnyRequestInProgress() => Requests.Any(request => request.State != ELogisticRequestState.Done);

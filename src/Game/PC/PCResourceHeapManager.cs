@@ -40,6 +40,15 @@ namespace PC
 			EventNonSerializedHeapResourceChanged?.Invoke(heap.Resource);
 		}
 
+		/// <summary>Heaps of the same resources and capacities, empty, for a new building.</summary>
+		public PCResourceHeapManager CopyEmpty()
+		{
+			var copy = CreateInstance<PCResourceHeapManager>();
+			copy.HeapList = HeapList.Select(heap => heap.CopyEmpty()).ToList();
+			copy.OnEnable();
+			return copy;
+		}
+
 		public bool IsEmpty() => HeapList.All(heap => heap.HeapAmount == 0);
 
 		public PCResourceHeap GetHeapByResource(PCResource resource) => HeapList.FirstOrDefault(heap => heap.Resource == resource);

@@ -46,6 +46,14 @@ namespace PC
 			EventSupplyResourceChanged?.Invoke(supply.Resource);
 		}
 
+		/// <summary>Supplies of the same resources and capacities, empty, for a new building.</summary>
+		public PCResourceSupplyManager CopyEmpty()
+		{
+			var copy = CreateInstance<PCResourceSupplyManager>();
+			foreach (var supply in SupplyList) copy.AddSupply(supply.Resource, supply.SupplyCapacity, false, false);
+			return copy;
+		}
+
 		public bool TryGetSupplyByResource(PCResource resource, out PCResourceSupply supply)
 		{
 			supply = SupplyList.FirstOrDefault(found => found.Resource == resource);
