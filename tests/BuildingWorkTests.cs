@@ -248,6 +248,9 @@ namespace Tests
 			string tooltip = Run("open PCProductionEfficiencyViewModel @bw_gen_power");
 			Assert.Contains("DailyUsageResourcesAvailable = true\n", tooltip);
 			Assert.Contains("ProductionDailySingleResourceString = \"0.0\"\n", Run("open PCProductionOutputDataViewModel @bw_gen_power"));
+			string workforce = Run("open PCBuildingWorkforceViewModel [@bw_generator_1, @bw_wf_generator]");
+			Assert.Contains("WorkforceCountString = \"0/2\"\n", workforce);
+			Assert.DoesNotContain("Exception", workforce);
 		}
 
 		[Fact]
