@@ -96,16 +96,23 @@ namespace PC
 					case PCDeconstructionProductionCycleCommand deconstruction: deconstruction.Work(); break;
 				}
 			}
+			if (++Ticks % Defaults.BaseTicksPerProductionTick == 0) WorkProductions();
+			foreach (var pier in State.CreatedStructures.Piers) pier.Tick();
+			CoroutineManager.DelayedCall(TickSeconds, Tick);
+		}
+
+		/// <summary>A production tick: the running productions work, in the work phase, or in an emergency shift's share of the rest phase.</summary>
+		void WorkProductions()
+		{
 			var phases = Defaults.Data.Phases;
+			bool workTime = ScheduleManager.Phase == phases.FirstOrDefault().Item1;
 			// An emergency shift works on into the rest phase, for that share of its ticks.
 			bool shiftTime = phases.Count > 2 && ScheduleManager.Phase == phases[2].Item1
 				&& TimeManager.CurrentTick % Defaults.Data.BaseTicksPerCycle - phases[0].Item2 - phases[1].Item2 < (int)(phases[2].Item2 * Defaults.Data.EmergencyShiftTicks);
-			if (++Ticks % Defaults.BaseTicksPerProductionTick == 0) foreach (var production in State.BuildingInstances.Select(instance => instance.ActiveFunction).OfType<IPCBuildingFunctionModuleProductionProvider>())
+			foreach (var production in State.BuildingInstances.Select(instance => instance.ActiveFunction).OfType<IPCBuildingFunctionModuleProductionProvider>())
 			{
-				production.GetProductionSubmodule()?.Work(production, ScheduleManager.Phase == phases.FirstOrDefault().Item1, shiftTime);
+				production.GetProductionSubmodule()?.Work(production, workTime, shiftTime);
 			}
-			foreach (var pier in State.CreatedStructures.Piers) pier.Tick();
-			CoroutineManager.DelayedCall(TickSeconds, Tick);
 		}
 
 		/// <summary>A building comes to stand: it joins the lists of its kind, its district and (a warehouse) the storages, and the state tells.</summary>
