@@ -258,6 +258,14 @@ namespace Tests
 		}
 
 		[Fact]
+		public void DeconstructLockTextsAreEmptyWithoutADerelict()
+		{
+			const string empty = "SkillTooltipText = \"\"\nSkillLevelTooltipText = \"\"\nTechTooltipText = \"\"\nResourceTooltipText = \"\"\n";
+			Assert.Contains(empty, Open("open PCBuildingDeconstructViewModel @s_farm"));
+			Assert.Contains(empty, Run("open PCBuildingDeconstructViewModel @s_road_a"));
+		}
+
+		[Fact]
 		public void ActionRowLetsOnlyAnEndOfRoadGoAndNoBuildingATraitForbidsTakingDown()
 		{
 			Start("buildings.json");

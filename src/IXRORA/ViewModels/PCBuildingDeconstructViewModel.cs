@@ -205,11 +205,18 @@ namespace PC.ViewModels
                                         warningString += "\n";
                                     }
 
-                                    // SkillTooltipText and SkillLevelTooltipText always describe
-                                    // the first module with a skill lock, so every line added by
-                                    // this loop shows the same skill and level, once for each
-                                    // locking skill.
-                                    Dictionary<string, string> param = new Dictionary<string, string>() { { "Skill", SkillTooltipText }, { "SkillLevel", SkillLevelTooltipText } };
+                                    // Each line names the locking skill and the level this module
+                                    // requires for it.
+                                    string skillLevel = "";
+                                    foreach (var skillLock in module.DataInstance.Asset.Data.DeconstructSkill)
+                                    {
+                                        if (CitizenManager.TryGetSkillById(skillLock.Item1, out PCCitizenSkill lockSkill) && lockSkill == skill)
+                                        {
+                                            skillLevel = skillLock.Item2.ToString();
+                                            break;
+                                        }
+                                    }
+                                    Dictionary<string, string> param = new Dictionary<string, string>() { { "Skill", skill.Asset.Data.NameKey.GetTranslationFromId() }, { "SkillLevel", skillLevel } };
                                     warningString += LocalizationExtensionMethods.GetTranslationFromId(LocalizationStaticKeys.BUILDINGPANEL_Deconstruction_ActionUnavailableDescriptionSkill, param);
                                 }
                             }
@@ -236,10 +243,8 @@ namespace PC.ViewModels
                                         warningString += "\n";
                                     }
 
-                                    // TechTooltipText always gives the first locking perk of the
-                                    // first module with a tech lock, so all lines added here show
-                                    // the same name.
-                                    Dictionary<string, string> param = new Dictionary<string, string>() { { "Tech", TechTooltipText } };
+                                    // Each line names the locking perk being listed.
+                                    Dictionary<string, string> param = new Dictionary<string, string>() { { "Tech", perk.Asset.Data.NameKey.GetTranslationFromId() } };
                                     warningString += LocalizationExtensionMethods.GetTranslationFromId(LocalizationStaticKeys.BUILDINGPANEL_Deconstruction_ActionUnavailableDescriptionTech, param);
                                 }
                             }                            
@@ -274,7 +279,12 @@ namespace PC.ViewModels
                     // Item2 as the required level.
                     foreach(var skillLock in module.DataInstance.Asset.Data.DeconstructSkill)
                     {
-                        CitizenManager.TryGetSkillById(skillLock.Item1, out PCCitizenSkill skill);
+                        // Skill ids with no matching skill are skipped and produce no lock.
+                        if (!CitizenManager.TryGetSkillById(skillLock.Item1, out PCCitizenSkill skill) || skill == null)
+                        {
+                            continue;
+                        }
+
                         locks.Add(new PCDerelictModuleLock(skill.Asset.GetIcon, skillLock.Item2, skill.Asset.GetLocalizedName(), skill.Asset.GetLocalizedDescription()));
                     }
 
@@ -303,7 +313,12 @@ namespace PC.ViewModels
             get
             {
                 // Read through the bindings for every model, so a road, or a building without a
-                // derelict controller, reaches this line with no guard in front of it.
+                // derelict controller, returns an empty string here.
+                if (!BuildingInstance || !BuildingInstance.DerelictModulesController)
+                {
+                    return "";
+                }
+
                 foreach (PCBuildingDerelictModule module in BuildingInstance.DerelictModulesController.DerelictModules)
                 {
                     if (module.HasDeconstructionSkillLock)
@@ -320,6 +335,11 @@ namespace PC.ViewModels
         {
             get
             {
+                if (!BuildingInstance || !BuildingInstance.DerelictModulesController)
+                {
+                    return "";
+                }
+
                 foreach (PCBuildingDerelictModule module in BuildingInstance.DerelictModulesController.DerelictModules)
                 {
                     if (module.HasDeconstructionSkillLock)
@@ -336,6 +356,11 @@ namespace PC.ViewModels
         {
             get
             {
+                if (!BuildingInstance || !BuildingInstance.DerelictModulesController)
+                {
+                    return "";
+                }
+
                 foreach (PCBuildingDerelictModule module in BuildingInstance.DerelictModulesController.DerelictModules)
                 {
                     if (module.HasDeconstructionTechLock)
@@ -352,6 +377,11 @@ namespace PC.ViewModels
         {
             get
             {
+                if (!BuildingInstance || !BuildingInstance.DerelictModulesController)
+                {
+                    return "";
+                }
+
                 foreach (PCBuildingDerelictModule module in BuildingInstance.DerelictModulesController.DerelictModules)
                 {
                     if (module.DeconstructionKeyLock)
