@@ -377,12 +377,18 @@ public class PCStopProductionViewModel : MVVMGenericDefaultViewModel<KeyValuePai
 
 	public override void Set(KeyValuePair<PCBuildingInstance, PCCitizenWorkforce> model)
 	{
-		// Each Set adds a handler to the new workforce without removing one from the previous
-		// model; only OnDisable unsubscribes.
+		// Each Set moves the handler from the previous workforce to the new one; OnDisable
+		// unsubscribes.
+		if (Model.Value != null)
+		{
+			Model.Value.EventWorkforceValueChanged -= OnWorkforceValueChanged;
+		}
+
 		base.Set(model);
 
 		if (Model.Value != null)
 		{
+			Model.Value.EventWorkforceValueChanged -= OnWorkforceValueChanged;
 			Model.Value.EventWorkforceValueChanged += OnWorkforceValueChanged;
 		}
 
@@ -454,7 +460,7 @@ public class PCStructureBaseInformationViewModel : MVVMGenericDefaultViewModel<I
 			// road; the first present one wins.
 			if (BuildingInstance)
 			{
-				return BuildingInstance.GetDescriptionKey();
+				return BuildingInstance.GetDescriptionKey().GetTranslationFromId();
 			}
 
 			if (StructureInstance)

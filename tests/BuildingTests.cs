@@ -80,7 +80,7 @@ namespace Tests
 		{
 			string farm = Open("open PCStructureViewModel @s_farm");
 			Assert.Contains("StructureTitle = \"North farm\"\nStructureNameKey = \"S_Farm\"\nStructureDescription = \"Grows wheat\"\n", farm);
-			Assert.Contains("LocalizedStructureDescription = \"B_Farm_Desc\n\nFields of wheat\"\n", farm);
+			Assert.Contains("LocalizedStructureDescription = \"Grows wheat\n\nFields of wheat\"\n", farm);
 			Assert.Contains("StructureSizeLabel = \"3x2\"\n", farm);
 			Assert.Contains("BuildingClusterName = \"North\"\n", farm);
 			Assert.Contains("PlayerHasManyBuildings = true\n", farm);

@@ -248,7 +248,7 @@ namespace PC.ViewModels
 
                 if (BuildingInstance)
                 {
-                    description += BuildingInstance.GetDescriptionKey();
+                    description += BuildingInstance.GetDescriptionKey().GetTranslationFromId();
                     // The active function text is appended whenever the instance has any function
                     // list; with two line breaks separating paragraphs.
                     if (Modes.IsNullOrEmpty() == false)
