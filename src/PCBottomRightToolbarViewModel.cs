@@ -545,6 +545,15 @@ namespace PC
             if (TechTreeManager?.GetState() && TechTreeCurrency)
             {
                 TechTreeCurrency.ValueChanged -= RefreshTechTreeProperties;
+
+                foreach (PCTechTreePerkAsset perkAsset in TechTreeManager.PerkSet.GetAssets())
+                {
+                    if (TechTreeManager.GetState().PerksById
+                        .ContainsKey(perkAsset.Data.ID))
+                    {
+                        TechTreeManager.GetState().PerksById[perkAsset.Data.ID].EventNonSerializedPerkSeenStateChanged -= RefreshTechTreeIndicators;
+                    }
+                }
                 if (ContentLockManager.IsLockTypeActive(PCContentLockManagerState.EContentLockType.TechTree))
                 {
                     ContentLockManager.RemoveLockChangeCallback(PCContentLockManagerState.EContentLockType.TechTree, RefreshTechTreeIndicators);
@@ -555,6 +564,15 @@ namespace PC
             {
                 LawManager.GetState().EventLawEstablished -= SetCooldownForLawAndRefreshIndicators;
                 CitizenInfluenceManager.EventNonSerializedInfluenceChanged -= RefreshLawIndicators;
+
+                foreach (PCLawAsset lawAsset in LawManager.GetLawAssetSet().GetAssets())
+                {
+                    if (LawManager.GetState().LawsById
+                        .ContainsKey(lawAsset.Data.ID))
+                    {
+                        LawManager.GetState().LawsById[lawAsset.Data.ID].EventNonSerializedLawSeenStateChanged -= RefreshLawIndicators;
+                    }
+                }
 
                 if (ContentLockManager.IsLockTypeActive(PCContentLockManagerState.EContentLockType.LawTree))
                 {
