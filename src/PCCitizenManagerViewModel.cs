@@ -57,6 +57,15 @@ namespace PC
         {
             if(GameManager != null)
                 GameManager.EventGameReadyToPlay -= OnGameReadyToPlay;
+
+            // Skips unsubscribing when the manager state no longer exists, as OnDisable does.
+            if (Initialized && CitizenManager != null && CitizenManager.GetState() != null)
+            {
+                foreach (Citizens.PCCitizenTribe tribeManager in CitizenManager.GetTribes())
+                {
+                    tribeManager.TribeCitizensManager.CitizenCountUpdated -= InvokeEventModelViewChanged;
+                }
+            }
         }
 
         void OnGameReadyToPlay()
