@@ -186,8 +186,13 @@ public class PCInputActionViewModel : MVVMGenericDefaultViewModel<PCInputActionB
 
 	public void OnDisable()
 	{
-		// Only the primary flag is reset here.
+		// Both capture flags are reset here and the remapping context is released.
+		if(IsCheckingPrimaryInput || IsCheckingSecondaryInput)
+		{
+			InputManager.DisableInputContext(gameObject);
+		}
 		IsCheckingPrimaryInput = false;
+		IsCheckingSecondaryInput = false;
 		if(Model != null)
 		{
 			Model.EventActionCurrentPrimaryKeyCleared -= OnActionPrimaryKeyCleared;

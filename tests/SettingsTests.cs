@@ -144,6 +144,17 @@ namespace Tests
 		}
 
 		[Fact]
+		public void RowHiddenWhileCapturingASecondaryKeyEndsTheCaptureAndGivesTheKeysBack()
+		{
+			Start("menus.json");
+			Run("open PCKeyShortcutViewModel");
+			var hint = (PCKeyShortcutViewModel)Player.Open;
+			Run("open PCInputActionViewModel IInputManager.CustomizableActionsAndMapCategories[0]", "call OnSecondaryToggle true", "set enabled false", "key LeftAlt down", "tick");
+			Assert.True(hint.ShowKeyShortcutLabel);
+			Assert.Contains("SecondaryKeyAsString = \"P\"\n", Run("set enabled true", "show"));
+		}
+
+		[Fact]
 		public void GamepadFlagFollowsTheDeviceUsedLast()
 		{
 			Start("menus.json");
