@@ -109,7 +109,10 @@ namespace PC
 
             // Starting from a fresh list here keeps indicators from an earlier enable from piling
             // up alongside the replay in Initialize.
-            StatusList = new List<IssueCategoryIndicatorModel>();
+            if (!Initialized)
+            {
+                StatusList = new List<IssueCategoryIndicatorModel>();
+            }
             Set();
         }
 
@@ -238,7 +241,10 @@ namespace PC
 
             // An indicator is cleared only when no citizen anywhere still has this status; this
             // test ignores any cluster filter.
-            if (CitizenManager.GetTotalCitizensWithActiveStatus(status.GetId()) == 0)
+            if (CitizenManager.GetTotalCitizensWithActiveStatus(status.GetId()) == 0
+                && category.Indicators.TryGetValue(status.ProblemTier, out var shownIndicator)
+                && shownIndicator != null
+                && Equals(shownIndicator.IssueId, status.GetId()))
             {
                 switch (status.ProblemTier)
                 {

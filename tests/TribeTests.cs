@@ -168,6 +168,14 @@ namespace Tests
 		}
 
 		[Fact]
+		public void IssuesToolbarSetOnEnableKeepsItsIndicatorsWhenShownAgain()
+		{
+			Start("tribes.json");
+			Run("open PCToolbarIssuesViewModel", "set SetOnEnable true", "set enabled false");
+			Assert.Contains("StatusList =\n  [0] IssueCategoryIndicatorModel\n", Run("set enabled true", "show"));
+		}
+
+		[Fact]
 		public void ASeverityUnderAnyOfItsNamesFillsTheSameTier()
 		{
 			Start("tribes.json");
