@@ -150,6 +150,12 @@ namespace Tests
 		}
 
 		[Fact]
+		public void ADeconstructionWithoutWorkersShowsNoProductivity()
+		{
+			Assert.Contains("Productivity = 0\n", Open("open PCBuildingConstructionViewModel @cmd_down"));
+		}
+
+		[Fact]
 		public void AFinishedSiteBecomesItsBuildingInItsDistrictAndAFinishedDeconstructionTakesItsBuildingAway()
 		{
 			Start("buildings.json");

@@ -78,14 +78,14 @@ namespace PC.ViewModels
         /// For example, progress 0.456 is shown as "46%".
         /// </summary>
         [MVVMBiding] public string ConstructionProgressString => $"{Mathf.RoundToInt(ConstructionProgress * 100)}%";
-        [MVVMBiding] public PCResourceSet Materials => ConstructionCycleCommand.GetConstructionMaterials;
-        [MVVMBiding] public PCResourceSet Products => ConstructionCycleCommand.GetConstructionProducts ? ConstructionCycleCommand.GetConstructionProducts : null;
+        [MVVMBiding] public PCResourceSet Materials => ConstructionCycleCommand?.GetConstructionMaterials;
+        [MVVMBiding] public PCResourceSet Products => ConstructionCycleCommand != null && ConstructionCycleCommand.GetConstructionProducts ? ConstructionCycleCommand.GetConstructionProducts : null;
         /// <summary>
         /// Calculated points over the maximum for all slots. For example, 30 points with
         /// ProductivityPerCitizen 10 and 4 slots gives 0.75.
         /// </summary>
-        [MVVMBiding] public float Productivity => (float)Workforce.GetCalculatedProductionPoints() / (float)(Defaults.ProductivityPerCitizen * Workforce.GetWorkforceSlots());
-        [MVVMBiding] public string ProductivityString => $"{LocalizationStaticKeys.BUILDINGPANEL_Budiling_ProductivityName} {Productivity * 100}%";
+        [MVVMBiding] public float Productivity => Workforce && Workforce.GetWorkforceSlots() > 0 ? (float)Workforce.GetCalculatedProductionPoints() / (float)(Defaults.ProductivityPerCitizen * Workforce.GetWorkforceSlots()) : 0f;
+        [MVVMBiding] public string ProductivityString => $"{LocalizationStaticKeys.BUILDINGPANEL_Budiling_ProductivityName.GetTranslationFromId()} {Productivity * 100}%";
         /// <summary>
         /// A deconstruction command or no command makes the cast null, giving true. A construction
         /// command can be cancelled only while not packing.
