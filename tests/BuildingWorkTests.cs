@@ -127,6 +127,12 @@ namespace Tests
 		}
 
 		[Fact]
+		public void TheUpgradeButtonOfABuildingWithNoNextLevelIsNotUpgradable()
+		{
+			Assert.Contains("ButtonIsInteractable = false\nIsUpgradable = false\n", Open("open PCBuildingUpgradeButtonViewModel @workshop_1", "call Set @warehouse_1"));
+		}
+
+		[Fact]
 		public void TheSampleSmithsAreAmongTheActiveTribesTheWorkshopPrefersAndTheCraftersEmblems()
 		{
 			Start("sample/world.json");

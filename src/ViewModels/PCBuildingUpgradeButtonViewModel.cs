@@ -23,6 +23,8 @@ namespace PC.ViewModels
 		
 		public PCBuildingInstance BuildingInstance { get; private set; }
 
+		private readonly List<PCResource> subscribedCostResources = new List<PCResource>();
+
 		[MVVMBiding] public PCBuilding ThisBuilding => Model.Building;
 		[MVVMBiding] public PCBuilding UpgradeBuilding { get; set; }
 
@@ -210,6 +212,12 @@ namespace PC.ViewModels
 
 			// Despite the variable name, this is the first unlocked next-level building.
 			PCBuilding lockedBuilding = buildingInstance.Building.GetUnlockedNextLevelBuildings().FirstOrDefault();
+			foreach (PCResource subscribedResource in subscribedCostResources)
+			{
+				subscribedResource.EventNonSerializedValueChanged -= ResourceValueChanged;
+			}
+			subscribedCostResources.Clear();
+			IsUpgradable = false;
 			if (lockedBuilding != null)
 			{
 				// Cost changes re-run this method. Removing the handler before adding it avoids
@@ -218,12 +226,13 @@ namespace PC.ViewModels
 				{
 					resourceCostPair.Key.EventNonSerializedValueChanged -= ResourceValueChanged;
 					resourceCostPair.Key.EventNonSerializedValueChanged += ResourceValueChanged;
+					subscribedCostResources.Add(resourceCostPair.Key);
 				}
 
 				UpgradeBuilding = lockedBuilding;
 
-				// IsUpgradable and UpgradeBuilding keep their last values when there is no
-				// unlocked next level.
+				// UpgradeBuilding keeps its last value when there is no unlocked next level;
+				// IsUpgradable is reset to false.
 				IsUpgradable = buildingInstance.IsStructureInteractable
 				               && !structureHasBeenConstructed
 				               && buildingInstance.CanStartUpgrade()
@@ -248,8 +257,8 @@ namespace PC.ViewModels
 				TechTreeCurrency.ValueChanged -= Refresh;
 			}
 
-			// Unsubscribes from the cost resources of the current building only, matching the
-			// resources bound in SetupButtonHandling.
+			// Unsubscribes from the cost resources of the current building and from every
+			// resource bound in SetupButtonHandling.
 			if (BuildingInstance
 			    && BuildingInstance.Building
 			    && BuildingInstance.Building.GetUnlockedNextLevelBuildings().FirstOrDefault())
@@ -259,6 +268,11 @@ namespace PC.ViewModels
 					cost.Key.EventNonSerializedValueChanged -= ResourceValueChanged;
 				}
 			}
+			foreach (PCResource subscribedResource in subscribedCostResources)
+			{
+				subscribedResource.EventNonSerializedValueChanged -= ResourceValueChanged;
+			}
+			subscribedCostResources.Clear();
 			if (ContentLockManager.IsLockTypeActive(PCContentLockManagerState.EContentLockType.TechTree))
 			{
 				ContentLockManager.RemoveLockChangeCallback(PCContentLockManagerState.EContentLockType.TechTree, Refresh);
