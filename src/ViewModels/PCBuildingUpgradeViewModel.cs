@@ -164,6 +164,7 @@ namespace PC.ViewModels
         {
             foreach (var (resource, value) in Model.Building.GetValuesByResourcesNeedForUpgrade())
             {
+                resource.ValueChanged -= OnRequiredResourceValueChanged;
                 resource.ValueChanged += OnRequiredResourceValueChanged;
             }
 
