@@ -480,7 +480,7 @@ namespace PC.ViewModels
             get
             {
                 // Only unskilled slots list the traits that change unskilled work slots.
-                if(IsSkillSlot || Model == null)
+                if(IsSkillSlot || Model == null || BuildingInstance == null)
                 {
                     return new List<PCTraitInstance>();
                 }
@@ -500,7 +500,7 @@ namespace PC.ViewModels
             // This is guarded by the same check the UI uses, so a stale button press does nothing.
             if (CanAddWorker)
             {
-                WorkforceSkillSlots.OpenSlot();
+                WorkforceSkillSlots?.OpenSlot();
             }
         }
 
@@ -509,7 +509,7 @@ namespace PC.ViewModels
             // This closes one slot at a time.
             if (CanRemoveWorker)
             {
-                WorkforceSkillSlots.CloseSlots(1);
+                WorkforceSkillSlots?.CloseSlots(1);
             }
         }
 
