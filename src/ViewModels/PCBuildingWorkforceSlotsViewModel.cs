@@ -136,10 +136,20 @@ namespace PC.ViewModels
 
             for (var i = 0; i < skillsSlots.Count; i++)
             {
+                if (skillsSlots[i] == null)
+                {
+                    continue;
+                }
+
                 var exceptSelected = GetSkillsSlotsExceptSelected(skillsSlots[i], pcCitizenWorkforce);
 
                 for (var j = 0; j < exceptSelected.Count; j++)
                 {
+                    if (exceptSelected[j] == null)
+                    {
+                        continue;
+                    }
+
                     if (subscribeToEvent)
                     {
                         skillsSlots[i].EventOpenedSlotsCountChanged +=
