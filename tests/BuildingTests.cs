@@ -121,6 +121,13 @@ namespace Tests
 		}
 
 		[Fact]
+		public void AReopenedCategoryStillAnswersAForcedToggle()
+		{
+			Open("open PCBuldingsCategoryViewModel @cat_roads");
+			Assert.Contains("event: EventProvideCategoryModel @cat_roads\n", Run("set enabled false", "set enabled true", "call @cat_roads.InvokeForceToggleCategory"));
+		}
+
+		[Fact]
 		public void ControlsTabNamesEachCategoryByItsFirstAction()
 		{
 			Start("menus.json");

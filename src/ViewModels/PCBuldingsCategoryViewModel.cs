@@ -107,6 +107,15 @@ namespace PC.ViewModels
 			InvokeEventModelViewChanged();
 		}
 
+		private void OnEnable()
+		{
+			if (Model != null)
+			{
+				Model.ForceToggleCategoryEvent -= OnForceToggleCategory;
+				Model.ForceToggleCategoryEvent += OnForceToggleCategory;
+			}
+		}
+
 		private void OnDisable()
 		{
 			if (Model != null)
