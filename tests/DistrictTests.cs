@@ -64,6 +64,15 @@ namespace Tests
 		}
 
 		[Fact]
+		public void DistrictsWindowLeftWithoutAModelShowsNothing()
+		{
+			Start("districts.json");
+			string shown = Run("open PCClustersWindowViewModel @window", "call Set null");
+			Assert.DoesNotContain("error:", shown);
+			Assert.EndsWith("[PCClustersWindowViewModel]\n(no model)\n", shown);
+		}
+
+		[Fact]
 		public void DistrictCardShowsItsTribesSicknessAndTransferAndATribeRowItsPendingTransfer()
 		{
 			Start("districts.json");

@@ -72,7 +72,7 @@ namespace PC.ViewModels
             // Migrations need a finished pier in the left district's region; without one the
             // default tab toggle is switched on and the refresh is left to the mode change that
             // follows.
-            if (!AnyPierOnMainCluster && MigrationsActive)
+            if (!AnyPierOnMainCluster && Model != null && MigrationsActive)
             {
                 DefaultModeToggle.isOn = true;
                 return;
