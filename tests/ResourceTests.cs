@@ -163,6 +163,14 @@ namespace Tests
 		}
 
 		[Fact]
+		public void DepositThatNeedsNoBuildingNorTechShowsNoUnlockedByButton()
+		{
+			Start("resources.json");
+			string vein = Run("open PCDepositInstanceViewModel @copper_deposit");
+			Assert.Contains("LockPerk = null\nIsTechTreeUnlocked = true\nLock = null\nBuildingToUnlockInTechPerk = null\nShowUnlockedByButton = false\n", vein);
+		}
+
+		[Fact]
 		public void ExtractionShowsReachableDepositsAndWhyNoneAre()
 		{
 			Start("resources.json");

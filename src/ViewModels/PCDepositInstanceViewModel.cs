@@ -274,9 +274,8 @@ namespace PC.ViewModels
         {
             get
             {
-                // LockPerk is dereferenced without a null check, so this binding assumes a lock
-                // perk exists.
-                if (LockPerk.IsLocked())
+                // Returns null when there is no lock perk or the lock perk is still locked.
+                if (LockPerk == null || LockPerk.IsLocked())
                 { 
                     return null; 
                 }
