@@ -106,9 +106,9 @@ namespace PC.ViewModels
 
                 foreach (var requiredSkillTuple in Model.DataInstance.Asset.Data.RequiredSkill)
                 {
-                    // The return value is ignored, so an unknown skill id leaves skill null and
-                    // the next line fails.
-                    CitizenManager.TryGetSkillById(requiredSkillTuple.Item1, out var skill);
+                    // Skill ids with no matching skill are skipped and produce no lock.
+                    if (!CitizenManager.TryGetSkillById(requiredSkillTuple.Item1, out var skill) || skill == null)
+                        continue;
                     resultList.Add(new PCDerelictModuleLock(skill.Asset.GetIcon, requiredSkillTuple.Item2, skill.Asset.GetLocalizedName(), skill.Asset.GetLocalizedDescription()));
                 }
 
