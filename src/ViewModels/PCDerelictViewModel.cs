@@ -41,8 +41,8 @@ namespace PC.ViewModels
 
         public override void Set(PCBuildingDerelictModulesController derelictModulesController)
         {
-            // This subscription is added on every Set and removed only in OnDisable, so a second
-            // Set before a disable leaves OnActiveTraitsChanged subscribed twice.
+            // Remove then add so repeated Set calls leave one handler; OnDisable removes it.
+            TraitsManager.GetState().EventActiveTraitsChanged -= OnActiveTraitsChanged;
             TraitsManager.GetState().EventActiveTraitsChanged += OnActiveTraitsChanged;
 
             // Unsubscribe from events for the old model.
