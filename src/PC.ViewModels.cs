@@ -305,7 +305,7 @@ public class PCProductionChainProgressViewModel : MVVMGenericDefaultViewModel<IP
 
 			// Without a production cycle, a generator shows full only while it provides energy
 			// above zero; every other model shows 0.
-			if (Model is PCBuildingFunctionElectricityGenerator electricityModule && electricityModule.ElectricityService.ProvidedEnergy > 0)
+			if (Model is PCBuildingFunctionElectricityGenerator electricityModule && electricityModule.ElectricityService && electricityModule.ElectricityService.ProvidedEnergy > 0)
 			{
 				return 1f;
 			}

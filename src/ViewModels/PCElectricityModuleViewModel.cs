@@ -143,12 +143,12 @@ namespace PC.ViewModels
 				PCBuildingFunctionElectricityGenerator function = BuildingInstance.GetFunctionInstanceByType<PCBuildingFunctionElectricityGenerator>();
 				
 				// Electricity generators have more energy then they require.
-				if (function && function.ElectricityService.ProvidedEnergy > 0)
+				if (function && function.ElectricityService && function.ElectricityService.ProvidedEnergy > 0)
 					return true;
 				
 				// Those buildings which only extend other functions.
 				if (IsPowerExtenderBuilding)
-					return function && function.ElectricityService.ElectricityGrid && function.ElectricityService.ElectricityGrid.CalculateTotalEnergy >= 0;
+					return function && function.ElectricityService && function.ElectricityService.ElectricityGrid && function.ElectricityService.ElectricityGrid.CalculateTotalEnergy >= 0;
 
 				// The power comsuming buildings need to be under a valid grid to be working.
 				if (PowerModifier < 0 && BuildingInstance.ActiveFunction.IsNeededServiceProvided)
