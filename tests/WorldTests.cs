@@ -277,6 +277,15 @@ namespace Tests
 		}
 
 		[Fact]
+		public void ReturnReportHidesCleanlyBeforeAReportIsSetAndWhenHiddenAgain()
+		{
+			Start("world.json");
+			Assert.DoesNotContain("Exception", Run("open PCExpeditionReturnViewModel", "close"));
+			Run("open PCExpeditionReturnViewModel @report", "set enabled false", "set enabled true");
+			Assert.DoesNotContain("Exception", Run("set enabled false"));
+		}
+
+		[Fact]
 		public void TokenCountsItsKindAfreshOnEveryRead()
 		{
 			Start("world.json");

@@ -323,9 +323,11 @@ namespace PC.ViewModels
 
 		private void OnDisable()
 		{
-			// Model is dereferenced here without a check, so the view must have been set before it
-			// is disabled.
-			Model.TokensController.EventNonSerializedTokensExecuted -= Refresh;
+			// Model may already be cleared by an earlier disable, so it is checked before use.
+			if (Model != null)
+			{
+				Model.TokensController.EventNonSerializedTokensExecuted -= Refresh;
+			}
 			UnbindFromModel();
 			ActorGraphicResourceObject?.ReleaseItem(this);
 		}
