@@ -203,6 +203,14 @@ namespace Tests
 		}
 
 		[Fact]
+		public void ExtractedResourceInAChainWithNoProducingBuildingHasNoRenewableTooltip()
+		{
+			Start("resources.json");
+			// The entry's production chain has no building yet.
+			Assert.Contains("RenewableResourceTooltipDescription = \"\"\n", Run("open PCExtractedResourceViewModel [@copper, 0]"));
+		}
+
+		[Fact]
 		public void RenewableDepositRefillsOnGameTicksAndTellsWhenItIsNoLongerEmpty()
 		{
 			Start("resources.json");

@@ -259,7 +259,7 @@ namespace PC.ViewModels
             {
                 // Only renewable resources in a production chain get this tooltip; others get an
                 // empty string.
-                if (!ProductionChainViewModel || !Resource.Asset.Data.ProductionRangeRenewable)
+                if (!ProductionChainViewModel || ProductionChainViewModel.ResourceProduction == null || !Resource.Asset.Data.ProductionRangeRenewable)
                 {
                     return "";
                 }
