@@ -250,6 +250,14 @@ namespace Tests
 		}
 
 		[Fact]
+		public void ASlotCostsOnePersonsRationsForTheMinimumDaysAsSoonAsItOpens()
+		{
+			Start("world.json");
+			// Nobody picked yet: 2 food a person a day, 2 days at least.
+			Assert.Contains("RationsResourceSet = [Food 4]\n", Run("open PCFunctionExpeditionSlotViewModel @slot1"));
+		}
+
+		[Fact]
 		public void ExpeditorsAreKeptOnlyWhileTheirTribeHasIdleCitizensInTheDistrict()
 		{
 			Start("world.json");

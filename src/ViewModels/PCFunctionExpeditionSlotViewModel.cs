@@ -68,7 +68,7 @@ namespace PC.ViewModels {
             }
             if(RationsResourceSet.IsEmpty()) {
                 foreach(KeyValuePair<PCResource, int> kvp in ResourceManager.GetState().DayRation.ValueByResource)
-                    RationsResourceSet.AddResource(kvp.Key,  CachedExpeditors.Values.Sum() * CachedRations);
+                    RationsResourceSet.AddResource(kvp.Key,  Mathf.Max(1, CachedExpeditors.Values.Sum()) * kvp.Value * CachedRations);
                 if(_StorageMaterialsIncluded)
                     RationsResourceSet.AddFromAnother(ExpeditionHandler.ExpeditionBuildingArchetype.GetValuesByResourcesNeedForUpgrade());
             }
@@ -82,6 +82,7 @@ namespace PC.ViewModels {
             Model.SetupExpeditionRequirements(CachedExpeditors, CachedRations, _StorageMaterialsIncluded);
             InvokeEventModelViewChanged();
             Model.RelatedExpeditionBuildingMovingInstance.EventExecutingMove -= StartExpeditionAndFinishSetup;
+            UnbindFromModel();
             // Detaching Model ends this view model's link to the slot. The bindings below then
             // fail until Set is called again.
             Model = null;
