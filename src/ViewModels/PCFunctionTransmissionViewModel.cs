@@ -232,7 +232,7 @@ namespace PC.ViewModels
 			ResourceManager.RuntimeStateList.Where(resource => resource.Category && resource.Category.Data.ID != CitizenResourceCategoryId && !resource.IsLocked() && resource.GetId() != Defaults.TechTreeCurrencyID).ToDictionary(resource => resource, resource => 0);
 		
 		[MVVMBiding] 
-		public Dictionary<PCResource, int> CitizenResources => ResourceManager.RuntimeStateList.Where(resource => resource.Category.Data.ID == CitizenResourceCategoryId && !resource.IsLocked()).ToDictionary(resource => resource, resource => 0);
+		public Dictionary<PCResource, int> CitizenResources => ResourceManager.RuntimeStateList.Where(resource => resource.Category && resource.Category.Data.ID == CitizenResourceCategoryId && !resource.IsLocked()).ToDictionary(resource => resource, resource => 0);
 		
 		[MVVMBiding] 
 		public List<PCCitizenTribe> Tribes => CitizenManager.GetActiveTribesList();
@@ -271,15 +271,17 @@ namespace PC.ViewModels
 
 		private void BindToModel(PCBuildingFunctionModuleTransmissionHandler model)
 		{
-			if (model == null)
-				return;
-
 			// Detaches from the previous model first so handlers are not registered twice.
 			UnbindFromModel();
 
+			if (model == null)
+				return;
+
 			model.EventTransmissionStateChanged += InvokeEventModelViewChanged;
 			
-			model.GetProductionSubmodule().EventProductionProgressUpdated += Refresh;
+			var productionSubmodule = model.GetProductionSubmodule();
+			if (productionSubmodule != null)
+				productionSubmodule.EventProductionProgressUpdated += Refresh;
 			
 			var resource = ResourceManager.GetResource(ResourceManager.RadioBatteryResourceAsset.Data.ID);
 
@@ -295,7 +297,9 @@ namespace PC.ViewModels
 			
 			Model.EventTransmissionStateChanged -= InvokeEventModelViewChanged;
 			
-			Model.GetProductionSubmodule().EventProductionProgressUpdated -= Refresh;
+			var productionSubmodule = Model.GetProductionSubmodule();
+			if (productionSubmodule != null)
+				productionSubmodule.EventProductionProgressUpdated -= Refresh;
 			
 			var resource = ResourceManager.GetResource(ResourceManager.RadioBatteryResourceAsset.Data.ID);
 
