@@ -37,10 +37,10 @@ namespace PC.ViewModels
 
 		private void BindToHeap(PCResourceHeap model)
 		{
-			if (Model != model)
+			if (Model != null)
 			{
-				// Unbinding is done only for a different heap. Rebinding the same heap adds the
-				// listener and the handler again.
+				// Any previous binding, including one to the same heap, is removed before the
+				// listener and the handler are added.
 				UnbindFromHeap();
 			}
 
@@ -106,7 +106,7 @@ namespace PC.ViewModels
 		{
 			get
 			{
-				if (CanGatherThisResource)
+				if (Model == null || CanGatherThisResource)
 				{
 					return "";
 				}
@@ -121,13 +121,13 @@ namespace PC.ViewModels
 		[MVVMBiding]
 		public bool IsProductionResource
 		{
-			get { return Model.GetIsProductionResource(); }
+			get { return Model != null && Model.GetIsProductionResource(); }
 		}
 
 		[MVVMBiding]
 		public KeyValuePair<PCResource, int> Resource
 		{
-			get { return new KeyValuePair<PCResource, int>(Model.Resource, Model.HeapAmount); }
+			get { return Model == null ? default(KeyValuePair<PCResource, int>) : new KeyValuePair<PCResource, int>(Model.Resource, Model.HeapAmount); }
 		}
 
 		[MVVMBiding]
