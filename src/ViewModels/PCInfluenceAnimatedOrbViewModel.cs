@@ -37,6 +37,15 @@ namespace PC.ViewModels
             }
         }
 
+        private void OnDestroy()
+        {
+            if (Initialized)
+            {
+                CitizenInfluenceManager.EventNonSerializedInfluenceChanged -= RaiseInfluenceChangeEvent;
+                Initialized = false;
+            }
+        }
+
         public void Set()
         {
             // Guards against subscribing twice, which would raise every change twice.
