@@ -321,8 +321,8 @@ namespace Tests
 			((PCInfluenceViewModel)Player.Open).EventViewModelChanged += () => refreshes++;
 			Assert.Contains("InfluenceValue = 55\nInfluenceFillAmount = 0.275\n", Run("call PCCitizenInfluenceManager.ChangeInfluence 5"));
 			Run("call PCCitizenInfluenceManager.ChangeInfluence -15");
-			// The first change floats the whole value, as the panel starts from 0.
-			Assert.Equal(new[] { 55, -15 }, floated);
+			// Each change floats only its own amount.
+			Assert.Equal(new[] { 5, -15 }, floated);
 			// Only leisure statuses refresh the panel.
 			refreshes = 0;
 			Run("call @r4.AddStatus @drink_1");

@@ -87,6 +87,7 @@ namespace PC.ViewModels
 
             GameManager.EventGameReadyToPlay -= Initialize;
             Initialized = true;
+            InfluenceValue = CitizenInfluenceManager.Influence;
             // note: need to -= and += respectively so the events are not added twice in case this component gets enabled after having been disabled
             CitizenInfluenceManager.EventNonSerializedInfluenceChanged -= HandleEventInfluenceChanged;
             CitizenInfluenceManager.EventNonSerializedInfluenceChanged += HandleEventInfluenceChanged;
@@ -103,6 +104,24 @@ namespace PC.ViewModels
             }
 
             InvokeEventModelViewChanged();
+        }
+
+        private void OnDestroy()
+        {
+            GameManager.EventGameReadyToPlay -= Initialize;
+            if (!Initialized)
+            {
+                return;
+            }
+
+            CitizenInfluenceManager.EventNonSerializedInfluenceChanged -= HandleEventInfluenceChanged;
+            foreach (var tribe in CitizenManager.GetState().Tribes)
+            {
+                tribe.TribeCitizensManager.CitizenCountUpdated -= InvokeEventModelViewChanged;
+                tribe.TribeCitizensManager.EventCitizenStatusChanged -= HandleStatusChanged;
+                tribe.EventNonSerializedNeedValueChanged -= HandleNeedChanged;
+                tribe.TribeTraitsManager.EventNonSerializedInfluenceGainChanged -= InvokeEventModelViewChanged;
+            }
         }
 
         private void HandleEventInfluenceChanged()
