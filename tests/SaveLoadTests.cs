@@ -144,5 +144,13 @@ namespace Tests
 			Assert.Contains("IsNameValid = false\n", Run("call OnInputFieldValueChanged \" Save 1\""));
 			Assert.Contains("IsNameValid = false\n", Run("call OnInputFieldValueChanged \"  \""));
 		}
+
+		[Fact]
+		public void NewSlotKeepsTheTypedNameWhenTheFieldIsLeft()
+		{
+			Start("menus.json");
+			Run("open PCNewSaveSlotViewModel", "call OnInputFieldValueChanged \"Bay\"");
+			Assert.Contains("SaveName = \"Bay\"\n", Run("call OnInputFieldDeselected"));
+		}
 	}
 }

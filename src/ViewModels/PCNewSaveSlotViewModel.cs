@@ -148,7 +148,7 @@ namespace PC.ViewModels
 			IsNewSaveSlotSelected = toggle;
 			InvokeEventModelViewChanged();
 			// With a joystick, choosing the slot fires the save button's bound event at once.
-			if ( InputManager.IsJoystick && SaveButton != null)
+			if ( toggle && InputManager.IsJoystick && SaveButton != null)
 			{
 				var ev = SaveButton.GetComponent<MVVMBindEvent>();
 				if ( ev )
@@ -168,7 +168,7 @@ namespace PC.ViewModels
 		
 		public void OnInputFieldDeselected()
 		{
-			Set("ttt");       // This heavily relies on the fact, that OnInpuFieldDeselected is always launched before OnPointerExit, now for the sake of brevity, in the long run perhaps invalidating may be a better choice
+			Set(Model);       // This heavily relies on the fact, that OnInpuFieldDeselected is always launched before OnPointerExit, now for the sake of brevity, in the long run perhaps invalidating may be a better choice
 		}
 
 		public void OnToggle(bool toggle)
