@@ -134,10 +134,9 @@ namespace PC.ViewModels {
                 return;
             }
 
-            // With both queues empty the division is 0/0 and gives NaN as a float, not an
-            // exception.
+            // With both queues empty the queue readiness counts as 0.
             int totalCitizens = Model.ProvideIncomingCitizens.Count + Model.ProvideCitizensReadyToTransport.Count;
-            float sliderValue = (float) Model.ProvideCitizensReadyToTransport.Count / totalCitizens;
+            float sliderValue = totalCitizens > 0 ? (float) Model.ProvideCitizensReadyToTransport.Count / totalCitizens : 0f;
 
 
             float pathProgress = 0;
