@@ -50,6 +50,15 @@ namespace Tests
 		}
 
 		[Fact]
+		public void NoShownSideQuestsIsFalseWhileASideQuestIsPinned()
+		{
+			Start("quests-events.json");
+			// Scout is pinned, trade is not: a side quest is shown.
+			Assert.Contains("NoShownSideQuests = false\n", Run("open PCQuestManagerViewModel PCQuestManager"));
+			Assert.Contains("NoShownSideQuests = true\n", Run("set @qi_scout.ShowOnQuestToolbar false", "show"));
+		}
+
+		[Fact]
 		public void AQuestShowsItsTimerAndConditionsIsPinnedAndIsHandedInOnceFulfilled()
 		{
 			Start("quests-events.json");

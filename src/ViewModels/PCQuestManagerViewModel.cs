@@ -172,7 +172,7 @@ namespace PC.ViewModels
       {
          get
          {
-            return Model.GetState().ActiveQuestInstances.Any(q => !q.ShowOnQuestToolbar && q.Quest.Asset.Data.Type == PCDataQuestsTuple.EType.Side);
+            return !Model.GetState().ActiveQuestInstances.Any(q => q.ShowOnQuestToolbar && q.Quest.Asset.Data.Type == PCDataQuestsTuple.EType.Side);
          }
       }
 
@@ -260,7 +260,7 @@ namespace PC.ViewModels
             IsQuestReadyToFinish = false;
          }
          
-         // This is true when at least one active side quest is hidden from the toolbar. In that
+         // This is true when no active side quest is shown on the toolbar. In that
          // case the first side quest in the active list is made visible.
          if (NoShownSideQuests)
          {
