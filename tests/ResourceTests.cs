@@ -223,6 +223,14 @@ namespace Tests
 		}
 
 		[Fact]
+		public void RenewableDepositStillTellsItRefilledAfterItsViewIsHiddenAndShownAgain()
+		{
+			Start("resources.json");
+			Run("open PCReplenishViewModel @copper_replenish", "set enabled false", "set enabled true");
+			Assert.Equal("event: EventDepositEmptyStateChanged\n", Run("tick 30"));
+		}
+
+		[Fact]
 		public void DiscardPickerPicksWithinStockSumsThePicksAndHandsThemOn()
 		{
 			Start("resources.json");

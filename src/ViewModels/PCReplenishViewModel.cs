@@ -35,6 +35,15 @@ namespace PC.ViewModels
       this.EventDepositEmptyStateChanged.Invoke ();
     }
 
+    private void OnEnable()
+    {
+        if (Model)
+        {
+            Model.RelatedDepositInstance.EventNonSerializedHeapEmptyStateChanged -= OnDepositEmptyStateChanged;
+            Model.RelatedDepositInstance.EventNonSerializedHeapEmptyStateChanged += OnDepositEmptyStateChanged;
+        }
+    }
+
     /// <summary>
     /// Unsubscribes on disable so a hidden view no longer receives deposit empty-state changes.
     /// </summary>
