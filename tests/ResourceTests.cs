@@ -188,6 +188,15 @@ namespace Tests
 		}
 
 		[Fact]
+		public void ExtractionFollowsTheDepositsAmountEachTimeItChanges()
+		{
+			Start("resources.json");
+			Run("open PCResourcesToExtractViewModel @s_site_near");
+			Assert.Contains("ResourcesSetsToExtract = [Copper 5]\n", Run("call @copper_deposit_set.AddResource @copper 5", "show"));
+			Assert.Contains("ResourcesSetsToExtract = [Copper 7]\n", Run("call @copper_deposit_set.AddResource @copper 2", "show"));
+		}
+
+		[Fact]
 		public void ExtractedResourceFollowsItsDepositAndTellsTheToggleBeforeIgnoring()
 		{
 			Start("resources.json");

@@ -60,6 +60,7 @@ namespace PC.ViewModels
         if(!ResourceSet)
             ResourceSet = ResourceSetFactory.Create();
 
+        CachedDataTileX = -1;
         UpdateResourceSet();
 
         // A new pooled coords object is created on every Set call.
@@ -375,6 +376,7 @@ namespace PC.ViewModels
     {
         if (gameObject && gameObject.activeInHierarchy)
         {
+            CachedDataTileX = -1;
             UpdateResourceSet();
         }
     }
