@@ -143,8 +143,8 @@ namespace PC.ViewModels
         return;
       }
       this.Model = model;
-      // This adds another trait subscription on every Set, and it is removed only once, in
-      // OnDestroy.
+      // Any earlier trait subscription is dropped first so only one stays until OnDestroy.
+      this.TraitsManager.GetState().EventActiveTraitsChanged -= this.OnActiveTraitsChanged;
       this.TraitsManager.GetState().EventActiveTraitsChanged += this.OnActiveTraitsChanged;
       Model.EventCurrentWorkersCountChanged += Refresh;
       base.Set(Model);
