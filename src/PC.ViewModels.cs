@@ -41,8 +41,13 @@ public class PCBuildingInstanceViewModel : MVVMGenericDefaultViewModel<PCBuildin
 	public override void Set(PCBuildingInstance model)
 	{
 		BuildingInstance = model;
-		// Created once on the first Set and reused for later models.
-		TraitsSelector ??= new TraitInstanceSelectionPipeline();
+		// Created once on the first Set, with its building filter registered once, and reused
+		// for later models.
+		if (TraitsSelector == null)
+		{
+			TraitsSelector = new TraitInstanceSelectionPipeline();
+			TraitsSelector.Register(new TraitAffectingBuildingWithIDFilter());
+		}
 		base.Set(model);
 	}
 
@@ -53,9 +58,6 @@ public class PCBuildingInstanceViewModel : MVVMGenericDefaultViewModel<PCBuildin
 		{
 			if (BuildingInstance && BuildingInstance.ActiveFunction is PCBuildingFunctionAccessPoint)
 			{
-				// Runs on every read of the binding, so the filter is registered again each time
-				// this getter is evaluated.
-				TraitsSelector.Register(new TraitAffectingBuildingWithIDFilter());
 				// A null result from the pipeline becomes an empty list, so the binding never
 				// receives null.
 				return TraitsSelector.Process(TraitsManager.GetActivatedTraitsByType(PCDataTraitsTuple.EFunctionalType.BuildingServiceCapacity), BuildingInstance.Building.GetId())?.ToList() ?? new List<PCTraitInstance>();

@@ -63,11 +63,11 @@ namespace PC.ViewModels
 			// one still stored and unsubscribes from that one.
 			BindToModel(model);
 
-			// Created once and kept across models; ActiveTraits registers its filter on it every
-			// time it is read.
+			// Created once and kept across models, with its building filter registered once.
 			if(TraitsSelector == null)
 			{
 				TraitsSelector = new TraitInstanceSelectionPipeline();
+				TraitsSelector.Register(new TraitAffectingBuildingWithIDFilter());
 			}
 
 			base.Set(model);
@@ -257,8 +257,6 @@ namespace PC.ViewModels
 				{
 					return null;
 				}
-
-				TraitsSelector.Register(new TraitAffectingBuildingWithIDFilter());
 
 				if(BuildingInstance.ActiveFunction is PCBuildingFunctionResourceProduction)
 				{

@@ -15,6 +15,8 @@ namespace PC.ViewModels
 
         private TraitInstanceSelectionPipeline TraitsSelector;
 
+        private bool BuildingFilterRegistered;
+
         public override void Set(PCBuildingFunctionModuleCitizensHolder model)
         {
             base.Set(model);
@@ -136,9 +138,13 @@ namespace PC.ViewModels
             {
                 if (Model && Model.RootFunction && TraitsSelector != null)
                 {
-                    // Registers a new filter on the shared pipeline each time this property is
+                    // Registers the filter on the shared pipeline the first time this property is
                     // read.
-                    TraitsSelector.Register(new TraitAffectingBuildingWithIDFilter());
+                    if (!BuildingFilterRegistered)
+                    {
+                        TraitsSelector.Register(new TraitAffectingBuildingWithIDFilter());
+                        BuildingFilterRegistered = true;
+                    }
 
                     // Only activated capacity-modifying traits that target this building's id are
                     // returned.
