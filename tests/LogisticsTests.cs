@@ -155,7 +155,19 @@ namespace Tests
 			Assert.Contains("ConstructionCycleProvider = null\n", mill);
 			Assert.Contains("ConstructionViewHeaderFromContent = \"\"\n", mill);
 			Assert.Contains("TaskIcon = icon_poi (Sprite)\n", mill);
-			Assert.Contains("error: NullReferenceException", mill);
+			Assert.DoesNotContain("error:", mill);
+			Assert.DoesNotContain("EventSetTopPriority", mill);
+		}
+
+		[Fact]
+		public void ConstructionRowGivenAnotherSiteNoLongerFollowsTheFirst()
+		{
+			OpenPanel("recv_wh");
+			Run(Construction, "open PCStructureContentViewModel $.ConstructionCommandStructureInstances[1]", "call Set $$.ConstructionCommandStructureInstances[0]");
+			// The hut's site changing its work leaves the row, now the far site's, as it was.
+			string far = Run("call @s_hut.SetStructureContent @mill_foundation", "show");
+			Assert.Contains("StructureInstanceModel = @s_far\nConstructionCycleProvider = @cmd_far\n", far);
+			Assert.Contains("ConstructionViewHeaderFromContent = \"Building Hut\"\n", far);
 		}
 
 		[Fact]

@@ -133,6 +133,8 @@ namespace PC.ViewModels
             if (model == null)
                 return;
 
+            OnDisable();
+
             // Removing the handler before adding it keeps one subscription when Set is called
             // again for the same structure.
             model.StructureInstance.EventNonSerializedContentChanged -= ConstructionContentChanged;
@@ -238,11 +240,13 @@ namespace PC.ViewModels
             EventDestinationStructure?.Invoke(StructureInstanceModel);
         }
         /// <summary>
-        /// This throws when ConstructionCycleProvider is null, which happens when no branch in
+        /// This does nothing when ConstructionCycleProvider is null, which happens when no branch in
         /// GetConstructionCycleProvider matched.
         /// </summary>
         public void MakeTopPriority()
         {
+            if (ConstructionCycleProvider == null)
+                return;
             EventSetTopPriority?.Invoke(ConstructionCycleProvider.LogisticPriority);
         }
         public void InvokeEventChangePriority(int step)
