@@ -338,6 +338,15 @@ namespace Tests
 		}
 
 		[Fact]
+		public void StructureRowOfABuildingWithoutWorkforcesShowsNoWorkforceLabel()
+		{
+			Start("districts.json");
+			string shown = Run("call @farm_3_production.Workforces.Clear", "open PCStructureInClusterInfoPanelViewModel [@s_farm_3, 1]");
+			Assert.DoesNotContain("error:", shown);
+			Assert.Contains("ShowStructureWorkforceLabel = false\nShowWorkforceStoppedLabel = false\n", shown);
+		}
+
+		[Fact]
 		public void TypeTilesAndThePanelFollowBuildingsComingAndGoingInTheirDistrict()
 		{
 			Start("districts.json");

@@ -332,9 +332,9 @@ namespace PC.ViewModels
             }
             
             var primaryWorkforce = Model.Item1.BuildingInstance.GetPrimaryWorkforce();
-            bool isWorkStopped = primaryWorkforce.IsWorkStopped;
+            bool isWorkStopped = primaryWorkforce && primaryWorkforce.IsWorkStopped;
             ShowWorkforceStoppedLabel = isWorkStopped;
-            string additionalPrefix = primaryWorkforce.IsEmergencyShiftActive || primaryWorkforce.IsEmergencyShiftEnabled
+            string additionalPrefix = primaryWorkforce && (primaryWorkforce.IsEmergencyShiftActive || primaryWorkforce.IsEmergencyShiftEnabled)
                 ? "<sprite name=\"IconEmergencyShift\" tint=1> "
                 : "";
             
