@@ -325,6 +325,14 @@ namespace Tests
 		}
 
 		[Fact]
+		public void TypeTileLeftWithoutATypeLetsBuildingsComeUp()
+		{
+			Start("districts.json");
+			Run("open PCStructuresInClusterByBuildingViewModel [@b_farm, @north]", "call Set null");
+			Assert.DoesNotContain("error:", Run("call PCBuildingManager.AddBuildingInstance @farm_4"));
+		}
+
+		[Fact]
 		public void StructureRowToggleFollowsTheStructureSelectedOnTheMap()
 		{
 			Start("districts.json");

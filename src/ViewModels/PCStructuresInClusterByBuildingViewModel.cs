@@ -56,7 +56,10 @@ namespace PC.ViewModels
             
             Model = model;
             
-            BindToEvents();
+            if (IsModelNotNull())
+            {
+                BindToEvents();
+            }
             RefreshModel();
         }
         
