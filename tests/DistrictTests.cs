@@ -389,6 +389,14 @@ namespace Tests
 		}
 
 		[Fact]
+		public void StructuresPanelIgnoresABuildingComingUpInAnotherDistrict()
+		{
+			Start("districts.json");
+			Run("open PCStructuresInClusterViewModel @harbour", "call PCBuildingManager.AddBuildingInstance @well_1");
+			Assert.Equal("[@b_pier, @b_farm]", Value("$._BuildingsInCluster"));
+		}
+
+		[Fact]
 		public void TitleTakesTheUnexploredPrefixOnlyUnderFogAndOutsideConstruction()
 		{
 			Start("districts.json");
@@ -408,6 +416,15 @@ namespace Tests
 		}
 
 		float Journey() => (float)Player.Evaluate("$.JourneyProgressSlider.value", typeof(object));
+
+		[Fact]
+		public void StructuresPanelDropsAKindWhenItsLastBuildingInThisDistrictGoes()
+		{
+			Start("districts.json");
+			// Farms still stand in the north; the harbour's last one is gone.
+			Run("open PCStructuresInClusterViewModel @harbour", "call PCBuildingManager.DisposeBuildingInstance @farm_3");
+			Assert.Equal("[@b_pier]", Value("$._BuildingsInCluster"));
+		}
 
 		[Fact]
 		public void PierPanelListsDeparturesAndArrivalsAndATransfersTribesLabelAndJourney()

@@ -90,9 +90,9 @@ namespace PC.ViewModels
 
             int index = _BuildingsInCluster.FindIndex(b => b == building);
 
-            // The building stays listed while any instance of it remains, and nothing happens if
-            // it was never listed.
-            if (index < 0 || building.BuildingInstances.Count > 0) 
+            // The building stays listed while any instance of it remains in this cluster, and
+            // nothing happens if it was never listed.
+            if (index < 0 || building.BuildingInstances.Any(ClusterBuildingManager.BuildingInstances.Contains)) 
                 return;
             
             _BuildingsInCluster.RemoveAt(index);
@@ -101,6 +101,9 @@ namespace PC.ViewModels
 
         void OnBuildingInstanceCreated(PCBuildingInstance buildingInstance)
         {
+            if (Model == null || !ClusterBuildingManager.BuildingInstances.Contains(buildingInstance))
+                return;
+
             AddBuildingToListConditional(buildingInstance);
         }
 
