@@ -111,6 +111,13 @@ namespace Tests
 		}
 
 		[Fact]
+		public void ATaskListLetGoOfItsManagerShowsNoModel()
+		{
+			Start("hud.json");
+			Assert.Contains("(no model)\n", Run("open PCTaskListViewModel PCNotificationManager", "call Set null"));
+		}
+
+		[Fact]
 		public void ATaskWhoseLevelChangedIsSoughtInItsNewListAndStaysListed()
 		{
 			Start("hud.json");

@@ -140,6 +140,7 @@ namespace PC.ViewModels
             UrgentTaskList = new List<PCTaskElementModel>();
             ImportantTaskList = new List<PCTaskElementModel>();
             NormalTaskList = new List<PCTaskElementModel>();
+            if (model != null)
             foreach (PCNotificationTask log in model.GetState().GetCurrentTasks())
             {
                 AddLog(log);
