@@ -59,6 +59,15 @@ namespace Tests
 		}
 
 		[Fact]
+		public void AnEmptyPanelInTheWindowsListCountsTheSharedPerksOnce()
+		{
+			Start("progression.json");
+			OpenCategory("@cat_industry", "[@perk_tools, @perk_salvage]");
+			Run("open PCTechTreeMainCategoryViewModel", "call TechTreeWindowViewModel.Set @tt_window", "call @tt_window.CategoriesViewModelList.Add $");
+			Assert.Contains("UnlockedToLockedString = \"0/2\"\n", Run("call Set @cat_industry"));
+		}
+
+		[Fact]
 		public void ATabLockedByAPerkOpensWhenThePerkIsUnlockedAndTheInspectedPerkIsHeld()
 		{
 			Start("progression.json");

@@ -88,14 +88,14 @@ namespace PC.ViewModels
 
         public void FillPerkListIfEmpty()
         {
-            // Copies perks from every window category with the same ID, including this one; it
+            // Copies perks from every other window category with the same ID; it
             // runs only while the list is empty, so a filled list is never re-copied.
             if (PerksInCategory.IsNullOrEmpty() && TechTreeWindowViewModel)
                 foreach (PCTechTreeMainCategoryViewModel tempCategoryViewModel in TechTreeWindowViewModel.CategoriesViewModelsList)
                 {
                     // Matching is by Data ID, so a category asset that is a different object but
                     // has the same ID still shares its perks.
-                    if (tempCategoryViewModel.CategoryAsset.Data.ID == Model.Data.ID)
+                    if (tempCategoryViewModel != this && tempCategoryViewModel.CategoryAsset.Data.ID == Model.Data.ID)
                         PerksInCategory.AddRange(tempCategoryViewModel.PerksInCategory);
                 }
 
