@@ -62,10 +62,13 @@ namespace PC.ViewModels {
 		}
 
 		/// <summary>
-		/// Subscribes to the seen-state event on every call and never unsubscribes from a previous
-		/// model here. Only OnDestroy removes the handler, and only from the current Model.
+		/// Subscribes to the seen-state event on every call after unsubscribing from the previous
+		/// model. OnDestroy removes the handler from the current Model.
 		/// </summary>
 		public override void Set(PCTechTreePerk model) {
+			if (Model) {
+				Model.EventNonSerializedPerkSeenStateChanged -= Refresh;
+			}
 			if (model) {
 				model.EventNonSerializedPerkSeenStateChanged += Refresh;
 				ShowUnlockedIndicator = !model.IsLocked();
