@@ -48,6 +48,16 @@ namespace Tests
 		}
 
 		[Fact]
+		public void SteppingBackFromAClosedWindowShowsTheLastCategory()
+		{
+			Start("progression.json");
+			OpenCategory("@cat_industry", "[@perk_tools]");
+			OpenCategory("@cat_society", "[@perk_school]");
+			Run("open PCTechTreeWindowViewModel @tt_window");
+			Assert.Contains("WindowTitleString = \"Society\"\n", Run("call SetPreviousCategoryMode"));
+		}
+
+		[Fact]
 		public void ACategoryPanelWithoutPerksTakesThoseOfTheWindowsPanelOfTheSameCategoryOnlyWhileEmpty()
 		{
 			Start("progression.json");

@@ -230,9 +230,10 @@ namespace PC.ViewModels
 
         public void SetPreviousCategoryMode()
         {
-            if (Model.ActiveCategoryMode == PCTechTreeWindowModel.ECategoryActiveMode.Category1)
+            if (Model.ActiveCategoryMode == PCTechTreeWindowModel.ECategoryActiveMode.Category1
+                || Model.ActiveCategoryMode == PCTechTreeWindowModel.ECategoryActiveMode.None)
             {
-                // Category1 wraps to the last category, the value equal to the list count.
+                // Category1 and None wrap to the last category, the value equal to the list count.
                 Model.ActiveCategoryMode = (PCTechTreeWindowModel.ECategoryActiveMode)Model.CategoriesViewModelList.Count;
             }
             else
