@@ -264,8 +264,8 @@ namespace PC.ViewModels
             // Nothing was subscribed or loaded yet, so there is nothing to undo.
             if (!Model)
                 return;
-            if (Model.TribeLeader && Model.TribeLeader.Actor)
-                ReleaseActorImages(Model.TribeLeader.Actor);
+            if (_CachedTribeLeaderActor)
+                ReleaseActorImages(_CachedTribeLeaderActor);
             CitizenManager.GetTribes().ForEach(tribe => tribe.EventActiveStateChanged -= RefreshAndReloadImages);
             Model = null;
         }
