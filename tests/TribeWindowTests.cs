@@ -288,6 +288,16 @@ namespace Tests
 		}
 
 		[Fact]
+		public void LevelUpWindowPastTheLastTierShowsNoNewTraits()
+		{
+			Start("tribe-window.json");
+			Run("call @tribe_rivers.TribeExperience.AddExperience 300", "open PCTribeUpgradeViewModel @tribe_rivers", "call LevelUpTribe @skill_building_asset");
+			string shown = Run("call LevelUpTribe @skill_building_asset");
+			Assert.Contains("NewTraits = []\n", shown);
+			Assert.Contains("HasTraits = false\nExperienceLevelLabel = \"3\"\n", shown);
+		}
+
+		[Fact]
 		public void IdeologyBoardPlacesTheTribeOnTheGrid()
 		{
 			Start("tribe-window.json");

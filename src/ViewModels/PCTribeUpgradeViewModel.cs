@@ -147,8 +147,9 @@ namespace PC.ViewModels
         public List<PCCitizenNeedAsset> NewHighNeeds => new List<PCCitizenNeedAsset>();
         
         [VM.MVVM.MVVMBidingAttribute]
-        public List<PCTraitAsset> NewTraits => TribeExperience.FirstUncommittedExperienceTier.TraitIds
-            .Select(id => TraitsManager.TraitsSet.GetAssets().FirstOrDefault(asset => asset.Data.ID == id)).ToList();
+        public List<PCTraitAsset> NewTraits => TribeExperience.FirstUncommittedExperienceTier?.TraitIds
+            .Select(id => TraitsManager.TraitsSet.GetAssets().FirstOrDefault(asset => asset.Data.ID == id)).ToList()
+            ?? new List<PCTraitAsset>();
         
         [VM.MVVM.MVVMBidingAttribute]
         public string ExperienceValueLabel
