@@ -301,7 +301,7 @@ namespace Tests
 			Assert.Contains("UnrestValueStringWithCap = \"30/100\"\n", Run("show"));
 			string two = Run("set DeconstructionLocks [[null, -1, \"Saws\", \"Cut the wreck\"], [null, 2, \"Building\", \"Skilled hands\"]]", "show");
 			Assert.Contains("UnlockedByButtonTooltipTitle = \"Unlocked by\"\nUnlockedByButtonTooltipDescription = \"Saws - Cut the wreck\n\nBuilding - Skilled hands\"\n", two);
-			Assert.Contains("PerkToRedirect = <ArgumentNullException", Run("set DeconstructionLocks null", "show"));
+			Assert.Contains("PerkToRedirect = null\nIsTechTreeUnlocked = false\n", Run("set DeconstructionLocks null", "show"));
 		}
 
 		[Fact]

@@ -34,8 +34,8 @@ namespace PC.ViewModels
         /// Only the first lock decides where the tech-tree button redirects, even when several
         /// locks apply.
         /// </summary>
-        [VM.MVVM.MVVMBiding] public PCTechTreePerk PerkToRedirect => DeconstructionLocks.Any() ? DeconstructionLocks[0].TechTreePerk : null;
-        [VM.MVVM.MVVMBiding] public bool IsTechTreeUnlocked => DeconstructionLocks.Any() && DeconstructionLocks[0].IsTechTreeAvailable;
+        [VM.MVVM.MVVMBiding] public PCTechTreePerk PerkToRedirect => !DeconstructionLocks.IsNullOrEmpty() ? DeconstructionLocks[0].TechTreePerk : null;
+        [VM.MVVM.MVVMBiding] public bool IsTechTreeUnlocked => !DeconstructionLocks.IsNullOrEmpty() && DeconstructionLocks[0].IsTechTreeAvailable;
         [VM.MVVM.MVVMBiding]
         public string UnlockedByButtonTooltipTitle
         {
