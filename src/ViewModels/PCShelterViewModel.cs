@@ -15,16 +15,16 @@ namespace PC.ViewModels
 
         private TraitInstanceSelectionPipeline TraitsSelector;
 
-        private bool BuildingFilterRegistered;
-
         public override void Set(PCBuildingFunctionModuleCitizensHolder model)
         {
             base.Set(model);
 
-            // The pipeline is created once and reused across every later Set call.
+            // The pipeline is created once, with its building filter registered once, and reused
+            // across every later Set call.
             if (TraitsSelector == null)
             {
                 TraitsSelector = new TraitInstanceSelectionPipeline();
+                TraitsSelector.Register(new TraitAffectingBuildingWithIDFilter());
             }
         }
 
@@ -138,14 +138,6 @@ namespace PC.ViewModels
             {
                 if (Model && Model.RootFunction && TraitsSelector != null)
                 {
-                    // Registers the filter on the shared pipeline the first time this property is
-                    // read.
-                    if (!BuildingFilterRegistered)
-                    {
-                        TraitsSelector.Register(new TraitAffectingBuildingWithIDFilter());
-                        BuildingFilterRegistered = true;
-                    }
-
                     // Only activated capacity-modifying traits that target this building's id are
                     // returned.
                     var processed = TraitsSelector.Process(TraitsManager.GetActivatedTraitsByType(PCDataTraitsTuple.EFunctionalType.ModifyBuildingFunctionCapacity, true), 
