@@ -390,7 +390,6 @@ public class PCStopProductionViewModel : MVVMGenericDefaultViewModel<KeyValuePai
 
 		if (Model.Value != null)
 		{
-			Model.Value.EventWorkforceValueChanged -= OnWorkforceValueChanged;
 			Model.Value.EventWorkforceValueChanged += OnWorkforceValueChanged;
 		}
 
