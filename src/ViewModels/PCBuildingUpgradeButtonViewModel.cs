@@ -212,11 +212,7 @@ namespace PC.ViewModels
 
 			// Despite the variable name, this is the first unlocked next-level building.
 			PCBuilding lockedBuilding = buildingInstance.Building.GetUnlockedNextLevelBuildings().FirstOrDefault();
-			foreach (PCResource subscribedResource in subscribedCostResources)
-			{
-				subscribedResource.EventNonSerializedValueChanged -= ResourceValueChanged;
-			}
-			subscribedCostResources.Clear();
+			UnsubscribeFromCostResources();
 			IsUpgradable = false;
 			if (lockedBuilding != null)
 			{
@@ -250,6 +246,15 @@ namespace PC.ViewModels
 			
 		}
 
+		private void UnsubscribeFromCostResources()
+		{
+			foreach (PCResource subscribedResource in subscribedCostResources)
+			{
+				subscribedResource.EventNonSerializedValueChanged -= ResourceValueChanged;
+			}
+			subscribedCostResources.Clear();
+		}
+
 		private void OnDisable()
 		{
 			if (TechTreeCurrency)
@@ -268,11 +273,7 @@ namespace PC.ViewModels
 					cost.Key.EventNonSerializedValueChanged -= ResourceValueChanged;
 				}
 			}
-			foreach (PCResource subscribedResource in subscribedCostResources)
-			{
-				subscribedResource.EventNonSerializedValueChanged -= ResourceValueChanged;
-			}
-			subscribedCostResources.Clear();
+			UnsubscribeFromCostResources();
 			if (ContentLockManager.IsLockTypeActive(PCContentLockManagerState.EContentLockType.TechTree))
 			{
 				ContentLockManager.RemoveLockChangeCallback(PCContentLockManagerState.EContentLockType.TechTree, Refresh);
