@@ -254,6 +254,9 @@ namespace Tests
 			Run("call ChangePriorityToggle true");
 			Assert.Equal(3, priorities.Priority.GetPriority());
 			Assert.Contains("event: EventInitialized true\n", Run("call Set 3"));
+			// A row given another level tells whether that level is the building's.
+			Assert.Contains("event: EventInitialized false\n", Run("call Set 2"));
+			Assert.Contains("event: EventInitialized true\n", Run("call Set 3"));
 			foreach (var level in new[] { "0", "5", "-1" })
 			{
 				Assert.Contains("PriorityName = \"Very low\"\n", Run("open PCPriorityViewModel " + level));

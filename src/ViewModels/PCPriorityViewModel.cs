@@ -38,10 +38,9 @@ namespace PC.ViewModels {
         }
 
         public override void Set(int priority) {
-            // Invoked before base.Set, so IsCurrentlySelected compares against the previous Model
-            // value.
-            EventInitialized?.Invoke(IsCurrentlySelected);
             base.Set(priority);
+            // Invoked after base.Set, so IsCurrentlySelected compares against the new Model value.
+            EventInitialized?.Invoke(IsCurrentlySelected);
         }
 
         private bool IsCurrentlySelected {
