@@ -452,6 +452,7 @@ namespace Tests
 			Run("call @req_flag.SetState ELogisticRequestState.Pending", "call DeleteExplorationArea");
 			Assert.Equal(PC.Logistics.ELogisticRequestState.Done, WorldObject<PC.Logistics.PCLogisticRequest>("req_flag").State);
 			Assert.Contains("CanBeDeleted = false\n", Run("show"));
+			Assert.Contains("(no model)\n", Run("call Set null"));
 		}
 	}
 }

@@ -50,9 +50,8 @@ namespace PC.ViewModels
 			{
 				// Receivers are fetched only once, when Set runs, and are not updated afterwards.
 				RelatedStorageWorkforceModel.ReceiversList = ExploreRequestManager.GetAvailableReceiversForTile(model.Tile, false, false);
+				BindToEvents();
 			}
-
-			BindToEvents();
 		}
 
 		public void DeleteExplorationArea()
