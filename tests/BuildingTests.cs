@@ -105,6 +105,10 @@ namespace Tests
 			string blueprint = Run("open PCStructureViewModel @road_dirt");
 			Assert.Contains("WarningText = \"You need Wood to build a Dirt road\"\n", blueprint);
 			Assert.Contains("HasSizeLabel = true\n", blueprint);
+			Assert.Contains("HasDeconstructionLock = false\n", farm);
+			// A blueprint has no instance to deconstruct, so a deconstruction toggle among its traits counts for nothing.
+			Run("set @trait_harvest_feast.IsHidden true", "set @trait_farm_pride.FunctionalType PCDataTraitsTuple.EFunctionalType.ToggleDeconstruction");
+			Assert.Contains("ActivatesAnyTrait = false\n", Run("open PCStructureViewModel @b_farm"));
 		}
 
 		[Fact]

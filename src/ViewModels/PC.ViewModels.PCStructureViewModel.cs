@@ -2006,7 +2006,7 @@ namespace PC.ViewModels
                 // Hidden, unfulfilled and tribe traits are dropped, and deconstruction toggles
                 // only count when the instance can be deconstructed.
                 activatedTraits = activatedTraits.Where(t => !t.IsHidden && t.ConditionsFulfilled && t.EntityType != PCDataTraitsTuple.EEntityType.CitizenTribe
-                                                             && (t.FunctionalType != PCDataTraitsTuple.EFunctionalType.ToggleDeconstruction || BuildingInstance.IsDeconstructable(true))).ToList();
+                                                             && (t.FunctionalType != PCDataTraitsTuple.EFunctionalType.ToggleDeconstruction || (BuildingInstance && BuildingInstance.IsDeconstructable(true)))).ToList();
 
                 return activatedTraits.IsNullOrEmpty() == false;
             }
@@ -2094,7 +2094,7 @@ namespace PC.ViewModels
                                    || InfluencedByTraits || HasTokens || HasManyModes;
 
         [MVVMBiding]
-        public bool HasDeconstructionLock => DerelictModulesController.HasAnyDeconstructionLock();
+        public bool HasDeconstructionLock => DerelictModulesController && DerelictModulesController.HasAnyDeconstructionLock();
         
         [MVVMBiding]
         public bool IsSocialBuilding
