@@ -192,7 +192,7 @@ namespace Tests
 			Assert.Contains("LawStateString = \"Suspended\"\n", suspended);
 			Assert.Contains("MainActionString = \"LAW_Law_RetrieveLaw\"\n", suspended);
 			Assert.Contains("RetrieveLockedReasonSummaryString = \"- Retrieve cooldown\"\n", suspended);
-			Assert.Contains("RetrieveCooldownString = \"Retrieve in 3 TIMEMANAGEMENT_DayPlural\"\n", suspended);
+			Assert.Contains("RetrieveCooldownString = \"Retrieve in 3 days\"\n", suspended);
 			// Retrieving asks the view to confirm.
 			Assert.Contains("event: EventRetrieveButtonClicked\n", Run("call OnSuspendButtonClick"));
 			Assert.Contains("RetrieveLockedReasonSummaryString = \"\"\n", Run("tick 30", "show"));
@@ -207,10 +207,10 @@ namespace Tests
 			Assert.Contains("InfluenceValueString = \"2\"\n", Run("open PCInfluenceViewModel", "call Set"));
 
 			string cooldown = Run("open PCLawManagerViewModel");
-			Assert.Contains("CooldownString = \"Wait 3 TIMEMANAGEMENT_DayPlural\"\nIsLawCooldown = true\nCooldownValueInCycles = 3\n", cooldown);
+			Assert.Contains("CooldownString = \"Wait 3 days\"\nIsLawCooldown = true\nCooldownValueInCycles = 3\n", cooldown);
 			Assert.Contains("CooldownValueInCycles = 1\n", Run("tick 16", "show"));
 			// Another law waits for the cooldown, and says so.
-			Assert.Contains("- Wait 1 TIMEMANAGEMENT_DaySingular", Run("open PCLawViewModel @law_school"));
+			Assert.Contains("- Wait 1 day\n", Run("open PCLawViewModel @law_school"));
 			Assert.Contains("IsLawCooldown = false\n", Run("open PCLawManagerViewModel", "tick 10", "show"));
 		}
 

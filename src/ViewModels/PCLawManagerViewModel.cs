@@ -61,7 +61,7 @@ namespace PC.ViewModels
             get
             {
                 // Only values above 1 are plural, so a single cycle reads as one day.
-                return CooldownValueInCycles > 1 ? LocalizationStaticKeys.TIMEMANAGEMENT_DayPlural : LocalizationStaticKeys.TIMEMANAGEMENT_DaySingular;
+                return CooldownValueInCycles > 1 ? LocalizationStaticKeys.TIMEMANAGEMENT_DayPlural.GetTranslationFromId() : LocalizationStaticKeys.TIMEMANAGEMENT_DaySingular.GetTranslationFromId();
             }
         }
     }

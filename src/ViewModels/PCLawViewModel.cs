@@ -934,8 +934,8 @@ namespace PC.ViewModels
         public bool RetrieveCooldownOn => Model.RetrieveCooldownOn;
 
         string DayString => RetrieveCooldownTimer > 1
-                    ? TIMEMANAGEMENT_DayPlural
-                    : TIMEMANAGEMENT_DaySingular;
+                    ? TIMEMANAGEMENT_DayPlural.GetTranslationFromId()
+                    : TIMEMANAGEMENT_DaySingular.GetTranslationFromId();
 
         /// <summary>
         /// Ticks are converted to days and rounded up. For example 250 ticks at 100 ticks per cycle
