@@ -71,6 +71,8 @@ namespace Tests
 			Assert.Contains("ResourceValue = \"1.5k\"\n", copper);
 			Assert.Contains("ResourceStorageValueString = \"<color=#FF2800>1.5k / 1.5k</color>\"\n", copper);
 			Assert.Contains("ShouldDisplayLimitReached = true\nIsResourceLimitReached = true\nSetToolbarResourceFillBar = 1\n", copper);
+			// People shown without a derelict's tribe name no ideology.
+			Assert.Contains("IsNewWorldAutocracy = false\nIsOldWorldLiberty = false\nIsOldWorldAutocracy = false\n", Run("open PCResourceViewModel [@settlers, 1]"));
 		}
 
 		[Fact]
@@ -94,6 +96,9 @@ namespace Tests
 			Assert.Contains("ResourceValue = \"?\"\n", Run("open PCResourceViewModel [@wood, -4]"));
 			// 7 × 1.5 = 10.5 rounds half to even.
 			Assert.Contains("ResourceValue = \"10\"\n", Run("open PCResourceViewModel", "set GetMultiplier 1.5", "call Set [@wood, 7]"));
+			// The colour follows the value set last: more than the 120 stored is red, 0 is not.
+			Assert.Contains("ResourceValueColor = RGBA(0.920, 0.250, 0.200, 1.000)\n", Run("call Set [@wood, 500]"));
+			Assert.Contains("ResourceValueColor = RGBA(1.000, 1.000, 1.000, 1.000)\n", Run("call Set [@wood, 0]"));
 			// A stored value shown live follows the stock.
 			Run("open PCResourceViewModel [@wood, -3]");
 			WorldObject<PCResource>("wood").SetResourceValue(150);

@@ -113,7 +113,9 @@ namespace PC.ViewModels
         {
             TryBindToResource(resourceToValue);
 
-            SetResourceValueColor();
+            // Marks the colour as not computed, so the first read after base.Set computes it from
+            // the new value.
+            ValueColor = Color.white;
             
             base.Set(resourceToValue);
         }
@@ -612,17 +614,17 @@ namespace PC.ViewModels
         public bool IsNewWorldLiberty => TribeAsResourceTooltipActivator && TribeModelForTooltip && TribeModelForTooltip.TribeIdeologyManager.IdeologyCombination == EIdeologyCombinationType.NewWorldLiberty;
 
         /// <summary>
-        /// Unlike IsNewWorldLiberty, this does not check TribeModelForTooltip for null. It relies
-        /// on the activator only being true for human resources with a derelict view model.
+        /// Like IsNewWorldLiberty, this checks TribeModelForTooltip for null, as the activator is
+        /// also true for a human resource without a derelict view model.
         /// </summary>
         [MVVMBiding]
-        public bool IsNewWorldAutocracy => TribeAsResourceTooltipActivator && TribeModelForTooltip.TribeIdeologyManager.IdeologyCombination == EIdeologyCombinationType.NewWorldAutocracy;
+        public bool IsNewWorldAutocracy => TribeAsResourceTooltipActivator && TribeModelForTooltip && TribeModelForTooltip.TribeIdeologyManager.IdeologyCombination == EIdeologyCombinationType.NewWorldAutocracy;
 
         [MVVMBiding]
-        public bool IsOldWorldLiberty => TribeAsResourceTooltipActivator && TribeModelForTooltip.TribeIdeologyManager.IdeologyCombination == EIdeologyCombinationType.OldWorldLiberty;
+        public bool IsOldWorldLiberty => TribeAsResourceTooltipActivator && TribeModelForTooltip && TribeModelForTooltip.TribeIdeologyManager.IdeologyCombination == EIdeologyCombinationType.OldWorldLiberty;
 
         [MVVMBiding]
-        public bool IsOldWorldAutocracy => TribeAsResourceTooltipActivator && TribeModelForTooltip.TribeIdeologyManager.IdeologyCombination == EIdeologyCombinationType.OldWorldAutocracy;
+        public bool IsOldWorldAutocracy => TribeAsResourceTooltipActivator && TribeModelForTooltip && TribeModelForTooltip.TribeIdeologyManager.IdeologyCombination == EIdeologyCombinationType.OldWorldAutocracy;
 
         [MVVMBiding]
         public bool TribeAsResourceTooltipActivator => ! RegularTooltipDescriptionActivator;
