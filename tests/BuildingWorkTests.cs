@@ -302,6 +302,7 @@ namespace Tests
 			Assert.Contains("IsPowerGeneratorBuilding = true\n", generator);
 			Assert.Contains("PowerConsumptionInformationLabelWithSign = \"+50\"\n", generator);
 			Assert.Contains("ProductionSubmodule = @gen_sub\n", generator);
+			Assert.Contains("ProductionSubmodule = null\n", workshop);
 			// Without the generator's power the workshop stops and asks for it.
 			string dark = Run("set @gen_service.ProvidedEnergy 0", "tick", "open PCElectricityModuleViewModel @s_workshop");
 			Assert.Contains("PowerInGrid = -30\n", dark);

@@ -237,7 +237,7 @@ namespace PC.ViewModels
 		public Color PowerConsumptionInformationLabelColor => PowerModifier < 0 ? new Color(0.9960785f, 0.3294118f, 0.2901961f, 1f) : new Color(0.1647059f, 0.7176471f, 0.4431373f, 1f);
 
 		/// <summary>
-		/// Throws when the building is not a generator, because ElectricityProductionFunction is
+		/// Null when the building is not a generator, because ElectricityProductionFunction is
 		/// then null.
 		/// </summary>
 		[MVVMBiding]
@@ -245,7 +245,7 @@ namespace PC.ViewModels
 		{
 			get
 			{
-				return ElectricityProductionFunction.GetProductionSubmodule();
+				return ElectricityProductionFunction?.GetProductionSubmodule();
 			}
 		}
 
