@@ -74,6 +74,27 @@ namespace Tests
 			string empty = Open(Workforce, "open PCBuildingWorkerEfficiencyViewModel $.WorkerEfficiencies[2]");
 			Assert.Contains("CitizenInSlot = false\nIsSkillSlot = true\n", empty);
 			Assert.Contains("SkillLevelIcon = null\n", empty);
+			Assert.Contains("WorkerDailyEfficiencyString = \"0.0\"\n", empty);
+		}
+
+		[Fact]
+		public void ASlotViewGivenAnotherSlotOrClosedNoLongerFollowsItsFormerCitizensWork()
+		{
+			Open(Workforce, "open PCBuildingWorkerEfficiencyViewModel $.WorkerEfficiencies[0]");
+			var view = (PC.ViewModels.PCBuildingWorkerEfficiencyViewModel)Player.Open;
+			int refreshes = 0;
+			view.EventViewModelChanged += () => refreshes++;
+			Run("call @tools_cycle_run.AddWork 1 100");
+			Assert.Equal(1, refreshes);
+			Run("call Set $$.WorkerEfficiencies[2]");
+			refreshes = 0;
+			Run("call @tools_cycle_run.AddWork 1 100");
+			Assert.Equal(0, refreshes);
+
+			Run("call Set $$.WorkerEfficiencies[0]", "close");
+			refreshes = 0;
+			Run("call @tools_cycle_run.AddWork 1 100");
+			Assert.Equal(0, refreshes);
 		}
 
 		[Fact]

@@ -59,14 +59,14 @@ namespace PC.ViewModels
 
         /// <summary>
         /// Uses only the first potential product. The citizen's production points plus the slot's
-        /// skill bonus are passed as the efficiency. Buildings without a production module report
-        /// 0.
+        /// skill bonus are passed as the efficiency. Buildings without a production module, and
+        /// empty slots, report 0.
         /// </summary>
         private float WorkerDailyEfficiency
         {
             get
             {
-                if (!Model.BuildingResourceProductionModule) return 0;
+                if (!Model.BuildingResourceProductionModule || !Citizen) return 0;
                 var product = Model.BuildingResourceProductionModule.GetPotentialProducts.ValueByResource.Keys
                     .FirstOrDefault()?.GetId();
                 return Model.BuildingResourceProductionModule.GetDailyProductionOutcomeBasedOnSpecificEfficiency(
@@ -313,6 +313,7 @@ namespace PC.ViewModels
         /// </summary>
         public override void Set(PCBuildingWorkerEfficiencyData model)
         {
+            UnbindFromCitizenAndProductionEvents();
             base.Set(model);
             IsNotProductionBuilding = false;
             CheckIfActuallyWorking();
@@ -382,6 +383,38 @@ namespace PC.ViewModels
                             CheckWorkingStateAndRefresh;
                     }
                 }
+        }
+
+        /// <summary>
+        /// Removes what BindToCitizenAndProductionEvents added for the slot's current citizen, so a
+        /// reused or destroyed view is no longer refreshed by that citizen's events.
+        /// </summary>
+        private void UnbindFromCitizenAndProductionEvents()
+        {
+            if (Model == null || !Citizen) return;
+            if (Citizen.PositionManager)
+            {
+                Citizen.PositionManager.PositionChangeCommand.EventCompleted -= CheckWorkingStateAndRefresh;
+                Citizen.PositionManager.PositionChangeCommand.EventStarted -= CheckWorkingStateAndRefresh;
+                Citizen.EventNonSerializedCitizenStateChanged -= CheckWorkingStateAndRefresh;
+            }
+
+            if (SelectionManager)
+                SelectionManager.OnNewSelection -= OnSelectionCheckWorkingState;
+
+            var workforce = Citizen.GetCurrentWorkforce();
+            var provider = Citizen.Workplace
+                ? Citizen.Workplace.GetWorkforceProvider()
+                : null;
+            if (workforce != null) provider = workforce.GetWorkforceProvider();
+            if (provider is PCBuildingInstance building &&
+                building.ActiveFunction is IPCBuildingFunctionModuleProductionProvider producer)
+            {
+                producer.GetProductionSubmodule().EventProductionProgressUpdated -= CheckWorkingStateAndRefresh;
+                producer.GetProductionSubmodule().EventFinishedProductionCycle -= CheckWorkingStateAndRefresh;
+                producer.GetProductionSubmodule().GetProductionCycle().EventNonSerializedCycleRunned -=
+                    CheckWorkingStateAndRefresh;
+            }
         }
 
         private void OnSelectionCheckWorkingState()
@@ -508,6 +541,11 @@ namespace PC.ViewModels
         {
             TryUnhover();
             ScheduleManager.EventPhase -= OnPhaseChange;
+        }
+
+        private void OnDestroy()
+        {
+            UnbindFromCitizenAndProductionEvents();
         }
 
         public virtual void OnPointerEnter(PointerEventData eventData)
