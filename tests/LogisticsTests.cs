@@ -207,6 +207,8 @@ namespace Tests
 			Assert.Contains("TaskName = \"Delivery\"\n", quarry);
 			Assert.DoesNotContain("EventSetTopPriority", quarry);
 			Assert.Contains("event: EventDestinationStructure null\n", quarry);
+			// Moving the farm down past the delivery, or the delivery up, changes nothing.
+			Assert.DoesNotContain("error:", Run("close", "call ChangePriority $.StockpileTaskList[0] 2 -1", "call ChangePriority $.StockpileTaskList[1] 2 1"));
 		}
 
 		[Fact]

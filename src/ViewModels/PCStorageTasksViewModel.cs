@@ -205,6 +205,10 @@ namespace PC.ViewModels
             int indexWithExistingPriority = step > 0
                 ? startTaskIndex - 1
                 : startTaskIndex;
+
+            // A plain delivery row has no priority to raise or to mark, so moving it, or moving a
+            // row past it, changes nothing.
+            if (!changedTasksCollection[indexToSetPriority].GetLogisticPriority() || !changedTasksCollection[startTaskIndex].GetLogisticPriority()) return;
             
             // The raised task gets one more than its upper neighbour, e.g. neighbour at 5 sets it
             // to 6, so the two swap after resorting.
@@ -221,7 +225,7 @@ namespace PC.ViewModels
                 if(currentTask.CurrentTopPriorityValue > lastChangedPriorityValue) break;
                 
                 lastChangedPriorityValue++;
-                currentTask.GetLogisticPriority().SetTopPriority(lastChangedPriorityValue);
+                currentTask.GetLogisticPriority()?.SetTopPriority(lastChangedPriorityValue);
             }
             
             // A construction row can stand for a group of commands; each gets the same top
