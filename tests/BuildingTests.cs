@@ -98,7 +98,9 @@ namespace Tests
 			var grid = (PCTerrainGridController)Player.Container.Resolve(typeof(PCTerrainGridController));
 			Assert.Same(WorldObject<PCStructureInstance>("s_farm"), grid.FocusedStructure);
 
-			Assert.Contains("StructureTitle = \"Road\"\nStructureNameKey = \"S_Road\"\nStructureDescription = \"A track\"\n", Run("open PCStructureViewModel @s_road_a"));
+			string road = Run("open PCStructureViewModel @s_road_a");
+			Assert.Contains("StructureTitle = \"Road\"\nStructureNameKey = \"S_Road\"\nStructureDescription = \"A track\"\n", road);
+			Assert.Contains("DiseaseSpreadingChanceString = \"-\"\n", road);
 			string scrap = Run("open PCStructureViewModel @s_scrap");
 			Assert.Contains("StructureDescription = \"Metal to pick\"\n", scrap);
 			Assert.Contains("HasResourceDeposit = true\n", scrap);

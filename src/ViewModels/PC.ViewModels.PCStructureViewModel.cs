@@ -1469,7 +1469,7 @@ namespace PC.ViewModels
         {
             get
             {
-				if(BuildingInstance.ClusterInfo.Cluster == false)
+				if(!BuildingInstance || BuildingInstance.ClusterInfo.Cluster == false)
 				{
 					return "-";
 				}
